@@ -1,0 +1,1356 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+namespace PritaVan
+{
+   /// <summary>
+   /// holds the photo files of one album, the files waiting to be added to it,
+   /// and the album options used when the album is uploaded.
+   /// </summary>
+   internal class AlbumItemList
+   {
+      #region fields
+
+      /// <summary>
+      /// caption given to a newly attached album
+      /// </summary>
+      private static readonly string defaultCaption;
+
+      /// <summary>
+      /// characters allowed in album names besides letters and digits
+      /// </summary>
+      private static readonly string allowedChars;
+      private static object syncRoot;
+      private AlbumOptions settings = new AlbumOptions();
+
+      /// <summary>
+      /// photo files of the album
+      /// </summary>
+      private System.Collections.Generic.List<PhotoFile> items = new System.Collections.Generic.List<PhotoFile>();
+
+      /// <summary>
+      /// photo files waiting to be added
+      /// </summary>
+      private System.Collections.Generic.List<PhotoFile> pendingItems = new System.Collections.Generic.List<PhotoFile>();
+      private AlbumView view;
+
+      /// <summary>
+      /// tree node that represents this album
+      /// </summary>
+      private TreeNode node;
+      private int insertIndex;
+      private bool hasChanges;
+      #endregion
+
+      #region constructor
+
+      /// <summary>
+      /// sets up the shared strings and the lock object
+      /// </summary>
+      static AlbumItemList()
+      {
+         defaultCaption = ResourceStrings.LookupString(12871);
+         allowedChars = ResourceStrings.LookupString(12924);
+         // One lock object is shared by every album, so a lock held in one album blocks all the
+         // others.
+         syncRoot = new object();
+      }
+
+      /// <summary>
+      /// default constructor
+      /// </summary>
+      internal AlbumItemList()
+      {
+      }
+      #endregion
+
+      #region methods
+
+      /// <summary>
+      /// Clears the photo files off this album
+      /// </summary>
+      internal void ClearItems()
+      {
+         bool lockTaken = false;
+         object temp = null;
+         try
+         {
+            // Using Enter with lockTaken means Exit only runs if the lock was actually taken.
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+
+            if (items.Count > 0) { items.Clear(); }
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+      /// <summary>
+      /// attaches us to the view and its tree root
+      /// </summary>
+      /// <param name="owner">the owning view</param>
+      internal void Attach(AlbumView owner)
+      {
+         // A null owner leaves the album unattached, so view stays null and InsertItems would fail
+         // on it.
+         if (owner != null)
+         {
+            settings.Subtitle = defaultCaption;
+            settings.Caption = defaultCaption;
+
+            view = owner;
+            node = owner.TreeRoot;
+
+            node.Text = defaultCaption;
+            node.Tag = this;
+
+            Node = node;
+         }
+      }
+
+
+      /// <summary>
+      /// Readonly access to the photo files
+      /// </summary>
+      internal System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile> Items
+      {
+         get
+         {
+            // The wrapper is a live view of the list, so later changes show through it, and
+            // reading it does not take the lock.
+            return new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>(items);
+         }
+
+      }  
+
+      /// <summary>
+      /// Readonly access to the album options
+      /// </summary>
+      internal AlbumOptions Settings
+      {
+         get
+         {
+            return settings;
+         }
+      }
+
+
+      /// <summary>
+      /// gets if the last renumbering was told of changed files
+      /// </summary>
+      internal bool HasChanges
+      {
+         get
+         {
+            return hasChanges;
+         }
+      }
+
+
+      /// <summary>
+      /// the tree node that represents this album
+      /// </summary>
+      internal TreeNode Node
+      {
+         get
+         {
+            return node;
+         }
+         set
+         {
+            node = value;
+         }
+      }
+
+      /// <summary>
+      /// gets if there are any photo files
+      /// </summary>
+      internal bool HasItems
+      {
+         get
+         {
+            bool flag;
+
+            bool lockTaken = false;
+            object temp = null;
+            try
+            {
+               System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+               flag = items.Count > 0;
+
+            }
+            finally
+            {
+               if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+            }
+
+            return flag;
+         }
+      }
+
+
+      /// <summary>
+      /// and how many of them there are
+      /// </summary>
+      internal int Count
+      {
+         get
+         {
+            int i;
+
+            bool lockTaken = false;
+            object temp = null;
+            try
+            {
+               System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+               i = items.Count;
+
+            }
+            finally
+            {
+               if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+            }
+
+            return i;
+
+         }
+      }
+
+
+      /// <summary>
+      /// gets if no photo file is still pending or changed
+      /// </summary>
+      internal bool IsIdle
+      {
+         get
+         {
+            bool flag;
+
+            bool lockTaken = false;
+            object temp = null;
+            try
+            {
+               System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+               // HasPendingItems takes no lock itself, so it is called only with syncRoot held.
+               flag = !HasPendingItems();
+
+            }
+            finally
+            {
+               if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+            }
+
+            return flag;
+         }
+      }
+
+
+      /// <summary>
+      /// checks the state of the photo files
+      /// </summary>
+      /// <returns>true if any photo file is pending or changed</returns>
+      private bool HasPendingItems()
+      {
+         ItemState current = default(ItemState);
+         bool pending = false;
+
+         foreach (PhotoFile item in items)
+         {
+            current = item.State;
+
+            // exit as soon as one is found
+            if (current == ItemState.Pending || current == ItemState.Changed)
+            {
+               pending = true;
+               break;
+            }
+         }
+
+         return pending;
+      }
+
+
+      /// <summary>
+      /// gets how many photo files are in the uploaded state
+      /// </summary>
+      internal int ErrorCount
+      {
+         get
+         {
+            int num;
+
+            bool lockTaken = false;
+            object temp = null;
+            try
+            {
+               System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+               num = 0;
+               foreach (PhotoFile item in items)
+               {
+                  // This counts files in the Uploaded state, whatever the property name says.
+                  if (item.State == ItemState.Uploaded)
+                  {
+                     num++;
+                  }
+               }
+
+            }
+            finally
+            {
+               if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+            }
+
+            return num;
+         }
+      }
+
+
+      /// <summary>
+      /// sets the index where pending files are inserted
+      /// </summary>
+      internal int InsertAt
+      {
+         set
+         {
+            insertIndex = value;
+         }
+      }
+
+
+
+      /// <summary>
+      /// photo file indexer
+      /// </summary>
+      /// <param name="index">what we reference</param>
+      /// <returns>file at this index, or null if out of range</returns>
+      internal PhotoFile this[int index]
+      {
+         get
+         {
+            PhotoFile result;
+            bool lockTaken = false;
+            object temp = null;
+            try
+            {
+               System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+               result = null;
+               // Any index outside 0 to Count-1 gives null instead of throwing.
+               if (index < items.Count)
+               {
+                  if (index >= 0)
+                  {
+                     result = items[index];
+                  }
+               }
+
+            }
+            finally
+            {
+               if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+            }
+            return result;
+
+         }
+      }
+
+
+      /// <summary>
+      /// gets how many photo files are selected
+      /// </summary>
+      internal int UnselectedCount
+      {
+         get
+         {
+            int result;
+
+            bool lockTaken = false;
+            object temp = null;
+            try
+            {
+               System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+               result = 0;
+               foreach (PhotoFile item in items)
+               {
+                  // The double negation counts files whose Selected is true.
+                  if (!(!item.Selected))
+                  {
+                     result++;
+                  }
+               }
+
+            }
+            finally
+            {
+               if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+            }
+
+            return result;
+         }
+      }
+
+
+      /// <summary>
+      /// fills the album options
+      /// </summary>
+      /// <param name="name">the album caption</param>
+      /// <param name="rating">the album rating</param>
+      internal void ConfigureSettings(string name, int rating)
+      {
+         // The return value of SanitizeName is not used; the caption gets the name exactly as
+         // passed in.
+         CacheStore.SanitizeName(name);
+
+         settings.Caption = name;
+         settings.Rating = rating;
+         settings.Position = Program.DaysUsed;
+         settings.IsPrivate = Program.IsLicensed;
+         settings.IsLocked = Program.RememberLogin;
+         settings.Notes = string.Empty;
+         settings.Author = string.Empty;
+         settings.Category = GalriLix.AppRegistry.AccessToken;
+      }
+
+      /// <summary>
+      /// checks a character of an album name
+      /// </summary>
+      /// <param name="a">the char to test</param>
+      /// <returns>true for an allowed character</returns>
+      internal static bool IsAllowedChar(char a)
+      {
+         // Letters and digits are always allowed; any other character must appear in the
+         // allowedChars string.
+         return Char.IsLetterOrDigit(a) || allowedChars.IndexOf(a) >= 0;
+      }
+
+
+      /// <summary>
+      /// clears the pending files
+      /// </summary>
+      internal void ClearPending()
+      {
+         bool lockTaken = false;
+         object temp = null;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+
+
+            pendingItems.Clear();
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+      /// <summary>
+      /// sets the selected state of all photo files
+      /// </summary>
+      /// <param name="a">the new selected state</param>
+      /// <returns>the files whose state changed</returns>
+      internal System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile> SelectItems(bool a)
+      {
+         bool lockTaken = false;
+         object temp = null;
+
+         System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile> result;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            System.Collections.Generic.List<PhotoFile> newItems = new System.Collections.Generic.List<PhotoFile>();
+
+
+            foreach (PhotoFile item in items)
+            {
+               // Only files whose state actually changes are returned, so callers can redraw just
+               // those.
+               if (item.Selected != a)
+               {
+                  item.Selected = a;
+                  newItems.Add(item);
+               }
+            }
+
+            result = new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>(newItems);
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+
+         return result;
+      }
+
+
+      /// <summary>
+      /// adds a single file to the pending files
+      /// </summary>
+      internal void AddPending(PhotoFile a)
+      {
+         bool lockTaken = false;
+         object temp = null;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+
+
+            if (a != null)
+            {
+               if (pendingItems != null)
+               {
+                  pendingItems.Add(a);
+               }
+            }
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+      /// <summary>
+      /// inserts the pending files at the insert index, dropping those over the limit
+      /// </summary>
+      /// <returns>false if pending files had to be dropped</returns>
+      internal bool CommitPending()
+      {
+         bool lockTaken = false;
+         object temp = null;
+
+         bool result;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            int start = 0;
+            int length = 0;
+            int itemNumber;
+            bool flag = false;
+
+            // total after adding the pending files
+            itemNumber = items.Count + pendingItems.Count;
+
+            if (pendingItems.Count > 0)
+            {
+               // drop the pending files over the limit
+               if (itemNumber > Program.ThumbnailSize)
+               {
+                  length = itemNumber - Program.ThumbnailSize;
+                  start = pendingItems.Count - length;
+                  pendingItems.RemoveRange(start, length);
+                  flag = true;
+               }
+
+               // insert pending items at the insert index
+               items.InsertRange(insertIndex, pendingItems);
+
+               // move the insert index up by the number of items added
+               insertIndex += pendingItems.Count;
+
+               // This runs after the insert, so positions match the new order; the count is taken
+               // after the trim.
+               RenumberItems(pendingItems.Count);
+
+               // Clearing happens after the files are copied into items, so the same PhotoFile
+               // objects are now in the album.
+               pendingItems.Clear();
+            }
+
+
+            result = !flag;
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+
+         return result;
+      }
+
+      /// <summary>
+      /// joins the positions of the selected files and of the given file
+      /// </summary>
+      /// <param name="a">the file whose position is always included</param>
+      /// <returns>the joined positions</returns>
+      internal string JoinNames(PhotoFile a)
+      {
+         bool lockTaken = false;
+         object temp = null;
+
+         System.Text.StringBuilder sb;
+         int start;
+         bool flag;
+         int newWidth;
+         string result;
+
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            flag = false;
+
+            sb = new System.Text.StringBuilder();
+
+            // Matching is done by Position, so the given file is found among the selected ones
+            // only if positions are current.
+            newWidth = a.Position;
+
+            start = 0;
+            while (start < items.Count)
+            {
+               // only selected files
+               if (items[start].Selected)
+               {
+                  int dimension = items[start].Position;
+                  if (dimension == newWidth)
+                  {
+                     // the given file is already selected
+                     flag = true;
+                  }
+
+                  // needs separator
+                  if (sb.Length > 0)
+                  {
+                     sb.Append(ResourceStrings.LookupString(3649));
+                  }
+
+                  sb.Append(dimension.ToString());
+               }
+               start++;
+            }
+
+            // add the given file
+            if (!(flag))
+            {
+               if (sb.Length > 0)
+               {
+                  sb.Append(ResourceStrings.LookupString(3649));
+               }
+               sb.Append(newWidth.ToString());
+            }
+
+
+            result = sb.ToString();
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+
+         return result;
+      }
+
+      /// <summary>
+      /// renumbers the photo files by their index
+      /// </summary>
+      /// <param name="a">the number of files changed</param>
+      internal void RenumberItems(int a)
+      {
+         bool lockTaken = false;
+         object temp = null;
+
+         int start = default(int);
+
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+
+            start = 0;
+            while (start < items.Count)
+            {
+               // Position always equals the list index after this, which the upload relies on when
+               // it fills itemPaths by position.
+               items[start].Position = start;
+               start++;
+            }
+
+            // HasChanges only shows whether the last caller passed a non-zero count; it is not set
+            // from the positions themselves.
+            hasChanges = a != 0;
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+      /// <summary>
+      /// merges files into this album at their own positions
+      /// </summary>
+      /// <param name="a">the files to add</param>
+      internal void InsertItems(PhotoFile[] a)
+      {
+         int itemNumber = 0;
+         int begin = 0;
+         int end = 0;
+         int found = 0;
+         int position = 0;
+         PhotoFile item = default(PhotoFile);
+
+         bool lockTaken = false;
+         object temp = null;
+
+         int itemCount;
+         PhotoFile[] range;
+         PhotoFile[] existing;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            if (a != null)
+            {
+               // always get length of what we have
+               itemCount = items.Count;
+               itemNumber = a.GetLength(0);
+
+               // The merged array holds both lists, and each new file is placed at its own
+               // Position. Example: existing A,B,C and a new file at position 1 give A,new,B,C.
+               range = new PhotoFile[itemCount + itemNumber];
+               existing = new PhotoFile[itemCount];
+               found = 0;
+               end = 0;
+               item = null;
+
+               items.CopyTo(existing, 0);
+               items.Clear();
+
+               begin = 0;
+               while (begin < itemNumber)
+               {
+                  item = a[begin];
+                  // Each new file is loaded before it is placed; a failed load does not stop the
+                  // merge.
+                  item.TryLoad();
+                  position = item.Position;
+
+                  // copy in existing items up to the new item's position
+                  for (; end < position && found < itemCount; end++, found++)
+                  {
+                     range[end] = existing[found];
+                  }
+
+                  // copy in new item
+                  range[end] = item;
+                  end++;
+                  begin++;
+               }
+
+               // copy in the remaining existing items
+               for (; found < itemCount; found++)
+               {
+                  range[end] = existing[found];
+                  end++;
+               }
+
+               items.AddRange(range);
+
+               // The argument counts every file in the album, not just the new ones, so HasChanges
+               // is set whenever the album is not empty.
+               RenumberItems(range.GetLength(0));
+               view.UpdateToolbarState();
+
+               // item is the last file of a, so the view is pointed at the file merged last. An
+               // empty array leaves item null here.
+               view.ViewState = view.FindItem(item);
+            }
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+
+      /// <summary>
+      /// makes a photo file for a path
+      /// </summary>
+      /// <param name="a">the file path</param>
+      /// <returns>the new file, or null if already loaded, missing or not loadable</returns>
+      internal PhotoFile LoadItem(string a)
+      {
+
+         System.IO.FileInfo fileInfo = default(System.IO.FileInfo);
+         bool hasMatch = false;
+
+         PhotoFile result = null;
+         // A path already in the album gives null without touching the disk or logging.
+         if (!ContainsPath(a))
+         {
+            fileInfo = new System.IO.FileInfo(a);
+
+            if (fileInfo.Exists)
+            {
+
+               // make a new file item
+               result = new PhotoFile(a, this);
+               // A file that exists but cannot be loaded gives null, and no log entry is written
+               // for it.
+               if (result != null)
+               {
+                  hasMatch = result.TryLoad();
+
+                  // drop it if it could not be loaded
+                  if (!hasMatch)
+                  {
+                     result = null;
+                  }
+               }
+            }
+            else // file not found
+            {
+               GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, ResourceStrings.LookupString(12582) + a);
+            }
+
+         }
+
+         return result;
+
+      }
+
+      /// <summary>
+      /// checks if a path is already loaded
+      /// </summary>
+      internal bool ContainsPath(string a)
+      {
+         bool lockTaken = false;
+         object temp = null;
+
+         bool itemsLoaded;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+            itemsLoaded = false;
+
+            foreach (PhotoFile item in items)
+            {
+
+               if ((item.FilePath == a))
+               {
+                  itemsLoaded = true;
+                  break;
+               }
+            }
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+
+         return itemsLoaded;
+      }
+
+      /// <summary>
+      /// puts files back at their positions, up to the limit
+      /// </summary>
+      /// <param name="a">the files to put back</param>
+      internal void ReorderItems(PhotoFile[] a)
+      {
+         int itemsRestored;
+         PhotoFile item;
+
+         bool lockTaken = false;
+         object temp = null;
+
+         int start;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            itemsRestored = 0;
+            start = 0;
+
+            while (start < a.Length)
+            {
+               item = a[start];
+
+               // stop at the limit
+               if (items.Count >= Program.ThumbnailSize)
+               {
+                  break;
+               }
+
+               item.Selected = false;
+
+               // A position past the end appends; otherwise the file goes in at its old index,
+               // pushing later files back by one.
+               if (item.Position >= items.Count)
+               {
+                  items.Add(item);
+               }
+               else
+               {
+                  items.Insert(item.Position, item);
+               }
+
+               itemsRestored++;
+               start++;
+            }
+
+            RenumberItems(itemsRestored);
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+      /// <summary>
+      /// removes files from this album
+      /// </summary>
+      /// <param name="a">the files to remove</param>
+      internal void RemoveItems(PhotoFile[] a)
+      {
+         PhotoFile item;
+
+         bool lockTaken = false;
+         object temp = null;
+
+         int start;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            start = 0;
+
+            while (start < a.Length)
+            {
+               item = a[start];
+
+               // remove item only if loaded
+               if (items.Contains(item))
+               {
+                  items.Remove(item);
+               }
+               start++;
+            }
+
+            // The count passed is the length of a, even when none of its files were found, so
+            // HasChanges is set whenever a is not empty.
+            RenumberItems(a.GetLength(0));
+
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+      /// <summary>
+      /// takes the selected files out of this album
+      /// </summary>
+      /// <returns>the files taken out</returns>
+      internal PhotoFile[] TakeSelected()
+      {
+         System.Collections.Generic.List<PhotoFile> result;
+
+         int found;
+         // counter
+         int position;
+         PhotoFile item;
+
+         bool lockTaken = false;
+         object temp = null;
+
+         PhotoFile[] taken;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+            result = new System.Collections.Generic.List<PhotoFile>();
+
+            found = 0;
+
+            position = 0;
+
+            while (position < items.Count)
+            {
+               item = items[position];
+
+               if (item.Selected)
+               {
+                  result.Add(item);
+                  found++;
+               }
+
+               position++;
+            }
+
+            // Files are removed only after the scan, since removing them while indexing through
+            // items would skip the file that moves up into the freed slot.
+            foreach (PhotoFile file in result)
+            {
+               items.Remove(file);
+            }
+
+            RenumberItems(result.Count);
+            taken = result.ToArray();
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+
+         return taken;
+      }
+
+
+      /// <summary>
+      /// resets the state of all photo files
+      /// </summary>
+      internal void ResetItems()
+      {
+         bool lockTaken = false;
+         object temp = null;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            foreach (PhotoFile item in items)
+            {
+               item.ResetState();
+            }
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+      /// <summary>
+      /// gets the files that are pending or changed
+      /// </summary>
+      /// <returns>the pending or changed files</returns>
+      internal System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile> GetReadyItems()
+      {
+         System.Collections.Generic.List<PhotoFile> updatedItems;
+         bool lockTaken = false;
+         object temp = null;
+
+         System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile> result;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            updatedItems = new System.Collections.Generic.List<PhotoFile>();
+
+
+            foreach (PhotoFile item in items)
+            {
+               ItemState itemType = item.State;
+               if (itemType == ItemState.Pending || itemType == ItemState.Changed)
+               {
+                  updatedItems.Add(item);
+               }
+            }
+
+            result = new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>(updatedItems);
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+
+         return result;
+      }
+
+      /// <summary>
+      /// clears the pending state of all photo files
+      /// </summary>
+      internal void RefreshItems()
+      {
+         bool lockTaken = false;
+         object temp = null;
+         try
+         {
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            foreach (PhotoFile item in items)
+            {
+               item.ClearPendingState();
+            }
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+      }
+
+
+      /// <summary>
+      /// background worker that uploads the album
+      /// </summary>
+      /// <param name="sender">the worker</param>
+      /// <param name="e">holds the progress dialog as argument and result</param>
+      internal void ProcessInBackground(object sender, System.ComponentModel.DoWorkEventArgs e)
+      {
+         int itemsToDo = 0;
+         string[] itemPaths;
+         int position = 0;
+         ProgressDialog args;
+         bool pathsLoaded;
+
+         bool lockTaken = false;
+         object temp = null;
+         try
+         {
+            // The lock is held for the whole upload, including both waits, so every other locked
+            // member of any album blocks until this returns, since syncRoot is static and shared
+            // by all instances.
+            System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
+
+            args = e.Argument as ProgressDialog;
+
+            // initial state
+            pathsLoaded = false;
+
+            try
+            {
+               itemsToDo = items.Count;
+               itemPaths = new string[itemsToDo];
+               position = 0;
+
+               // give the dialog time to show
+               WaitForDialog(args);
+
+               if (WaitForItems())
+               {
+                  foreach (PhotoFile item in items)
+                  {
+                     position = item.Position;
+
+                     // A negative position is skipped rather than used as an index; its slot in
+                     // itemPaths stays null.
+                     if (position < 0)
+                     {
+                        continue;
+                     }
+
+                     // Positions at or past the item count taken at the start are skipped, so they
+                     // never index past the end of itemPaths.
+                     if (position >= itemsToDo)
+                     {
+                        continue;
+                     }
+
+                     itemPaths[position] = item.Title;
+                  }
+
+                  // Upload runs only when WaitForItems reports every file ready; otherwise
+                  // pathsLoaded stays false and the dialog is told not to keep running.
+                  pathsLoaded = Upload(args, itemPaths);
+               }
+
+            }
+            catch (Exception exception)
+            {
+               // Any failure pauses the dialog and puts the album caption and the error message
+               // into its caption, which is also logged.
+               args.IsPaused = true;
+               args.Caption = string.Format(ResourceStrings.LookupString(12620), settings.Caption, exception.Message);
+               GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Error, args.Caption);
+            }
+
+            args.KeepRunning = pathsLoaded;
+
+            e.Result = args;
+
+            // close the dialog unless cancelled
+            if (!args.IsCancelRequested)
+            {
+               args.BeginInvoke(new System.Windows.Forms.MethodInvoker(args.Close));
+            }
+
+         }
+         finally
+         {
+            if (lockTaken) { System.Threading.Monitor.Exit(temp); }
+
+         }
+
+
+      }
+
+
+      /// <summary>
+      /// waits until every photo file is uploaded and has a title, or the time runs out
+      /// </summary>
+      /// <returns>true if all photo files are ready</returns>
+      private bool WaitForItems()
+      {
+         int through;
+         int interval;
+         int processed;
+         bool hasItems;
+
+         hasItems = false;
+
+         // start with timeout
+         through = 10000;
+         interval = 500;
+
+         while (!hasItems)
+         {
+
+            processed = 0;
+
+            foreach (PhotoFile item in items)
+            {
+               // A file counts as ready only when it is in the Uploaded state and already has a
+               // non-empty title.
+               if ((item.State == ItemState.Uploaded))
+               {
+                  if (!(string.IsNullOrEmpty(item.Title)))
+                  {
+                     processed++;
+                  }
+               }
+            }
+
+
+            // With no files, processed and items.Count are both 0, so the wait ends at once and
+            // reports ready.
+            hasItems = processed == items.Count;
+
+            if (!(hasItems))
+            {
+               System.Threading.Thread.Sleep(interval);
+               through = through - interval;
+            }
+
+            // The budget only goes below zero after the sleep that takes it from 0 to -500, so one
+            // more check runs at zero before the loop stops.
+            if (through < 0)
+            {
+
+               break;
+            }
+         }
+
+         return hasItems;
+      }
+
+      /// <summary>
+      /// uploads the album and logs the outcome
+      /// </summary>
+      /// <param name="a">the progress dialog</param>
+      /// <param name="y">the file paths to upload</param>
+      /// <returns>true if the upload succeeded</returns>
+      private bool Upload(ProgressDialog a, string[] y)
+      {
+         bool pathsLoaded = false;
+
+         // An empty path array skips the upload, and the dialog is paused with a message instead.
+         if (!(y.GetLength(0) == 0))
+         {
+            // Without an access token nothing is uploaded and the dialog is not paused; the method
+            // just returns false.
+            if (GalriLix.AppRegistry.HasAccessToken())
+            {
+               // Settings are passed by ref, so the upload can fill in fields that are logged and
+               // saved below.
+               if (Program.Catalog.UploadImage(GalriLix.AppRegistry.AccessToken, y, ref settings))
+               {
+                  GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Debug, string.Format(ResourceStrings.LookupString(13018), settings.Caption, settings.VisibilityLabel, settings.LockSymbol, settings.Position, settings.Author));
+                  GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Info, string.Format(ResourceStrings.LookupString(12837), settings.Caption, settings.Notes));
+
+                  CacheStore.SaveEntry(settings);
+
+                  pathsLoaded = true;
+               }
+               else
+               {
+                  a.IsPaused = true;
+                  a.Caption = string.Format(ResourceStrings.LookupString(12815), settings.Caption, Program.Catalog.LastError);
+
+                  GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Error, a.Caption);
+
+                  // The logged caption includes the album name, but the dialog ends up showing
+                  // only the bare error text.
+                  a.Caption = Program.Catalog.LastError;
+               }
+            }
+
+         }
+         else
+         {
+            a.IsPaused = true;
+            a.Caption = ResourceStrings.LookupString(12931);
+         }
+
+         return pathsLoaded;
+      }
+
+      /// <summary>
+      /// waits a short while for the progress dialog to be shown
+      /// </summary>
+      /// <param name="a">the progress dialog</param>
+      private static void WaitForDialog(ProgressDialog a)
+      {
+         // With 500 ms and 100 ms steps the dialog gets about six checks before the wait gives up
+         // and the upload goes on anyway.
+         int through = 500;
+         int interval = 100;
+
+         while ((a.HasShown == false))
+         {
+
+            System.Threading.Thread.Sleep(interval);
+
+            // check for time out
+            through = through - interval;
+            if (through < 0)
+            {
+               break;
+            }
+         }
+
+
+
+      }
+      #endregion
+   }
+}

@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using System.Drawing;
+using System.Threading;
+using GalriLix;
+using PritaVan;
+using Microsoft.VisualBasic.Devices;
+
+namespace PritaVan
+{
+    partial class AlbumView : UserControl, IAlbumView
+    {
+        internal ThumbnailPanel FindItem(PhotoFile item)
+        {
+            ThumbnailPanel found = null;
+            foreach (Control c in this.itemPanel.Controls)
+            {
+                if (c is ThumbnailPanel && ((ThumbnailPanel)c).Item == item) { found = (ThumbnailPanel)c; break; }
+            }
+            // Returns null when no panel shows the item.
+            return found;
+        }
+
+        internal Rectangle GetContentBounds()
+        {
+            // The toolstrip height is cut from the top. With a height of 500 and a toolstrip of
+            // 25, the result starts at Y 25 and has a height of 475.
+            Rectangle bounds = Bounds; bounds.Y = toolStrip.Height;
+            bounds.Height -= toolStrip.Height; return bounds;
+        }
+
+        internal int GetPanelHeight()
+        {
+            return Height - toolStrip.Height - itemPanel.Location.Y;
+        }
+
+        internal void SetFolderItemsSelected(AlbumItemList folder, bool exp)
+        {
+            // Scrolling happens when exp is set or when no panel of the folder is on screen, so an
+            // already visible folder keeps its scroll position.
+            if (exp || !IsFolderVisible(folder))
+            {
+                foreach (Control c in this.itemPanel.Controls)
+                {
+                    ThumbnailPanel abox = c as ThumbnailPanel;
+                    if (abox != null && abox.Metadata == folder)
+                    {
+                        ScrollToControl(abox, exp);
+                    }
+                }
+            }
+        }
+        private bool IsFolderVisible(AlbumItemList folder)
+        {
+            int top = LayoutState.Position + this.Height; bool ret = false;
+            foreach (Control c in this.itemPanel.Controls)
+            {
+                ThumbnailPanel abox = c as ThumbnailPanel;
+                if (abox != null && abox.Metadata == folder)
+                {
+                    Point apos = c.Location, anext = c.Location;
+                    // A panel counts as visible when its vertical span overlaps the window from
+                    // LayoutState.Position to Position plus Height. With Position 400 and Height
+                    // 300 the window is 400 to 700, so a panel at Y 650 with height 100 (650 to
+                    // 750) counts.
+                    if (apos.Y + c.Height > LayoutState.Position && anext.Y < top) { ret = true; break; }
+                }
+            }
+            return ret;
+        }
+
+        internal void ReloadSelection(bool selected)
+        {
+            selectedItems.Clear();
+            selectedItems.AddRange(CurrentViewState.SelectItems(selected));
+            PushSelectUndo();
+            foreach (Control c in itemPanel.Controls)
+            {
+                ThumbnailPanel abox = c as ThumbnailPanel;
+                if (abox != null) { SetItemSelected(abox, selected); }
+            }
+            RefreshLayout2();
+        }
+        internal void ReloadFolder(bool selected)
+        {
+            if (CurrentViewState != null)
+            {
+                selectedItems.Clear();
+                selectedItems.AddRange(CurrentViewState.SelectItems(selected));
+                PushSelectUndo();
+                foreach (Control c in itemPanel.Controls)
+                {
+                    ThumbnailPanel abox = c as ThumbnailPanel;
+                    if (abox != null && abox.Metadata == CurrentViewState) { SetItemSelected(abox, selected); }
+                }
+            }
+            RefreshLayout2();
+        }
+        internal void SelectItem(ThumbnailPanel panel)
+        {
+            SetItemSelected(panel, true);
+            RefreshLayout2();
+        }
+
+        internal void HandleItemClick(ThumbnailPanel panel)
+        {
+            bool ctrl = false, shift = false;
+            Keyboard k;
+            if (panel != null)
+            {
+                k = new Keyboard();
+                if (k.CtrlKeyDown) { ctrl = true; }
+                if (k.ShiftKeyDown) { shift = true; }
+                // A plain click clears every selection and then selects only the clicked panel.
+                // The stamp calls bracket these steps.
+                if (!ctrl && !shift)
+                {
+                    Owner.NextStamp();
+                    ReloadSelection(false);
+                    selectedItems.Clear();
+                    SetItemSelected(panel, true);
+                    selectedItems.Add(panel.Item);
+                    PushSelectUndo();
+                    Owner.ResetStamp();
+                }
+                else if (ctrl && !shift)
+                {
+                    selectedItems.Clear();
+                    // Ctrl toggles the clicked panel and leaves other panels as they are; the undo
+                    // entry records only this item.
+                    SetItemSelected(panel, !panel.IsSelected);
+                    selectedItems.Add(panel.Item);
+                    PushSelectUndo();
+                }
+                else if (shift)
+                {
+                    selectedItems.Clear();
+                    // Shift takes precedence whether or not Ctrl is also held.
+                    MarkSelectedRange(panel);
+                    PushSelectUndo();
+                }
+            }
+            RefreshLayout2();
+        }
+
+        internal void SetItemSelected(ThumbnailPanel panel, bool exp)
+        {
+            // Panels that are not in itemPanel are ignored, and SelectedItem is left unchanged.
+            if (itemPanel.Controls.Contains(panel))
+            {
+                panel.IsSelected = exp; SelectedItem = panel;
+            }
+        }
+
+        internal void AddItems(PhotoFile[] items)
+        {
+            PhotoFile item; PhotoFile[] list; int i;
+            // A null or empty array does nothing, and the selection and scroll position stay
+            // unchanged.
+            if (items != null && items.GetLength(0) > 0)
+            {
+                // Layout is suspended so the whole batch of toggles causes one layout pass when it
+                // resumes.
+                itemPanel.SuspendLayout();
+                list = items;
+                for (i = 0; i < list.Length; i++)
+                {
+                    item = list[i];
+                    item.ToggleSelected();
+                }
+                SelectFirstItem(); itemPanel.ResumeLayout(true);
+            }
+        }
+
+        private void SelectFirstItem()
+        {
+            ThumbnailPanel abox = null;
+            foreach (Control c in itemPanel.Controls)
+            {
+                ThumbnailPanel abox2 = c as ThumbnailPanel;
+                if (abox2 != null && abox2.SyncSelection())
+                {
+                    // The loop keeps going after the first match so that every panel gets
+                    // SyncSelection; only the first synced panel is kept for scrolling.
+                    if (abox == null) { abox = abox2; }
+                }
+            }
+            ScrollToControl(abox, true);
+        }
+
+        internal void RefreshView()
+        {
+            // Off the UI thread the call is marshalled and the return stops the body from also
+            // running on the calling thread.
+            if (this.InvokeRequired) { Invoke(new MethodInvoker(RefreshView)); return; }
+            SyncControls();
+            RefreshLayout();
+            Owner.UpdateStatus();
+            RefreshLayout2();
+        }
+
+        internal bool ShowPreview(bool finish)
+        {
+            bool ret = false;
+            if (progressDialog != null && !progressDialog.IsDisposed)
+            {
+                if (finish)
+                {
+                    this.Invoke(new MethodInvoker(Owner.Show));
+                    this.BeginInvoke(new MethodInvoker(Owner.Show));
+                    // The cancel state is read before the close is queued, so it reflects the
+                    // dialog while it is still open.
+                    ret = !progressDialog.IsCancelled;
+                    this.BeginInvoke(new MethodInvoker(progressDialog.ForceClose));
+                    // The calling thread waits 250 ms after queuing the close, which gives the UI
+                    // thread time to process it.
+                    Thread.Sleep(250);
+                }
+                else { ret = progressDialog.ProcessUpdates(); }
+            }
+            return ret;
+        }
+        internal bool ShowPreviewDialog(bool finish)
+        {
+            bool ret = false;
+            // This only acts while IsBusy is set; otherwise it returns false without touching the
+            // dialog.
+            if (IsBusy && progressDialog != null && !progressDialog.IsDisposed)
+            {
+                if (finish)
+                {
+                    IsInitialized = false;
+                    this.Invoke(new MethodInvoker(Owner.Show));
+                    ret = !progressDialog.IsCancelled;
+                    this.BeginInvoke(new MethodInvoker(progressDialog.ForceClose));
+                    Thread.Sleep(250);
+                }
+                else { ret = progressDialog.ProcessUpdates(); }
+            }
+            return ret;
+        }
+    }
+}

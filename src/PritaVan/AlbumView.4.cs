@@ -1,0 +1,391 @@
+using GalriLix;
+
+using System;
+using System.IO;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+
+using PritaVan.Properties;
+
+namespace PritaVan
+{
+    internal partial class AlbumView : UserControl,IAlbumView
+    {
+        #region discovery
+
+        /// <summary>
+        /// Resets both counters before the drop. ColumnCount2 ends up counting the added items plus
+        /// dropped paths already in the view, and RowCount counts the new valid image files. The
+        /// method returns true only when ColumnCount2 is above zero.
+        /// </summary>
+        internal bool TryLoadItems(StringCollection paths,ref List<PhotoFile> items)
+        {
+            lock(SyncRoot)
+            {
+                this.ColumnCount2=0;
+                this.RowCount=0;
+
+                this.IsFullscreen=false;
+
+                try
+                {
+                    this.overlayPanel.Visible=false;
+                    this.ComputeZoom();
+                    this.ClipboardItems=items;
+
+                    // A drop that HandleDrop rejects zeroes ColumnCount2, so the call reports
+                    // failure even if counting had begun.
+                    if(this.HandleDrop(paths))
+                        this.ItemsPerRow=0;
+                    else
+                        this.ColumnCount2=0;
+                }
+                catch(Exception ex)
+                {
+                    // Any import exception counts as nothing loaded. Exceptions from the
+                    // background import arrive here through EndInvoke in ImportPaths.
+                    this.ColumnCount2=0;
+                    CacheManager.LogException(ResourceStrings.LookupString(14411),ex);
+                    this.CloseDetachedPopup();
+                }
+                finally
+                {
+                    // The completion report runs only when something was counted, even after an
+                    // exception.
+                    if(this.ColumnCount2>0)
+                        this.ReportCompletion();
+                }
+
+                this.UpdateStatus();
+                return(this.ColumnCount2>0);
+            }
+        }
+
+        internal void OpenItems(List<PhotoFile> items)
+        {
+            if(items.Count>0)
+                UploadWorkerPool.StartUploads(new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>
+                    (items),Program.GetPrimaryLimit(),Program.GetSecondaryLimit());
+        }
+
+        private void UpdateStatus()
+        {
+            if(ItemCount2!=0)
+            {
+                Owner.SetFocusPhotos(true);
+                this.RefreshView();
+            }
+            else
+            {
+                this.RefreshAll2();
+            }
+
+            // IsFullscreen is set when a drop went past Program.ThumbnailSize and was cut short.
+            // The notice is skipped when there was no progress dialog or the user cancelled it.
+            if(this.IsFullscreen)
+            {
+                if(progressDialog!=null&&!progressDialog.IsCancelled)
+                {
+                    PhotoImporter.ShowImportMessage(Owner,ResourceStrings.LookupString(14458));
+                    return;
+                }
+            }
+
+            // More valid images found than counted means some files were not added, for example
+            // because the limit was reached or the import stopped.
+            if(this.RowCount>this.ColumnCount2)
+            {
+                if(progressDialog!=null&&!progressDialog.IsCancelled)
+                {
+                    Dialogs.ShowWarning(Owner,ResourceStrings.LookupString(14461),ResourceStrings.LookupString(14733));
+                    return;
+                }
+            }
+        }
+
+        private void ReportCompletion()
+        {
+            if(!string.IsNullOrEmpty(ProgressDialog.StatusText2))
+            {
+                CacheManager.WriteLogEntry(LogLevel.Warning,ResourceStrings.LookupString(14772)+ProgressDialog.StatusText2);
+                if(this.ColumnCount2>0)
+                {
+                    this.Owner.RefreshView();
+                    // The pause lets the owner's redraw settle before this control repaints.
+                    Thread.Sleep(150);
+                    this.Refresh();
+                }
+                return;
+            }
+
+            if(this.ColumnCount2<this.RowCount)
+                this.CloseDetachedPopup();
+        }
+
+        internal ThumbnailPanel ViewState
+        {
+            get
+            {
+                return(this.SelectedItem);
+            }
+            set
+            {
+                this.SelectedItem=value;
+            }
+        }
+
+        private void ComputeZoom()
+        {
+            // Whole cells only. For example, an 800 wide panel with 100 + 60 per cell gives 5
+            // columns, a 500 high panel with 100 + 25 per cell gives 4 rows, so CurrentPage is 20.
+            GridLayout.Columns=ThumbnailPanel.Width/(thumbnailSize.Width+ItemSize.Width);
+            this.CurrentPage=GridLayout.Columns*(ThumbnailPanel.Height/(thumbnailSize.Height+ItemSize.Height));
+        }
+
+        private void RefreshToggleButton()
+        {
+            if(this.ItemCount==this.ItemCount2)
+            {
+                this.RefreshButton.Text=DefaultCaption;
+                this.RefreshButton.Image=(Image)Resources.Picture39;
+                this.RefreshButton.ToolTipText=
+                    this.RefreshButton.ToolTipText.Replace
+                        (ResourceStrings.LookupString(14766),ResourceStrings.LookupString(14753));
+                return;
+            }
+
+            this.RefreshButton.Text=DefaultButtonText;
+            this.RefreshButton.Image=(Image)Resources.Picture35;
+            this.RefreshButton.ToolTipText=RefreshButton.ToolTipText.Replace(ResourceStrings.LookupString(14753),ResourceStrings.LookupString(14766));
+        }
+
+        internal bool HandleDrop(StringCollection paths)
+        {
+            var undoStep=default(UndoStep);
+            bool result=false;
+            if(paths!=null&&paths.Count>0)
+            {
+                if(!string.IsNullOrEmpty(paths[0]))
+                {
+                    var cursor=this.Cursor;
+                    var resolved=SharedHelpers.ResolveAllShortcuts(paths);
+
+                    int directoryCount=CountDirectories(resolved);
+
+                    try
+                    {
+                        // Capture and the wait cursor are undone in the finally block, even if the
+                        // import throws.
+                        this.Capture=true;
+                        this.Cursor=Cursors.WaitCursor;
+                        this.selectedItems.Clear();
+
+                        // Folder expansion is used only when every resolved path is a directory. A
+                        // mixed drop goes down the file path, where folders fail the image check.
+                        result=this.AddDroppedPaths(resolved,directoryCount==resolved.Count);
+
+                        // An undo step is pushed only when at least one item was added, so an
+                        // empty drop leaves the undo history unchanged.
+                        if(this.selectedItems.Count>0)
+                        {
+                            undoStep=new ItemsUndoStep(this.selectedItems.ToArray(),
+                                this,DUndoType.Add);
+                            this.Owner.PushUndo(undoStep);
+                        }
+                    }
+                    finally
+                    {
+                        this.Cursor=cursor;
+                        this.Capture=false;
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        private static int CountDirectories(StringCollection paths)
+        {
+            int count=0;
+            foreach(string path in paths)
+                if(Directory.Exists(SharedHelpers.ResolveShortcutPath(path)))
+                    count++;
+            return count;
+        }
+
+        private bool AddDroppedPaths(StringCollection paths,bool allDirectories)
+        {
+            // The view is already full, so the drop is refused before any file is read.
+            if(this.ItemCount2>=Program.ThumbnailSize)
+            {
+                Dialogs.ShowWarning(this,string.Format(ResourceStrings.LookupString(14814),Program.ThumbnailSize),ResourceStrings.LookupString(14825));
+                return false;
+            }
+
+            if(allDirectories)
+            {
+                var files=new StringCollection();
+                foreach(string path in paths)
+                {
+                    PhotoImporter.CollectFolderFiles(SharedHelpers.ResolveShortcutPath(path),files);
+                    // Folders are expanded until the collected files reach the limit. The last
+                    // folder may push the total past the limit, and TryAddItem enforces the cap
+                    // item by item.
+                    if(files.Count<Program.ThumbnailSize)
+                        continue;
+                    this.IsFullscreen=true;
+                    break;
+                }
+
+                if(files.Count>0)
+                    this.ImportPaths(FileSorter.SortFiles(files,true),RootNode);
+            }
+            else if(paths.Count>0)
+            {
+                paths=this.LimitPaths(paths);
+                this.ImportPaths(FileSorter.SortFiles(paths,true),RootNode);
+            }
+
+            return true;
+        }
+
+        private StringCollection LimitPaths(StringCollection paths)
+        {
+            // Keeps the first Program.ThumbnailSize paths in drop order, before sorting. A drop of
+            // exactly the limit also sets IsFullscreen.
+            if(paths.Count>=Program.ThumbnailSize)
+            {
+                var limited=new StringCollection();
+                int index=0;
+
+                while(index<Program.ThumbnailSize)
+                {
+                    limited.Add(paths[index]);
+                    index++;
+                }
+
+                this.IsFullscreen=true;
+                return limited;
+            }
+            return paths;
+        }
+
+        private void ImportPaths(StringCollection paths,TreeNode node)
+        {
+            if(paths==null||node==null)
+                return;
+
+            if(this.CurrentViewState==null)
+                throw new ArgumentException
+                    (ResourceStrings.LookupString(14610)+node.Text);
+
+            this.CurrentViewState.InsertAt=0;
+
+            // Batches larger than ColumnCount run on a worker thread with a modal progress dialog.
+            // Smaller batches run inline.
+            this.IsClosingPopup=paths.Count>ColumnCount;
+
+            if(this.IsClosingPopup)
+            {
+                var handler=new ImportHandler(this.ProcessPaths);
+                this.ShowResultDialog(paths.Count,ResourceStrings.LookupString(14820),ResourceStrings.LookupString(14616),Color.Green);
+                IAsyncResult result=handler.BeginInvoke(paths,null,null);
+                // The modal dialog blocks this thread while the worker runs ProcessPaths.
+                // EndInvoke then waits for the worker and rethrows its exception.
+                this.progressDialog.ShowDialog(this.Owner);
+                Thread.Sleep(ProgressDialog.PollInterval2);
+                handler.EndInvoke(result);
+                return;
+            }
+
+            this.ProcessPaths(paths);
+        }
+
+        internal void ProcessPaths(StringCollection paths)
+        {
+            if(paths!=null&&this.CurrentViewState!=null)
+            {
+                this.AddPathsToTree(paths);
+
+                // A failed commit is reported as the album limit. AccumulatedOffset is then
+                // resynchronised to the real count.
+                if(!this.CurrentViewState.CommitPending())
+                    this.Owner.ShowLimitMessage();
+
+                this.AccumulatedOffset=this.CurrentViewState.Count;
+            }
+        }
+
+        private void AddPathsToTree(StringCollection paths)
+        {
+            StringCollection unique=SharedHelpers.ResolveUniquePaths(paths);
+            int count=unique.Count;
+            int last=count-1;
+
+            this.CurrentViewState.ClearPending();
+            this.RowCount=0;
+
+            for(int i=0;i<count;i++)
+            {
+                string path=unique[i];
+                if(this.CurrentViewState.ContainsPath(path))
+                {
+                    // A path already in the view still counts toward ColumnCount2, so dropping
+                    // only duplicates still reports success.
+                    this.ColumnCount2++;
+                }
+                else if(!string.IsNullOrEmpty(path)&&SharedHelpers.IsImageFileValid(path))
+                {
+                    this.RowCount++;
+
+                    var item=this.CurrentViewState.LoadItem(path);
+                    // The last index tells the progress update to finish. A false result stops the
+                    // loop, for example on cancel or at the limit.
+                    if(item!=null&&!this.TryAddItem(i==last,item))
+                        break;
+                }
+            }
+
+            this.ShowPreview(true);
+        }
+
+        private bool TryAddItem(bool isLast,PhotoFile item)
+        {
+            if(this.IsClosingPopup&&!this.ShowPreview(false))
+                return false;
+
+            // Checked before any counter changes, so a rejected item leaves every count untouched.
+            if(!this.UpdateProgress(isLast)||this.AccumulatedOffset>=Program.ThumbnailSize)
+                return false;
+
+            this.ColumnCount2++;
+            this.AccumulatedOffset++;
+            this.ClipboardItems.Add(item);
+            this.CurrentViewState.AddPending(item);
+            this.selectedItems.Add(item);
+            this.Owner.UpdatePhotoCount();
+
+            return true;
+        }
+
+        private void ShowResultDialog(int count,string caption,string text,Color color)
+        {
+            // The previous dialog is disposed before a new one replaces it. Only Green and Blue
+            // get a display update.
+            if(this.progressDialog!=null)
+                if(!this.progressDialog.IsDisposed)
+                    this.progressDialog.Dispose();
+            this.progressDialog=new ProgressDialog(this.Owner);
+
+            if(color==Color.Green)
+                this.progressDialog.UpdateDisplay(count,caption,text,Color.Green);
+            else if(color==Color.Blue)
+                this.progressDialog.UpdateDisplay(count,caption,text,Color.Blue);
+        }
+
+        #endregion discovery
+    }
+}

@@ -1,0 +1,363 @@
+using System;
+using System.ComponentModel;
+using System.Threading;
+using System.Windows.Forms;
+
+using GalriLix;
+
+namespace PritaVan
+{
+  internal partial class AlbumView : UserControl, IAlbumView
+  {
+    /// <summary>
+    /// Returns true only when the dialog ends with KeepRunning set. Nothing runs when
+    /// IsSortedAscending is already true.
+    /// </summary>
+    private bool RunUploadWorker()
+    {
+      BackgroundWorker worker;
+      AboutForm about;
+      string caption;
+      bool ret = false;
+
+      if(IsSortedAscending == false)
+      {
+        ProgressDialog dialog = new ProgressDialog(CurrentViewState.Settings.LastUrl);
+
+        worker = new BackgroundWorker();
+        worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnDialogWorkerCompleted);
+        worker.DoWork += new DoWorkEventHandler(CurrentViewState.ProcessInBackground);
+        worker.RunWorkerAsync(dialog);
+
+        // This is modal and returns once OnDialogWorkerCompleted closes the dialog or the user
+        // closes it.
+        dialog.ShowDialog(this);
+
+        if(dialog.IsCancelRequested == true)
+        {
+          CacheManager.WriteLogEntry(LogLevel.Warning, String.Format(ResourceStrings.LookupString(15146), CurrentViewState.Settings.LastUrl));
+        }
+        else if(dialog.KeepRunning == true)
+        {
+          about = new AboutForm(CurrentViewState);
+
+          Owner.ReduceCount();
+          about.ShowDialog(this);
+          AccumulatedOffset = 0;
+          ret = true;
+        }
+        else if(dialog.IsPaused == true)
+        {
+          caption = ResourceStrings.LookupString(15206);
+          // The paused flag is cleared before the error is shown. The dialog's own caption
+          // replaces the default caption when it has one.
+          dialog.IsPaused = false;
+
+          if(String.IsNullOrEmpty(dialog.Caption) == false)
+          {
+            caption = dialog.Caption;
+          }
+
+          Dialogs.ShowError(this, String.Format(ResourceStrings.LookupString(15502), caption), ResourceStrings.LookupString(15534));
+        }
+      }
+
+      return(ret);
+    }
+
+    private void OnDialogWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+    {
+      // The dialog is closed only if the DoWork handler returned it as the Result. Any other
+      // result leaves ShowDialog in RunUploadWorker blocked.
+      Form result = e.Result as Form;
+
+      if(result != null)
+      {
+        result.DialogResult = DialogResult.OK;
+        result.Close();
+      }
+    }
+
+    private void TryStartUpload()
+    {
+      if(UploadWorkerPool.ActiveCount == 0)
+      {
+        if(CurrentViewState.IsIdle == false)
+        {
+          UploadWorkerPool.StartUploads(CurrentViewState.GetReadyItems(), Program.GetPrimaryLimit(), Program.GetSecondaryLimit());
+        }
+      }
+    }
+
+    internal void OnUploadProgressChanged(object sender, ProgressChangedEventArgs e)
+    {
+      BackgroundWorker worker;
+      DUploadState state;
+
+      if(InvokeRequired == true)
+      {
+        // Invoke is synchronous, so the worker thread waits here until the UI thread has handled
+        // the report.
+        Invoke(new ProgressChangedEventHandler(OnUploadProgressChanged), new object[] { sender, e });
+        return;
+      }
+
+      // The UI-thread part of this handler runs under syncLock, the same lock ResetUploadState
+      // takes.
+      lock(syncLock)
+      {
+        worker = sender as BackgroundWorker;
+        state  = e.UserState as DUploadState;
+
+        if(worker != null)
+        {
+          if(worker.CancellationPending == true)
+          {
+            HandleCancelRequest(worker);
+          }
+          else if(state != null)
+          {
+            // A true result means the session reported Done.
+            if(ProcessUploadState(worker, state) == true)
+            {
+              WaitForUploads();
+            }
+          }
+        }
+      }
+    }
+
+    private bool ProcessUploadState(BackgroundWorker bg, DUploadState state)
+    {
+      PhotoFile photoFile = state.Item;
+      LogLevel level = LogLevel.Info;
+      string info = "";
+      bool ret = false;
+      UploadSession result = state.Session;
+
+      switch(result)
+      {
+      case UploadSession.Abort:
+        if(progressDialog.IsCancelled == true)
+        {
+          info = HandleCancelRequest(bg);
+        }
+        break;
+
+      case UploadSession.GotImage:
+        info = ResourceStrings.LookupString(15581);
+        break;
+
+      case UploadSession.Started:
+        if(IsBusy == true)
+        {
+          BeginInvoke(new MethodInvoker(ShowProgress));
+        }
+        break;
+
+      case UploadSession.Done:
+        ret = true;
+        break;
+
+      case UploadSession.Repost:
+        // ItemsPerRow is raised by one for each Repost report.
+        ItemsPerRow++;
+        photoFile.Comment = String.Format(ResourceStrings.LookupString(15564), photoFile.FilePath);
+        break;
+
+      case UploadSession.Failed:
+        info = String.Format(ResourceStrings.LookupString(15376), state.Percent, state.DoneCount, photoFile.FileName);
+        level = LogLevel.Error;
+        photoFile.State = ItemState.Failed;
+        photoFile.Comment = info;
+        break;
+
+      case UploadSession.Cancel:
+      default:
+        break;
+      }
+
+      if(String.IsNullOrEmpty(info) == false)
+      {
+        CacheManager.WriteLogEntry(level, info);
+      }
+
+      return(ret);
+    }
+
+    /// <summary>
+    /// Shows the preview, sets IsSortedAscending and drops this worker from the pool. It returns
+    /// the message text for the caller to log.
+    /// </summary>
+    private string HandleCancelRequest(BackgroundWorker bg)
+    {
+      string info = ResourceStrings.LookupString(15447);
+
+      ShowPreviewDialog(true);
+      IsSortedAscending = true;
+      UploadWorkerPool.RemoveWorker(bg);
+
+      return(info);
+    }
+
+    internal void OnUploadWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+    {
+      DUploadState state;
+      PhotoFile photoFile;
+      int percent;
+      bool reset;
+
+      if(InvokeRequired == true)
+      {
+        Invoke(new RunWorkerCompletedEventHandler(OnUploadWorkerCompleted), new object[] { sender, e });
+        return;
+      }
+
+      if(e.Cancelled == false)
+      {
+        // Reading Result on a worker that failed throws, so state is taken only when Error is
+        // null. With no state, percent stays 0 and reset stays true.
+        state   = (e.Error == null) ? e.Result as DUploadState : null;
+        percent = 0;
+        reset   = true;
+
+        if(state != null)
+        {
+          percent = state.Percent;
+          // The upload state is reset only after a GotImage or Repost session, or when the worker
+          // returned no usable state.
+          reset = (state.Session == UploadSession.GotImage);
+
+          if(state.Session == UploadSession.Repost)
+          {
+            photoFile = state.Item;
+
+            if(photoFile != null)
+            {
+              if(String.IsNullOrEmpty(photoFile.Comment) == false)
+              {
+                Dialogs.ShowError(this, photoFile.Comment, ResourceStrings.LookupString(15486));
+              }
+            }
+            reset = true;
+          }
+        }
+
+        if(e.Error != null)
+        {
+          IsSortedAscending = ShowPreviewDialog(true);
+          CacheManager.LogException(String.Format(ResourceStrings.LookupString(15467), percent), e.Error);
+        }
+
+        ResetUploadState(reset);
+      }
+    }
+
+    private void ResetUploadState(bool reset)
+    {
+      if(reset == true)
+      {
+        if(IsBusy == true)
+        {
+          if(CurrentViewState.IsIdle == true)
+          {
+            // IsBusy and IsIdle are tested again inside the lock because another progress or
+            // completion handler may have changed them before the lock was taken.
+            lock(syncLock)
+            {
+              if(IsBusy == true)
+              {
+                if(CurrentViewState.IsIdle == true)
+                {
+                  ShowPreviewDialog(true);
+
+                  progressDialog.Visible = false;
+                  // This blocks the UI thread for 100 ms after hiding the progress dialog and
+                  // before IsBusy is cleared.
+                  Thread.Sleep(100);
+                  IsBusy = false;
+
+                  if(RunUploadWorker() == true)
+                  {
+                    Owner.UpdateMemoryLimit();
+                  }
+                }
+              }
+            }
+          }
+        }
+      }
+    }
+
+    private void WaitForUploads()
+    {
+      if(IsBusy == true)
+      {
+        if(IsInitialized == true)
+        {
+          // Repeats until ProcessedCount reaches ErrorCount. If the preview dialog returns false,
+          // all uploads are stopped with Abort and the loop is left.
+          while(progressDialog.ProcessedCount < CurrentViewState.ErrorCount)
+          {
+            if(ShowPreviewDialog(false) == false)
+            {
+              IsSortedAscending = true;
+              UploadWorkerPool.StopUploads(UploadSession.Abort, false);
+              return;
+            }
+          }
+        }
+      }
+    }
+
+    internal void MarkSelectedRange(ThumbnailPanel panel)
+    {
+      ThumbnailPanel control;
+      int first = -1;
+      int last  = -1;
+
+      // If no slot is found, nothing is selected.
+      if(TryFindDropSlot(panel, ref first, ref last) == true)
+      {
+        for(int i = 0; i < itemPanel.Controls.Count; i++)
+        {
+          control = (ThumbnailPanel)itemPanel.Controls[i];
+
+          // Panels that are already selected are skipped, so no item is added to selectedItems
+          // twice. The range covers first through last, inclusive.
+          if(control.IsSelected == false)
+          {
+            if(i == first)
+            {
+              control.IsSelected = true;
+              selectedItems.Add(control.Item);
+            }
+            else if((i > first) && (i <= last))
+            {
+              control.IsSelected = true;
+              selectedItems.Add(control.Item);
+            }
+          }
+        }
+      }
+    }
+
+    internal void RefreshLayout()
+    {
+      if(IsFirstLoad == false)
+      {
+        if(LayoutState != null)
+        {
+          // Layout is suspended so that LayoutItems repositions all panels in one pass.
+          itemPanel.SuspendLayout();
+
+          LayoutItems();
+
+          itemPanel.ResumeLayout(true);
+          itemPanel.PerformLayout();
+          itemPanel.Refresh();
+        }
+      }
+    }
+  }
+}

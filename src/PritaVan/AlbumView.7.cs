@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Specialized;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using GalriLix;
+
+namespace PritaVan
+{
+	//--------
+
+	partial class AlbumView:UserControl, IAlbumView
+	{
+	  #region _
+
+		private void LayoutItems()
+		{
+			Size cellSize=new Size(thumbnailSize.Width+ItemSize.Width,
+							 thumbnailSize.Height+ItemSize.Height);
+			// The scroll bar's width is reserved up front; it is given back below only when the
+			// grid fits without scrolling.
+			int width=ThumbnailPanel.Width-scrollBar.Width;
+			int count=CurrentViewState.Count;
+			if (LayoutState!=null)
+				{
+				int height=GridLayout.ComputeGridHeight(count,cellSize,width,ItemSize.Height);
+				// If the grid fits without the scroll bar, the layout is recomputed at full width,
+				// since more columns can reduce the height.
+				if (height<ThumbnailPanel.Height)
+				  {
+					width+=scrollBar.Width;
+					height=GridLayout.ComputeGridHeight(count,cellSize,width,ItemSize.Height);
+					scrollBar.Visible=false;
+				  }
+				if (height>ThumbnailPanel.Height)
+				  {
+					scrollBar.a=ThumbnailPanel.Height-ThumbnailPanel.Height/5;
+					// Math.Min caps this at 1, so it is 0 whenever height is under 200 and never
+					// above 1.
+					scrollBar.b=Math.Min(1,height/200);
+					// The range is the grid height less the part of the viewport not covered by a;
+					// this assumes height exceeds the panel height, which the branch guarantees.
+					scrollBar.Maximum=height-(ThumbnailPanel.Height-scrollBar.a);
+				    scrollBar.Visible=true;
+					scrollBar.Refresh();
+				  }
+				else
+					scrollBar.Reset();
+
+				// The item panel takes the grid's full height so the scroll bar can move it inside
+				// ThumbnailPanel.
+				itemPanel.Size=new Size(width,height);
+				ArrangeControls(cellSize);
+			}
+		}
+
+		//-------
+ 
+		private void ArrangeControls(Size cellSize)
+		{
+			int left=ItemSize.Width/2;
+			int top=ItemSize.Height/2;
+			int column=0;
+			foreach (Control control in itemPanel.Controls)
+			  { 
+				// The row wraps after GridLayout.Columns items, so that value must already be set
+				// by the latest grid height computation.
+				if (column==GridLayout.Columns) 
+				  {
+					top+=cellSize.Height;
+					left=ItemSize.Width/2;
+					column=0;
+				  }
+				control.Location=new Point(left,top);
+				left+=cellSize.Width;
+				column++;
+			  }
+		}
+
+		//-------
+
+		internal void SyncControls()
+		{
+			// Adds panels only for items that have none; existing panels are kept as they are.
+			if (CurrentViewState.HasChanges)		
+				{
+				itemPanel.SuspendLayout();
+				ThumbnailPanel 	panel;
+				bool missing;
+				foreach (PhotoFile item in CurrentViewState.Items)
+				  {
+					missing=true;
+					foreach (Control control in itemPanel.Controls)
+					  {
+						panel=control as ThumbnailPanel;
+						if ((panel!=null) && (panel.Item==item))
+						  {
+							missing=false;
+							if (missing==false) break;
+						  }
+					  }
+					if (missing)
+					  { 
+						panel=new ThumbnailPanel();
+						panel.Initialize(item,PageSizeSetting,this);
+						panel.TryLoadImage(thumbnailSize.Width);
+						itemPanel.Controls.Add(panel);
+						// Child index follows item.Position, so positions must be current before
+						// renumbering runs.
+						itemPanel.Controls.SetChildIndex(panel,item.Position);
+					  }
+				 }
+				// Renumbering comes after the panels are inserted, because SetChildIndex above
+				// relies on the old positions.
+				CurrentViewState.RenumberItems(0);
+				itemPanel.ResumeLayout(true);
+			}
+		}
+
+		//---------------------
+		
+		internal void TryGetItemView(PhotoFile item, bool visible, out PhotoFile result)
+		{
+			ThumbnailPanel	control=FindItem(item);
+			result=null;
+
+			int index;
+			if (TrySelectControl(control,visible, out index))
+			  {
+				ThumbnailPanel panel=itemPanel.Controls[index] as ThumbnailPanel;
+				if (panel!=null)
+					result=panel.Item;
+			}
+		}
+
+		//--------
+
+		internal void ResetControls()
+		{
+			HoverToolTip.RemoveAll();
+			foreach (Control control in itemPanel.Controls)
+			  {
+				ThumbnailPanel panel=control as ThumbnailPanel;
+				if (panel!=null)
+					panel.HideButtons();
+			  }
+		}
+
+		//--------
+
+		internal void UpdateToolTip(ThumbnailPanel control, bool state)
+		{
+			if (control!=null)
+			  {
+				if (state)
+				  { 
+				    HoverToolTip.SetToolTip(control,control.ItemName);
+					HoverToolTip.Show(control.ItemName,control,ScrollOrigin);	
+				  }
+				else
+					HoverToolTip.Hide(control.Thumbnail);
+			  }
+		}
+
+		//--------
+
+		internal void FocusActiveView()
+		{
+			if (ItemCount==1)
+			   if (SelectedItem!=null)
+					if (SelectedItem.IsDisposed==false)
+					  {
+						SelectedItem.Focus();
+						// Blocks the UI thread for 200 ms between focusing and preparing images.
+						Thread.Sleep(200);
+						SelectedItem.PrepareImages();
+					}
+		}
+
+		//------
+
+		internal static void ToggleItemLink(ThumbnailPanel control, bool clockwise)
+		{
+			PhotoFile 		item = control.Item;
+			AlbumView 		view = control.Parent as AlbumView;
+			Cursor 			cursor = control.Cursor;
+			try 
+			  {
+				control.Cursor=Cursors.WaitCursor;
+				if (clockwise)
+					item.RotateClockwise(view);
+				else
+				 	item.RotateCounterClockwise(view);
+				item.State=ItemState.f;
+				CacheManager.WriteLogEntry(LogLevel.g,string.Format(ResourceStrings.LookupString(15756),item.FileName));
+			}
+			finally 
+			  {
+				// The original cursor is restored even when rotation throws.
+				control.Cursor=cursor;
+			}
+		}
+
+		//------
+
+		internal void ClearControls()
+		{
+			if (LayoutState==null)
+				return;
+			itemPanel.SuspendLayout();
+			// The controls are copied first because disposing a control removes it from the
+			// collection being walked.
+			Control[] controls=new Control[itemPanel.Controls.Count];
+			itemPanel.Controls.CopyTo(controls,0);
+			// The cast in foreach throws if any child is not a ThumbnailPanel.
+			foreach (ThumbnailPanel panel in controls) 
+			  {
+				panel.Reset();
+				panel.Dispose();
+			  }
+			itemPanel.Controls.Clear();
+			itemPanel.ResumeLayout(true);
+		}
+	
+		//------
+
+		internal void ShowContextMenu(Point p)
+		{
+			contextMenu.Show(p);
+		}
+
+		//------
+
+		internal void SetRefreshEnabled(bool run)
+		{
+			// A running timer is left alone, so repeated calls do not reset its interval or the
+			// flags.
+			if (refreshTimer.Enabled==false)
+			  {
+				ThumbnailsShown=run;
+				CaptionsEnabled=false;
+				refreshTimer.Interval=IdleTickInterval;
+			    refreshTimer.Start();
+		    }
+		}
+
+		//------
+
+		private void CreateAlbum()
+		{
+			if (CurrentViewState!=null)
+				CurrentViewState.ClearItems();
+			CurrentViewState=new AlbumItemList();
+			CurrentViewState.Attach(this);
+			CurrentViewState.Settings.r=ResourceStrings.LookupString(6216);
+			RootNode.Tag=CurrentViewState;
+			CurrentViewState.Node=RootNode;
+		}
+
+		//------
+
+		private bool TryFindDropSlot(ThumbnailPanel control, ref int first, ref int last)
+		{
+			// The neighbour search looks for the nearest selected panel before the target and the
+			// first one after it; -1 means none.
+			int row=itemPanel.Controls.IndexOf(control);
+			int previous=-1;
+			int next=-1;
+
+			for (int i=0;i<itemPanel.Controls.Count;i++)
+			  {
+				ThumbnailPanel cont=itemPanel.Controls[i] as ThumbnailPanel;
+				if (cont!=null)
+				  {
+					if (i<row && cont.IsSelected)
+						previous=i;
+
+					if (i>row && next<0)
+					   if (cont.IsSelected)
+						  {
+							next=i;
+							break;
+						  }
+				  }
+			}
+
+			return PhotoImporter.ClampRange(row,ref first,ref last,previous,next);
+		}
+
+		//------
+
+		private ThumbnailPanel FindControlAt(Point r)
+		{
+			Boolean found=false;
+			Rectangle bounds;
+			ThumbnailPanel result=null;
+
+			if (itemPanel.Controls.Count>0)
+			  {
+				// When no panel is hit, the last control becomes the result and the drop goes
+				// after it.
+				result=itemPanel.Controls[itemPanel.Controls.Count-1] as ThumbnailPanel;
+				r=itemPanel.PointToClient(r);
+				found=false;
+				foreach (Control control in itemPanel.Controls)
+				  { 
+					bounds=control.Bounds;
+					// Inflating by 4 pixels counts the gaps between cells as hits.
+					bounds.Inflate(4,4);
+					if (bounds.Contains(r))
+					  {
+						result=control as ThumbnailPanel;
+						// The left half of a cell gives position b, the right half gives position
+						// c.
+						if (r.X<control.Bounds.X+control.Width/2)
+							ScrollState=DropPosition.b;
+						else 
+							ScrollState=DropPosition.c;
+						found=true;
+						if (found) break;
+					  }
+				}		
+
+				if (found==false)
+					ScrollState=DropPosition.c;
+			  }
+
+			return result;
+		}
+
+		//------
+
+		private void LoadSelection()
+		{
+			StringCollection files=PhotoImporter.PickCameraFiles(Owner);
+			if (files.Count>0)
+			  {
+				IsFullscreen=files.Count>=Program.ThumbnailSize;
+				Owner.ImportPaths(files);
+			  }
+		}
+
+	  #endregion _
+
+	}//class
+}//namespace

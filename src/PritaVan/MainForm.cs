@@ -1,0 +1,1924 @@
+using GalriLix;
+using Microsoft.VisualBasic.Devices;
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Runtime;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace PritaVan
+{
+    internal class MainForm : Form
+    {
+        private static readonly Color buttonBorderColor;
+        private static readonly string contactText;
+        private static readonly string appTitle;
+        private static readonly int memoryPerItem;
+        private AlbumView photoView;
+        private FormWindowState lastWindowState;
+        private FormWindowState restoreWindowState;
+        private string[] arguments;
+        private string savedMenuText;
+        private int currentStamp;
+        private int photoCount;
+        private bool isUndoing;
+        private bool isRedoing;
+        private bool ignoreResize;
+        private bool isLoading;
+        private bool isDialogOpen;
+        private bool menuJustClosed;
+        private bool formLoaded;
+        private bool skipSave;
+        private bool isLocked;
+        private IContainer components;
+        private OpenFileDialog openFileDialog;
+        private Panel viewPanel;
+        private ToolStripMenuItem aboutMenuItem;
+        private ToolStripSeparator menuSeparator1;
+        private FolderBrowserDialog folderBrowserDialog;
+        internal ToolTip toolTip;
+        private Button menuButton;
+        private ContextMenuStrip contextMenu;
+        private Label photoCountLabel;
+        private Label photoCountCaptionLabel;
+        private Button okButton;
+        private Panel bottomPanel;
+        private ToolStripMenuItem helpMenuItem;
+        private ToolStripSeparator menuSeparator2;
+        private Panel pagePanel;
+        private Label pageCaptionLabel;
+        private Label pageCountLabel;
+        private Panel countPanel;
+        private Button pageBuyButton;
+        private LinkLabel albumLink;
+        private ToolStripMenuItem settingsMenuItem;
+        private Panel offsetPanel;
+        private Button offsetBuyButton;
+        private Label offsetCaptionLabel;
+        private Label offsetLabel;
+        private Button groupButton;
+        private Dictionary<Keys, MethodInvoker> viewKeyHandlers = new Dictionary<Keys, MethodInvoker>();
+        private Dictionary<Keys, MethodInvoker> globalKeyHandlers = new Dictionary<Keys, MethodInvoker>();
+        private Stack<UndoStep> undoStack = new Stack<UndoStep>();
+        private Stack<UndoStep> redoStack = new Stack<UndoStep>();
+        private double rate = 10.0;
+        private int stampCounter = 1;
+        private bool firstMenuShow = true;
+
+        internal MainForm(string[] a)
+        {
+            this.InitializeComponent();
+            base.Icon = Program.Icon;
+            this.arguments = a;
+            this.groupButton.FlatAppearance.BorderColor = MainForm.buttonBorderColor;
+            base.Text = MainForm.appTitle;
+        }
+
+        private void MainForm_Load(object sender, EventArgs e)
+        {
+            this.photoView = new AlbumView(this);
+            this.photoView.Dock = DockStyle.Fill;
+            this.viewPanel.Controls.Add(this.photoView);
+            this.pagePanel.Location = new Point(this.offsetPanel.Location.X, this.offsetPanel.Location.Y);
+            bool flag = Program.Thumbnail != null;
+            if (flag)
+            {
+                this.ApplyGroupButtonImage();
+            }
+            else
+            {
+                this.groupButton.Visible = false;
+                // With no thumbnail, the count panel moves right so that its right edge lines up
+                // with where the hidden button's right edge was.
+                this.countPanel.Location = new Point(this.groupButton.Location.X - (this.countPanel.Width - this.groupButton.Width), this.countPanel.Location.Y);
+            }
+            this.RegisterShortcuts();
+            this.viewPanel.PerformLayout();
+            base.PerformLayout();
+            this.UpdateInfoPanel();
+            base.Refresh();
+            this.formLoaded = true;
+        }
+
+        private bool ApplyGroupButtonImage()
+        {
+            this.groupButton.BackgroundImage = Program.Thumbnail;
+            bool flag = Program.Thumbnail != null;
+            if (flag)
+            {
+                Size size = Program.Thumbnail.Size;
+                // Any thumbnail that is not 64 pixels wide is zoomed to fit. The 64-pixel width
+                // keeps the designer's Stretch layout.
+                bool flag2 = size.Width != 64;
+                if (flag2)
+                {
+                    this.groupButton.BackgroundImageLayout = ImageLayout.Zoom;
+                }
+            }
+            return Program.Thumbnail != null;
+        }
+
+        internal void UpdateInfoPanel()
+        {
+            bool flag = this.ApplyGroupButtonImage();
+            this.groupButton.Visible = flag;
+            bool flag2 = flag;
+            if (flag2)
+            {
+                // The count panel sits 8 pixels left of the visible group button.
+                this.countPanel.Location = new Point(this.groupButton.Location.X - this.countPanel.Width - 8, this.countPanel.Location.Y);
+                base.Update();
+            }
+        }
+
+        internal string SavedMenuText
+        {
+            get
+            {
+                return this.savedMenuText;
+            }
+        }
+
+        internal static string AppTitle
+        {
+            get
+            {
+                return MainForm.appTitle;
+            }
+        }
+
+        internal AlbumItemList CurrentPhotoView
+        {
+            get
+            {
+                return this.photoView.ViewStateAccess;
+            }
+        }
+
+        internal bool IsClosing
+        {
+            get
+            {
+                return this.formLoaded;
+            }
+        }
+
+        internal bool SkipSave
+        {
+            get
+            {
+                return this.skipSave;
+            }
+            set
+            {
+                this.skipSave = value;
+            }
+        }
+
+        internal bool IgnoreResize
+        {
+            get
+            {
+                return this.ignoreResize;
+            }
+            set
+            {
+                this.ignoreResize = value;
+            }
+        }
+
+        internal bool HasUndo
+        {
+            get
+            {
+                return this.undoStack.Count > 0;
+            }
+        }
+
+        internal bool HasRedo
+        {
+            get
+            {
+                return this.redoStack.Count > 0;
+            }
+        }
+
+        internal bool IsBusy
+        {
+            get
+            {
+                return !this.formLoaded || this.isLoading || this.isUndoing || this.isRedoing || this.isDialogOpen;
+            }
+        }
+
+        internal bool IsLocked
+        {
+            get
+            {
+                return this.isLocked;
+            }
+            set
+            {
+                this.isLocked = value;
+            }
+        }
+
+        internal int ViewPhotoCount
+        {
+            get
+            {
+                int result = 0;
+                bool flag = this.photoView != null;
+                if (flag)
+                {
+                    result = this.photoView.ItemCount2;
+                }
+                return result;
+            }
+        }
+
+        internal AlbumView PhotoView
+        {
+            get
+            {
+                return this.photoView;
+            }
+        }
+
+        private void MainForm_Shown(object sender, EventArgs e)
+        {
+            try
+            {
+                this.ApplyViewState(false);
+                base.Update();
+                // The bool setting decides whether the maximized bounds are restored or the normal
+                // location and size are. ignoreResize suppresses the resize handler during these
+                // changes.
+                bool maximized = SettingsStore.GetBool(SettingKey.ShowHidden);
+                if (maximized)
+                {
+                    this.ignoreResize = true;
+                    this.Bounds = new Rectangle(SettingsStore.GetPoint(SettingKey.Columns), SettingsStore.GetSize(SettingKey.Rows));
+                    base.WindowState = FormWindowState.Maximized;
+                    this.ignoreResize = false;
+                    this.lastWindowState = FormWindowState.Maximized;
+                }
+                else
+                {
+                    this.ignoreResize = true;
+                    base.Location = SettingsStore.GetPoint(SettingKey.Theme);
+                    base.Size = SettingsStore.GetSize(SettingKey.Language);
+                    this.ignoreResize = false;
+                    this.lastWindowState = FormWindowState.Normal;
+                }
+                this.savedMenuText = this.settingsMenuItem.Text;
+                this.ProcessStartup();
+                this.SetCounterVisible(false);
+                this.skipSave = true;
+            }
+            catch (Exception ex)
+            {
+                this.skipSave = true;
+                CacheManager.LogException(ResourceStrings.LookupString(23016), ex);
+            }
+            finally
+            {
+                // Runs whether startup succeeded or failed. TopMost is cleared here because the
+                // designer turns it on.
+                Program.StartWatcher();
+                this.TopMost = false;
+            }
+        }
+
+        internal void SetCounterVisible(bool showPrompt)
+        {
+            bool hasPage = Program.HasPage;
+            this.pagePanel.Visible = hasPage;
+            bool flag = hasPage;
+            if (flag)
+            {
+                int pageIndex = Program.PageIndex;
+                this.pageCountLabel.Text = pageIndex.ToString();
+                // The prompt appears only when asked for and the page count is 0 or below.
+                bool flag2 = showPrompt && pageIndex <= 0;
+                if (flag2)
+                {
+                    this.SendErrorReport(ResourceStrings.LookupString(22799));
+                }
+                this.offsetPanel.Visible = false;
+            }
+            else
+            {
+                this.UpdateStatus();
+            }
+        }
+
+        private bool ProcessStartup()
+        {
+            bool flag = false;
+            Keyboard keyboard = new Keyboard();
+            string title = SettingsStore.GetString(SettingKey.Title);
+            bool flag2 = !string.IsNullOrEmpty(title);
+            this.isLoading = true;
+            bool flag3 = this.arguments.GetLength(0) > 0;
+            if (flag3)
+            {
+                flag2 = false;
+                this.ProcessArguments();
+                flag = true;
+            }
+            else
+            {
+                // The saved session is offered only when there are no startup arguments and
+                // neither Shift nor Ctrl is held. Holding either key skips the question.
+                bool flag5 = flag2 && !keyboard.ShiftKeyDown && !keyboard.CtrlKeyDown;
+                if (flag5)
+                {
+                    string text = ResourceStrings.LookupString(22859);
+                    this.RestoreWindowState();
+                    flag2 = (DialogResult.Yes == Dialogs.Ask(this, text, ResourceStrings.LookupString(23217), MessageBoxButtons.YesNo));
+                }
+            }
+            if (flag2)
+            {
+                // Loading is deferred until after Shown returns. isLoading stays true until
+                // LoadPhotos clears it.
+                base.BeginInvoke(new MethodInvoker(this.LoadPhotos));
+                return true;
+            }
+            this.isLoading = false;
+            this.UpdateOkButton();
+            this.UpdateStatus();
+            this.isLocked = true;
+            return flag;
+        }
+
+        internal void RestoreWindowState()
+        {
+            this.skipSave = true;
+            // Blocks the UI thread for 100 ms before the window state is applied.
+            Thread.Sleep(100);
+            bool maximized = SettingsStore.GetBool(SettingKey.ShowHidden);
+            if (maximized)
+            {
+                base.WindowState = FormWindowState.Maximized;
+            }
+            else
+            {
+                base.WindowState = FormWindowState.Normal;
+            }
+        }
+
+        internal void UpdatePasteState()
+        {
+            this.photoView.SetSlideshowEnabled(Clipboard.ContainsFileDropList());
+        }
+
+        internal void OpenPaths(string[] paths)
+        {
+            this.arguments = paths;
+            this.ProcessArguments();
+        }
+
+        private bool ProcessArguments()
+        {
+            bool flag = false;
+            bool flag2 = false;
+            // More than one argument is required before the first one can act as a folder or
+            // device switch. A single argument is always imported as a path.
+            bool flag3 = this.arguments.GetLength(0) > 1;
+            bool flag4 = this.HasArguments();
+            if (flag4)
+            {
+                System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(ResourceStrings.LookupString(23258));
+                foreach (string str in this.arguments)
+                {
+                    stringBuilder.AppendLine(ResourceStrings.LookupString(23235) + str);
+                }
+                CacheManager.WriteLogEntry(LogLevel.Info, stringBuilder.ToString());
+                this.BringWindowToFront();
+                if (flag3)
+                {
+                    bool flag6 = this.arguments[0].Contains(ResourceStrings.LookupString(23233));
+                    if (flag6)
+                    {
+                        flag2 = this.ProcessFolderArgument();
+                        flag = true;
+                    }
+                    bool flag7 = !flag;
+                    if (flag7)
+                    {
+                        bool flag8 = this.arguments[0].IndexOf(ResourceStrings.LookupString(23295), StringComparison.CurrentCultureIgnoreCase) >= 0;
+                        if (flag8)
+                        {
+                            flag2 = this.ProcessDeviceArgument();
+                            flag = true;
+                            if (!flag2)
+                            {
+                                string cap = ResourceStrings.LookupString(23275);
+                                CacheManager.WriteLogEntry(LogLevel.Warning, cap);
+                                Dialogs.ShowError(this, cap, ResourceStrings.LookupString(23157));
+                            }
+                        }
+                    }
+                }
+                bool flag10 = !flag;
+                if (flag10)
+                {
+                    flag2 = this.ImportArgumentPaths();
+                }
+                this.arguments = null;
+            }
+            return flag2;
+        }
+
+        private bool HasArguments()
+        {
+            return this.arguments != null && this.arguments.GetLength(0) > 0;
+        }
+
+        private bool ProcessDeviceArgument()
+        {
+            bool flag = false;
+            string text = "";
+            // The device id runs from the first '{' in the first argument. If no brace is found,
+            // it is taken from the second argument when more than two arguments are given.
+            int index = this.arguments[0].IndexOf('{');
+            int argumentIndex = -1;
+            if (index > 0)
+            {
+                text = this.arguments[0].Substring(index);
+                argumentIndex = 1;
+            }
+            else
+            {
+                bool flag2 = this.arguments.GetLength(0) > 2 && this.arguments[1].StartsWith(ResourceStrings.LookupString(23443), StringComparison.CurrentCulture);
+                if (flag2)
+                {
+                    text = this.arguments[1];
+                    argumentIndex = 2;
+                }
+            }
+            if (argumentIndex >= 0)
+            {
+                flag = this.ImportFromDevice(index, text, argumentIndex);
+            }
+            return flag;
+        }
+
+        private bool ImportFromDevice(int start, string deviceId, int argumentIndex)
+        {
+            // Uses the same index to cut the target argument. When no brace was found, start is
+            // -1, so Substring throws here.
+            string target = this.arguments[argumentIndex].Substring(start);
+            bool flag = false;
+            bool flag2 = !string.IsNullOrEmpty(deviceId) && !string.IsNullOrEmpty(target);
+            if (flag2)
+            {
+                StringCollection stringCollection = PhotoImporter.EnumerateWiaDevices(this, deviceId);
+                bool flag3 = stringCollection != null;
+                if (flag3)
+                {
+                    bool flag4 = stringCollection.Count > 0;
+                    if (flag4)
+                    {
+                        CacheManager.WriteLogEntry(LogLevel.Info, ResourceStrings.LookupString(23441) + target);
+                        flag = this.ImportPaths(stringCollection);
+                    }
+                }
+            }
+            return flag;
+        }
+
+        private bool ProcessFolderArgument()
+        {
+            bool flag = false;
+            string path = AlbumStorage.EnsureTrailingSeparator(this.arguments[1]);
+            StringCollection stringCollection = new StringCollection();
+            CacheManager.WriteLogEntry(LogLevel.Info, ResourceStrings.LookupString(23516) + path);
+            this.ApplyViewState(this.photoView.HasSelection);
+            bool flag2 = Directory.Exists(path);
+            if (flag2)
+            {
+                try
+                {
+                    this.isDialogOpen = true;
+                    stringCollection.Add(path);
+                    flag = this.ImportPaths(stringCollection);
+                }
+                finally
+                {
+                    this.photoView.ResetInfoPanelPosition();
+                    this.isDialogOpen = false;
+                }
+            }
+            return flag;
+        }
+
+        private bool ImportArgumentPaths()
+        {
+            string text = AlbumStorage.EnsureTrailingSeparator(this.arguments[0]);
+            bool flag = false;
+            bool flag2 = !Directory.Exists(text) && !File.Exists(text);
+            if (flag2)
+            {
+                Dialogs.ShowError(this, ResourceStrings.LookupString(23535), ResourceStrings.LookupString(23304));
+            }
+            else
+            {
+                StringCollection stringCollection = new StringCollection();
+                stringCollection.AddRange(this.arguments);
+                flag = this.ImportPaths(stringCollection);
+            }
+            return flag;
+        }
+
+        private void LoadPhotos()
+        {
+            int num = 0;
+            try
+            {
+                try
+                {
+                    TimeSpan timeSpan = default(TimeSpan);
+                    List<PhotoFile> list = new List<PhotoFile>();
+                    DateTime now = DateTime.Now;
+                    bool flag = this.photoView.TryLoad(ref list);
+                    if (flag)
+                    {
+                        num = list.Count;
+                    }
+                    this.isLoading = false;
+                    this.UpdateOkButton();
+                    DateTime now2 = DateTime.Now;
+                    timeSpan = new TimeSpan(now2.Ticks - now.Ticks);
+                    // The per-item time divides by num, so a count of 0 gives infinity or NaN in
+                    // the log line rather than an exception.
+                    CacheManager.WriteLogEntry(LogLevel.Verbose, string.Format(ResourceStrings.LookupString(23346), num, timeSpan.TotalSeconds.ToString(ResourceStrings.LookupString(6096)), (timeSpan.TotalSeconds / num).ToString(ResourceStrings.LookupString(6096))));
+                    bool flag2 = num > 0;
+                    if (flag2)
+                    {
+                        this.photoView.OpenItems(list);
+                    }
+                    else
+                    {
+                        this.photoView.RefreshAll2();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    string text = string.Format(ResourceStrings.LookupString(23410), num);
+                    CacheManager.LogException(text, ex);
+                }
+            }
+            finally
+            {
+                this.isLocked = true;
+            }
+        }
+
+        internal bool ImportPaths(StringCollection paths)
+        {
+            List<PhotoFile> list = null;
+            DateTime now = DateTime.Now;
+            // Memory reservation in megabytes, one megabyte more than the estimate. With
+            // memoryPerItem of 1024 bytes, 3,000 paths give 1 + 3,072,000 / 1,000,000 = 4 MB, and
+            // 500 paths give 1 + 512,000 / 1,000,000 = 1 MB. The multiplication runs in int before
+            // the division.
+            int num = 1 + paths.Count * MainForm.memoryPerItem / 1000000;
+            int num2 = 0;
+            // isLocked stays false for the whole import and is set back to true only after the
+            // finally block. If something other than Exception escapes, the form is left unlocked.
+            this.isLocked = false;
+            try
+            {
+                try
+                {
+                    // MemoryFailPoint throws InsufficientMemoryException when the reservation
+                    // cannot be made. That is caught below and logged with the path count and the
+                    // megabytes asked for, so nothing is loaded in that case. The reservation is
+                    // released once the result list is created.
+                    MemoryFailPoint memoryFailPoint = new MemoryFailPoint(num);
+                    list = new List<PhotoFile>();
+                    memoryFailPoint.Dispose();
+                    this.isLoading = true;
+                    bool flag = this.photoView.TryLoadItems(paths, ref list);
+                    if (flag)
+                    {
+                        num2 = list.Count;
+                    }
+                    bool flag2 = num2 > 0;
+                    if (flag2)
+                    {
+                        SharedHelpers.LogElapsed(now, string.Format(ResourceStrings.LookupString(23700), num2), num2);
+                        this.photoView.OpenItems(list);
+                    }
+                }
+                catch (InsufficientMemoryException ex)
+                {
+                    CacheManager.LogException(string.Format(ResourceStrings.LookupString(23737), paths.Count, num), ex);
+                }
+                catch (Exception ex2)
+                {
+                    CacheManager.LogException(ResourceStrings.LookupString(23798), ex2);
+                }
+            }
+            finally
+            {
+                this.isLoading = false;
+                this.UpdateOkButton();
+            }
+            this.isLocked = true;
+            // Returns true only when at least one item was loaded and handed to the view.
+            return num2 > 0;
+        }
+
+        internal void RefreshView()
+        {
+            bool flag = !this.isLoading && this.photoView.ViewStateAccess == null;
+            if (!flag)
+            {
+                this.SetFocusPhotos(true);
+                this.photoView.RefreshView();
+            }
+        }
+
+        private void RegisterShortcuts()
+        {
+            // Dictionary.Add throws on a duplicate key, so every key combination may appear only
+            // once in each table.
+            this.viewKeyHandlers.Add(Keys.A | Keys.Control, new MethodInvoker(this.photoView.ReloadItems));
+            this.viewKeyHandlers.Add(Keys.Left, new MethodInvoker(this.ShowPrevious));
+            this.viewKeyHandlers.Add(Keys.Right, new MethodInvoker(this.ShowNext));
+            this.viewKeyHandlers.Add(Keys.Left | Keys.Control, new MethodInvoker(this.ShowPrevious));
+            this.viewKeyHandlers.Add(Keys.Space, new MethodInvoker(this.ShowNext));
+            this.viewKeyHandlers.Add(Keys.Y | Keys.Control, new MethodInvoker(this.photoView.TryMoveLast));
+            this.viewKeyHandlers.Add(Keys.Z | Keys.Control, new MethodInvoker(this.photoView.TryMoveFirst));
+            this.viewKeyHandlers.Add(Keys.X | Keys.Control, new MethodInvoker(this.DeleteSelected));
+            this.viewKeyHandlers.Add(Keys.V | Keys.Control, new MethodInvoker(this.PasteFiles));
+            this.viewKeyHandlers.Add(Keys.Right | Keys.Control, new MethodInvoker(this.ShowNext));
+            this.viewKeyHandlers.Add(Keys.Back, new MethodInvoker(this.ShowPrevious));
+            this.viewKeyHandlers.Add(Keys.Delete, new MethodInvoker(this.DeleteSelected));
+            this.viewKeyHandlers.Add(Keys.O | Keys.Control, new MethodInvoker(this.OpenPhotoFiles));
+            this.globalKeyHandlers.Add(Keys.F1, new MethodInvoker(this.ShowHelp));
+            this.globalKeyHandlers.Add(Keys.H | Keys.Control, new MethodInvoker(this.ShowHelp));
+            this.globalKeyHandlers.Add(Keys.Q | Keys.Control, new MethodInvoker(this.Close));
+            this.globalKeyHandlers.Add(Keys.L | Keys.Control, new MethodInvoker(this.ShowLogWindow));
+            this.globalKeyHandlers.Add(Keys.OemQuestion | Keys.Control, new MethodInvoker(this.ShowHelp));
+        }
+
+        /// <summary>
+        /// Shortcuts are queued with BeginInvoke, so the handler runs after key processing has
+        /// finished. The view handlers win over the global ones for the same key only while the
+        /// view is visible. Focus is moved back to the view after every key while it is visible,
+        /// even when the key was not handled here.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            bool flag = false;
+            bool flag2 = this.photoView.Visible && this.viewKeyHandlers.ContainsKey(keyData);
+            if (flag2)
+            {
+                base.BeginInvoke(this.viewKeyHandlers[keyData]);
+                flag = true;
+            }
+            else
+            {
+                bool flag3 = this.globalKeyHandlers.ContainsKey(keyData);
+                if (flag3)
+                {
+                    base.BeginInvoke(this.globalKeyHandlers[keyData]);
+                    flag = true;
+                }
+                else
+                {
+                    // Return is captured only while the view is visible. Otherwise it reaches the
+                    // form's AcceptButton, the OK button.
+                    bool flag4 = this.photoView.Visible && keyData == Keys.Return;
+                    if (flag4)
+                    {
+                        base.BeginInvoke(new MethodInvoker(this.photoView.FocusActiveView));
+                        flag = true;
+                    }
+                    else
+                    {
+                        flag = base.ProcessCmdKey(ref msg, keyData);
+                    }
+                }
+            }
+            bool flag5 = this.photoView.Visible;
+            if (flag5)
+            {
+                this.photoView.Focus();
+            }
+            return flag;
+        }
+
+        internal void ShowLogWindow()
+        {
+            CacheManager.OpenCacheFile(this);
+        }
+
+        internal void PasteFiles()
+        {
+            bool flag = Clipboard.ContainsFileDropList();
+            if (flag)
+            {
+                this.ImportPaths(Clipboard.GetFileDropList());
+            }
+        }
+
+        internal static void OpenCacheFolder()
+        {
+            SharedHelpers.OpenUri(Program.MainForm, PhotoService.BaseUri, false);
+        }
+
+        internal void ReceiveArguments(string[] paths)
+        {
+            StringCollection stringCollection = new StringCollection();
+            this.Activate();
+            stringCollection.AddRange(paths);
+            this.ImportPaths(stringCollection);
+        }
+
+        /// <summary>
+        /// Each stack is cleared in a finally block, so the history is emptied even if disposing
+        /// items throws. Items are disposed only for ItemsUndoStep entries.
+        /// </summary>
+        internal void ClearHistory()
+        {
+            try
+            {
+                IEnumerator<UndoStep> enumerator = this.undoStack.GetEnumerator();
+                while (enumerator.MoveNext())
+                {
+                    UndoStep current = enumerator.Current;
+                    ItemsUndoStep itemsUndoStep = current as ItemsUndoStep;
+                    bool flag = itemsUndoStep != null;
+                    if (flag)
+                    {
+                        itemsUndoStep.DisposeItems();
+                    }
+                }
+            }
+            finally
+            {
+                this.undoStack.Clear();
+            }
+            try
+            {
+                IEnumerator<UndoStep> enumerator2 = this.redoStack.GetEnumerator();
+                while (enumerator2.MoveNext())
+                {
+                    UndoStep current2 = enumerator2.Current;
+                    ItemsUndoStep itemsUndoStep2 = current2 as ItemsUndoStep;
+                    bool flag2 = itemsUndoStep2 != null;
+                    if (flag2)
+                    {
+                        itemsUndoStep2.DisposeItems();
+                    }
+                }
+            }
+            finally
+            {
+                this.redoStack.Clear();
+            }
+            this.photoView.RefreshLayout2();
+        }
+
+        internal int NextStamp()
+        {
+            // Pre-increments a counter that starts at 1, so the first stamp handed out is 2 and a
+            // stamp is never 0. A Position of 0 therefore means "not grouped".
+            this.currentStamp = ++this.stampCounter;
+            return this.currentStamp;
+        }
+
+        internal void ResetStamp()
+        {
+            this.currentStamp = 0;
+        }
+
+        internal void PushUndo(UndoStep step)
+        {
+            // Steps pushed during an undo or redo are ignored. Without this guard, replaying a
+            // step would record it again and clear the redo stack halfway through the replay.
+            bool flag = step.HasItems && !this.isUndoing && !this.isRedoing;
+            if (flag)
+            {
+                step.Position = this.currentStamp;
+                this.undoStack.Push(step);
+                // Any new action makes the redo history invalid, so that stack is emptied.
+                this.redoStack.Clear();
+                this.photoView.RefreshLayout2();
+            }
+        }
+
+        internal void Undo()
+        {
+            bool flag = this.undoStack.Count > 0 && !this.isUndoing && !this.isRedoing;
+            if (flag)
+            {
+                // Drops the newest step without calling its Undo. Its effect stays in place, and
+                // only the history entry is discarded.
+                this.undoStack.Pop();
+                this.redoStack.Clear();
+                this.photoView.RefreshLayout2();
+            }
+        }
+
+        internal bool UndoStep()
+        {
+            bool result = false;
+            bool flag = this.undoStack.Count > 0;
+            if (flag)
+            {
+                this.isUndoing = true;
+                UndoStep step;
+                do
+                {
+                    step = this.undoStack.Pop();
+                    step.Undo();
+                    this.redoStack.Push(step);
+                }
+                while (this.undoStack.Count > 0 && step.Position > 0 && step.Position == this.undoStack.Peek().Position);
+                // Runs while isUndoing is still true. If PerformUndoRedo is declined, it calls
+                // RedoStep, and the flag tells it which direction to reverse.
+                this.PerformUndoRedo();
+                this.isUndoing = false;
+                this.photoView.RefreshLayout2();
+                result = step.IsReversible;
+            }
+            return result;
+        }
+
+        internal bool RedoStep()
+        {
+            bool result = false;
+            bool flag = this.redoStack.Count > 0;
+            if (flag)
+            {
+                this.isRedoing = true;
+                UndoStep step;
+                do
+                {
+                    step = this.redoStack.Pop();
+                    step.Redo();
+                    this.undoStack.Push(step);
+                }
+                while (this.redoStack.Count > 0 && step.Position > 0 && step.Position == this.redoStack.Peek().Position);
+                this.PerformUndoRedo();
+                this.isRedoing = false;
+                this.photoView.RefreshLayout2();
+                result = step.IsReversible;
+            }
+            return result;
+        }
+
+        internal void UpdatePhotoCount()
+        {
+            bool invokeRequired = base.InvokeRequired;
+            if (invokeRequired)
+            {
+                // Re-enters itself on the UI thread when called from another thread.
+                base.Invoke(new MethodInvoker(this.UpdatePhotoCount));
+            }
+            else
+            {
+                this.photoCount = this.photoView.CurrentOffset;
+                this.photoCountLabel.Text = this.photoCount.ToString(ResourceStrings.LookupString(23580));
+            }
+        }
+
+        internal void UpdateStatus()
+        {
+            // If PageOffset is positive, the offset panel is hidden. Otherwise it shows when
+            // PageIndex is 0 or less. The page panel is shown only when the offset panel is hidden
+            // and PageIndex is positive.
+            int pageOffset = Program.PageOffset;
+            this.photoCount = this.photoView.CurrentOffset;
+            this.photoCountLabel.Text = this.photoCount.ToString(ResourceStrings.LookupString(23580));
+            this.UpdateOkButton();
+            bool flag = pageOffset > 0;
+            if (flag)
+            {
+                this.offsetPanel.Visible = false;
+            }
+            else
+            {
+                this.offsetPanel.Visible = (Program.PageIndex <= 0);
+                this.offsetLabel.Text = pageOffset.ToString();
+            }
+            this.pagePanel.Visible = (!this.offsetPanel.Visible && Program.PageIndex > 0);
+        }
+
+        /// <summary>
+        /// The limit is 0 with no selection, 1 when unlicensed, and 2 when licensed, times 5 when
+        /// over the limit. The comparison is strict: a count of 1 fits only when the limit is 2 or
+        /// more.
+        /// </summary>
+        internal bool IsWithinLimit(int count)
+        {
+            int num = 0;
+            bool hasSelection = this.photoView.HasSelection;
+            if (hasSelection)
+            {
+                num = 1;
+                bool flag = Program.IsLicensed;
+                if (flag)
+                {
+                    num = 2;
+                }
+                bool flag2 = Program.IsOverLimit;
+                if (flag2)
+                {
+                    num *= 5;
+                }
+            }
+            return count < num;
+        }
+
+        /// <summary>
+        /// Marshals to the UI thread. When the view has no selection left, it asks whether to
+        /// continue. A "no" reverses the step that was just made, and a "yes" resets the layout and
+        /// clears all history.
+        /// </summary>
+        internal void PerformUndoRedo()
+        {
+            bool invokeRequired = base.InvokeRequired;
+            if (invokeRequired)
+            {
+                base.Invoke(new MethodInvoker(this.PerformUndoRedo));
+            }
+            else
+            {
+                bool hasSelection = this.photoView.HasSelection;
+                if (!hasSelection)
+                {
+                    this.photoView.Refresh();
+                    bool flag = ScanService.AskYesNo(this);
+                    if (!flag)
+                    {
+                        // Reverses in the opposite direction. The nested call sees isUndoing or
+                        // isRedoing still set and does not push new undo entries.
+                        bool flag2 = this.isUndoing;
+                        if (flag2)
+                        {
+                            this.RedoStep();
+                        }
+                        else
+                        {
+                            bool flag3 = this.isRedoing;
+                            if (flag3)
+                            {
+                                this.UndoStep();
+                            }
+                        }
+                    }
+                    else
+                    {
+                        this.RunWithWaitCursor();
+                    }
+                }
+            }
+        }
+
+        internal void RunWithWaitCursor()
+        {
+            Cursor current = Cursor.Current;
+            try
+            {
+                this.photoView.ResetLayout();
+                this.ClearHistory();
+                this.SetFocusPhotos(false);
+            }
+            finally
+            {
+                Cursor.Current = current;
+            }
+        }
+
+        internal void DeleteSelected()
+        {
+            // Asks for confirmation only when the two item counts are equal. Declining cancels the
+            // delete, and in every other case the delete goes ahead without asking.
+            bool flag = this.photoView.ItemCount == this.photoView.ItemCount2 && !ScanService.AskYesNo(this);
+            if (!flag)
+            {
+                this.RemovePhotos(this.photoView.ExtractSelectedItems(), false);
+                this.photoView.RefreshView();
+            }
+        }
+
+        internal void RemovePhotos(PhotoFile[] photos, bool confirm)
+        {
+            // The undo step is built before the items are removed from the offset count. If
+            // confirmation is declined, the same step is undone right away, with navigation turned
+            // off during the restore.
+            ItemsUndoStep itemsUndoStep = new ItemsUndoStep(photos, this.photoView, DUndoType.Remove);
+            int num = photos.GetLength(0);
+            GC.Collect();
+            this.PushUndo(itemsUndoStep);
+            // Lowers the view offset by the number of removed photos. For example, removing 3
+            // photos gives AddOffset(-3).
+            this.photoView.AddOffset(-num);
+            bool hasSelection = this.photoView.HasSelection;
+            if (!hasSelection)
+            {
+                this.photoView.Refresh();
+                bool flag = confirm && !ScanService.AskYesNo(this);
+                if (flag)
+                {
+                    this.photoView.NavigationEnabled = false;
+                    itemsUndoStep.Undo();
+                    this.photoView.NavigationEnabled = true;
+                    this.SetFocusPhotos(true);
+                    return;
+                }
+                this.RunWithWaitCursor();
+            }
+        }
+
+        internal void ApplyViewState(bool focus)
+        {
+            this.SetFocusPhotos(focus);
+            this.isLocked = true;
+            this.photoView.ThumbnailsEnabled = true;
+        }
+
+        internal void SetFocusPhotos(bool focus)
+        {
+            this.photoView.SetEmptyStateVisible(focus);
+            bool flag = focus;
+            if (flag)
+            {
+                this.photoView.Focus();
+            }
+        }
+
+        internal void ShowStatusSafely()
+        {
+            bool invokeRequired = base.InvokeRequired;
+            if (invokeRequired)
+            {
+                base.Invoke(new MethodInvoker(this.ShowStatusSafely));
+            }
+        }
+
+        internal void UpdateOkButton()
+        {
+            // OK is enabled only when the count is between 1 and Program.ThumbnailSize, inclusive,
+            // and no load is running.
+            bool enabled = this.photoCount > 0 && this.photoCount <= Program.ThumbnailSize && !this.isLoading;
+            this.okButton.Enabled = enabled;
+        }
+
+        internal void ShowLimitMessage()
+        {
+            bool invokeRequired = base.InvokeRequired;
+            if (invokeRequired)
+            {
+                base.Invoke(new MethodInvoker(this.ShowLimitMessage));
+            }
+            else
+            {
+                string text = string.Format(ResourceStrings.LookupString(23571), Program.ThumbnailSize);
+                Dialogs.ShowWarning(this, text, ResourceStrings.LookupString(23613));
+            }
+        }
+
+        private void SaveTitle()
+        {
+            string text = "";
+            CacheManager.WriteLogEntry(LogLevel.Info, string.Format(ResourceStrings.LookupString(23588), this.photoView.ItemCount2));
+            bool flag = PhotoImporter.TryBuildNodeText(this.photoView.TreeRoot, this.photoView.ItemCount2, ResourceStrings.LookupString(23665), ref text);
+            if (flag)
+            {
+                SettingsStore.SetString(SettingKey.Title, text);
+                SettingsStore.Save();
+            }
+        }
+
+        private void ShowNext()
+        {
+            this.photoView.ToggleSelection(true);
+        }
+
+        private void ShowPrevious()
+        {
+            this.photoView.ToggleSelection(false);
+        }
+
+        internal void OpenPhotoFiles()
+        {
+            this.isDialogOpen = true;
+            this.openFileDialog.FileName = "";
+            this.openFileDialog.InitialDirectory = SettingsStore.GetString(SettingKey.InputFolder);
+            bool flag = this.openFileDialog.ShowDialog(this) == DialogResult.OK;
+            if (flag)
+            {
+                bool flag2 = this.openFileDialog.FileNames.GetLength(0) > 0;
+                if (flag2)
+                {
+                    StringCollection stringCollection = new StringCollection();
+                    SettingsStore.SetString(SettingKey.InputFolder, Path.GetDirectoryName(this.openFileDialog.FileNames[0]));
+                    SettingsStore.Save();
+                    stringCollection.AddRange(this.openFileDialog.FileNames);
+                    this.ImportPaths(stringCollection);
+                    this.photoView.ResetInfoPanelPosition();
+                }
+            }
+            this.isDialogOpen = false;
+        }
+
+        internal void BrowseFolder()
+        {
+            this.isDialogOpen = true;
+            this.folderBrowserDialog.SelectedPath = SettingsStore.GetString(SettingKey.InputFolder);
+            bool flag = this.folderBrowserDialog.ShowDialog(this) == DialogResult.OK;
+            if (flag)
+            {
+                StringCollection stringCollection = new StringCollection();
+                SettingsStore.SetString(SettingKey.InputFolder, this.folderBrowserDialog.SelectedPath);
+                SettingsStore.Save();
+                stringCollection.Add(this.folderBrowserDialog.SelectedPath);
+                this.ImportPaths(stringCollection);
+                this.photoView.ResetInfoPanelPosition();
+            }
+            this.isDialogOpen = false;
+        }
+
+        private void ResetViewControls()
+        {
+            bool flag = this.photoView != null;
+            if (flag)
+            {
+                this.photoView.ResetControls();
+            }
+        }
+
+        private void ShowAndLoadView()
+        {
+            bool flag = this.photoView.ShowAndLoad();
+            if (flag)
+            {
+                this.UpdateMemoryLimit();
+            }
+        }
+
+        internal void UpdateMemoryLimit()
+        {
+            // The new offset is the current offset minus the license level, clamped at 0. For
+            // example, 3 - 5 gives 0, not -2.
+            int num = Program.PageOffset - Program.GetLicenseLevel();
+            this.photoView.RefreshAll2();
+            this.ClearHistory();
+            Program.PageOffset = Math.Max(num, 0);
+            this.UpdateStatus();
+            this.UpdatePhotoCount();
+        }
+
+        /// <summary>
+        /// Does nothing once verified. A positive PageIndex drops by one, and 0 stays 0. A negative
+        /// PageIndex is left unchanged and is not displayed.
+        /// </summary>
+        internal void ReduceCount()
+        {
+            bool flag = !AppRegistry.IsVerified;
+            if (flag)
+            {
+                int num = Program.PageIndex;
+                bool flag2 = num > 0;
+                if (flag2)
+                {
+                    num--;
+                }
+                bool flag3 = num >= 0;
+                if (flag3)
+                {
+                    Program.PageIndex = num;
+                    CacheManager.WriteLogEntry(LogLevel.Info, ResourceStrings.LookupString(23656) + num.ToString());
+                    this.pageCountLabel.Text = num.ToString();
+                }
+            }
+        }
+
+        internal void ShowMessageOnUi(string text, string caption)
+        {
+            bool invokeRequired = base.InvokeRequired;
+            if (invokeRequired)
+            {
+                // BeginInvoke does not wait, so a caller on another thread returns before the
+                // message is shown.
+                MainForm.MessageHandler method = new MainForm.MessageHandler(this.ShowMessageOnUi);
+                object[] args = new object[]
+                {
+                    text,
+                    caption
+                };
+                base.BeginInvoke(method, args);
+            }
+            else
+            {
+                Dialogs.ShowInfo(this, text, caption);
+            }
+        }
+
+        private void ShowHelp()
+        {
+            Program.ShowDialogAt(this, ResourceStrings.LookupString(23952));
+        }
+
+        /// <summary>
+        /// Uploads are stopped before the window state is saved. A minimized window is restored
+        /// first, so that the location and size written are the normal ones rather than the
+        /// minimized ones.
+        /// </summary>
+        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            Program.StopWorker();
+            this.photoView.ClearControls();
+            bool flag = UploadWorkerPool.ActiveCount > 0;
+            if (flag)
+            {
+                UploadWorkerPool.StopUploads(UploadSession.Shutdown, true);
+            }
+            bool flag2 = base.WindowState == FormWindowState.Minimized;
+            if (flag2)
+            {
+                base.WindowState = FormWindowState.Normal;
+                this.lastWindowState = FormWindowState.Normal;
+            }
+            this.Activate();
+            bool hasSelection = this.photoView.HasSelection;
+            if (hasSelection)
+            {
+                this.SaveBeforeClose();
+            }
+            else
+            {
+                // With no selection, the saved title is cleared, so the next start offers no
+                // session to restore.
+                SettingsStore.SetString(SettingKey.Title, "");
+            }
+            SettingsStore.SetBool(SettingKey.ShowHidden, base.WindowState == FormWindowState.Maximized);
+            SettingsStore.SetPoint(SettingKey.Theme, base.Location);
+            SettingsStore.SetSize(SettingKey.Language, base.Size);
+        }
+
+        private void SaveBeforeClose()
+        {
+            this.SaveTitle();
+        }
+
+        internal void BringWindowToFront()
+        {
+            this.TopMost = true;
+            this.BringToFront();
+            base.Show();
+            bool flag = base.WindowState == FormWindowState.Minimized;
+            if (flag)
+            {
+                base.WindowState = this.restoreWindowState;
+            }
+            base.Show();
+            this.Activate();
+            base.Refresh();
+            // TopMost is set so the window comes to the front, then cleared later by a queued
+            // call. That call sleeps one second on the UI thread first.
+            base.BeginInvoke(new MethodInvoker(this.ResetTopMost));
+        }
+
+        internal void ResetTopMost()
+        {
+            Thread.Sleep(1000);
+            this.TopMost = false;
+        }
+
+        internal bool SendErrorReport(string message)
+        {
+            bool flag = false;
+            this.UpdateRate();
+            Program.PromptGroupToken();
+            bool flag2 = this.CheckAuthenticated(ResourceStrings.LookupString(23951), false);
+            if (flag2)
+            {
+                Dictionary<PromptField, string> dictionary = new Dictionary<PromptField, string>();
+                string rateText = this.rate.ToString(ResourceStrings.LookupString(23996));
+                int num = (int)this.rate;
+                string text;
+                // A rate within 0.01 above a whole number is shown as an integer. For example,
+                // 10.004 shows as 10, while 10.5 uses the decimal format. The comparison relies on
+                // the int cast truncating toward zero.
+                if (this.rate - num < 0.01)
+                {
+                    text = string.Format(ResourceStrings.LookupString(23995), num);
+                }
+                else
+                {
+                    text = string.Format(ResourceStrings.LookupString(23987), this.rate);
+                }
+                if (string.IsNullOrEmpty(message))
+                {
+                    message = ResourceStrings.LookupString(23979);
+                }
+                dictionary[PromptField.Title] = ResourceStrings.LookupString(24057);
+                dictionary[PromptField.Price] = text + ResourceStrings.LookupString(24061);
+                dictionary[PromptField.Message] = message;
+                dictionary[PromptField.Rate] = rateText;
+                dictionary[PromptField.Contact] = MainForm.contactText;
+                dictionary[PromptField.Version] = Application.ProductVersion;
+                dictionary[PromptField.Status] = AppRegistry.StatusText;
+                dictionary[PromptField.GroupToken] = Program.GroupToken;
+                flag = AppRegistry.PromptConfiguration(this, dictionary);
+                // When the prompt succeeds, PageIndex is set to -1 and PageOffset is raised by
+                // RetryLimit. The next menu click then primes the menu again because firstMenuShow
+                // is reset.
+                if (flag)
+                {
+                    this.firstMenuShow = true;
+                    Program.DownloadAlbum();
+                    Program.PageIndex = -1;
+                    Program.PageOffset += Program.RetryLimit;
+                    CacheManager.WriteLogEntry(LogLevel.Verbose, ResourceStrings.LookupString(24047) + Program.PageOffset.ToString());
+                    this.SetCounterVisible(false);
+                }
+            }
+            return flag;
+        }
+
+        private void UpdateRate()
+        {
+            Cursor cursor = this.Cursor;
+            try
+            {
+                this.Cursor = Cursors.WaitCursor;
+                // The rate is kept from the previous call, or is the initial 10.0, when the reply
+                // is empty or does not parse.
+                string text = Program.Catalog.GetRate(AppRegistry.AccessToken, AppRegistry.StatusText);
+                if (!string.IsNullOrEmpty(text))
+                {
+                    double value;
+                    if (double.TryParse(text, out value))
+                    {
+                        this.rate = value;
+                    }
+                }
+            }
+            finally
+            {
+                this.Cursor = cursor;
+            }
+        }
+
+        private bool CheckAuthenticated(string action, bool connect)
+        {
+            bool flag = false;
+            // Only when connect is true does this try to sign in, with a wait cursor. Otherwise it
+            // just reads the current state. Either failure shows the same notice.
+            if (connect)
+            {
+                Cursor cursor = this.Cursor;
+                this.Cursor = Cursors.WaitCursor;
+                flag = PhotoService.EnsureAuthenticated(connect);
+                this.Cursor = cursor;
+            }
+            else
+            {
+                flag = PhotoService.Authenticated;
+            }
+            if (!flag)
+            {
+                string text = string.Format(ResourceStrings.LookupString(23868), action);
+                Dialogs.ShowInfo(this, text, ResourceStrings.LookupString(23906));
+            }
+            return flag;
+        }
+
+        private void MainForm_Resize(object sender, EventArgs e)
+        {
+            this.ResetViewControls();
+            if (this.formLoaded)
+            {
+                // ignoreResize filters out the window moves made by the code itself and user
+                // drag-resizes. Only changes of window state trigger the work below. The state
+                // held before minimizing is kept so it can be restored later.
+                if (!this.ignoreResize && this.lastWindowState != base.WindowState)
+                {
+                    if (this.IsLayoutChange())
+                    {
+                        base.BeginInvoke(new MethodInvoker(this.photoView.RefreshLayout));
+                    }
+                    if (base.WindowState == FormWindowState.Minimized)
+                    {
+                        this.restoreWindowState = this.lastWindowState;
+                    }
+                    this.lastWindowState = base.WindowState;
+                    this.ignoreResize = false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A layout refresh is needed between Normal and Maximized, and whenever the window leaves
+        /// the Minimized state.
+        /// </summary>
+        private bool IsLayoutChange()
+        {
+            bool result = false;
+            if (this.lastWindowState == FormWindowState.Normal)
+            {
+                result = (base.WindowState == FormWindowState.Maximized);
+            }
+            else if (this.lastWindowState == FormWindowState.Maximized)
+            {
+                result = (base.WindowState == FormWindowState.Normal);
+            }
+            else if (this.lastWindowState == FormWindowState.Minimized)
+            {
+                result = true;
+            }
+            return result;
+        }
+
+        private void MainForm_ResizeBegin(object sender, EventArgs e)
+        {
+            if (base.WindowState == FormWindowState.Normal)
+            {
+                this.ignoreResize = true;
+            }
+        }
+
+        private void MainForm_ResizeEnd(object sender, EventArgs e)
+        {
+            if (this.ignoreResize)
+            {
+                this.ignoreResize = false;
+            }
+        }
+
+        private void MainForm_Activated(object sender, EventArgs e)
+        {
+            if (this.formLoaded)
+            {
+                this.photoView.SetRefreshEnabled(!this.isDialogOpen);
+                this.photoView.ThumbnailsEnabled = true;
+            }
+        }
+
+        private void MainForm_Deactivate(object sender, EventArgs e)
+        {
+            this.photoView.ThumbnailsEnabled = false;
+        }
+
+        private void menuButton_Click(object sender, EventArgs e)
+        {
+            Point point = this.bottomPanel.PointToScreen(this.menuButton.Location);
+            if (this.firstMenuShow)
+            {
+                // On the first show, the menu is shown off-screen and hidden again. This lets its
+                // Size.Height be measured, which the positioning below needs to place the menu
+                // above the button.
+                this.contextMenu.Show(-9999, -9999);
+                this.contextMenu.Hide();
+                this.firstMenuShow = false;
+                this.menuJustClosed = false;
+            }
+            // If the menu was closed by clicking the button itself while hovering (border size 1),
+            // that same click must not reopen it. The flag is consumed here.
+            if (!this.menuJustClosed)
+            {
+                this.contextMenu.Show(new Point(point.X + 3, point.Y - 4 - this.contextMenu.Size.Height));
+                return;
+            }
+            this.menuJustClosed = false;
+        }
+
+        private void menuButton_MouseEnter(object sender, EventArgs e)
+        {
+            Button button = sender as Button;
+            button.FlatAppearance.BorderSize = 1;
+            button.Cursor = Cursors.Hand;
+        }
+
+        private void menuButton_MouseLeave(object sender, EventArgs e)
+        {
+            Button button = sender as Button;
+            button.FlatAppearance.BorderSize = 0;
+            button.Cursor = Cursors.Arrow;
+        }
+
+        private void groupButton_MouseEnter(object sender, EventArgs e)
+        {
+            Button button = sender as Button;
+            button.FlatAppearance.BorderColor = Color.Black;
+            button.Cursor = Cursors.Hand;
+        }
+
+        private void groupButton_MouseLeave(object sender, EventArgs e)
+        {
+            Button button = sender as Button;
+            button.FlatAppearance.BorderColor = MainForm.buttonBorderColor;
+            button.Cursor = Cursors.Arrow;
+        }
+
+        private void contextMenu_Opening(object sender, CancelEventArgs e)
+        {
+            bool hasPage = Program.HasPage;
+            this.settingsMenuItem.Visible = !hasPage;
+            this.menuSeparator2.Visible = !hasPage;
+            if (!hasPage)
+            {
+                this.settingsMenuItem.Text = string.Format(this.savedMenuText, Program.PageOffset);
+            }
+        }
+
+        private void aboutMenuItem_Click(object sender, EventArgs e)
+        {
+            string caption;
+            string userName = "";
+            this.contextMenu.AutoClose = true;
+            if (AppRegistry.IsVerified)
+            {
+                caption = ResourceStrings.LookupString(24200);
+                userName = AppRegistry.UserName;
+            }
+            else
+            {
+                caption = ResourceStrings.LookupString(24205);
+            }
+            AboutDialog aboutDialog = new AboutDialog(caption, userName, Program.DataFolder, Program.ProductVersion);
+            aboutDialog.ShowDialog(this);
+        }
+
+        private void helpMenuItem_Click(object sender, EventArgs e)
+        {
+            this.ShowHelp();
+        }
+
+        private void contextMenu_Closing(object sender, ToolStripDropDownClosingEventArgs e)
+        {
+            // The border is 1 only while the mouse is over the menu button, so this records
+            // whether the close came from clicking the button.
+            this.menuJustClosed = (this.menuButton.FlatAppearance.BorderSize == 1);
+        }
+
+        private void albumLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            AlbumForm albumForm = new AlbumForm();
+            albumForm.ShowDialog();
+        }
+
+        private void okButton_Click(object sender, EventArgs e)
+        {
+            if (this.CheckAuthenticated(ResourceStrings.LookupString(24199), true))
+            {
+                base.BeginInvoke(new MethodInvoker(this.ShowAndLoadView));
+            }
+        }
+
+        private void buyButton_Click(object sender, EventArgs e)
+        {
+            string text = ResourceStrings.LookupString(13879);
+            string title = "";
+            if (Program.HasTitle)
+            {
+                text = text.Replace(ResourceStrings.LookupString(13899), "");
+                title = ResourceStrings.LookupString(13900) + Program.Title;
+            }
+            text = string.Format(text, title);
+            this.SendErrorReport(text);
+        }
+
+        private void settingsMenuItem_Click(object sender, EventArgs e)
+        {
+            PhotoImporter.ShowSettingsDialog(this);
+        }
+
+        private void groupButton_Click(object sender, EventArgs e)
+        {
+            DGroupDataDlg dGroupDataDlg = new DGroupDataDlg();
+            dGroupDataDlg.ShowDialog(this.groupButton);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && this.components != null)
+            {
+                this.components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new Container();
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(MainForm));
+            this.openFileDialog = new OpenFileDialog();
+            this.toolTip = new ToolTip(this.components);
+            this.okButton = new Button();
+            this.menuSeparator1 = new ToolStripSeparator();
+            this.aboutMenuItem = new ToolStripMenuItem();
+            this.folderBrowserDialog = new FolderBrowserDialog();
+            this.contextMenu = new ContextMenuStrip(this.components);
+            this.helpMenuItem = new ToolStripMenuItem();
+            this.settingsMenuItem = new ToolStripMenuItem();
+            this.menuSeparator2 = new ToolStripSeparator();
+            this.viewPanel = new Panel();
+            this.menuButton = new Button();
+            this.photoCountLabel = new Label();
+            this.photoCountCaptionLabel = new Label();
+            this.bottomPanel = new Panel();
+            this.groupButton = new Button();
+            this.countPanel = new Panel();
+            this.albumLink = new LinkLabel();
+            this.offsetPanel = new Panel();
+            this.offsetBuyButton = new Button();
+            this.offsetCaptionLabel = new Label();
+            this.offsetLabel = new Label();
+            this.pagePanel = new Panel();
+            this.pageBuyButton = new Button();
+            this.pageCaptionLabel = new Label();
+            this.pageCountLabel = new Label();
+            this.contextMenu.SuspendLayout();
+            this.bottomPanel.SuspendLayout();
+            this.countPanel.SuspendLayout();
+            this.offsetPanel.SuspendLayout();
+            this.pagePanel.SuspendLayout();
+            base.SuspendLayout();
+            this.openFileDialog.AddExtension = false;
+            this.openFileDialog.DereferenceLinks = false;
+            this.openFileDialog.Filter = ResourceStrings.LookupString(24449);
+            this.openFileDialog.Multiselect = true;
+            this.openFileDialog.SupportMultiDottedExtensions = true;
+            this.openFileDialog.Title = ResourceStrings.LookupString(24098);
+            this.toolTip.AutomaticDelay = 10;
+            this.toolTip.AutoPopDelay = 2000;
+            this.toolTip.InitialDelay = 10;
+            this.toolTip.ReshowDelay = 2;
+            this.toolTip.ShowAlways = true;
+            this.okButton.Anchor = AnchorStyles.Bottom;
+            this.okButton.BackColor = SystemColors.Control;
+            this.okButton.DialogResult = DialogResult.OK;
+            this.okButton.Enabled = false;
+            this.okButton.Font = new Font(ResourceStrings.LookupString(7775), 11f, FontStyle.Bold, GraphicsUnit.Point, 0);
+            this.okButton.ForeColor = SystemColors.ControlText;
+            this.okButton.Location = new Point(441, 9);
+            this.okButton.Name = ResourceStrings.LookupString(24574);
+            this.okButton.Size = new Size(104, 58);
+            this.okButton.TabIndex = 45;
+            this.okButton.Text = ResourceStrings.LookupString(24556);
+            this.okButton.UseVisualStyleBackColor = true;
+            this.okButton.Click += new EventHandler(this.okButton_Click);
+            this.menuSeparator1.Name = ResourceStrings.LookupString(15840);
+            this.menuSeparator1.Size = new Size(268, 6);
+            this.aboutMenuItem.Name = ResourceStrings.LookupString(24350);
+            this.aboutMenuItem.Size = new Size(271, 22);
+            this.aboutMenuItem.Text = ResourceStrings.LookupString(24422);
+            this.aboutMenuItem.Click += new EventHandler(this.aboutMenuItem_Click);
+            this.folderBrowserDialog.Description = ResourceStrings.LookupString(20620);
+            this.folderBrowserDialog.ShowNewFolderButton = false;
+            this.contextMenu.Items.AddRange(new ToolStripItem[]
+            {
+                this.helpMenuItem,
+                this.menuSeparator1,
+                this.settingsMenuItem,
+                this.menuSeparator2,
+                this.aboutMenuItem
+            });
+            this.contextMenu.Name = ResourceStrings.LookupString(20646);
+            this.contextMenu.ShowCheckMargin = true;
+            this.contextMenu.ShowImageMargin = false;
+            this.contextMenu.Size = new Size(272, 82);
+            this.contextMenu.Closing += new ToolStripDropDownClosingEventHandler(this.contextMenu_Closing);
+            this.contextMenu.Opening += new CancelEventHandler(this.contextMenu_Opening);
+            this.helpMenuItem.Name = ResourceStrings.LookupString(24234);
+            this.helpMenuItem.ShowShortcutKeys = false;
+            this.helpMenuItem.Size = new Size(271, 22);
+            this.helpMenuItem.Text = ResourceStrings.LookupString(24281);
+            this.helpMenuItem.Click += new EventHandler(this.helpMenuItem_Click);
+            this.settingsMenuItem.Name = ResourceStrings.LookupString(24264);
+            this.settingsMenuItem.Size = new Size(271, 22);
+            this.settingsMenuItem.Text = ResourceStrings.LookupString(24305);
+            this.settingsMenuItem.Click += new EventHandler(this.settingsMenuItem_Click);
+            this.menuSeparator2.Name = ResourceStrings.LookupString(24072);
+            this.menuSeparator2.Size = new Size(268, 6);
+            this.viewPanel.BackColor = SystemColors.Control;
+            this.viewPanel.Dock = DockStyle.Fill;
+            this.viewPanel.Location = new Point(0, 0);
+            this.viewPanel.Name = ResourceStrings.LookupString(24525);
+            this.viewPanel.Size = new Size(984, 588);
+            this.viewPanel.TabIndex = 40;
+            this.menuButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.menuButton.BackgroundImage = PritaVan.Properties.Resources.Picture04;
+            this.menuButton.BackgroundImageLayout = ImageLayout.Center;
+            this.menuButton.FlatAppearance.BorderColor = SystemColors.ActiveBorder;
+            this.menuButton.FlatAppearance.BorderSize = 0;
+            this.menuButton.FlatAppearance.MouseDownBackColor = SystemColors.Control;
+            this.menuButton.FlatAppearance.MouseOverBackColor = SystemColors.Control;
+            this.menuButton.FlatStyle = FlatStyle.Flat;
+            this.menuButton.Font = new Font(ResourceStrings.LookupString(7775), 22f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.menuButton.Location = new Point(15, 15);
+            this.menuButton.Margin = new Padding(0);
+            this.menuButton.Name = ResourceStrings.LookupString(24186);
+            this.menuButton.Size = new Size(68, 46);
+            this.menuButton.TabIndex = 42;
+            this.menuButton.TextAlign = ContentAlignment.TopCenter;
+            this.menuButton.UseVisualStyleBackColor = false;
+            this.menuButton.Click += new EventHandler(this.menuButton_Click);
+            this.menuButton.MouseEnter += new EventHandler(this.menuButton_MouseEnter);
+            this.menuButton.MouseLeave += new EventHandler(this.menuButton_MouseLeave);
+            this.photoCountLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.photoCountLabel.Font = new Font(ResourceStrings.LookupString(7775), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.photoCountLabel.Location = new Point(83, 16);
+            this.photoCountLabel.Margin = new Padding(0);
+            this.photoCountLabel.Name = ResourceStrings.LookupString(20685);
+            this.photoCountLabel.Size = new Size(26, 17);
+            this.photoCountLabel.TabIndex = 43;
+            this.photoCountLabel.Text = ResourceStrings.LookupString(6216);
+            this.photoCountLabel.TextAlign = ContentAlignment.MiddleLeft;
+            this.photoCountCaptionLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.photoCountCaptionLabel.Font = new Font(ResourceStrings.LookupString(7775), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.photoCountCaptionLabel.Location = new Point(2, 13);
+            this.photoCountCaptionLabel.Margin = new Padding(0);
+            this.photoCountCaptionLabel.Name = ResourceStrings.LookupString(5471);
+            this.photoCountCaptionLabel.Size = new Size(84, 22);
+            this.photoCountCaptionLabel.TabIndex = 44;
+            this.photoCountCaptionLabel.Text = ResourceStrings.LookupString(24153);
+            this.photoCountCaptionLabel.TextAlign = ContentAlignment.MiddleRight;
+            this.bottomPanel.BackColor = SystemColors.Control;
+            this.bottomPanel.Controls.Add(this.groupButton);
+            this.bottomPanel.Controls.Add(this.countPanel);
+            this.bottomPanel.Controls.Add(this.menuButton);
+            this.bottomPanel.Controls.Add(this.okButton);
+            this.bottomPanel.Controls.Add(this.offsetPanel);
+            this.bottomPanel.Controls.Add(this.pagePanel);
+            this.bottomPanel.Dock = DockStyle.Bottom;
+            this.bottomPanel.Font = new Font(ResourceStrings.LookupString(7775), 9f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.bottomPanel.Location = new Point(0, 588);
+            this.bottomPanel.Name = ResourceStrings.LookupString(24118);
+            this.bottomPanel.Padding = new Padding(1, 0, 11, 0);
+            this.bottomPanel.Size = new Size(984, 76);
+            this.bottomPanel.TabIndex = 14;
+            this.groupButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.groupButton.BackgroundImageLayout = ImageLayout.Stretch;
+            this.groupButton.FlatAppearance.BorderColor = Color.DimGray;
+            this.groupButton.FlatAppearance.BorderSize = 2;
+            this.groupButton.FlatAppearance.MouseDownBackColor = SystemColors.Control;
+            this.groupButton.FlatAppearance.MouseOverBackColor = SystemColors.Control;
+            this.groupButton.FlatStyle = FlatStyle.Flat;
+            this.groupButton.Font = new Font(ResourceStrings.LookupString(7775), 22f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.groupButton.Location = new Point(912, 5);
+            this.groupButton.Margin = new Padding(0);
+            this.groupButton.Name = ResourceStrings.LookupString(5025);
+            this.groupButton.Size = new Size(68, 68);
+            this.groupButton.TabIndex = 53;
+            this.groupButton.TextAlign = ContentAlignment.TopCenter;
+            this.groupButton.UseVisualStyleBackColor = false;
+            this.groupButton.Click += new EventHandler(this.groupButton_Click);
+            this.groupButton.MouseEnter += new EventHandler(this.groupButton_MouseEnter);
+            this.groupButton.MouseLeave += new EventHandler(this.groupButton_MouseLeave);
+            this.countPanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right;
+            this.countPanel.Controls.Add(this.photoCountCaptionLabel);
+            this.countPanel.Controls.Add(this.photoCountLabel);
+            this.countPanel.Controls.Add(this.albumLink);
+            this.countPanel.Location = new Point(795, 2);
+            this.countPanel.Name = ResourceStrings.LookupString(24352);
+            this.countPanel.Size = new Size(113, 72);
+            this.countPanel.TabIndex = 47;
+            this.albumLink.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.albumLink.AutoSize = true;
+            this.albumLink.Location = new Point(18, 40);
+            this.albumLink.Name = ResourceStrings.LookupString(24177);
+            this.albumLink.Size = new Size(76, 14);
+            this.albumLink.TabIndex = 49;
+            this.albumLink.TabStop = true;
+            this.albumLink.Text = ResourceStrings.LookupString(22971);
+            this.albumLink.LinkClicked += new LinkLabelLinkClickedEventHandler(this.albumLink_LinkClicked);
+            this.offsetPanel.Controls.Add(this.offsetBuyButton);
+            this.offsetPanel.Controls.Add(this.offsetCaptionLabel);
+            this.offsetPanel.Controls.Add(this.offsetLabel);
+            this.offsetPanel.Location = new Point(113, 6);
+            this.offsetPanel.Name = ResourceStrings.LookupString(24164);
+            this.offsetPanel.Size = new Size(142, 64);
+            this.offsetPanel.TabIndex = 50;
+            this.offsetPanel.Visible = false;
+            this.offsetBuyButton.Anchor = AnchorStyles.None;
+            this.offsetBuyButton.Font = new Font(ResourceStrings.LookupString(7775), 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
+            this.offsetBuyButton.ForeColor = Color.DarkGreen;
+            this.offsetBuyButton.Location = new Point(27, 30);
+            this.offsetBuyButton.Name = ResourceStrings.LookupString(20703);
+            this.offsetBuyButton.Size = new Size(88, 25);
+            this.offsetBuyButton.TabIndex = 48;
+            this.offsetBuyButton.Text = ResourceStrings.LookupString(20695);
+            this.offsetBuyButton.UseVisualStyleBackColor = true;
+            this.offsetBuyButton.Click += new EventHandler(this.buyButton_Click);
+            this.offsetCaptionLabel.Anchor = AnchorStyles.None;
+            this.offsetCaptionLabel.Font = new Font(ResourceStrings.LookupString(7775), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.offsetCaptionLabel.Location = new Point(3, 7);
+            this.offsetCaptionLabel.Margin = new Padding(0);
+            this.offsetCaptionLabel.Name = ResourceStrings.LookupString(13853);
+            this.offsetCaptionLabel.Size = new Size(114, 20);
+            this.offsetCaptionLabel.TabIndex = 47;
+            this.offsetCaptionLabel.Text = ResourceStrings.LookupString(20733);
+            this.offsetCaptionLabel.TextAlign = ContentAlignment.MiddleRight;
+            this.offsetLabel.Anchor = AnchorStyles.None;
+            this.offsetLabel.Font = new Font(ResourceStrings.LookupString(7775), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.offsetLabel.Location = new Point(115, 9);
+            this.offsetLabel.Margin = new Padding(0);
+            this.offsetLabel.Name = ResourceStrings.LookupString(24400);
+            this.offsetLabel.Size = new Size(25, 15);
+            this.offsetLabel.TabIndex = 46;
+            this.offsetLabel.Text = ResourceStrings.LookupString(6216);
+            this.offsetLabel.TextAlign = ContentAlignment.MiddleLeft;
+            this.pagePanel.Controls.Add(this.pageBuyButton);
+            this.pagePanel.Controls.Add(this.pageCaptionLabel);
+            this.pagePanel.Controls.Add(this.pageCountLabel);
+            this.pagePanel.Location = new Point(272, 6);
+            this.pagePanel.Name = ResourceStrings.LookupString(24397);
+            this.pagePanel.Size = new Size(142, 64);
+            this.pagePanel.TabIndex = 48;
+            this.pagePanel.Visible = false;
+            this.pageBuyButton.Anchor = AnchorStyles.Right;
+            this.pageBuyButton.Font = new Font(ResourceStrings.LookupString(7775), 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
+            this.pageBuyButton.ForeColor = Color.DarkGreen;
+            this.pageBuyButton.Location = new Point(21, 27);
+            this.pageBuyButton.Name = ResourceStrings.LookupString(24382);
+            this.pageBuyButton.Size = new Size(88, 29);
+            this.pageBuyButton.TabIndex = 45;
+            this.pageBuyButton.Text = ResourceStrings.LookupString(24363);
+            this.pageBuyButton.UseVisualStyleBackColor = true;
+            this.pageBuyButton.Click += new EventHandler(this.buyButton_Click);
+            this.pageCaptionLabel.Anchor = AnchorStyles.Right;
+            this.pageCaptionLabel.Font = new Font(ResourceStrings.LookupString(7775), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.pageCaptionLabel.Location = new Point(2, 6);
+            this.pageCaptionLabel.Margin = new Padding(0);
+            this.pageCaptionLabel.Name = ResourceStrings.LookupString(10697);
+            this.pageCaptionLabel.Size = new Size(118, 20);
+            this.pageCaptionLabel.TabIndex = 44;
+            this.pageCaptionLabel.Text = ResourceStrings.LookupString(24328);
+            this.pageCaptionLabel.TextAlign = ContentAlignment.MiddleRight;
+            this.pageCountLabel.Anchor = AnchorStyles.Right;
+            this.pageCountLabel.Font = new Font(ResourceStrings.LookupString(7775), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.pageCountLabel.Location = new Point(117, 8);
+            this.pageCountLabel.Margin = new Padding(0);
+            this.pageCountLabel.Name = ResourceStrings.LookupString(24138);
+            this.pageCountLabel.Size = new Size(24, 15);
+            this.pageCountLabel.TabIndex = 43;
+            this.pageCountLabel.Text = ResourceStrings.LookupString(6216);
+            this.pageCountLabel.TextAlign = ContentAlignment.MiddleLeft;
+            base.AcceptButton = this.okButton;
+            base.AutoScaleDimensions = new SizeF(96f, 96f);
+            base.AutoScaleMode = AutoScaleMode.Dpi;
+            base.AutoValidate = AutoValidate.Disable;
+            this.BackColor = SystemColors.Control;
+            base.ClientSize = new Size(984, 664);
+            base.Controls.Add(this.viewPanel);
+            base.Controls.Add(this.bottomPanel);
+            this.Font = new Font(ResourceStrings.LookupString(7775), 9f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            base.HelpButton = true;
+            base.Icon = (System.Drawing.Icon)resources.GetObject(ResourceStrings.LookupString(24445));
+            base.KeyPreview = true;
+            base.Margin = new Padding(2);
+            this.MinimumSize = new Size(640, 180);
+            base.Name = ResourceStrings.LookupString(24424);
+            base.SizeGripStyle = SizeGripStyle.Show;
+            base.StartPosition = FormStartPosition.Manual;
+            this.Text = ResourceStrings.LookupString(24465);
+            base.TopMost = true;
+            base.Activated += new EventHandler(this.MainForm_Activated);
+            base.Deactivate += new EventHandler(this.MainForm_Deactivate);
+            base.FormClosing += new FormClosingEventHandler(this.MainForm_FormClosing);
+            base.Load += new EventHandler(this.MainForm_Load);
+            base.Shown += new EventHandler(this.MainForm_Shown);
+            base.ResizeBegin += new EventHandler(this.MainForm_ResizeBegin);
+            base.ResizeEnd += new EventHandler(this.MainForm_ResizeEnd);
+            base.Resize += new EventHandler(this.MainForm_Resize);
+            this.contextMenu.ResumeLayout(false);
+            this.bottomPanel.ResumeLayout(false);
+            this.countPanel.ResumeLayout(false);
+            this.countPanel.PerformLayout();
+            this.offsetPanel.ResumeLayout(false);
+            this.pagePanel.ResumeLayout(false);
+            base.ResumeLayout(false);
+        }
+
+        static MainForm()
+        {
+            MainForm.buttonBorderColor = Program.Tint;
+            MainForm.contactText = ResourceStrings.LookupString(20704);
+            MainForm.appTitle = ResourceStrings.LookupString(24465);
+            MainForm.memoryPerItem = 1024;
+        }
+
+        internal delegate void PhotoFilesHandler(string[] photoFiles);
+
+        internal delegate void PhotoCollectionHandler(StringCollection photoFiles);
+
+        internal delegate void MessageHandler(string text, string caption);
+    }
+}
