@@ -27,8 +27,8 @@ namespace GalriLix
         static AppRegistry()
         {
             Dictionary<SettingKey, RegistryEntry> map = new Dictionary<SettingKey, RegistryEntry>();
-            map.Add(SettingKey.c, new RegistryEntry(extraCounterValueName, ResourceStrings.LookupString(1749), 3));
-            map.Add(SettingKey.b, new RegistryEntry(counterValueName, ResourceStrings.LookupString(4957), 1));
+            map.Add(SettingKey.PageOffset, new RegistryEntry(extraCounterValueName, ResourceStrings.LookupString(1749), 3));
+            map.Add(SettingKey.PageIndex, new RegistryEntry(counterValueName, ResourceStrings.LookupString(4957), 1));
             entries = map;
         }
 
@@ -63,8 +63,8 @@ namespace GalriLix
             if (isNew)
             {
                 WriteValue(verifiedValueName, initialVerifiedValue, ResourceStrings.LookupString(799));
-                WriteInt(SettingKey.b, initialCount);
-                WriteInt(SettingKey.c, 0);
+                WriteInt(SettingKey.PageIndex, initialCount);
+                WriteInt(SettingKey.PageOffset, 0);
             }
         }
 
@@ -194,7 +194,7 @@ namespace GalriLix
             bool ok = PhotoService.DetectWmiFlag();
             if (!ok)
             {
-                Dialogs.c(owner, ResourceStrings.LookupString(1176), ResourceStrings.LookupString(1244));
+                Dialogs.ShowError(owner, ResourceStrings.LookupString(1176), ResourceStrings.LookupString(1244));
             }
             else
             {
@@ -203,7 +203,7 @@ namespace GalriLix
                 ok = UpdateFromFolder();
                 if (!ok)
                 {
-                    Dialogs.c(owner, ResourceStrings.LookupString(1223), ResourceStrings.LookupString(1056));
+                    Dialogs.ShowError(owner, ResourceStrings.LookupString(1223), ResourceStrings.LookupString(1056));
                 }
                 else
                 {
@@ -215,7 +215,7 @@ namespace GalriLix
                             code = dialog.EnteredText;
                             Register(code);
                         }
-                        else { CacheManager.WriteLogEntry(LogLevel.f, ResourceStrings.LookupString(1116)); }
+                        else { CacheManager.WriteLogEntry(LogLevel.Information, ResourceStrings.LookupString(1116)); }
                         owner.Cursor = Cursors.WaitCursor;
                     }
                     catch (Exception ex) { CacheManager.LogException(ResourceStrings.LookupString(1148), ex); }
@@ -231,14 +231,14 @@ namespace GalriLix
             bool registered = false;
             fields.Add(ResourceStrings.LookupString(7567), AccessToken);
             fields.Add(ResourceStrings.LookupString(1413), code);
-            if (PhotoService.UploadPhoto(fields) == ResultStatus.b)
+            if (PhotoService.UploadPhoto(fields) == ResultStatus.Success)
             {
-                CacheManager.WriteLogEntry(LogLevel.f, ResourceStrings.LookupString(1439) + code);
+                CacheManager.WriteLogEntry(LogLevel.Information, ResourceStrings.LookupString(1439) + code);
                 registered = true;
             }
             else if (!string.IsNullOrEmpty(PhotoService.LastError))
             {
-                CacheManager.WriteLogEntry(LogLevel.d, ResourceStrings.LookupString(1471) + PhotoService.LastError);
+                CacheManager.WriteLogEntry(LogLevel.Warning, ResourceStrings.LookupString(1471) + PhotoService.LastError);
             }
             return registered;
         }
@@ -272,13 +272,13 @@ namespace GalriLix
         {
             if (IsVerified)
             {
-                CacheManager.WriteLogEntry(LogLevel.f, ResourceStrings.LookupString(1480));
+                CacheManager.WriteLogEntry(LogLevel.Information, ResourceStrings.LookupString(1480));
             }
             else
             {
                 string hash = Activation(productId);
                 WriteValue(verifiedValueName, hash, ResourceStrings.LookupString(799));
-                WriteInt(SettingKey.b, 0);
+                WriteInt(SettingKey.PageIndex, 0);
             }
             return IsVerified;
         }
@@ -371,7 +371,7 @@ namespace GalriLix
                     AccessToken = PhotoService.RequestStatus();
                     if (!string.IsNullOrEmpty(PhotoService.LastError))
                     {
-                        CacheManager.WriteLogEntry(LogLevel.c, ResourceStrings.LookupString(1325) + PhotoService.LastError);
+                        CacheManager.WriteLogEntry(LogLevel.Error, ResourceStrings.LookupString(1325) + PhotoService.LastError);
                     }
                 }
             }

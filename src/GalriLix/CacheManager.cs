@@ -182,7 +182,7 @@ namespace GalriLix
 				if (!string.IsNullOrEmpty(error))
 				{
 					WriteLogEntry(LogLevel.Error, error);
-					Dialogs.g(owner, error, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					Dialogs.ShowPrompt(owner, error, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
 			finally
@@ -295,7 +295,7 @@ namespace GalriLix
 			catch (Exception ex)
 			{
 				written = false;
-				Dialogs.b(owner, "Process log " + ex.Message);
+				Dialogs.ShowError(owner, "Process log " + ex.Message);
 			}
 
 			return written;

@@ -343,7 +343,7 @@ namespace GalriLix
 			return avgQ;
 		}
 
-		private static class GdiPlusNative
+		internal static class GdiPlusNative
 		{
 			internal const int InvalidParameterStatus = 2;
 			internal const int InvalidArgumentStatus = 2;

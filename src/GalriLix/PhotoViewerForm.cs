@@ -12,7 +12,7 @@ namespace GalriLix
 	/// to Initialize, and removal goes through the IAlbumView portal.
 	/// </summary>
 	internal class PhotoViewerForm<TPhoto, TPortal> : Form
-	where TPhoto : class, Photo
+	where TPhoto : class, IImage
 	where TPortal : class, IAlbumView
 	{
 		#region Constants
@@ -119,7 +119,7 @@ namespace GalriLix
 
 		private void PhotoViewerForm_FormClosing (object sender, FormClosingEventArgs e)
 		{
-			photo.SetInView (false);
+			photo.ReleaseImages (false);
 		}
 
 
@@ -136,7 +136,7 @@ namespace GalriLix
 		/// </summary>
 		private void AbandonPhoto ()
 		{
-			string photoPath = photo.FullyQualifiedName;
+			string photoPath = photo.FilePath;
 			CacheManager.WriteLogEntry (LogLevel.Warning, string.Format (
 				AppCommands.PhotoNotRotated, photoPath));
 			accepted = true;
@@ -151,13 +151,13 @@ namespace GalriLix
 		internal bool ShowNextPhoto (bool wantNext)
 		{
 			bool retval = false;
-			string imagePath = photo.FullyQualifiedName;
-			Image newImage = GetRelevantImage (imagePath, photo.Rotation);
+			string imagePath = photo.FilePath;
+			Image newImage = GetRelevantImage (imagePath, photo.RotationAngle);
 			if (newImage == null)
 				BeginInvoke (new MethodInvoker (AbandonPhoto));
 			else
 			{
-				if (File.Exists (photo.FullyQualifiedName))
+				if (File.Exists (photo.FilePath))
 				{
 					DisplayThisImage (newImage, imagePath);
 					retval = true;
@@ -165,7 +165,7 @@ namespace GalriLix
 						return retval;
 				}
 				Dialogs.ShowMessage (this, AppResources.FileNotFound1
-					+ photo.FullyQualifiedName + AppResources.FileNotFound2, AppResources.FileNotFoundCaption);
+					+ photo.FilePath + AppResources.FileNotFound2, AppResources.FileNotFoundCaption);
 			}
 			return retval;
 		}
@@ -182,8 +182,8 @@ namespace GalriLix
 			retval = SharedHelpers.CreateThumbnail (pictureFilePath, maxImageSize);
 			if (degreesRotated > 0)
 				RotateImage (ref retval, degreesRotated);
-			photo.SetInView (false);
-			photo.Image = retval;
+			photo.ReleaseImages (false);
+			photo.OriginalImage = retval;
 			return retval;
 		}
 
@@ -199,7 +199,7 @@ namespace GalriLix
 			bool retval = pic != null;
 			if (pic != null)
 			{
-				string fileName = Path.GetFileNameWithoutExtension (photo.FullyQualifiedName);
+				string fileName = Path.GetFileNameWithoutExtension (photo.FilePath);
 				CacheManager.WriteLogEntry (LogLevel.Diagnostic, string.Format (AppCommands.RotatingFile, fileName, degreesToAdd));
 				try
 				{
@@ -306,7 +306,7 @@ namespace GalriLix
 							// emptied before the image is disposed, so it never paints a disposed
 							// image.
 							Image pic = picturePanel.BackgroundImage;
-							photo.SetInView (false);
+							photo.ReleaseImages (false);
 							photo = nextPhoto;
 							picturePanel.BackgroundImage = null;
 							if (pic != null)
@@ -344,8 +344,8 @@ namespace GalriLix
 		/// </summary>
 		private void RemoveCurrentPhoto ()
 		{
-			string photoPath = photo.FullyQualifiedName;
-			int remaining = portal.PhotoCount;
+			string photoPath = photo.FilePath;
+			int remaining = portal.ItemCount2;
 			if (remaining > 1)
 				ChangePhoto (true);
 			// Removing the last photo hides the viewer at once and defers the close until the
@@ -355,7 +355,7 @@ namespace GalriLix
 				Hide ();
 				BeginInvoke (new MethodInvoker (CloseForm));
 			}
-			portal.RemovePhoto (photoPath);
+			portal.SelectByName (photoPath);
 		}
 
 

@@ -236,7 +236,7 @@ namespace GalriLix
                         // valid. That handle is then wrapped as a Bitmap through a non-public
                         // static member found by reflection. Any other status is logged and the
                         // load is retried with Image.FromFile.
-                        if (GdiPlusNative.GdipLoadImageFromFile(a, out zero) == 0)
+                        if (DImage.GdiPlusNative.GdipLoadImageFromFile(a, out zero) == 0)
                         {
                             object[] args = new object[] { zero };
                             // Exceptions from the reflection call land in the catch below, leaving
@@ -424,7 +424,7 @@ namespace GalriLix
                 {
                     string str = string.Format("Cannot open uri {0} : with error {1}", b.ToString(), exception.Message);
                     CacheManager.WriteLogEntry(LogLevel.Error, str);
-                    Dialogs.b(a, str);
+                    Dialogs.ShowError(a, str);
                 }
             }
         }
@@ -646,7 +646,7 @@ namespace GalriLix
             SharedHelpers.ImageExtensions = ResourceStrings.LookupString(2374);
             // The shell object is created once from a CLSID held in resources and shared by all
             // shortcut resolution.
-            SharedHelpers.Shell = (IWshRuntimeLibrary.WshShell)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(ResourceStrings.LookupString(2496))));
+            SharedHelpers.Shell = new IWshRuntimeLibrary.WshShell();
             SharedHelpers.FormatCulture = new CultureInfo(ResourceStrings.LookupString(2533), true);
             SharedHelpers.IndentText = ResourceStrings.LookupString(2335);
             SharedHelpers.IndentWidth = 2;

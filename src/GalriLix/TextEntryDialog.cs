@@ -69,7 +69,7 @@ namespace GalriLix
 		internal string EnteredText { get { return enteredText; } }
 		private void ShowInvalidCharacterWarning()
 		{
-			Dialogs.d(this, ResourceStrings.LookupString(4745), ResourceStrings.LookupString(7274));
+			Dialogs.ShowWarning(this, ResourceStrings.LookupString(4745), ResourceStrings.LookupString(7274));
 		}
 		private bool IsAllowedChar(char c)
 		{
@@ -204,7 +204,7 @@ namespace GalriLix
 				DialogResult = System.Windows.Forms.DialogResult.OK;
 				return;
 			}
-			Dialogs.c(this, ResourceStrings.LookupString(4826), ResourceStrings.LookupString(4837));
+			Dialogs.ShowError(this, ResourceStrings.LookupString(4826), ResourceStrings.LookupString(4837));
 		}
 		protected override void Dispose(bool disposing)
 		{

@@ -1,0 +1,24 @@
+namespace GalriLix
+{
+    /// <summary>
+    /// Messages of the photo viewer.
+    /// </summary>
+    internal static class AppResources
+    {
+        internal const string NeitherTryAgain = "The photo could not be shown. Please try again.";
+        internal const string Error = "Error";
+        internal const string FileNotFound1 = "The file ";
+        internal const string FileNotFound2 = " was not found.";
+        internal const string FileNotFoundCaption = "File not found";
+        internal const string PhotoFileName = "Photo: ";
+    }
+
+    /// <summary>
+    /// Log formats of the photo viewer.
+    /// </summary>
+    internal static class AppCommands
+    {
+        internal const string PhotoNotRotated = "The photo {0} could not be loaded and was not shown.";
+        internal const string RotatingFile = "Showing {0} rotated by {1} degrees.";
+    }
+}

@@ -1,0 +1,28 @@
+using System.Drawing;
+
+namespace GalriLix
+{
+    /// <summary>
+    /// A photo as PhotoViewerForm shows it.
+    /// </summary>
+    internal interface IImage
+    {
+        string FilePath { get; }
+
+        short RotationAngle { get; }
+
+        Image OriginalImage { get; set; }
+
+        void ReleaseImages(bool keepThumbnail);
+    }
+
+    /// <summary>
+    /// The view that PhotoViewerForm removes photos from.
+    /// </summary>
+    internal interface IAlbumView
+    {
+        int ItemCount2 { get; }
+
+        void SelectByName(string path);
+    }
+}

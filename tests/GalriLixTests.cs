@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using GalriLix;
+using Xunit;
+
+namespace PritaVan.Tests
+{
+    public class SettingsStoreTests
+    {
+        [Fact]
+        public void SettingsSurviveSaveAndLoad()
+        {
+            using (var folder = new TempFolder())
+            {
+                string file = folder.File("settings");
+                Statics.Reset(typeof(SettingsStore));
+                var defaults = new Dictionary<SettingKey, string> { { SettingKey.Theme, "1, 2" }, { SettingKey.Password, "0" }, { SettingKey.ShowHidden, "False" } };
+                Assert.False(SettingsStore.Load(file, defaults, null));
+                SettingsStore.SetPoint(SettingKey.Theme, new Point(30, 40));
+                SettingsStore.SetInt(SettingKey.Password, 7);
+                SettingsStore.SetBool(SettingKey.ShowHidden, true);
+                SettingsStore.Save();
+
+                Statics.Reset(typeof(SettingsStore));
+                var fresh = new Dictionary<SettingKey, string> { { SettingKey.Theme, "1, 2" }, { SettingKey.Password, "0" }, { SettingKey.ShowHidden, "False" }, { SettingKey.Title, "new" } };
+                Assert.True(SettingsStore.Load(file, fresh, null));
+                Assert.Equal(new Point(30, 40), SettingsStore.GetPoint(SettingKey.Theme));
+                Assert.Equal(7, SettingsStore.GetInt(SettingKey.Password));
+                Assert.True(SettingsStore.GetBool(SettingKey.ShowHidden));
+                Assert.Equal("new", SettingsStore.GetString(SettingKey.Title));
+            }
+        }
+
+        [Fact]
+        public void UnreadableFileIsLeftAlone()
+        {
+            using (var folder = new TempFolder())
+            {
+                string file = folder.File("settings");
+                File.WriteAllText(file, "not a settings file");
+                Statics.Reset(typeof(SettingsStore));
+                CacheManager.Configure(folder.Path, "log.txt");
+                Assert.False(SettingsStore.Load(file, new Dictionary<SettingKey, string> { { SettingKey.Title, "x" } }, null));
+                SettingsStore.SetString(SettingKey.Title, "y");
+                SettingsStore.Save();
+                Assert.Equal("", SettingsStore.GetString(SettingKey.Title));
+                Assert.Equal("not a settings file", File.ReadAllText(file));
+            }
+        }
+    }
+
+    public class CacheManagerTests
+    {
+        private static int Entries(string path) =>
+            File.Exists(path) ? File.ReadAllText(path).Split(new[] { "s.3884" }, System.StringSplitOptions.None).Length - 1 : 0;
+
+        [Fact]
+        public void EntriesAreWrittenUpToTheConfiguredLevel()
+        {
+            using (var folder = new TempFolder())
+            {
+                CacheManager.Configure(folder.Path, "app.log");
+                CacheManager.FolderLabel = "";
+                CacheManager.WriteLogEntry(LogLevel.Critical, "start");
+                CacheManager.WriteLogEntry(LogLevel.Warning, "warn");
+                CacheManager.WriteLogEntry(LogLevel.Advise, "detail");
+                Assert.Equal(2, Entries(CacheManager.CurrentFilePath));
+
+                CacheManager.FolderLabel = "Diagnostic";
+                CacheManager.WriteLogEntry(LogLevel.Advise, "detail");
+                Assert.Equal(3, Entries(CacheManager.CurrentFilePath));
+                Assert.Equal("Advise", CacheManager.FolderLabel);
+
+                CacheManager.SelectedFolder = LogLevel.None;
+                CacheManager.WriteLogEntry(LogLevel.Critical, "off");
+                Assert.Equal(3, Entries(CacheManager.CurrentFilePath));
+            }
+        }
+
+        [Fact]
+        public void RotationMovesTheLogToItsBackup()
+        {
+            using (var folder = new TempFolder())
+            {
+                CacheManager.Configure(folder.Path, "app.log");
+                CacheManager.SelectedFolder = LogLevel.Normal;
+                CacheManager.WriteLogEntry(LogLevel.Error, "one");
+                CacheManager.RotateFile();
+                Assert.False(File.Exists(CacheManager.CurrentFilePath));
+                Assert.Equal(1, Entries(folder.File("app" + "s.4081" + ".log")));
+                CacheManager.WriteLogEntry(LogLevel.Error, "two");
+                Assert.Equal(1, Entries(CacheManager.CurrentFilePath));
+            }
+        }
+    }
+
+    public class ShortcutTests
+    {
+        /// <summary>
+        /// A shell link with a LinkInfo whose local base path is the target.
+        /// </summary>
+        private static byte[] ShellLink(string target)
+        {
+            var data = new List<byte>();
+            var header = new byte[0x4C];
+            header[0] = 0x4C;
+            header[0x14] = 0x2;
+            data.AddRange(header);
+            byte[] path = Encoding.Default.GetBytes(target);
+            int infoHeader = 0x1C;
+            int size = infoHeader + path.Length + 2;
+            foreach (int value in new[] { size, infoHeader, 1, 0, infoHeader, 0, infoHeader + path.Length + 1 })
+            {
+                data.AddRange(System.BitConverter.GetBytes(value));
+            }
+            data.AddRange(path);
+            data.Add(0);
+            data.Add(0);
+            return data.ToArray();
+        }
+
+        [Fact]
+        public void ShortcutResolvesToItsTarget()
+        {
+            using (var folder = new TempFolder())
+            {
+                string target = folder.File("photo.2374");
+                File.WriteAllText(target, "x");
+                string link = folder.File("photo.lnk");
+                File.WriteAllBytes(link, ShellLink(target));
+                Assert.Equal(target, SharedHelpers.ResolveShortcutTarget(link));
+            }
+        }
+    }
+}
