@@ -367,7 +367,7 @@ namespace PritaVan {
             if(File.Exists(path)) {
                 Process.Start(path);
             } else {
-                Dialogs.c(this, String.Format(ResourceStrings.LookupString(13487), path), ResourceStrings.LookupString(13504));
+                Dialogs.ShowError(this, String.Format(ResourceStrings.LookupString(13487), path), ResourceStrings.LookupString(13504));
             }
         }
 

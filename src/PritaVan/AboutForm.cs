@@ -21,8 +21,8 @@ namespace PritaVan
         internal AboutForm(AlbumItemList items)
         {
             InitializeComponent();
-            linkTextBox.Text = items.Settings.g;
-            version = items.Settings.a;
+            linkTextBox.Text = items.Settings.Notes;
+            version = items.Settings.Caption;
             Icon = Program.Icon;
         }
 
@@ -57,7 +57,7 @@ namespace PritaVan
             LinkLabelLinkClickedEventArgs e)
         {
             string url = "https://paypal.me/SampleAuthor";
-            GalriLix.Dialogs.e(this, url, "_blank");
+            GalriLix.SharedHelpers.OpenInBrowser(this, new Uri(url));
         }
 
         private void FeedbackButton_Click(Object sender,
@@ -65,12 +65,12 @@ namespace PritaVan
         {
             // The query is already percent-encoded. The version goes in unescaped, so a '&' or '#'
             // in it would cut the body short.
-            GalriLix.Dialogs.e(this,
-                "mailto:feedback@mail.example",
+            GalriLix.SharedHelpers.OpenInBrowser(this, new Uri(
+                "mailto:feedback@mail.example" +
                 String.Format(
                 "?subject=PritaVan%20Feedback" +
                 "&body=I%27m%20running%20PritaVan%20{0}%0A%0A",
-                version));
+                version)));
         }
 
         private void WebsiteLink_MouseEnter(Object sender,

@@ -94,7 +94,7 @@ namespace PritaVan
                     {
                         File.Delete(file);
 
-                        CacheManager.WriteLogEntry(LogLevel.d, string.Format(ResourceStrings.LookupString(9452), file));
+                        CacheManager.WriteLogEntry(LogLevel.Warning, string.Format(ResourceStrings.LookupString(9452), file));
 
                         continue;
                     }
@@ -190,7 +190,7 @@ namespace PritaVan
             {
                 if (notify)
                 {
-                    Dialogs.c(this, ResourceStrings.LookupString(9276), ResourceStrings.LookupString(9608));
+                    Dialogs.ShowError(this, ResourceStrings.LookupString(9276), ResourceStrings.LookupString(9608));
                 }
             }
 
@@ -224,9 +224,9 @@ namespace PritaVan
 
         private void ReportUnavailable()
         {
-            CacheManager.WriteLogEntry(LogLevel.d, ResourceStrings.LookupString(9641));
+            CacheManager.WriteLogEntry(LogLevel.Warning, ResourceStrings.LookupString(9641));
 
-            Dialogs.c(this, ResourceStrings.LookupString(9498), ResourceStrings.LookupString(9555));
+            Dialogs.ShowError(this, ResourceStrings.LookupString(9498), ResourceStrings.LookupString(9555));
         }
 
         private void ConfirmDelete(Dictionary<EntryField, string> entry, int rowIndex)
@@ -235,7 +235,7 @@ namespace PritaVan
 
             string name = albumGrid.Rows[rowIndex].Cells[column.Index].Value as string;
 
-            DialogResult answer = Dialogs.f(this, string.Format(ResourceStrings.LookupString(9576), name), ResourceStrings.LookupString(9870), MessageBoxButtons.YesNo);
+            DialogResult answer = Dialogs.ShowQuestion(this, string.Format(ResourceStrings.LookupString(9576), name), ResourceStrings.LookupString(9870), MessageBoxButtons.YesNo);
 
             if (answer == DialogResult.Yes)
             {
@@ -296,7 +296,7 @@ namespace PritaVan
             {
                 error = string.Format(ResourceStrings.LookupString(9915), name, filePath);
 
-                CacheManager.WriteLogEntry(LogLevel.d, string.Format(ResourceStrings.LookupString(9982), filePath, name));
+                CacheManager.WriteLogEntry(LogLevel.Warning, string.Format(ResourceStrings.LookupString(9982), filePath, name));
             }
             else if (AppRegistry.HasAccessToken() && Program.Catalog.RemoveItem(author, url))
             {
@@ -305,7 +305,7 @@ namespace PritaVan
 
                 albumGrid.Rows.RemoveAt(rowIndex);
 
-                CacheManager.WriteLogEntry(LogLevel.f, string.Format(ResourceStrings.LookupString(9772), name, url));
+                CacheManager.WriteLogEntry(LogLevel.Information, string.Format(ResourceStrings.LookupString(9772), name, url));
 
                 // When the last row goes, the grid is hidden and the empty label is shown.
                 // Otherwise the selection is cleared after the current event finishes.
@@ -328,7 +328,7 @@ namespace PritaVan
             {
                 error = string.Format(ResourceStrings.LookupString(9852), name, Program.Catalog.LastError);
 
-                CacheManager.WriteLogEntry(LogLevel.d, error);
+                CacheManager.WriteLogEntry(LogLevel.Warning, error);
             }
 
             // An empty error means success, and ShowError then does nothing.
@@ -554,9 +554,9 @@ namespace PritaVan
 
                         result = localExpires.ToString(CacheStore.Extension);
 
-                        CacheManager.WriteLogEntry(LogLevel.f, string.Format(ResourceStrings.LookupString(10065), count, entry[EntryField.Name], entry[EntryField.Url]));
+                        CacheManager.WriteLogEntry(LogLevel.Information, string.Format(ResourceStrings.LookupString(10065), count, entry[EntryField.Name], entry[EntryField.Url]));
 
-                        Dialogs.e(this, string.Format(ResourceStrings.LookupString(10210), entry[EntryField.Name], result, factor), ResourceStrings.LookupString(10018));
+                        Dialogs.ShowInfo(this, string.Format(ResourceStrings.LookupString(10210), entry[EntryField.Name], result, factor), ResourceStrings.LookupString(10018));
                     }
                 }
             }
@@ -568,7 +568,7 @@ namespace PritaVan
             {
                 error = string.Format(ResourceStrings.LookupString(22663), entry[EntryField.Name], Program.Catalog.LastError);
 
-                CacheManager.WriteLogEntry(LogLevel.d, error);
+                CacheManager.WriteLogEntry(LogLevel.Warning, error);
             }
 
             return result;
@@ -578,7 +578,7 @@ namespace PritaVan
         {
             if (!string.IsNullOrEmpty(message))
             {
-                Dialogs.c(Program.MainForm, message, caption);
+                Dialogs.ShowError(Program.MainForm, message, caption);
             }
         }
 

@@ -270,7 +270,7 @@ namespace PritaVan
             current = item.State;
 
             // exit as soon as one is found
-            if (current == ItemState.Pending || current == ItemState.Changed)
+            if (current == ItemState.Pending || current == ItemState.Idle)
             {
                pending = true;
                break;
@@ -300,7 +300,7 @@ namespace PritaVan
                foreach (PhotoFile item in items)
                {
                   // This counts files in the Uploaded state, whatever the property name says.
-                  if (item.State == ItemState.Uploaded)
+                  if (item.State == ItemState.Completed)
                   {
                      num++;
                   }
@@ -1077,7 +1077,7 @@ namespace PritaVan
             foreach (PhotoFile item in items)
             {
                ItemState itemType = item.State;
-               if (itemType == ItemState.Pending || itemType == ItemState.Changed)
+               if (itemType == ItemState.Pending || itemType == ItemState.Idle)
                {
                   updatedItems.Add(item);
                }
@@ -1241,7 +1241,7 @@ namespace PritaVan
             {
                // A file counts as ready only when it is in the Uploaded state and already has a
                // non-empty title.
-               if ((item.State == ItemState.Uploaded))
+               if ((item.State == ItemState.Completed))
                {
                   if (!(string.IsNullOrEmpty(item.Title)))
                   {

@@ -51,7 +51,7 @@ internal static class AlbumStorage
 	internal static string[] ReadCacheLines()
 	{
 		global::System.Collections.Specialized.StringCollection stringCollection = new global::System.Collections.Specialized.StringCollection();
-		string[] array = global::System.IO.Directory.GetFiles(AlbumStorage.GetFolderPath(FolderKind.c), ResourceStrings.LookupString(22946));
+		string[] array = global::System.IO.Directory.GetFiles(AlbumStorage.GetFolderPath(FolderKind.Cache), ResourceStrings.LookupString(22946));
 		int num = array.GetLength(0);
 		string[] array2 = null;
 		if (num > 0)
@@ -154,8 +154,8 @@ internal static class AlbumStorage
 		AlbumStorage.folderPaths.Add(FolderKind.b, text);
 		AlbumStorage.folderPaths.Add(FolderKind.i, text);
 		AlbumStorage.folderPaths.Add(FolderKind.f, text);
-		AlbumStorage.folderPaths.Add(FolderKind.j, text + AlbumStorage.subFolderJ);
-		AlbumStorage.folderPaths.Add(FolderKind.c, text + AlbumStorage.cacheFolderName);
+		AlbumStorage.folderPaths.Add(FolderKind.Import, text + AlbumStorage.subFolderJ);
+		AlbumStorage.folderPaths.Add(FolderKind.Cache, text + AlbumStorage.cacheFolderName);
 		AlbumStorage.folderPaths.Add(FolderKind.d, text + AlbumStorage.subFolderD);
 		AlbumStorage.folderPaths.Add(FolderKind.e, text + AlbumStorage.subFolderE);
 		AlbumStorage.folderPaths.Add(FolderKind.g, text);

@@ -216,7 +216,7 @@ namespace PritaVan
                 // Stores the scroll position as a fraction of the scrollable range so it can be
                 // reapplied after a resize. For example, Value 300 with a range of 1200 gives
                 // 0.25.
-                ZoomFactor = (double)scrollBar.Value / (double)(scrollBar.Maximum - scrollBar.a);
+                ZoomFactor = (double)scrollBar.Value / (double)(scrollBar.Maximum - scrollBar.ViewportSize);
             }
         }
 
@@ -228,7 +228,7 @@ namespace PritaVan
                 {
                     // Converts the stored fraction back to an absolute value within the new range:
                     // 0.25 with a range of 2000 gives 500.
-                    int position = (int)(ZoomFactor * (scrollBar.Maximum - scrollBar.a));
+                    int position = (int)(ZoomFactor * (scrollBar.Maximum - scrollBar.ViewportSize));
                     scrollBar.Value = position;
                     ScrollOffsetHandler handler = new ScrollOffsetHandler(SetScrollPosition);
                     // The offset is posted with BeginInvoke so it is applied after the current

@@ -108,9 +108,9 @@ namespace PritaVan
 
         private void ReportCompletion()
         {
-            if(!string.IsNullOrEmpty(ProgressDialog.StatusText2))
+            if(!string.IsNullOrEmpty(GalriLix.ProgressDialog.StatusText2))
             {
-                CacheManager.WriteLogEntry(LogLevel.Warning,ResourceStrings.LookupString(14772)+ProgressDialog.StatusText2);
+                CacheManager.WriteLogEntry(LogLevel.Warning,ResourceStrings.LookupString(14772)+GalriLix.ProgressDialog.StatusText2);
                 if(this.ColumnCount2>0)
                 {
                     this.Owner.RefreshView();
@@ -296,7 +296,7 @@ namespace PritaVan
                 // The modal dialog blocks this thread while the worker runs ProcessPaths.
                 // EndInvoke then waits for the worker and rethrows its exception.
                 this.progressDialog.ShowDialog(this.Owner);
-                Thread.Sleep(ProgressDialog.PollInterval2);
+                Thread.Sleep(GalriLix.ProgressDialog.PollInterval2);
                 handler.EndInvoke(result);
                 return;
             }
@@ -378,7 +378,7 @@ namespace PritaVan
             if(this.progressDialog!=null)
                 if(!this.progressDialog.IsDisposed)
                     this.progressDialog.Dispose();
-            this.progressDialog=new ProgressDialog(this.Owner);
+            this.progressDialog=new GalriLix.ProgressDialog(this.Owner);
 
             if(color==Color.Green)
                 this.progressDialog.UpdateDisplay(count,caption,text,Color.Green);

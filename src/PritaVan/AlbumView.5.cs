@@ -105,7 +105,7 @@ namespace PritaVan
         {
             if (!string.IsNullOrEmpty(GalriLix.ProgressDialog.StatusText2))
             {
-                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.f, ResourceStrings.LookupString(15006) + GalriLix.ProgressDialog.StatusText2);
+                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, ResourceStrings.LookupString(15006) + GalriLix.ProgressDialog.StatusText2);
             }
         }
 
@@ -149,7 +149,7 @@ namespace PritaVan
                 }
                 DialogResult lj;
                 string lm = string.Format(ResourceStrings.LookupString(14982), new object[] { lf, this.PendingLoads }) + ResourceStrings.LookupString(14857);
-                lj = GalriLix.Dialogs.f(this, lm, ResourceStrings.LookupString(15242), MessageBoxButtons.RetryCancel);
+                lj = GalriLix.Dialogs.ShowQuestion(this, lm, ResourceStrings.LookupString(15242), MessageBoxButtons.RetryCancel);
                 if (lj == DialogResult.Cancel)
                 {
                     lh = false;
@@ -189,9 +189,9 @@ namespace PritaVan
                             if (!string.IsNullOrEmpty(ln))
                             {
                                 this.CreateAlbum();
-                                this.CurrentViewState.Settings.a = ln;
-                                this.CurrentViewState.Settings.f = lm;
-                                this.CurrentViewState.Settings.r = ll;
+                                this.CurrentViewState.Settings.Caption = ln;
+                                this.CurrentViewState.Settings.Subtitle = lm;
+                                this.CurrentViewState.Settings.Key = ll;
                                 this.ReadItems(lo[0]);
                             }
                         }
@@ -272,7 +272,7 @@ namespace PritaVan
                 if (!System.IO.File.Exists(lm))
                 {
                     string ln = string.Format(ResourceStrings.LookupString(15345), lm);
-                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.d, ln);
+                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, ln);
                     this.PendingLoads++;
                     return (lp);
                 }
@@ -336,7 +336,7 @@ namespace PritaVan
                         // hold even when no upload starts.
                         this.CurrentViewState.ConfigureSettings(lp.EnteredText, lp.SelectedTagValue);
                         IsBusy = true;
-                        GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.f, string.Format(ResourceStrings.LookupString(15133), lp.EnteredText));
+                        GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(15133), lp.EnteredText));
                         if (lp.HasChanges)
                         {
                             this.CurrentViewState.ResetItems();
@@ -376,7 +376,7 @@ namespace PritaVan
                     if (this.CurrentViewState.IsIdle)
                     {
                         Thread.Sleep(10);
-                        PritaVan.UploadWorkerPool.StopUploads(UploadSession.f, false);
+                        PritaVan.UploadWorkerPool.StopUploads(UploadSession.Shutdown, false);
                         this.CurrentViewState.RefreshItems();
                         this.ShowResultDialog(this.CurrentViewState.Count, ResourceStrings.LookupString(15162), ResourceStrings.LookupString(15165), System.Drawing.Color.Blue);
                         progressDialog.AddProgress(this.CurrentViewState.ErrorCount);

@@ -22,7 +22,7 @@ namespace PritaVan
 
       if(IsSortedAscending == false)
       {
-        ProgressDialog dialog = new ProgressDialog(CurrentViewState.Settings.LastUrl);
+        ProgressDialog dialog = new ProgressDialog(CurrentViewState.Settings.Caption);
 
         worker = new BackgroundWorker();
         worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnDialogWorkerCompleted);
@@ -35,7 +35,7 @@ namespace PritaVan
 
         if(dialog.IsCancelRequested == true)
         {
-          CacheManager.WriteLogEntry(LogLevel.Warning, String.Format(ResourceStrings.LookupString(15146), CurrentViewState.Settings.LastUrl));
+          CacheManager.WriteLogEntry(LogLevel.Warning, String.Format(ResourceStrings.LookupString(15146), CurrentViewState.Settings.Caption));
         }
         else if(dialog.KeepRunning == true)
         {
@@ -144,7 +144,7 @@ namespace PritaVan
         }
         break;
 
-      case UploadSession.GotImage:
+      case UploadSession.ItemUploaded:
         info = ResourceStrings.LookupString(15581);
         break;
 
@@ -159,7 +159,7 @@ namespace PritaVan
         ret = true;
         break;
 
-      case UploadSession.Repost:
+      case UploadSession.Uploading:
         // ItemsPerRow is raised by one for each Repost report.
         ItemsPerRow++;
         photoFile.Comment = String.Format(ResourceStrings.LookupString(15564), photoFile.FilePath);
@@ -168,11 +168,11 @@ namespace PritaVan
       case UploadSession.Failed:
         info = String.Format(ResourceStrings.LookupString(15376), state.Percent, state.DoneCount, photoFile.FileName);
         level = LogLevel.Error;
-        photoFile.State = ItemState.Failed;
+        photoFile.State = ItemState.Pending;
         photoFile.Comment = info;
         break;
 
-      case UploadSession.Cancel:
+      case UploadSession.Cancelled:
       default:
         break;
       }
@@ -226,9 +226,9 @@ namespace PritaVan
           percent = state.Percent;
           // The upload state is reset only after a GotImage or Repost session, or when the worker
           // returned no usable state.
-          reset = (state.Session == UploadSession.GotImage);
+          reset = (state.Session == UploadSession.ItemUploaded);
 
-          if(state.Session == UploadSession.Repost)
+          if(state.Session == UploadSession.Uploading)
           {
             photoFile = state.Item;
 

@@ -34,13 +34,13 @@ namespace PritaVan
 				  }
 				if (height>ThumbnailPanel.Height)
 				  {
-					scrollBar.a=ThumbnailPanel.Height-ThumbnailPanel.Height/5;
+					scrollBar.ViewportSize=ThumbnailPanel.Height-ThumbnailPanel.Height/5;
 					// Math.Min caps this at 1, so it is 0 whenever height is under 200 and never
 					// above 1.
-					scrollBar.b=Math.Min(1,height/200);
+					scrollBar.SmallChange=Math.Min(1,height/200);
 					// The range is the grid height less the part of the viewport not covered by a;
 					// this assumes height exceeds the panel height, which the branch guarantees.
-					scrollBar.Maximum=height-(ThumbnailPanel.Height-scrollBar.a);
+					scrollBar.Maximum=height-(ThumbnailPanel.Height-scrollBar.ViewportSize);
 				    scrollBar.Visible=true;
 					scrollBar.Refresh();
 				  }
@@ -191,8 +191,8 @@ namespace PritaVan
 					item.RotateClockwise(view);
 				else
 				 	item.RotateCounterClockwise(view);
-				item.State=ItemState.f;
-				CacheManager.WriteLogEntry(LogLevel.g,string.Format(ResourceStrings.LookupString(15756),item.FileName));
+				item.State=ItemState.Idle;
+				CacheManager.WriteLogEntry(LogLevel.Advise,string.Format(ResourceStrings.LookupString(15756),item.FileName));
 			}
 			finally 
 			  {
@@ -252,7 +252,7 @@ namespace PritaVan
 				CurrentViewState.ClearItems();
 			CurrentViewState=new AlbumItemList();
 			CurrentViewState.Attach(this);
-			CurrentViewState.Settings.r=ResourceStrings.LookupString(6216);
+			CurrentViewState.Settings.Key=ResourceStrings.LookupString(6216);
 			RootNode.Tag=CurrentViewState;
 			CurrentViewState.Node=RootNode;
 		}
@@ -313,16 +313,16 @@ namespace PritaVan
 						// The left half of a cell gives position b, the right half gives position
 						// c.
 						if (r.X<control.Bounds.X+control.Width/2)
-							ScrollState=DropPosition.b;
+							ScrollState=DropPosition.Before;
 						else 
-							ScrollState=DropPosition.c;
+							ScrollState=DropPosition.After;
 						found=true;
 						if (found) break;
 					  }
 				}		
 
 				if (found==false)
-					ScrollState=DropPosition.c;
+					ScrollState=DropPosition.After;
 			  }
 
 			return result;

@@ -318,7 +318,7 @@ namespace PritaVan
                 // Delta divided by MouseWheelScrollDelta gives whole notches, and any partial
                 // notch is truncated to zero. For example, a delta of 240 with a = 100 scrolls 2 *
                 // 100 / 10 = 20. A positive delta lowers Value.
-                Int32 amount = e.Delta / SystemInformation.MouseWheelScrollDelta * scrollBar.a / 10;
+                Int32 amount = e.Delta / SystemInformation.MouseWheelScrollDelta * scrollBar.ViewportSize / 10;
                 scrollBar.Value = scrollBar.Value - amount;
             }
         }

@@ -15,7 +15,7 @@ namespace PritaVan
 		{
 			bool wasShown = ThumbnailsShown;
 			ThumbnailsShown = false;
-			thumbnailSize = ThumbnailPanel.CalculateSize(e.Index);
+			thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(e.Index);
 
 			if (HasSelection)
 			{

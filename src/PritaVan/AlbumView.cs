@@ -57,7 +57,7 @@ namespace PritaVan
 
 		private TreeNode RootNode = new TreeNode();
 
-		private ProgressDialog progressDialog;
+		private GalriLix.ProgressDialog progressDialog;
 
 		private Size thumbnailSize;
 
@@ -182,14 +182,14 @@ namespace PritaVan
 			RefreshButton.Text = DefaultButtonText;
 			RefreshButton.Image = Properties.Resources.Picture35;
 			toolStrip.PerformLayout();
-			PageSizeSetting = NavigatorHost.Settings.ThumbnailSize;
-			thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(NavigatorHost.Settings.ThumbnailSize);
+			PageSizeSetting = NavigatorHost.MyButtons.Value;
+			thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(NavigatorHost.MyButtons.Value);
 			// Keeps a copy of the view menu items, so RebuildDropDownItems can add them back after
 			// the drop-down has been emptied.
 			CachedDropDownItems = new ToolStripItem[ViewMenuButton.DropDownItems.Count];
 			ViewMenuButton.DropDownItems.CopyTo(CachedDropDownItems, 0);
 			MouseWheel += new MouseEventHandler(OnMouseWheel);
-			NavigatorHost.ItemSelected += new EventHandler<SelectionEventArgs>(HandleItemSelected);
+			NavigatorHost.ButtonClick += new EventHandler<SelectionEventArgs>(HandleItemSelected);
 			Dock = DockStyle.Fill;
 			CreateAlbum();
 			Padding margin = itemPanel.Margin;
@@ -284,7 +284,7 @@ namespace PritaVan
 			{
 				// Stores the setting first, then derives the displayed size from it.
 				// ThumbnailWidth then returns the derived width, not the raw value.
-				NavigatorHost.Settings.ThumbnailSize = value;
+				NavigatorHost.MyButtons.Value = value;
 				thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(value);
 			}
 		}
@@ -393,7 +393,7 @@ namespace PritaVan
 			// folder are deleted.
 			GC.Collect();
 			Refresh();
-			ScanService.ClearDirectoryFiles(AlbumStorage.GetFolderPath(PathKind.Cache));
+			ScanService.ClearDirectoryFiles(AlbumStorage.GetFolderPath(FolderKind.Cache));
 		}
 
 		internal void UpdateToolbarState()

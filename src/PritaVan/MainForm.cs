@@ -340,7 +340,7 @@ namespace PritaVan
                 {
                     string text = ResourceStrings.LookupString(22859);
                     this.RestoreWindowState();
-                    flag2 = (DialogResult.Yes == Dialogs.Ask(this, text, ResourceStrings.LookupString(23217), MessageBoxButtons.YesNo));
+                    flag2 = (DialogResult.Yes == Dialogs.ShowQuestion(this, text, ResourceStrings.LookupString(23217), MessageBoxButtons.YesNo));
                 }
             }
             if (flag2)
@@ -716,6 +716,17 @@ namespace PritaVan
                 this.photoView.Focus();
             }
             return flag;
+        }
+
+        /// <summary>
+        /// After a camera import was given up: the window takes input again and shows the photos
+        /// it still holds.
+        /// </summary>
+        internal void RecoverFromScanError()
+        {
+            this.isDialogOpen = false;
+            this.UpdateStatus();
+            this.Activate();
         }
 
         internal void ShowLogWindow()
@@ -1307,7 +1318,7 @@ namespace PritaVan
             bool flag2 = this.CheckAuthenticated(ResourceStrings.LookupString(23951), false);
             if (flag2)
             {
-                Dictionary<PromptField, string> dictionary = new Dictionary<PromptField, string>();
+                Dictionary<FormField, string> dictionary = new Dictionary<FormField, string>();
                 string rateText = this.rate.ToString(ResourceStrings.LookupString(23996));
                 int num = (int)this.rate;
                 string text;
@@ -1326,14 +1337,14 @@ namespace PritaVan
                 {
                     message = ResourceStrings.LookupString(23979);
                 }
-                dictionary[PromptField.Title] = ResourceStrings.LookupString(24057);
-                dictionary[PromptField.Price] = text + ResourceStrings.LookupString(24061);
-                dictionary[PromptField.Message] = message;
-                dictionary[PromptField.Rate] = rateText;
-                dictionary[PromptField.Contact] = MainForm.contactText;
-                dictionary[PromptField.Version] = Application.ProductVersion;
-                dictionary[PromptField.Status] = AppRegistry.StatusText;
-                dictionary[PromptField.GroupToken] = Program.GroupToken;
+                dictionary[FormField.Title] = ResourceStrings.LookupString(24057);
+                dictionary[FormField.Price] = text + ResourceStrings.LookupString(24061);
+                dictionary[FormField.Message] = message;
+                dictionary[FormField.Rate] = rateText;
+                dictionary[FormField.Contact] = MainForm.contactText;
+                dictionary[FormField.Version] = Application.ProductVersion;
+                dictionary[FormField.Status] = AppRegistry.StatusText;
+                dictionary[FormField.GroupToken] = Program.GroupToken;
                 flag = AppRegistry.PromptConfiguration(this, dictionary);
                 // When the prompt succeeds, PageIndex is set to -1 and PageOffset is raised by
                 // RetryLimit. The next menu click then primes the menu again because firstMenuShow

@@ -437,9 +437,9 @@ internal static class PhotoImporter
 
 			level++;
 
-			GalriLix.SharedHelpers.AppendIndented(@"<div class=""score"">" + GalriLix.SharedHelpers.EncodeSpecialChars(list.Settings.Score) + @"</div>", level, builder);
-			GalriLix.SharedHelpers.AppendIndented(@"<div class=""folder"">" + GalriLix.SharedHelpers.EncodeSpecialChars(list.Settings.Folder) + @"</div>", level, builder);
-			GalriLix.SharedHelpers.AppendIndented(@"<div class=""date"">Dated : " + GalriLix.SharedHelpers.EncodeSpecialChars(list.Settings.Date) + @"</div>", level, builder);
+			GalriLix.SharedHelpers.AppendIndented(@"<div class=""score"">" + GalriLix.SharedHelpers.EncodeSpecialChars(list.Settings.Caption) + @"</div>", level, builder);
+			GalriLix.SharedHelpers.AppendIndented(@"<div class=""folder"">" + GalriLix.SharedHelpers.EncodeSpecialChars(list.Settings.Subtitle) + @"</div>", level, builder);
+			GalriLix.SharedHelpers.AppendIndented(@"<div class=""date"">Dated : " + GalriLix.SharedHelpers.EncodeSpecialChars(list.Settings.Key) + @"</div>", level, builder);
 
 			if (list.HasItems)
 			{

@@ -93,7 +93,7 @@ namespace PritaVan
         /// <summary>
         /// Log file name.
         /// </summary>
-        private static readonly string logFileName = appName + AlbumStorage.GetFileName(FileKinds.b);
+        private static readonly string logFileName = appName + AlbumStorage.GetFileName(FileKind.b);
 
         /// <summary>
         /// Settings file name.
@@ -318,20 +318,20 @@ namespace PritaVan
                             // Settings must be loaded before anything else reads them; every step
                             // below reads the store. Keys missing from the file take their values
                             // from defaultSettings.
-                            GalriLix.SettingsStore.Load(AlbumStorage.GetFolderPath(PathKind.b) + settingsFileName, defaultSettings, fixedSettings);
+                            GalriLix.SettingsStore.Load(AlbumStorage.GetFolderPath(FolderKind.b) + settingsFileName, defaultSettings, fixedSettings);
                             // This is read again because the read before Load happened on an empty
                             // store.
                             logFolder = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.OutputFolder);
                             // Logging is set up only after the settings load, so anything written
                             // to the log before this point has no configured target.
-                            GalriLix.CacheManager.Configure(AlbumStorage.GetFolderPath(PathKind.g), logFileName);
+                            GalriLix.CacheManager.Configure(AlbumStorage.GetFolderPath(FolderKind.g), logFileName);
                             GalriLix.CacheManager.FolderLabel = logFolder;
-                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.b, string.Format(startupLogFormat, Application.ProductVersion, Environment.OSVersion.VersionString));
+                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Critical, string.Format(startupLogFormat, Application.ProductVersion, Environment.OSVersion.VersionString));
                             // This runs after the startup entry is written, so that entry is part
                             // of any archived log.
                             GalriLix.CacheManager.ArchiveIfOversized();
-                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.f, string.Format(ResourceStrings.LookupString(17199), GalriLix.PhotoService.PlatformBits));
-                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.f, ResourceStrings.LookupString(17226) + GalriLix.CacheManager.FolderLabel);
+                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(17199), GalriLix.PhotoService.PlatformBits));
+                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, ResourceStrings.LookupString(17226) + GalriLix.CacheManager.FolderLabel);
                             // CheckInstallation throws ArgumentException when a required file is
                             // missing. The catch below logs it and the main form is never shown.
                             CheckInstallation();
@@ -362,8 +362,8 @@ namespace PritaVan
                             // Any startup or run-time exception ends up here. It is logged, and
                             // uploads are stopped before the finally block saves the settings.
                             string message = string.Format(ResourceStrings.LookupString(17272), ex.Message, ex.StackTrace);
-                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.c, message);
-                            UploadWorkerPool.StopUploads(UploadSession.f, true);
+                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Error, message);
+                            UploadWorkerPool.StopUploads(UploadSession.Shutdown, true);
                         }
                     }
                     finally
@@ -371,8 +371,8 @@ namespace PritaVan
                         // This runs on every exit of the first instance, including after an
                         // exception, so the settings are always saved and the shutdown entry is
                         // always logged.
-                        GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.b, shutdownLogMessage);
-                        GalriLix.CacheManager.SelectedFolder = GalriLix.LogLevel.a;
+                        GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Critical, shutdownLogMessage);
+                        GalriLix.CacheManager.SelectedFolder = GalriLix.LogLevel.None;
                         GalriLix.SettingsStore.Save();
                     }
                 }
@@ -573,7 +573,7 @@ namespace PritaVan
             {
                 // The value is persisted to the registry before the field is updated. If the write
                 // throws, the in-memory value stays as it was.
-                GalriLix.AppRegistry.WriteInt(GalriLix.aa.b, value);
+                GalriLix.AppRegistry.WriteInt(GalriLix.SettingKey.PageIndex, value);
                 pageIndex = value;
             }
         }
@@ -627,7 +627,7 @@ namespace PritaVan
 
             set
             {
-                GalriLix.AppRegistry.WriteInt(GalriLix.aa.c, value);
+                GalriLix.AppRegistry.WriteInt(GalriLix.SettingKey.PageOffset, value);
                 pageOffset = value;
             }
         }
@@ -868,14 +868,14 @@ namespace PritaVan
             // it was.
             if (!catalog.LoadAlbumInfo(GalriLix.AppRegistry.AccessToken, GroupToken, ref albumInfo))
             {
-                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.d, string.Format(ResourceStrings.LookupString(17255), GroupToken, catalog.LastError));
+                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, string.Format(ResourceStrings.LookupString(17255), GroupToken, catalog.LastError));
             }
             else
             {
                 loaded = ApplyAlbumInfo(albumInfo);
                 if (!loaded)
                 {
-                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.d, ResourceStrings.LookupString(17626));
+                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, ResourceStrings.LookupString(17626));
                 }
             }
 
@@ -894,14 +894,14 @@ namespace PritaVan
             bool applied = false;
             // All four fields must be present. If any is missing, nothing is cleared or stored and
             // the method returns false.
-            if (info.ContainsKey(GalriLix.ResultField.e) && info.ContainsKey(GalriLix.ResultField.c) && info.ContainsKey(GalriLix.ResultField.d) && info.ContainsKey(GalriLix.ResultField.b))
+            if (info.ContainsKey(GalriLix.ResultField.Token) && info.ContainsKey(GalriLix.ResultField.Title) && info.ContainsKey(GalriLix.ResultField.Description) && info.ContainsKey(GalriLix.ResultField.Thumbnail))
             {
                 Cursor cursor = mainForm.Cursor;
                 try
                 {
                     try
                     {
-                        string address = info[GalriLix.ResultField.b];
+                        string address = info[GalriLix.ResultField.Thumbnail];
                         client = new System.Net.WebClient();
                         thumbnailPath = AlbumStorage.BuildFilePath(thumbnailFileName);
                         mainForm.Cursor = System.Windows.Forms.Cursors.WaitCursor;
@@ -909,9 +909,9 @@ namespace PritaVan
                         // values are written. If the download then fails, the old album is already
                         // gone and only the token and the new details remain in memory.
                         ClearDownloadedAlbum();
-                        GalriLix.SettingsStore.SetString(GalriLix.SettingKey.Enabled, info[GalriLix.ResultField.e]);
-                        GalriLix.SettingsStore.SetString(GalriLix.SettingKey.WindowSize, info[GalriLix.ResultField.c]);
-                        GalriLix.SettingsStore.SetString(GalriLix.SettingKey.LastOpened, info[GalriLix.ResultField.d]);
+                        GalriLix.SettingsStore.SetString(GalriLix.SettingKey.Enabled, info[GalriLix.ResultField.Token]);
+                        GalriLix.SettingsStore.SetString(GalriLix.SettingKey.WindowSize, info[GalriLix.ResultField.Title]);
+                        GalriLix.SettingsStore.SetString(GalriLix.SettingKey.LastOpened, info[GalriLix.ResultField.Description]);
                         // The thumbnail path is stored only after DownloadFile succeeds, so a
                         // failed download never leaves a path pointing at a file that is missing
                         // or only partly written.
@@ -1099,7 +1099,7 @@ namespace PritaVan
             bool openForm = default;
             string updateFile = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.WindowPosition);
             openForm = true;
-            GalriLix.UpdateManager.Configure(appName, new Uri(GalriLix.PhotoService.BaseUri + updatePath), AssemblyVersionText, AlbumStorage.GetFolderPath(PathKind.g));
+            GalriLix.UpdateManager.Configure(appName, new Uri(GalriLix.PhotoService.BaseUri + updatePath), AssemblyVersionText, AlbumStorage.GetFolderPath(FolderKind.g));
             // With no downloaded update recorded, old update files are removed instead.
             if (string.IsNullOrEmpty(updateFile))
             {
@@ -1109,13 +1109,13 @@ namespace PritaVan
             {
                 if (GalriLix.UpdateManager.CheckDownloadedFile(updateFile))
                 {
-                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.f, string.Format(ResourceStrings.LookupString(17422), updateFile));
+                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(17422), updateFile));
                     if (GalriLix.UpdateManager.PromptUserToInstall(dataFolder, null))
                     {
                         if (GalriLix.UpdateManager.LaunchInstaller(updateFile))
                         {
                             openForm = false;
-                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.g, string.Format(ResourceStrings.LookupString(17447), updateFile));
+                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Advise, string.Format(ResourceStrings.LookupString(17447), updateFile));
                         }
                     }
                 }
@@ -1200,7 +1200,7 @@ namespace PritaVan
                 {
                     if (!GalriLix.UpdateManager.WaitBeforeRetry(10000))
                     {
-                        GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.e, ResourceStrings.LookupString(17518));
+                        GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Normal, ResourceStrings.LookupString(17518));
                     }
                 }
             }
@@ -1218,21 +1218,21 @@ namespace PritaVan
         /// </summary>
         private static void LoadRegistration()
         {
-            string startupFolder = AlbumStorage.GetFolderPath(PathKind.f);
+            string startupFolder = AlbumStorage.GetFolderPath(FolderKind.f);
             GalriLix.PhotoService.Configure(helpUrl, serviceId, serviceKey);
             WebAlbumClient.Initialize(helpUrl);
             GalriLix.AppRegistry.Initialize(appIcon, startupFolder, registryVersion, DataFolder, registrationPrompt, album);
-            pageIndex = GalriLix.AppRegistry.ReadInt(GalriLix.aa.b);
+            pageIndex = GalriLix.AppRegistry.ReadInt(GalriLix.SettingKey.PageIndex);
             // This goes through the setter, which writes the value just read straight back to the
             // registry.
-            PageOffset = GalriLix.AppRegistry.ReadInt(GalriLix.aa.c);
+            PageOffset = GalriLix.AppRegistry.ReadInt(GalriLix.SettingKey.PageOffset);
             if (pageIndex < 0 && GalriLix.AppRegistry.IsVerified)
             {
-                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.f, string.Concat(ResourceStrings.LookupString(17802), PageOffset));
+                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Concat(ResourceStrings.LookupString(17802), PageOffset));
             }
             else
             {
-                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.f, string.Format(ResourceStrings.LookupString(17843), pageIndex));
+                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(17843), pageIndex));
             }
 
             // Licence state is kept in settings under keys whose names do not match their purpose;
@@ -1387,7 +1387,7 @@ namespace PritaVan
         /// </summary>
         internal static void StartWatcher()
         {
-            watcher = new System.IO.FileSystemWatcher(AlbumStorage.GetFolderPath(PathKind.c), AlbumStorage.GetPrefixedFileName(FileKinds.d));
+            watcher = new System.IO.FileSystemWatcher(AlbumStorage.GetFolderPath(FolderKind.Cache), AlbumStorage.GetPrefixedFileName(FileKind.d));
             watcher.Created += new FileSystemEventHandler(OnWatcherCreated);
             watcher.EnableRaisingEvents = true;
         }

@@ -46,14 +46,14 @@ namespace PritaVan
         protected override void OnSubscribeControlEvents(Control control)
         {
             SliderControl buttons = (SliderControl)control;
-            buttons.ButtonClick += buttons_ButtonClick;
+            buttons.ValueChanged += buttons_ButtonClick;
             base.OnSubscribeControlEvents(control);
         }
 
         protected override void OnUnsubscribeControlEvents(Control control)
         {
             SliderControl buttons = (SliderControl)control;
-            buttons.ButtonClick -= buttons_ButtonClick;
+            buttons.ValueChanged -= buttons_ButtonClick;
             base.OnUnsubscribeControlEvents(control);
         }
 

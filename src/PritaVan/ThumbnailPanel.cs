@@ -269,7 +269,7 @@ namespace PritaVan
                         ArrangePicture(Width);
                         expandPicture.Image = _photo.WorkingImage;
                         expandPicture.Refresh();
-                        Program.MainForm.AddUndoStep(new ToggleUndoStep(this, forward));
+                        Program.MainForm.PushUndo(new ToggleUndoStep(this, forward));
                         // Picture bottom is recomputed because the new aspect can move it. If it
                         // is hidden under the tool strip, the buttons are hidden and hover is
                         // dropped.
@@ -731,6 +731,8 @@ namespace PritaVan
                 }
             }
         }
+
+        internal delegate void MouseActionDelegate(MouseEventArgs e, ThumbnailPanel s);
 
         private void OnPanelMouseDown(object sender, MouseEventArgs e)
         {

@@ -165,10 +165,10 @@ namespace PritaVan
                         // Any exception that escapes UploadAll ends the whole run. It is logged
                         // and reported once with progress 0, and cancelRequested stops further
                         // work.
-                        string message = string.Format(StringTable.LookupString(21477),
+                        string message = string.Format(ResourceStrings.LookupString(21477),
                             state.Item.FileName, state.Percent);
                         state.Session = UploadSession.Failed;
-                        statusMessage = StringTable.LookupString(21299) + message;
+                        statusMessage = ResourceStrings.LookupString(21299) + message;
                         CacheManager.LogException(message, ex);
                         worker.CancelAsync();
                         worker.ReportProgress(0, state);
@@ -182,7 +182,7 @@ namespace PritaVan
                 {
                     state.Session = UploadSession.NotConnected;
                     CacheManager.WriteLogEntry(GalriLix.LogLevel.Error,
-                        StringTable.LookupString(21294));
+                        ResourceStrings.LookupString(21294));
                 }
                 e.Result = state;
             }
@@ -205,7 +205,7 @@ namespace PritaVan
             // The worker must be set here, before GetImageStream and SendPhoto read
             // CancellationPending from it.
             worker = sender as BackgroundWorker;
-            state.Session = UploadSession.Preparing;
+            state.Session = UploadSession.Started;
             worker.ReportProgress(0, state);
             System.Threading.Thread.Sleep(100);
             PhotoFile[] list = photos;
@@ -219,7 +219,7 @@ namespace PritaVan
                 // Photos already marked Uploaded are skipped, so a later run resumes where it
                 // stopped. DoneCount counts only the photos actually attempted, and it continues
                 // from the value already held in state.
-                if (photo.State != ItemState.Uploaded)
+                if (photo.State != ItemState.Completed)
                 {
                     state.DoneCount += 1;
 
@@ -227,7 +227,7 @@ namespace PritaVan
                     // The count is captured now so the log line for this photo keeps its own
                     // number.
                     index = state.DoneCount; /*update progress*/
-                    photo.State = ItemState.Uploading;
+                    photo.State = ItemState.Queued;
                     state.Item = photo;
                     state.Session = UploadSession.Uploading;
                     worker.ReportProgress(0, state);
@@ -243,17 +243,17 @@ namespace PritaVan
                     if (UploadPhoto(photo))
                     {
                         // Only a photo still in Uploading is moved to Uploaded.
-                        if (photo.State == ItemState.Uploading)
+                        if (photo.State == ItemState.Queued)
                         {
-                            photo.State = ItemState.Uploaded;
+                            photo.State = ItemState.Completed;
                             photo.Comment = "";
                             state.Session = UploadSession.ItemUploaded;
                             // DoneCount is passed as the progress value, so it is a count of
                             // photos and not a percentage.
                             worker.ReportProgress(state.DoneCount, state);
-                            message = string.Format(StringTable.LookupString(21371), id, index, fileName,
+                            message = string.Format(ResourceStrings.LookupString(21371), id, index, fileName,
                                 photo.Caption, photo.Title,
-                                photo.Scale.ToString(StringTable.LookupString(9204)));
+                                photo.Scale.ToString(ResourceStrings.LookupString(9204)));
                             CacheManager.WriteLogEntry(GalriLix.LogLevel.Info, message);
                             System.Threading.Thread.Sleep(10);
                         }
@@ -263,7 +263,7 @@ namespace PritaVan
                         // The first failed photo stops the whole run. Later photos keep their
                         // current state.
                         CacheManager.WriteLogEntry(GalriLix.LogLevel.Error,
-                            string.Format(StringTable.LookupString(21690), photo.FileName, photo.Comment));
+                            string.Format(ResourceStrings.LookupString(21690), photo.FileName, photo.Comment));
                         worker.ReportProgress(0, state);
                         worker.CancelAsync();
                         System.Threading.Thread.Sleep(10);
@@ -300,14 +300,14 @@ namespace PritaVan
                 {
                     // Elapsed time is shown in seconds. For example, a start at 10:00:00.0 and an
                     // end at 10:00:02.5 gives 2.5.
-                    photo.Caption = string.Format(StringTable.LookupString(21720),
+                    photo.Caption = string.Format(ResourceStrings.LookupString(21720),
                         new TimeSpan(DateTime.Now.Ticks -
-                        started.Ticks).TotalSeconds.ToString(StringTable.LookupString(6096)));
+                        started.Ticks).TotalSeconds.ToString(ResourceStrings.LookupString(6096)));
                     photo.Title = response;
                 }
                 else
                 {
-                    photo.State = ItemState.Failed;
+                    photo.State = ItemState.Pending;
                     photo.Comment = shortError;
                 }
             }
@@ -352,9 +352,9 @@ namespace PritaVan
                     arguments.Add(UploadPhotoArgument.Token, token);
                     // Width and height are taken from the resized and rotated image, not from the
                     // original.
-                    arguments.Add(UploadPhotoArgument.Width, photo.ThumbnailSize.Width.ToString());
-                    arguments.Add(UploadPhotoArgument.Height, photo.ThumbnailSize.Height.ToString());
-                    arguments.Add(UploadPhotoArgument.FileSize, stream.Length.ToString());
+                    arguments.Add(UploadPhotoArgument.WidthPixels, photo.ThumbnailSize.Width.ToString());
+                    arguments.Add(UploadPhotoArgument.HeightPixels, photo.ThumbnailSize.Height.ToString());
+                    arguments.Add(UploadPhotoArgument.SizeBytes, stream.Length.ToString());
                     arguments.Add(UploadPhotoArgument.Filename, photo.FileName);
                     // The form fields live in one shared dictionary that is rebuilt for each
                     // photo.
@@ -364,7 +364,7 @@ namespace PritaVan
                     if (client.HasError)
                     {
                         state.Session = UploadSession.Failed;
-                        error = StringTable.LookupString(21719) + client.LastError;
+                        error = ResourceStrings.LookupString(21719) + client.LastError;
                     }
                     else
                         sent = true;
@@ -441,12 +441,12 @@ namespace PritaVan
                     catch (OutOfMemoryException)
                     {
                         stream = null;
-                        MarkFailed(photo, StringTable.LookupString(21711));
+                        MarkFailed(photo, ResourceStrings.LookupString(21711));
                     }
                     catch (ArgumentException)
                     {
                         stream = null;
-                        MarkFailed(photo, StringTable.LookupString(21711));
+                        MarkFailed(photo, ResourceStrings.LookupString(21711));
                     }
                 }
             }
@@ -460,8 +460,8 @@ namespace PritaVan
         /// </summary>
         private static void MarkFailed(PhotoFile photo, string reason)
         {
-            photo.State = ItemState.Failed;
-            photo.Comment = string.Format(StringTable.LookupString(21746),
+            photo.State = ItemState.Pending;
+            photo.Comment = string.Format(ResourceStrings.LookupString(21746),
                 reason, photo.FileName);
             CacheManager.WriteLogEntry(GalriLix.LogLevel.Error, photo.Comment);
         }
