@@ -41,7 +41,7 @@ namespace PritaVan.Tests
         /// Answers the modal boxes and dialogs that open while the window works: message boxes are
         /// closed and their texts kept; a dialog is answered by the given action once it shows.
         /// </summary>
-        private static Timer Answer(List<string> messages, Func<bool> dialog = null)
+        internal static Timer Answer(List<string> messages, Func<bool> dialog = null)
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>

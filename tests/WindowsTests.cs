@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GalriLix;
+using Xunit;
+
+namespace PritaVan.Tests
+{
+    /// <summary>
+    /// The help, settings, about and log windows, camera import and the hand-over of files from
+    /// a second start.
+    /// </summary>
+    public class WindowsTests
+    {
+        private static void Click(object owner, string handler) =>
+            owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { owner, EventArgs.Empty });
+
+        /// <summary>
+        /// The forms that open while the action runs, each closed once seen.
+        /// </summary>
+        private static List<Form> Opened(Action action)
+        {
+            var seen = new List<Form>();
+            var before = Application.OpenForms.Cast<Form>().ToList();
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Except(before).Except(seen).ToArray())
+                {
+                    seen.Add(form);
+                    form.Close();
+                }
+            };
+            timer.Start();
+            action();
+            for (int i = 0; i < 20 && seen.Count == 0; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+            timer.Stop();
+            return seen;
+        }
+
+        [Fact]
+        public void MenuWindowsOpenFromTheMainWindow()
+        {
+            ProgramRun.Run(new string[0], form =>
+            {
+                AboutDialog about = (AboutDialog)Opened(() => Click(form, "aboutMenuItem_Click")).Single();
+                Assert.Equal(ResourceStrings.LookupString(13464) + Program.DataFolder, about.Text);
+                Form settings = Opened(() => Click(form, "settingsMenuItem_Click")).Single();
+                Assert.IsType<TextViewerForm>(settings);
+                Assert.Contains(" " + Program.PageOffset + ".", string.Join("|", settings.Controls.Cast<Control>().Select(c => c.Text)));
+            });
+        }
+
+        [Fact]
+        public void LogOpensAsANewestFirstCopy()
+        {
+            using (var folder = new TempFolder())
+            {
+                CacheManager.Configure(folder.Path, "app.log");
+                File.WriteAllLines(CacheManager.CurrentFilePath, new[] { "------- one", "------- two", "  two, more", "------- three" });
+                Timer answer = ImportTests.Answer(new List<string>());
+                CacheManager.OpenCacheFile(null);
+                answer.Stop();
+                Assert.Equal(new[] { "------- three", "------- two", "  two, more", "------- one" }, File.ReadAllLines(folder.File("app.csv")));
+            }
+        }
+
+        [Fact]
+        public void WithoutACameraTheProgramSaysSoAndStaysUsable()
+        {
+            Environment.SetEnvironmentVariable("PRITAVAN_CAMERA", null);
+            ProgramRun.Run(new string[0], form =>
+            {
+                var messages = new List<string>();
+                Timer answer = ImportTests.Answer(messages);
+                Assert.Empty(PhotoImporter.PickCameraFiles(form));
+                answer.Stop();
+                Assert.Contains(ResourceStrings.LookupString(5294), messages.Single());
+                Assert.True(form.Enabled);
+            });
+        }
+
+        [Fact]
+        public void CameraFilesKeepTheirNameWithOrWithoutTheSeparator()
+        {
+            using (var folder = new TempFolder())
+            {
+                string separator = ResourceStrings.LookupString(6265);
+                string path = ScanService.BuildUniqueFilePath(folder.Path, "IMG_1", "2374");
+                Assert.Equal(Path.Combine(folder.Path, "IMG_1") + separator + "2374", path);
+                Assert.Equal(path, ScanService.BuildUniqueFilePath(folder.Path, "IMG_1", separator + "2374"));
+            }
+        }
+
+        [Fact]
+        public void HandedOverFilesAreReadOnceAndQueuedWhenTheyExist()
+        {
+            using (var folder = new TempFolder())
+            {
+                string handOver = Path.Combine(AlbumStorage.GetFolderPath(FolderKind.Cache), ResourceStrings.LookupString(22946));
+                File.WriteAllLines(handOver, new[] { folder.Path, "/no/such/photo.2374" });
+                string[] lines = AlbumStorage.ReadCacheLines();
+                Assert.Equal(new[] { folder.Path, "/no/such/photo.2374" }, lines);
+                Assert.False(File.Exists(handOver));
+                MethodInfo queue = typeof(Program).GetMethod("QueuePaths", BindingFlags.Static | BindingFlags.NonPublic);
+                var pending = (List<string>)typeof(Program).GetField("pendingPaths", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                pending.Clear();
+                Assert.False((bool)queue.Invoke(null, new object[] { new[] { "/no/such/photo.2374" } }));
+                Assert.True((bool)queue.Invoke(null, new object[] { lines }));
+                Assert.Equal(lines, pending);
+                pending.Clear();
+            }
+        }
+    }
+}
