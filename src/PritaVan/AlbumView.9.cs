@@ -167,7 +167,6 @@ namespace PritaVan
 			{
 				g = e.Graphics;
 				g.FillRectangle(Brushes.Black, HighlightBounds);
-				g.Dispose();
 			}
 		}
 	}

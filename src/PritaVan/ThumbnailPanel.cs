@@ -593,6 +593,7 @@ namespace PritaVan
                 string name = _view.GetItemName(Item);
                 _view.SelectItem(this);
                 DoDragDrop(name, DragDropEffects.Move);
+                _dragBorder = false;
                 return;
             }
 
