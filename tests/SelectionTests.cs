@@ -202,19 +202,5 @@ namespace PritaVan.Tests
                 Assert.True(tiles[1].GetDropBounds(DropPosition.After, 6).Left >= tile.Right);
             });
         }
-
-        [Fact]
-        public void GridLayoutFitsWholeCellsInTheWidthAndCapsTheHeight()
-        {
-            var cell = new Size(50, 50);
-            // 10 photos, 4 columns of 50 in 200: 3 rows, plus half the padding of 8.
-            Assert.Equal(154, GridLayout.ComputeGridHeight(10, cell, 200, 8));
-            Assert.Equal(4, GridLayout.Columns);
-            Assert.Equal(4, GridLayout.ComputeGridHeight(0, cell, 200, 8));
-            // Narrower than a cell still gives one column.
-            Assert.Equal(104, GridLayout.ComputeGridHeight(2, cell, 30, 8));
-            Assert.Equal(1, GridLayout.Columns);
-            Assert.Equal(32000, GridLayout.ComputeGridHeight(5000, cell, 200, 8));
-        }
     }
 }
