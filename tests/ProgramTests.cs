@@ -32,11 +32,12 @@ namespace PritaVan.Tests
 
         /// <summary>
         /// Starts Main with the arguments, runs the action on the UI thread once the main window
-        /// is shown, then closes it and waits for Main to end.
+        /// is shown, then closes it and waits for Main to end. A next start keeps the settings
+        /// file the last run saved on closing.
         /// </summary>
-        internal static void Run(string[] args, Action<MainForm> action)
+        internal static void Run(string[] args, Action<MainForm> action, bool nextStart = false)
         {
-            LaySettings();
+            if (nextStart) { Statics.Reset(typeof(SettingsStore)); } else { LaySettings(); }
             Exception failure = null;
             Thread thread = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args }));
             thread.SetApartmentState(ApartmentState.STA);

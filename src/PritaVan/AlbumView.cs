@@ -285,6 +285,7 @@ namespace PritaVan
 				// Stores the setting first, then derives the displayed size from it.
 				// ThumbnailWidth then returns the derived width, not the raw value.
 				NavigatorHost.MyButtons.Value = value;
+				PageSizeSetting = value;
 				thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(value);
 			}
 		}

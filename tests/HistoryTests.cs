@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using GalriLix;
+using Xunit;
+
+namespace PritaVan.Tests
+{
+    /// <summary>
+    /// Rotating, undo and redo, and the album saved on closing, through the main window. Photos
+    /// are real JPEG files named *.2374 (the placeholder extension list, id 2374).
+    /// </summary>
+    public class HistoryTests
+    {
+        private static StringCollection MakePhotos(TempFolder folder, params string[] names)
+        {
+            var paths = new StringCollection();
+            foreach (string name in names)
+            {
+                string path = folder.File(name + ".2374");
+                Process.Start("convert", "-size 640x480 xc:red jpeg:" + path).WaitForExit();
+                paths.Add(path);
+            }
+            return paths;
+        }
+
+        private static T Private<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+
+        /// <summary>A key through the form's own key handling; its handlers are posted, so they are run.</summary>
+        private static void Press(MainForm form, Keys keys)
+        {
+            object[] args = { new Message(), keys };
+            typeof(MainForm).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// The image loader fails on hidden id 5983, so no tile gets its thumbnail and its buttons
+        /// never show. The test gives the photo the thumbnail TryLoad would build from the file.
+        /// </summary>
+        private static ThumbnailPanel TileWithThumbnail(AlbumView view, int index)
+        {
+            var tile = (ThumbnailPanel)view.ItemsContainer.Controls[index];
+            using (var picture = new Bitmap(tile.Item.FilePath))
+            {
+                tile.Item.WorkingImage = SharedHelpers.ResizeImage(picture, SharedHelpers.ScaleSize(PhotoFile.OrientationTagId, SharedHelpers.AspectRatio(picture)));
+            }
+            Assert.True(tile.TryLoadImage(view.ThumbnailWidth));
+            return tile;
+        }
+
+        private static void Click(ThumbnailPanel tile, string button)
+        {
+            tile.ShowButtons();
+            Private<Button>(tile, button).PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>Answers the next message box with the given button, from another thread.</summary>
+        private static Thread Answer(DialogResult result, List<string> captions)
+        {
+            var thread = new Thread(() =>
+            {
+                DateTime end = DateTime.Now.AddSeconds(20);
+                while (DateTime.Now < end)
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is MainForm) && f.Visible);
+                    if (box != null)
+                    {
+                        box.Invoke(new MethodInvoker(() => { captions.Add(box.Text); box.DialogResult = result; }));
+                        return;
+                    }
+                    Thread.Sleep(20);
+                }
+            });
+            thread.Start();
+            return thread;
+        }
+
+        [Fact]
+        public void TileButtonsRotateAPhotoBothWays()
+        {
+            using (var folder = new TempFolder())
+            {
+                ProgramRun.Run(new string[0], form =>
+                {
+                    Assert.True(form.ImportPaths(MakePhotos(folder, "p1")));
+                    ThumbnailPanel tile = TileWithThumbnail(form.PhotoView, 0);
+                    PhotoFile photo = tile.Item;
+                    Size size = photo.WorkingImage.Size;
+                    var turned = new Size(size.Height, size.Width);
+
+                    Click(tile, "_rotateButton");
+                    Assert.Equal(90, photo.RotationAngle);
+                    Assert.Equal(turned, photo.WorkingImage.Size);
+                    // A rotated photo is marked to be sent again.
+                    Assert.Equal(ItemState.Idle, photo.State);
+
+                    Click(tile, "_rotateBackButton");
+                    Assert.Equal(0, photo.RotationAngle);
+                    Assert.Equal(size, photo.WorkingImage.Size);
+                    Click(tile, "_rotateBackButton");
+                    Assert.Equal(270, photo.RotationAngle);
+                    Assert.Equal(turned, photo.WorkingImage.Size);
+                    Assert.True(form.HasUndo);
+                });
+            }
+        }
+
+        [Fact]
+        public void KeysAndToolStripButtonsUndoAndRedoEachKindOfStep()
+        {
+            using (var folder = new TempFolder())
+            {
+                ProgramRun.Run(new string[0], form =>
+                {
+                    AlbumView view = form.PhotoView;
+                    var undoButton = Private<ToolStripButton>(view, "NextButton");
+                    var redoButton = Private<ToolStripButton>(view, "LastButton");
+                    form.ImportPaths(MakePhotos(folder, "p1", "p2"));
+                    form.ImportPaths(MakePhotos(folder, "p3"));
+
+                    // Add
+                    Press(form, Keys.Control | Keys.Z);
+                    Assert.Equal(2, view.ItemCount2);
+                    Assert.Equal(2, view.ItemsContainer.Controls.Count);
+                    Press(form, Keys.Control | Keys.Y);
+                    Assert.Equal(3, view.ItemCount2);
+                    Assert.Equal(3, view.ItemsContainer.Controls.Count);
+
+                    // Select (all, Ctrl+A), by the tool strip buttons
+                    Press(form, Keys.Control | Keys.A);
+                    Assert.Equal(3, view.ItemCount);
+                    undoButton.PerformClick();
+                    Assert.Equal(0, view.ItemCount);
+                    redoButton.PerformClick();
+                    Assert.Equal(3, view.ItemCount);
+
+                    // Rotate
+                    ThumbnailPanel tile = TileWithThumbnail(view, 0);
+                    Click(tile, "_rotateButton");
+                    Press(form, Keys.Control | Keys.Z);
+                    Assert.Equal(0, tile.Item.RotationAngle);
+                    Press(form, Keys.Control | Keys.Y);
+                    Assert.Equal(90, tile.Item.RotationAngle);
+
+                    // Size: a click on the slider's track, then undo, a second click, undo
+                    var slider = Private<SelectionHost>(view, "NavigatorHost").MyButtons;
+                    MethodInfo mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
+                    int start = view.ThumbnailWidth;
+                    mouseDown.Invoke(slider, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 100, 5, 0) });
+                    int wider = view.ThumbnailWidth;
+                    Assert.True(wider > start);
+                    Assert.Equal(wider, tile.Width);
+                    Press(form, Keys.Control | Keys.Z);
+                    Assert.Equal(start, tile.Width);
+                    Press(form, Keys.Control | Keys.Y);
+                    Assert.Equal(wider, tile.Width);
+                    Press(form, Keys.Control | Keys.Z);
+                    mouseDown.Invoke(slider, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 120, 5, 0) });
+                    Press(form, Keys.Control | Keys.Z);
+                    Assert.Equal(start, tile.Width);
+
+                    // Remove, by the tile's remove button
+                    PhotoFile removed = tile.Item;
+                    Click(tile, "_removeButton");
+                    Assert.Equal(2, view.ItemCount2);
+                    Press(form, Keys.Control | Keys.Z);
+                    Assert.Equal(3, view.ItemCount2);
+                    Assert.Contains(removed, view.ViewStateAccess.Items);
+                    Assert.Equal(3, view.ItemsContainer.Controls.Count);
+                    Press(form, Keys.Control | Keys.Y);
+                    Assert.Equal(2, view.ItemCount2);
+                    Assert.False(form.HasRedo);
+                });
+            }
+        }
+
+        [Fact]
+        public void AlbumSavedOnClosingIsOfferedAtTheNextStart()
+        {
+            using (var folder = new TempFolder())
+            {
+                ProgramRun.Run(new string[0], form => form.ImportPaths(MakePhotos(folder, "p1", "p2")));
+                Statics.Reset(typeof(SettingsStore));
+                SettingsStore.Load(ProgramRun.SettingsPath, new Dictionary<SettingKey, string>(), null);
+                string saved = SettingsStore.GetString(SettingKey.Title);
+                Assert.Contains("Folder structure for Web Exhibition : 2", saved);
+                Assert.Contains("<div id=\"d2\">", saved);
+
+                // The saved text is neither XML nor complete under the placeholders (ids 22113 and
+                // 2335), so restoring stops in AlbumView.TryLoad; the offer itself is made.
+                var captions = new List<string>();
+                Thread answer = Answer(DialogResult.Yes, captions);
+                // Had the offer not been answered, the window would still be starting up here.
+                ProgramRun.Run(new string[0], form => Assert.False(form.IsBusy), nextStart: true);
+                answer.Join();
+                Assert.Equal(new[] { ResourceStrings.LookupString(23217) }, captions);
+            }
+        }
+
+        private static PhotoFile In(ItemState state)
+        {
+            var photo = new PhotoFile("x.2374", null);
+            if (state == ItemState.Sending) { photo.State = ItemState.Queued; }
+            photo.State = state;
+            Assert.Equal(state, photo.State);
+            return photo;
+        }
+
+        [Fact]
+        public void PhotoStateMovesOnlyAsItsTableAllows()
+        {
+            Assert.False(In(ItemState.New).CanTransition(ItemState.Sending));
+            Assert.False(In(ItemState.Sending).CanTransition(ItemState.Completed));
+            Assert.False(In(ItemState.Pending).CanTransition(ItemState.Queued));
+            // Every state but Idle itself may go to Idle, as a rotation asks (AlbumView.ToggleItemLink).
+            foreach (ItemState state in Enum.GetValues(typeof(ItemState)))
+            {
+                Assert.Equal(state != ItemState.Idle, In(state).CanTransition(ItemState.Idle));
+            }
+            // A refused move leaves the state; ClearPendingState and ResetState bypass the table.
+            PhotoFile photo = In(ItemState.Completed);
+            photo.State = ItemState.Queued;
+            Assert.Equal(ItemState.Completed, photo.State);
+            photo.ClearPendingState();
+            Assert.Equal(ItemState.Completed, photo.State);
+            photo.ResetState();
+            Assert.Equal(ItemState.Idle, photo.State);
+            photo = In(ItemState.Pending);
+            photo.ClearPendingState();
+            Assert.Equal(ItemState.Idle, photo.State);
+        }
+
+        private sealed class Step : UndoStep
+        {
+            private readonly List<string> log;
+            private readonly string name;
+            private readonly bool reversible;
+            internal Step(List<string> log, string name, bool reversible = false) { this.log = log; this.name = name; this.reversible = reversible; }
+            internal override bool HasItems => true;
+            internal override bool IsReversible => reversible;
+            internal override void Undo() { log.Add("-" + name); Program.MainForm.PushUndo(new Step(log, "again")); }
+            internal override void Redo() { log.Add("+" + name); }
+        }
+
+        [Fact]
+        public void HistoryGroupsStampedStepsAndIgnoresStepsPushedWhileReplaying()
+        {
+            using (var folder = new TempFolder())
+            {
+                ProgramRun.Run(new string[0], form =>
+                {
+                    // One photo stays in the album, so no step leaves it empty.
+                    form.ImportPaths(MakePhotos(folder, "p1"));
+                    form.ClearHistory();
+                    form.ResetStamp();
+                    var log = new List<string>();
+                    form.PushUndo(new Step(log, "a", reversible: true));
+                    form.NextStamp();
+                    form.PushUndo(new Step(log, "b"));
+                    form.PushUndo(new Step(log, "c"));
+                    form.ResetStamp();
+                    form.PushUndo(new MoveUndoStep(form.PhotoView, 100, 100));
+
+                    Assert.False(form.UndoStep());
+                    Assert.Equal(new[] { "-c", "-b" }, log);
+                    Assert.True(form.UndoStep());
+                    Assert.Equal(new[] { "-c", "-b", "-a" }, log);
+                    Assert.False(form.HasUndo);
+                    Assert.True(form.RedoStep());
+                    Assert.Equal("+a", log.Last());
+                    Assert.True(form.HasRedo);
+                    form.PushUndo(new Step(log, "d"));
+                    Assert.False(form.HasRedo);
+                    Assert.False(form.RedoStep());
+                });
+            }
+        }
+
+        [Fact]
+        public void UndoThatEmptiesTheAlbumAsksFirst()
+        {
+            using (var folder = new TempFolder())
+            {
+                ProgramRun.Run(new string[0], form =>
+                {
+                    AlbumView view = form.PhotoView;
+                    form.ImportPaths(MakePhotos(folder, "p1"));
+                    var captions = new List<string>();
+
+                    // "No" puts the step back.
+                    Thread answer = Answer(DialogResult.No, captions);
+                    form.UndoStep();
+                    answer.Join();
+                    Assert.Equal(1, view.ItemCount2);
+                    Assert.True(form.HasUndo);
+                    Assert.False(form.HasRedo);
+
+                    // "Yes" empties the album and forgets the history.
+                    answer = Answer(DialogResult.Yes, captions);
+                    form.UndoStep();
+                    answer.Join();
+                    Assert.Equal(0, view.ItemCount2);
+                    Assert.False(form.HasUndo || form.HasRedo);
+                    Assert.Equal(2, captions.Count);
+                });
+            }
+        }
+    }
+}
