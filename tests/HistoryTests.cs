@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -21,11 +20,15 @@ namespace PritaVan.Tests
         private static StringCollection MakePhotos(TempFolder folder, params string[] names)
         {
             var paths = new StringCollection();
-            foreach (string name in names)
+            using (var bitmap = new Bitmap(640, 480))
             {
-                string path = folder.File(name + ".2374");
-                Process.Start("convert", "-size 640x480 xc:red jpeg:" + path).WaitForExit();
-                paths.Add(path);
+                Graphics.FromImage(bitmap).Clear(Color.Red);
+                foreach (string name in names)
+                {
+                    string path = folder.File(name + ".2374");
+                    bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    paths.Add(path);
+                }
             }
             return paths;
         }
