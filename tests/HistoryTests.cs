@@ -20,16 +20,7 @@ namespace PritaVan.Tests
         private static StringCollection MakePhotos(TempFolder folder, params string[] names)
         {
             var paths = new StringCollection();
-            using (var bitmap = new Bitmap(640, 480))
-            {
-                Graphics.FromImage(bitmap).Clear(Color.Red);
-                foreach (string name in names)
-                {
-                    string path = folder.File(name + ".2374");
-                    bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    paths.Add(path);
-                }
-            }
+            paths.AddRange(TestPhotos.Make(folder.Path, 640, 480, names));
             return paths;
         }
 

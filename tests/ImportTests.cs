@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -23,19 +22,8 @@ namespace PritaVan.Tests
         private static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
-        private static string[] Photos(string folder, string prefix, int count)
-        {
-            Directory.CreateDirectory(folder);
-            var paths = Enumerable.Range(0, count).Select(i => Path.Combine(folder, prefix + i + ".2374")).ToArray();
-            using (var bitmap = new Bitmap(64, 48))
-            {
-                foreach (string path in paths)
-                {
-                    bitmap.Save(path, ImageFormat.Jpeg);
-                }
-            }
-            return paths;
-        }
+        private static string[] Photos(string folder, string prefix, int count) =>
+            TestPhotos.Make(folder, 64, 48, Enumerable.Range(0, count).Select(i => prefix + i).ToArray());
 
         /// <summary>
         /// Answers the modal boxes and dialogs that open while the window works: message boxes are

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -23,10 +22,9 @@ namespace PritaVan.Tests
         {
             using (var folder = new TempFolder())
             {
-                string[] paths = Enumerable.Range(1, count).Select(i => folder.File("p" + i + ".2374")).ToArray();
+                string[] paths = TestPhotos.Make(folder.Path, 64, 48, Enumerable.Range(1, count).Select(i => "p" + i).ToArray());
                 for (int i = 0; i < count; i++)
                 {
-                    using (var bitmap = new Bitmap(64, 48)) { bitmap.Save(paths[i], ImageFormat.Jpeg); }
                     // An import lays the newest photo first: p1 is made the newest.
                     System.IO.File.SetLastWriteTime(paths[i], DateTime.Now.AddMinutes(-i));
                 }

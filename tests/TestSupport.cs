@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using Xunit;
 
@@ -6,6 +8,27 @@ using Xunit;
 
 namespace PritaVan.Tests
 {
+    public static class TestPhotos
+    {
+        /// <summary>
+        /// Real JPEG photos named name + ".2374" in the folder: the placeholder of the hidden
+        /// extension list (id 2374) takes that extension, and a ".jpg" would be refused.
+        /// </summary>
+        public static string[] Make(string folder, int width, int height, params string[] names)
+        {
+            Directory.CreateDirectory(folder);
+            string[] paths = Array.ConvertAll(names, name => System.IO.Path.Combine(folder, name + ".2374"));
+            using (var bitmap = new Bitmap(width, height))
+            {
+                foreach (string path in paths)
+                {
+                    bitmap.Save(path, ImageFormat.Jpeg);
+                }
+            }
+            return paths;
+        }
+    }
+
     public static class Statics
     {
         /// <summary>
