@@ -19,15 +19,14 @@ namespace PritaVan.Tests
             AlbumStorage.GetFolderPath(FolderKind.b) + ResourceStrings.LookupString(18378);
 
         /// <summary>
-        /// Lays a settings file with a window place and size, as the program saves on closing:
-        /// the default size is a hidden string, and Mono cannot lay out a window of size 0.
+        /// Deletes the settings file, as a first start finds none. The program's default settings
+        /// are laid afresh too: with no file, SettingsStore keeps and changes the defaults themselves.
         /// </summary>
-        internal static void LaySettings()
+        internal static void FirstStart()
         {
-            Statics.Reset(typeof(SettingsStore));
             File.Delete(SettingsPath);
-            SettingsStore.Load(SettingsPath, new Dictionary<SettingKey, string> { { SettingKey.Language, "900, 700" }, { SettingKey.Theme, "100, 50" } }, null);
             Statics.Reset(typeof(SettingsStore));
+            Statics.Reset(typeof(Program));
         }
 
         /// <summary>
@@ -37,7 +36,7 @@ namespace PritaVan.Tests
         /// </summary>
         internal static void Run(string[] args, Action<MainForm> action, bool nextStart = false)
         {
-            if (nextStart) { Statics.Reset(typeof(SettingsStore)); } else { LaySettings(); }
+            if (nextStart) { Statics.Reset(typeof(SettingsStore)); } else { FirstStart(); }
             Exception failure = null;
             Thread thread = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args }));
             thread.SetApartmentState(ApartmentState.STA);
@@ -72,7 +71,8 @@ namespace PritaVan.Tests
             {
                 view = (AlbumView)typeof(MainForm).GetField("photoView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                 Assert.True(view.Visible);
-                Assert.Equal(new Size(900, 700), form.Size);
+                // The main window's default size, which App.config gives (id 18230).
+                Assert.Equal(new Size(800, 600), form.Size);
                 form.Location = new Point(120, 80);
             });
             Assert.NotNull(view);
