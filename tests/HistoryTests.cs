@@ -57,27 +57,6 @@ namespace PritaVan.Tests
             Application.DoEvents();
         }
 
-        /// <summary>Answers the next message box with the given button, from another thread.</summary>
-        private static Thread Answer(DialogResult result, List<string> captions)
-        {
-            var thread = new Thread(() =>
-            {
-                DateTime end = DateTime.Now.AddSeconds(20);
-                while (DateTime.Now < end)
-                {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is MainForm) && f.Visible);
-                    if (box != null)
-                    {
-                        box.Invoke(new MethodInvoker(() => { captions.Add(box.Text); box.DialogResult = result; }));
-                        return;
-                    }
-                    Thread.Sleep(20);
-                }
-            });
-            thread.Start();
-            return thread;
-        }
-
         [Fact]
         public void TileButtonsRotateAPhotoBothWays()
         {
@@ -192,7 +171,7 @@ namespace PritaVan.Tests
                 // The saved text is neither XML nor complete under the placeholders (ids 22113 and
                 // 2335), so restoring stops in AlbumView.TryLoad; the offer itself is made.
                 var captions = new List<string>();
-                Thread answer = Answer(DialogResult.Yes, captions);
+                Thread answer = MessageBoxes.Answer(DialogResult.Yes, captions);
                 // Had the offer not been answered, the window would still be starting up here.
                 ProgramRun.Run(new string[0], form => Assert.False(form.IsBusy), nextStart: true);
                 answer.Join();
@@ -288,21 +267,27 @@ namespace PritaVan.Tests
                 {
                     AlbumView view = form.PhotoView;
                     form.ImportPaths(MakePhotos(folder, "p1"));
+                    // Return gives the one selected tile the focus (FocusActiveView), and the undo
+                    // takes that tile away; the keys must still reach the window. The tile is
+                    // selected as a drag's start does it, with no undo step of its own.
+                    view.SelectItem((ThumbnailPanel)view.ItemsContainer.Controls[0]);
+                    Press(form, Keys.Return);
                     var captions = new List<string>();
 
                     // "No" puts the step back.
-                    Thread answer = Answer(DialogResult.No, captions);
-                    form.UndoStep();
+                    Thread answer = MessageBoxes.Answer(DialogResult.No, captions);
+                    Press(form, Keys.Control | Keys.Z);
                     answer.Join();
                     Assert.Equal(1, view.ItemCount2);
                     Assert.True(form.HasUndo);
                     Assert.False(form.HasRedo);
 
                     // "Yes" empties the album and forgets the history.
-                    answer = Answer(DialogResult.Yes, captions);
-                    form.UndoStep();
+                    answer = MessageBoxes.Answer(DialogResult.Yes, captions);
+                    Press(form, Keys.Control | Keys.Z);
                     answer.Join();
                     Assert.Equal(0, view.ItemCount2);
+                    Assert.True(form.ContainsFocus);
                     Assert.False(form.HasUndo || form.HasRedo);
                     Assert.Equal(2, captions.Count);
                 });

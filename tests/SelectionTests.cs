@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -115,29 +117,40 @@ namespace PritaVan.Tests
         }
 
         [Fact]
-        public void DelCtrlXAndTheTileRemoveButtonRemovePhotos()
+        public void DelTheTileRemoveButtonAndCtrlXWithYesRemovePhotos()
         {
-            // Only part of the album is selected each time: DeleteSelected asks its Yes/No
-            // question (a modal box) only when every photo is selected, and the tile's button
-            // removes without asking.
+            // DeleteSelected asks its Yes/No question (a modal box) only when every photo is
+            // selected, and the tile's button removes without asking. A key gives the focus to the
+            // first tile; the keys must still reach the window once it is gone.
             Run(5, (form, view) =>
             {
                 view.HandleItemClick(Tiles(view)[0]);
                 Hold(Keys.Control, () => view.HandleItemClick(Tiles(view)[2]));
                 Key(form, Keys.Delete);
                 Assert.Equal("p2 p4 p5", Names(view));
-
-                view.HandleItemClick(Tiles(view)[1]);
-                Key(form, Keys.Control | Keys.X);
-                Assert.Equal("p2 p5", Names(view));
+                Assert.True(form.ContainsFocus);
 
                 // The tile's remove button runs the handler it keeps in its Tag; the next tile
                 // then shows its buttons.
                 Button remove = Tiles(view)[0].Controls.OfType<Button>().Single(b => (b.Tag as EventHandler)?.Method.Name == "OnRemoveClick");
                 ((EventHandler)remove.Tag)(remove, EventArgs.Empty);
                 Application.DoEvents();
-                Assert.Equal("p5", Names(view));
-                Assert.Equal(1, view.ItemCount2);
+                Assert.Equal("p4 p5", Names(view));
+                Assert.Equal(2, view.ItemCount2);
+                Assert.True(form.ContainsFocus);
+
+                // The pointer rests on the first tile's picture, which then holds the mouse. The
+                // question takes that hold away, and Yes removes every photo.
+                Control picture = Tiles(view)[0].Thumbnail;
+                Cursor.Position = picture.PointToScreen(new Point(20, 20));
+                Raise(picture, "OnMouseEnter", EventArgs.Empty);
+                Raise(picture, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 20, 20, 0));
+                Assert.True(picture.Capture);
+                Key(form, Keys.Control | Keys.A);
+                Thread answer = MessageBoxes.Answer(DialogResult.Yes, new List<string>());
+                Key(form, Keys.Control | Keys.X);
+                answer.Join();
+                Assert.Equal("", Names(view));
             });
         }
 

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,6 +30,30 @@ namespace PritaVan.Tests
                 }
             }
             return paths;
+        }
+    }
+
+    public static class MessageBoxes
+    {
+        /// <summary>Answers the next message box with the given button, from another thread.</summary>
+        public static Thread Answer(DialogResult result, List<string> captions)
+        {
+            var thread = new Thread(() =>
+            {
+                DateTime end = DateTime.Now.AddSeconds(20);
+                while (DateTime.Now < end)
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is MainForm) && f.Visible);
+                    if (box != null)
+                    {
+                        box.Invoke(new MethodInvoker(() => { captions.Add(box.Text); box.DialogResult = result; }));
+                        return;
+                    }
+                    Thread.Sleep(20);
+                }
+            });
+            thread.Start();
+            return thread;
         }
     }
 

@@ -862,6 +862,7 @@ namespace PritaVan
                 this.PerformUndoRedo();
                 this.isUndoing = false;
                 this.photoView.RefreshLayout2();
+                this.photoView.Focus();
                 result = step.IsReversible;
             }
             return result;
@@ -1017,11 +1018,13 @@ namespace PritaVan
         {
             // Asks for confirmation only when the two item counts are equal. Declining cancels the
             // delete, and in every other case the delete goes ahead without asking.
+            this.photoView.RefreshAll();
             bool flag = this.photoView.ItemCount == this.photoView.ItemCount2 && !ScanService.AskYesNo(this);
             if (!flag)
             {
                 this.RemovePhotos(this.photoView.ExtractSelectedItems(), false);
                 this.photoView.RefreshView();
+                this.photoView.Focus();
             }
         }
 

@@ -775,6 +775,7 @@ namespace PritaVan
             UpdateButtons(false);
             MouseReallyIn = false;
             _view.RemoveItem(this);
+            _view.Focus();
         }
 
         private void OnViewClick(object sender, EventArgs e)
