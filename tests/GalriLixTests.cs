@@ -1,7 +1,11 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using GalriLix;
 using Xunit;
 
@@ -24,12 +28,18 @@ namespace PritaVan.Tests
                 SettingsStore.Save();
 
                 Statics.Reset(typeof(SettingsStore));
-                var fresh = new Dictionary<SettingKey, string> { { SettingKey.Theme, "1, 2" }, { SettingKey.Password, "0" }, { SettingKey.ShowHidden, "False" }, { SettingKey.Title, "new" } };
+                var fresh = new Dictionary<SettingKey, string> { { SettingKey.Theme, "1, 2" }, { SettingKey.Password, "0" }, { SettingKey.ShowHidden, "False" }, { SettingKey.Title, "new" }, { SettingKey.InputFolder, "" } };
                 Assert.True(SettingsStore.Load(file, fresh, null));
                 Assert.Equal(new Point(30, 40), SettingsStore.GetPoint(SettingKey.Theme));
                 Assert.Equal(7, SettingsStore.GetInt(SettingKey.Password));
                 Assert.True(SettingsStore.GetBool(SettingKey.ShowHidden));
                 Assert.Equal("new", SettingsStore.GetString(SettingKey.Title));
+
+                // The input folder loses doubled separators and gains a trailing one; a share
+                // path keeps the pair it starts with.
+                string s = Path.DirectorySeparatorChar.ToString();
+                SettingsStore.SetString(SettingKey.InputFolder, s + s + "server" + s + s + "photos");
+                Assert.Equal(s + s + "server" + s + "photos" + s, SettingsStore.GetString(SettingKey.InputFolder));
             }
         }
 
@@ -92,6 +102,64 @@ namespace PritaVan.Tests
                 Assert.Equal(1, Entries(folder.File("app" + "s.4081" + ".log")));
                 CacheManager.WriteLogEntry(LogLevel.Error, "two");
                 Assert.Equal(1, Entries(CacheManager.CurrentFilePath));
+
+                // A log past the size limit is rotated at the size check that every hundredth
+                // entry runs.
+                File.WriteAllLines(CacheManager.CurrentFilePath, Enumerable.Repeat(new string('x', 99), 11000));
+                for (int i = 0; i < 100; i++)
+                {
+                    CacheManager.WriteLogEntry(LogLevel.Error, "more");
+                }
+                Assert.True(new FileInfo(CacheManager.CurrentFilePath).Length < 100000);
+            }
+        }
+
+        [Fact]
+        public void CleaningOldVersionsKeepsOtherProductsOfTheCompany()
+        {
+            string data = Application.LocalUserAppDataPath;
+            string product = data.Substring(0, data.IndexOf(Application.ProductName) + Application.ProductName.Length);
+            string other = Path.Combine(Path.GetDirectoryName(product), "other product");
+            Directory.CreateDirectory(other);
+            CacheManager.CleanOldVersions();
+            Assert.False(Directory.Exists(product));
+            Assert.True(Directory.Exists(other));
+            Directory.Delete(other);
+        }
+    }
+
+    public class DImageTests
+    {
+        [Fact]
+        public void JpegQualityIsReadFromThePhotoFile()
+        {
+            using (var folder = new TempFolder())
+            using (var bitmap = new Bitmap(64, 48))
+            {
+                var parameters = new EncoderParameters(1);
+                parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 30L);
+                bitmap.Save(folder.File("low.2374"), DImage.FindEncoder(ImageFormat.Jpeg), parameters);
+                Assert.InRange(DImage.EstimateJpegQuality(folder.File("low.2374")), 28, 32);
+            }
+        }
+    }
+
+    public class FileSorterTests
+    {
+        [Fact]
+        public void DroppedFilesSortNewestFirstWithMissingOnesLast()
+        {
+            using (var folder = new TempFolder())
+            {
+                string[] photos = TestPhotos.Make(folder.Path, 8, 8, "old", "mid", "new");
+                for (int i = 0; i < 3; i++)
+                {
+                    File.SetLastWriteTime(photos[i], new System.DateTime(2020, 1, 1).AddDays(i));
+                }
+                var paths = new StringCollection();
+                paths.AddRange(new[] { photos[0], folder.File("gone1.2374"), photos[1], folder.File("gone2.2374"), photos[2] });
+                StringCollection sorted = FileSorter.SortFiles(paths, true);
+                Assert.Equal(new[] { photos[2], photos[1], photos[0] }, sorted.Cast<string>().Take(3));
             }
         }
     }

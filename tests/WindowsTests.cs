@@ -88,6 +88,31 @@ namespace PritaVan.Tests
         }
 
         [Fact]
+        public void CameraTransferOfNoPicturesEndsItsProgressDialog()
+        {
+            using (var folder = new TempFolder())
+            using (var owner = new Form())
+            {
+                var rescued = new List<Form>();
+                var rescue = new Timer { Interval = 5000 };
+                rescue.Tick += (s, e) =>
+                {
+                    foreach (GalriLix.ProgressDialog dialog in Application.OpenForms.OfType<GalriLix.ProgressDialog>().ToArray())
+                    {
+                        rescued.Add(dialog);
+                        dialog.ForceClose();
+                    }
+                };
+                rescue.Start();
+                var files = new System.Collections.Specialized.StringCollection();
+                ScanService.TransferItemsWithProgress(owner, folder.Path, new WIA.Items(new WIA.Item[0]), ref files, 10);
+                rescue.Stop();
+                Assert.Empty(files);
+                Assert.Empty(rescued);
+            }
+        }
+
+        [Fact]
         public void CameraFilesKeepTheirNameWithOrWithoutTheSeparator()
         {
             using (var folder = new TempFolder())

@@ -114,7 +114,7 @@ namespace GalriLix
 				Monitor.Enter(syncRoot, ref lockTaken);
 				// Missing files are skipped. RotateFile runs only when the file is larger than
 				// maxFileSize.
-				info = new FileInfo(folder + fileName);
+				info = new FileInfo(CurrentFilePath);
 				if ((info != null) && info.Exists && (info.Length > maxFileSize))
 					RotateFile();
 			}
@@ -357,10 +357,11 @@ namespace GalriLix
 			{
 				try
 				{
-					// The product folder and then its parent are deleted recursively. Any error
-					// from either delete is ignored.
+					// The product folder is deleted recursively, then its parent only when that is
+					// left empty, so other products' folders stay. Any error from either delete is
+					// ignored.
 					Directory.Delete(productFolder,true);
-					Directory.Delete(parentFolder,true);
+					Directory.Delete(parentFolder);
 				}
 				catch
 				{}

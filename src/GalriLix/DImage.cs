@@ -188,12 +188,11 @@ namespace GalriLix
 			return encoderInfo;
 		}
 
-		internal static int EstimateJpegQuality(Image image)
+		internal static int EstimateJpegQuality(string path)
 		{
-			MemoryStream ms = new MemoryStream();
-			// Encodes with default settings, so the result reflects the encoder's default quality
-			// rather than the source file's.
-			image.Save(ms, ImageFormat.Jpeg);
+			// Reads the source file's own tables, so the result reflects the quality it was saved
+			// with.
+			MemoryStream ms = new MemoryStream(File.ReadAllBytes(path));
 			return ParseJpegQuality(ms);
 		}
 

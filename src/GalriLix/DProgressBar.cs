@@ -280,11 +280,11 @@ namespace GalriLix
                 Region regionBack = new Region(backgroundPath);
                 g.FillRegion(backBrush, regionBack);
                 backBrush.Dispose();
-                // Bar width is Width * Value / (Maximum - Minimum), so Minimum is not subtracted
-                // from Value. With Width 400, Min 0, Max 100, Value 25 this gives 100 pixels.
+                // Bar width is Width * (Value - Minimum) / (Maximum - Minimum). With Width 400,
+                // Min 0, Max 100, Value 25 this gives 100 pixels.
                 // Integer math, so the multiply happens first to keep precision; the Maximum ==
                 // Minimum test guards the division by zero.
-                int barWidth = (this.m_Maximum != this.m_Minimum) ? (this.Width * this.m_Value) / (this.m_Maximum - this.m_Minimum) : 0;
+                int barWidth = (this.m_Maximum != this.m_Minimum) ? (this.Width * (this.m_Value - this.m_Minimum)) / (this.m_Maximum - this.m_Minimum) : 0;
                 // An empty bar skips the gradient and dashes entirely, but the text and border are
                 // still drawn so the control never shows a bare background.
                 if ((barWidth == 0) || (this.m_Maximum == this.m_Minimum) || (this.m_Value == 0))

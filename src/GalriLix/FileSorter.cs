@@ -32,8 +32,8 @@ namespace GalriLix
             filePaths.CopyTo(filePathArray, 0);
 
             _ComparisonIsInverted = sortDescending;
-            // Array.Sort is not stable, so paths that compare equal, including any where a file is
-            // missing, may come back in any order.
+            // Array.Sort is not stable, so paths that compare equal, such as missing files, may
+            // come back in any order.
             Array.Sort(filePathArray, new FileDateComparer());
             sortedFilePaths.AddRange(filePathArray);
             return sortedFilePaths;
@@ -47,8 +47,8 @@ namespace GalriLix
             #region IComparer<string> Members ------------------------------------------------------
 
             /// <summary>
-            /// Returns 0 unless both files exist, so a missing file never orders before or after
-            /// anything.
+            /// Files that both exist are compared by date; a missing file orders after every
+            /// existing one, and two missing files compare equal.
             /// </summary>
             int IComparer<string>.Compare(string leftFilePath, string rightFilePath)
             {
@@ -66,6 +66,10 @@ namespace GalriLix
                         // overflow.
                         comparison = -comparison;
                     }
+                }
+                else
+                {
+                    comparison = rightFile.Exists.CompareTo(leftFile.Exists);
                 }
 
                 return comparison;

@@ -13,7 +13,7 @@ namespace GalriLix
 
         Image OriginalImage { get; set; }
 
-        void ReleaseImages(bool keepThumbnail);
+        void ReleaseImages(bool clearThumbnail);
     }
 
     /// <summary>

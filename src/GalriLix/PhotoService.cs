@@ -418,10 +418,15 @@ namespace GalriLix
                     catch (WebException ex)
                     {
                         // GetResponse can throw before a response exists, so the response may
-                        // still be null here.
+                        // still be null here; an error status's response comes with the exception.
                         if (response != null)
                         {
                             response.Close();
+                        }
+
+                        if (ex.Response != null)
+                        {
+                            ex.Response.Close();
                         }
 
                         lastError = string.Format(ResourceStrings.LookupString(3356), request.Caption, ex.Message);

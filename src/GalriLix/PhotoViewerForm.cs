@@ -254,11 +254,12 @@ namespace GalriLix
 			int wi = (int)useWidth;
 			int hi = (int)zoomedHeightW;
 			Text = AppResources.PhotoFileName + fileFullyQualified;
-			// When the doubled width fit, the window adds the border, caption and button panel
-			// around the image. Otherwise the outer size is trimmed so the window stays within the
-			// area.
-			if (widthFits)
-				Size = new Size (wi + border.Width * 2, hi + captionHeight + bottomPanel.Height + border.Height);
+			// When the doubled width fit and the height with them still fits, the window adds the
+			// border, caption and button panel around the image. Otherwise the outer size is
+			// trimmed so the window stays within the area.
+			int outerHeight = hi + captionHeight + bottomPanel.Height + border.Height;
+			if (widthFits && outerHeight <= maxClientRect.Height)
+				Size = new Size (wi + border.Width * 2, outerHeight);
 			else
 				Size = new Size (wi - 4, hi - ControlsHeight - 4);
 			// The buttons are hidden while the form is re-centred and shown again afterwards.

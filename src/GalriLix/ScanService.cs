@@ -74,8 +74,8 @@ namespace GalriLix
 			{
 				// Item collections are 1-based, so index 1 is the first item.
 				wiaItem = dmWIAdevice.Items[1];
-				// The flags are read from the device's properties, not from the item's.
-				wiaItemFlags = GetPropertyValue(dmWIAdevice.Properties, ResourceStrings.LookupString(4947));
+				// The flags are read from the item's properties, as IsImageItem reads them.
+				wiaItemFlags = GetPropertyValue(wiaItem.Properties, ResourceStrings.LookupString(4947));
 				if (int.TryParse(wiaItemFlags, out wiaItemFlagValue) &&
 					(wiaItemFlagValue & (int)WiaItemFlag.FolderItemFlag) ==
 					(int)WiaItemFlag.FolderItemFlag &&
@@ -165,6 +165,9 @@ namespace GalriLix
 			acquireMaximum = acquisitionMax;
 			dmWIAProgressDlg.UpdateDisplay(itemCount, ResourceStrings.LookupString(5598),
 				ResourceStrings.LookupString(5583), Color.Blue);
+			// The handle is made before the worker starts, so its closing call is queued for the
+			// dialog even when it ends before ShowDialog runs.
+			IntPtr dialogHandle = dmWIAProgressDlg.Handle;
 			IAsyncResult asyncResult = transferImages.BeginInvoke(qDirectory,
 															  dmWIAProgressDlg, null, null);
 			// ShowDialog blocks here while TransferItems runs on a pool thread, and EndInvoke then
@@ -237,8 +240,8 @@ namespace GalriLix
 			finally
 			{
 				// The dialog is closed from the worker through Invoke because it belongs to the UI
-				// thread; closing it ends ShowDialog in the caller.
-				if (dmWIAProgressDlg.Visible)
+				// thread; the close runs once ShowDialog in the caller has shown it, and ends it.
+				if (dmWIAProgressDlg.IsHandleCreated)
 				{
 					dmWIAProgressDlg.Invoke(new MethodInvoker(dmWIAProgressDlg.ForceClose));
 				}

@@ -287,14 +287,15 @@ namespace GalriLix
                     string uVal = "";
                     if (!string.IsNullOrEmpty(sValue))
                     {
-                        // Only InputFolder is normalised. Doubled separators collapse in one pass,
+                        // Only InputFolder is normalised. Doubled separators after the first
+                        // character collapse in one pass, so a share path keeps its leading pair,
                         // then a trailing separator is added: "C:\a\\b" becomes "C:\a\b\". Because
                         // Replace runs once, three separators in a row become two.
                         if (eItem == SettingKey.InputFolder)
                         {
                             char cSeparator = Path.DirectorySeparatorChar;
                             string sSeparator = cSeparator.ToString();
-                            sValue = sValue.Replace(sSeparator + sSeparator, sSeparator);
+                            sValue = sValue.Substring(0, 1) + sValue.Substring(1).Replace(sSeparator + sSeparator, sSeparator);
                             if (!sValue.EndsWith(sSeparator, StringComparison.CurrentCulture))
                             {
                                 sValue += sSeparator;

@@ -269,6 +269,8 @@ namespace GalriLix
                 // fitted to it.
                 Size size = SharedHelpers.ScaleSize(b, SharedHelpers.AspectRatio(image2));
                 image1 = SharedHelpers.ResizeImage(image2, size);
+                // ResizeImage hands back a new image, so the full-size one is released here.
+                image2.Dispose();
             }
             else
             {
@@ -469,7 +471,7 @@ namespace GalriLix
             // A duplicate target is logged against the shortcut path. A missing target is logged
             // against the target path.
             string targetFile = SharedHelpers.ResolveShortcutPath(b);
-            if (File.Exists(targetFile))
+            if (File.Exists(targetFile) || Directory.Exists(targetFile))
             {
                 if (!a.Contains(targetFile))
                 {

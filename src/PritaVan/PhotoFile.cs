@@ -182,7 +182,7 @@ namespace PritaVan
             // orientation is re-applied to it afterwards.
             _Propertys = _Image.PropertyItems;
             _DataSize = ComputeDataSize(_Propertys);
-            _JpegQuality = GalriLix.DImage.EstimateJpegQuality(_Image);
+            _JpegQuality = GalriLix.DImage.EstimateJpegQuality(path);
             _ImageSize = _Image.Size;
 
             if (_ImageSize.Width <= 0)
