@@ -145,9 +145,9 @@ namespace GalriLix
 				lineCount = lines.GetLength(0);
 				// Keeps roughly the newest million bytes, assuming lines of even length. For
 				// example, 20000 lines in 2,000,000 bytes gives 20000 * 1e6 / 2e6 = 10000 kept
-				// lines, so firstLine is 10000, and keptCount drops one more to 9999.
+				// lines, so firstLine is 10000 and all 10000 lines from there are kept.
 				firstLine = lineCount - (int)(lineCount * 1e+06 / info.Length);
-				keptCount = lineCount - firstLine - 1;
+				keptCount = lineCount - firstLine;
 				kept = new string[keptCount];
 				Array.Copy(lines, firstLine, kept, 0, keptCount);
 				File.WriteAllLines(backupPath, kept);
@@ -260,7 +260,7 @@ namespace GalriLix
 			string result = text;
 			if (text.EndsWith("\r\n", StringComparison.CurrentCulture))
 			{
-				result = text.Substring(0, text.Length - 1);
+				result = text.Substring(0, text.Length - 2);
 			}
 			return result;
 		}

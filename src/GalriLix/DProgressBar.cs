@@ -280,6 +280,8 @@ namespace GalriLix
                 Region regionBack = new Region(backgroundPath);
                 g.FillRegion(backBrush, regionBack);
                 backBrush.Dispose();
+                regionBack.Dispose();
+                backgroundPath.Dispose();
                 // Bar width is Width * (Value - Minimum) / (Maximum - Minimum). With Width 400,
                 // Min 0, Max 100, Value 25 this gives 100 pixels.
                 // Integer math, so the multiply happens first to keep precision; the Maximum ==
@@ -328,14 +330,16 @@ namespace GalriLix
                 int dashSize = 8;
                 int maxDashes = barWidth / dashSize;
                 int i = 0;
+                Pen dashPen = new Pen(this.m_BarBackgroundColor, 2f);
                 while (i <= maxDashes)
                 {
                     // Each dash is a 2-pixel line in the background colour drawn over the
                     // gradient, 8 pixels apart, starting at x = 3. The loop runs through i ==
                     // maxDashes, so one more dash than whole segments is drawn.
-                    g.DrawLine(new Pen(this.m_BarBackgroundColor, 2f), (int)((dashSize * i) + 3), 0, (int)((dashSize * i) + 3), this.Height);
+                    g.DrawLine(dashPen, (int)((dashSize * i) + 3), 0, (int)((dashSize * i) + 3), this.Height);
                     i++;
                 }
+                dashPen.Dispose();
             }
         }
 
@@ -365,6 +369,7 @@ namespace GalriLix
                 );
                 SolidBrush brush = new SolidBrush(beyondCenter ? this.m_TextColorBarRight : this.m_TextColorBarLeft);
                 graphics.DrawString(this.m_OverlayText, this.Font, brush, point);
+                brush.Dispose();
             }
         }
 
@@ -377,12 +382,12 @@ namespace GalriLix
             // The points form a closed octagon with cut corners; a tension of 0 makes DrawCurve
             // draw straight segments between them.
             Point[] pts = new Point[] { new Point(1, 2), new Point(2, 1), new Point(3, 0), new Point(width - 4, 0), new Point(width - 3, 1), new Point(width - 2, 2), new Point(width - 2, height - 3), new Point(width - 3, height - 2), new Point(width - 4, height - 1), new Point(3, height - 1), new Point(2, height - 2), new Point(1, height - 3), new Point(1, 2) };
-            graphics.DrawCurve(new Pen(Brushes.Gray, 1f), pts, 0f);
+            graphics.DrawCurve(Pens.Gray, pts, 0f);
             // The light inner top edge and the left line below give a slight inset highlight
             // inside the grey frame.
             Point[] innerPts = new Point[] { new Point(2, 2), new Point(3, 1), new Point(4, 1), new Point(width - 5, 1), new Point(width - 4, 1), new Point(width - 3, 2) };
-            graphics.DrawCurve(new Pen(Brushes.LightGray, 1f), innerPts, 0f);
-            graphics.DrawLine(new Pen(Brushes.LightGray, 1f), 2, 2, 2, height - 3);
+            graphics.DrawCurve(Pens.LightGray, innerPts, 0f);
+            graphics.DrawLine(Pens.LightGray, 2, 2, 2, height - 3);
         }
 
         protected override void Dispose(bool disposing)

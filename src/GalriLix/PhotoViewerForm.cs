@@ -323,6 +323,8 @@ namespace GalriLix
 					BeginInvoke (new MethodInvoker (UnlockIt));
 					Cursor = Cursors.Arrow;
 				}
+				else
+					closeIt = false;
 			}
 			if (closeIt)
 				Close ();
@@ -345,6 +347,8 @@ namespace GalriLix
 		/// </summary>
 		private void RemoveCurrentPhoto ()
 		{
+			if (actionBusy)
+				return;
 			string photoPath = photo.FilePath;
 			int remaining = portal.ItemCount2;
 			if (remaining > 1)

@@ -89,10 +89,13 @@ namespace GalriLix
             {
                 try
                 {
-                    Stream stream = File.OpenRead(strFile);
                     BinaryFormatter formatter = new BinaryFormatter();
                     formatter.Binder = new SettingsBinder();
-                    Dictionary<string, string> dictFile = (Dictionary<string, string>)formatter.Deserialize(stream);
+                    Dictionary<string, string> dictFile;
+                    using (Stream stream = File.OpenRead(strFile))
+                    {
+                        dictFile = (Dictionary<string, string>)formatter.Deserialize(stream);
+                    }
                     foreach (KeyValuePair<string, string> item in dictFile)
                     {
                         // Names not in kvpConv are dropped here, so they are gone after the next
@@ -102,7 +105,6 @@ namespace GalriLix
                             dictIni.Add(kvpConv[item.Key], item.Value);
                         }
                     }
-                    stream.Close();
 
                     // Defaults are merged after the file is read, so stored values win over
                     // defaults.
@@ -177,6 +179,7 @@ namespace GalriLix
                 }
                 formatter.Serialize(stream, dictFile);
                 stream.Close();
+                bResult = true;
             }
             return bResult;
         }

@@ -297,7 +297,7 @@ namespace GalriLix
                 else
                 {
                     // The new bitmap is handed to the caller on success. If DrawImage throws,
-                    // image stays null and this bitmap is not returned.
+                    // image stays null and this bitmap is disposed.
                     Bitmap bitmap1 = new Bitmap(b.Width, b.Height);
                     Rectangle rectangle = new Rectangle(0, 0, b.Width, b.Height);
                     graphic = Graphics.FromImage(bitmap1);
@@ -313,6 +313,7 @@ namespace GalriLix
                         catch (Exception exception)
                         {
                             CacheManager.LogException("Image resize failure", exception);
+                            bitmap1.Dispose();
                         }
                     }
                     finally

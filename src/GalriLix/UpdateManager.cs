@@ -331,10 +331,12 @@ namespace GalriLix
                 updateFile = string.Format(ResourceStrings.LookupString(6222), folder, baseName, version.Replace(ResourceStrings.LookupString(6265), ResourceStrings.LookupString(6271)));
                 try
                 {
-                    Process process = new Process();
-                    process.StartInfo.FileName = updateFile;
-                    process.StartInfo.Arguments = ResourceStrings.LookupString(6899);
-                    flag = process.Start();
+                    using (Process process = new Process())
+                    {
+                        process.StartInfo.FileName = updateFile;
+                        process.StartInfo.Arguments = ResourceStrings.LookupString(6899);
+                        flag = process.Start();
+                    }
                 }
                 catch (Exception ex)
                 {
