@@ -179,6 +179,37 @@ namespace PritaVan.Tests
             }
         }
 
+        [Fact]
+        public void RetryAfterAMissingPhotoOfTheSavedAlbumTakesEachPhotoOnce()
+        {
+            using (var folder = new TempFolder())
+            {
+                TestPhotos.Make(folder.Path, 64, 48, "p1");
+                // The saved album's element names are the placeholders of their hidden ids.
+                Func<int, string> n = ResourceStrings.LookupString;
+                Func<string, string> photo = name => $"<{n(15323)}><{n(15309)}>{folder.Path}</{n(15309)}><{n(15355)}>{name}.2374</{n(15355)}></{n(15323)}>";
+                string saved = $"<?xml version=\"1.0\"?><{n(14599)}><{n(14652)} {n(14690)}=\"2\"><{n(15281)}><{n(15265)}>a</{n(15265)}>{photo("p1")}{photo("p2")}</{n(15281)}></{n(14652)}></{n(14599)}>";
+                ProgramRun.Run(new string[0], form =>
+                {
+                    SettingsStore.SetString(SettingKey.Title, saved);
+                    // The missing photo is put in place before Retry is chosen.
+                    var answer = new Thread(() =>
+                    {
+                        Form box = null;
+                        while (box == null) { Thread.Sleep(20); box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is MainForm) && f.Visible); }
+                        TestPhotos.Make(folder.Path, 64, 48, "p2");
+                        box.Invoke(new MethodInvoker(() => box.DialogResult = DialogResult.Retry));
+                    });
+                    answer.Start();
+                    var list = new List<PhotoFile>();
+                    Assert.True(form.PhotoView.TryLoad(ref list));
+                    answer.Join();
+                    Assert.Equal(2, list.Count);
+                    Assert.Equal(2, form.PhotoView.ItemCount2);
+                });
+            }
+        }
+
         private static PhotoFile In(ItemState state)
         {
             var photo = new PhotoFile("x.2374", null);

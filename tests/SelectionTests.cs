@@ -105,6 +105,17 @@ namespace PritaVan.Tests
                 Raise(items, "OnMouseMove", Left(new Point(tiles[2].Center.X, tiles[2].Center.Y)));
                 Raise(items, "OnMouseUp", Left(new Point(tiles[2].Center.X, tiles[2].Center.Y)));
                 Assert.Equal("01100", Selected(view));
+                // With Ctrl held, the same frame adds its tiles to the selection; the release's
+                // click comes before its mouse-up, as Windows Forms raises them.
+                view.HandleItemClick(tiles[4]);
+                Hold(Keys.Control, () =>
+                {
+                    Raise(items.Parent, "OnMouseDown", Left(new Point(tiles[1].Center.X, tiles[1].Bottom + 30)));
+                    Raise(items, "OnMouseMove", Left(new Point(tiles[2].Center.X, tiles[2].Center.Y)));
+                    Raise(items, "OnMouseClick", Left(new Point(tiles[2].Center.X, tiles[2].Center.Y)));
+                    Raise(items, "OnMouseUp", Left(new Point(tiles[2].Center.X, tiles[2].Center.Y)));
+                });
+                Assert.Equal("01101", Selected(view));
 
                 view.HandleItemClick(tiles[1]);
                 Key(form, Keys.Right);
@@ -177,8 +188,8 @@ namespace PritaVan.Tests
                 Hold(Keys.Control, () => typeof(ThumbnailPanel).GetMethod("ClickPicture", Private).Invoke(tiles[0], null));
                 Assert.Equal("0000", Selected(view));
 
-                // The first tile dragged over the right half of the third one. The drop itself stops at
-                // PhotoFile.Copy, which clones an image that no load gives (hidden id 5983).
+                // The first tile dragged over the right half of the third one and dropped there. No
+                // load gives the photos a picture (hidden id 5983); their copies are made without.
                 var data = new DataObject(view.GetItemName(tiles[0].Item));
                 Point over = tiles[2].PointToScreen(new Point(tiles[2].Width * 3 / 4, tiles[2].Height / 2));
                 var drag = new DragEventArgs(data, 1, over.X, over.Y, DragDropEffects.Move, DragDropEffects.Move);
@@ -187,6 +198,9 @@ namespace PritaVan.Tests
                 Assert.Same(tiles[2], typeof(AlbumView).GetField("HoverItem", Private).GetValue(view));
                 var bar = (Rectangle)typeof(AlbumView).GetField("HighlightBounds", Private).GetValue(view);
                 Assert.InRange(bar.X, tiles[2].Right, tiles[3].Left);
+                Raise(items, "OnDragDrop", drag);
+                Application.DoEvents();
+                Assert.Equal("p2 p3 p1 p4", Names(view));
             });
         }
 

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -42,6 +45,14 @@ namespace PritaVan.Tests
         }
 
         [Fact]
+        public void AlbumNameKeepsOnlyAllowedCharacters()
+        {
+            var album = new AlbumItemList();
+            album.ConfigureSettings("Holiday/sea", 5);
+            Assert.Equal("Holidaysea", album.Settings.Caption);
+        }
+
+        [Fact]
         public void AlbumListSortsByDateAndFlipsOrder()
         {
             var grid = new DataGridView();
@@ -70,6 +81,58 @@ namespace PritaVan.Tests
             Assert.False((bool)check.Invoke(null, late));
             check.Invoke(null, bad);
             Assert.True((bool)bad[1]);
+        }
+
+        /// <summary>An ASCII tag as a photo's file gives it; PropertyItem has no public constructor.</summary>
+        private static PropertyItem Tag(int id, string text)
+        {
+            var item = (PropertyItem)Activator.CreateInstance(typeof(PropertyItem), true);
+            item.Id = id;
+            item.Type = 2;
+            item.Value = Encoding.ASCII.GetBytes(text + "\0");
+            item.Len = item.Value.Length;
+            return item;
+        }
+
+        [Fact]
+        public void UploadedPictureKeepsTheListedTagsAndNamesTheProgramAsSoftware()
+        {
+            using (var folder = new TempFolder())
+            {
+                string path = TestPhotos.Make(folder.Path, 64, 48, "p1")[0];
+                var photo = new PhotoFile(path, null);
+                byte[] annotation = Encoding.ASCII.GetBytes(Program.DataFolder + "\0");
+                // The tags TryLoad would read from the file (its loader fails on hidden id 5983),
+                // then the picture as GetImageStream makes it for a photo within the size limit.
+                Func<PropertyItem[], Image> export = items =>
+                {
+                    typeof(PhotoFile).GetField("_Propertys", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(photo, items);
+                    using (var original = new Bitmap(path))
+                    {
+                        Image resized = GalriLix.SharedHelpers.ResizeImage(original, new Size(600, 450));
+                        photo.ReadPropertyItems(resized);
+                        return resized;
+                    }
+                };
+                PropertyItem date = Tag(306, "2020:01:02 03:04:05");
+                using (Image image = export(new[] { date, Tag(305, "camera"), Tag(271, "maker") }))
+                {
+                    Assert.Equal(annotation, image.GetPropertyItem(305).Value);
+                    Assert.Equal(date.Value, image.GetPropertyItem(306).Value);
+                    Assert.Equal(306, date.Id);
+                    Assert.Equal(120d, photo.Resolution);
+                    Assert.Equal(PhotoFile.ComputeDataSize(image.PropertyItems), photo.DataSize);
+                }
+                // Without a Software tag the first tag carries one; without any tag none is written.
+                using (Image image = export(new[] { Tag(271, "maker") }))
+                {
+                    Assert.Equal(annotation, image.GetPropertyItem(305).Value);
+                }
+                using (Image image = export(new PropertyItem[0]))
+                {
+                    Assert.Empty(image.PropertyItems);
+                }
+            }
         }
     }
 }

@@ -81,8 +81,12 @@ namespace PritaVan.Tests
                 var messages = new List<string>();
                 Timer answer = ImportTests.Answer(messages);
                 Assert.Empty(PhotoImporter.PickCameraFiles(form));
+                // A device named by the switch argument, with and without a brace in it.
+                form.OpenPaths(new[] { ResourceStrings.LookupString(23295), ResourceStrings.LookupString(23443) + "{1}", "e" });
+                form.OpenPaths(new[] { ResourceStrings.LookupString(23295) + "{1}", "e" });
                 answer.Stop();
-                Assert.Contains(ResourceStrings.LookupString(5294), messages.Single());
+                Assert.Contains(ResourceStrings.LookupString(5294), messages[0]);
+                Assert.Equal(2, messages.Count(m => m.Contains(ResourceStrings.LookupString(23275))));
                 Assert.True(form.Enabled);
             });
         }
@@ -141,6 +145,34 @@ namespace PritaVan.Tests
                 Assert.True((bool)queue.Invoke(null, new object[] { lines }));
                 Assert.Equal(lines, pending);
                 pending.Clear();
+            }
+        }
+
+        [Fact]
+        public void PathsHandedOverWhileEarlierOnesAreOpenedStayQueued()
+        {
+            using (var folder = new TempFolder())
+            {
+                string[] photos = TestPhotos.Make(folder.Path, 64, 48, "a", "b");
+                ProgramRun.Run(new string[0], form =>
+                {
+                    string handOver = Path.Combine(AlbumStorage.GetFolderPath(FolderKind.Cache), ResourceStrings.LookupString(22946));
+                    var pending = (List<string>)typeof(Program).GetField("pendingPaths", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                    MethodInfo created = typeof(Program).GetMethod("OnWatcherCreated", BindingFlags.Static | BindingFlags.NonPublic);
+                    MethodInfo queue = typeof(Program).GetMethod("QueuePaths", BindingFlags.Static | BindingFlags.NonPublic);
+                    pending.Clear();
+                    File.WriteAllLines(handOver, new[] { photos[0] });
+                    // The first hand-over's event waits for this window to open its photo; a
+                    // second one queues its photo meanwhile.
+                    var first = new System.Threading.Thread(() => created.Invoke(null, new object[] { null, new FileSystemEventArgs(WatcherChangeTypes.Created, Path.GetDirectoryName(handOver), Path.GetFileName(handOver)) }));
+                    first.Start();
+                    while (File.Exists(handOver) || (first.ThreadState & System.Threading.ThreadState.WaitSleepJoin) == 0) { System.Threading.Thread.Sleep(20); }
+                    Assert.True((bool)queue.Invoke(null, new object[] { new[] { photos[1] } }));
+                    while (first.IsAlive) { Application.DoEvents(); }
+                    Assert.Equal(1, form.ViewPhotoCount);
+                    Assert.Equal(new[] { photos[1] }, pending);
+                    pending.Clear();
+                });
             }
         }
     }

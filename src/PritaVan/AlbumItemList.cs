@@ -413,9 +413,8 @@ namespace PritaVan
       /// <param name="rating">the album rating</param>
       internal void ConfigureSettings(string name, int rating)
       {
-         // The return value of SanitizeName is not used; the caption gets the name exactly as
-         // passed in.
-         CacheStore.SanitizeName(name);
+         // The caption keeps only the characters IsAllowedChar allows.
+         name = CacheStore.SanitizeName(name);
 
          settings.Caption = name;
          settings.Rating = rating;

@@ -119,10 +119,11 @@ namespace PritaVan
                 // Missing files are counted on every pass, so the choice between the background
                 // read and the inline read is recomputed each time the loop runs.
                 this.IsClosingPopup = (lf > ColumnCount);
-                // Both counters are cleared on each pass, so a retry counts found and missing
-                // files afresh and does not add to the previous attempt.
+                // Both counters and the list of photos found are cleared on each pass, so a retry
+                // counts found and missing files afresh and does not add to the previous attempt.
                 this.ColumnCount2 = 0;
                 this.PendingLoads = 0;
+                this.ClipboardItems.Clear();
 
                 if (this.IsClosingPopup)
                 {

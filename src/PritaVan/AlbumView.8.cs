@@ -212,7 +212,10 @@ namespace PritaVan
         }
         void OnPanelMouseClickOff(object sender, MouseEventArgs e)
         {
-            this.ReloadSelection(false);
+            // The click that ends a frame comes before its mouse-up; with Ctrl held the selection
+            // is kept for the frame to add to.
+            if (!new Keyboard().CtrlKeyDown)
+                this.ReloadSelection(false);
         }
         void OnTileMouseDown(object sender, MouseEventArgs e)
         {
@@ -297,7 +300,9 @@ namespace PritaVan
                 if (IsRefreshing)
                 {
                     this.UpdateDragRect();
-                    this.ReloadSelection(false);
+                    // Holding Ctrl adds the framed tiles to the existing selection.
+                    if (!new Keyboard().CtrlKeyDown)
+                        this.ReloadSelection(false);
                     this.SelectIntersecting();
 
                     // Zeroing the bounds ends the marquee, so the next drag starts fresh.

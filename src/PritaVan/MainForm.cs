@@ -472,9 +472,10 @@ namespace PritaVan
 
         private bool ImportFromDevice(int start, string deviceId, int argumentIndex)
         {
-            // Uses the same index to cut the target argument. When no brace was found, start is
-            // -1, so Substring throws here.
-            string target = this.arguments[argumentIndex].Substring(start);
+            // Uses the same index to cut the target argument, kept within it: with no brace
+            // (start -1) the target is taken whole, and a shorter target leaves it empty.
+            string target = this.arguments[argumentIndex];
+            target = target.Substring(Math.Min(Math.Max(start, 0), target.Length));
             bool flag = false;
             bool flag2 = !string.IsNullOrEmpty(deviceId) && !string.IsNullOrEmpty(target);
             if (flag2)

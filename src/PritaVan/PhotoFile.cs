@@ -443,10 +443,10 @@ namespace PritaVan
                 return _Thumbnail;
             }
             // Stores a clone, so the caller keeps ownership of the passed image. A null value
-            // throws.
+            // is stored as null.
             set
             {
-                _Thumbnail = (Image)value.Clone();
+                _Thumbnail = (Image)value?.Clone();
             }
         }
 
@@ -458,10 +458,10 @@ namespace PritaVan
                 return _Image;
             }
             // Stores a clone, so the caller keeps ownership of the passed image. A null value
-            // throws.
+            // is stored as null.
             set
             {
-                _Image = (Image)value.Clone();
+                _Image = (Image)value?.Clone();
             }
         }
 
@@ -710,20 +710,20 @@ namespace PritaVan
                 bool done = false;
                 foreach (PropertyItem item in _Propertys)
                 {
-                    done = SetExifProperty(image, item);
+                    done |= SetExifProperty(image, item);
                 }
-                // done reflects only the last item visited. When it is false, the first source
-                // item is reused as a carrier for a new Software tag.
-                if (!done)
+                // done is true when any item was the Software tag. Otherwise the first source item
+                // is reused as a carrier for a new Software tag, if the photo has metadata at all.
+                if (!done && _Propertys.Length > 0)
                 {
                     PropertyItem selectedProperty = _Propertys[0];
                     selectedProperty.Id = SoftwareIndex;
                     selectedProperty.Type = 2;
-                    selectedProperty.Len = AnnotationEncodingArray.GetLength(0) + 1;
+                    selectedProperty.Len = AnnotationEncodingArray.GetLength(0);
                     selectedProperty.Value = AnnotationEncodingArray;
                     image.SetPropertyItem(selectedProperty);
                 }
-                _Resolution = ComputeDataSize(image.PropertyItems);
+                _DataSize = ComputeDataSize(image.PropertyItems);
             }
         }
 
@@ -740,7 +740,7 @@ namespace PritaVan
             if (property.Id == SoftwareIndex)
             {
                 property.Value = AnnotationEncodingArray;
-                property.Len = AnnotationEncodingArray.GetLength(0) + 1;
+                property.Len = AnnotationEncodingArray.GetLength(0);
                 cf = true;
                 done = true;
             }

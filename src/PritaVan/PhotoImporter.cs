@@ -1,6 +1,7 @@
 namespace PritaVan;
 
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
@@ -114,7 +115,7 @@ internal static class PhotoImporter
 		return adjusted;
 	}
 
-	internal static void CollectFolderFiles(String? folder, StringCollection files)
+	internal static void CollectFolderFiles(String? folder, StringCollection files, HashSet<string>? visited = null)
 	{
 		if (!string.IsNullOrEmpty(folder))
 		{
@@ -122,8 +123,11 @@ internal static class PhotoImporter
 			// appended again when the folder is listed.
 			var path = AlbumStorage.EnsureTrailingSeparator(folder);
 			path = GalriLix.SharedHelpers.ResolveShortcutPath(path);
+			// Each folder is listed once per scan, so a shortcut to a folder above it does not
+			// send the scan round without end.
+			visited ??= new HashSet<string>();
 
-			if (Directory.Exists(path))
+			if (Directory.Exists(path) && visited.Add(path))
 			{
 				try
 				{
@@ -133,7 +137,7 @@ internal static class PhotoImporter
 					{
 						// A false result means the file limit was reached, so the rest of this
 						// folder is left unscanned.
-						if (!AddEntry(GalriLix.SharedHelpers.ResolveShortcutPath(entries[index]), ref files))
+						if (!AddEntry(GalriLix.SharedHelpers.ResolveShortcutPath(entries[index]), ref files, visited))
 						{
 							break;
 						}
@@ -148,7 +152,7 @@ internal static class PhotoImporter
 		}
 	}
 
-	private static bool AddEntry(String? path, ref StringCollection files)
+	private static bool AddEntry(String? path, ref StringCollection files, HashSet<string> visited)
 	{
 		var result = true;
 
@@ -159,7 +163,7 @@ internal static class PhotoImporter
 			if (Directory.Exists(path))
 			{
 				// Recursion has no depth limit and works through nested folders depth first.
-				CollectFolderFiles(path, files);
+				CollectFolderFiles(path, files, visited);
 			}
 			else
 			{

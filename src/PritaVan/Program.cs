@@ -1407,11 +1407,15 @@ namespace PritaVan
                 {
                     if (ReadPendingArguments())
                     {
-                        // Invoke blocks until the form has opened the paths, so the Clear below
-                        // cannot remove paths that have not yet been handed over. The Clear itself
-                        // is not done under pendingLock.
-                        mainForm.Invoke(new MainForm.PhotoFilesHandler(mainForm.OpenPaths), new object[] { pendingPaths.ToArray() });
-                        pendingPaths.Clear();
+                        // The paths are taken and cleared under pendingLock, so paths that another
+                        // hand-over queues meanwhile are neither lost nor opened twice.
+                        string[] paths;
+                        lock (pendingLock)
+                        {
+                            paths = pendingPaths.ToArray();
+                            pendingPaths.Clear();
+                        }
+                        mainForm.Invoke(new MainForm.PhotoFilesHandler(mainForm.OpenPaths), new object[] { paths });
                     }
                 }
             }

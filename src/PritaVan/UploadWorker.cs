@@ -425,8 +425,9 @@ namespace PritaVan
                             string error = "";
                             photo.ReadPropertyItems(resized);
                             stream = DImage.ToJpegStream(resized, quality, ref error);
-                            // The source images are released right after encoding so that memory
-                            // is freed before the next photo is loaded.
+                            // The resized and source images are released right after encoding so
+                            // that memory is freed before the next photo is loaded.
+                            resized.Dispose();
                             photo.ReleaseImages(false);
 
                             // A non-empty encoder error discards the stream, and the photo is
