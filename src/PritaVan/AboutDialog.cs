@@ -378,6 +378,7 @@ namespace PritaVan {
             DGroupDataDlg dialog = new DGroupDataDlg();
             // Shown modally with groupButton as its owner.
             dialog.ShowDialog(groupButton);
+            dialog.Dispose();
         }
 
         /// <summary>

@@ -449,10 +449,14 @@ namespace PritaVan
                 }
 
                 // This relies on the Expires column sitting just left of the Extend column.
-                // Reordering the columns would write the date into the wrong cell.
-                albumGrid.Rows[rowIndex].Cells[columnIndex - 1].Value = expiresText;
+                // Reordering the columns would write the date into the wrong cell. An empty
+                // result, a failed extension, leaves the date shown.
+                if (!string.IsNullOrEmpty(expiresText))
+                {
+                    albumGrid.Rows[rowIndex].Cells[columnIndex - 1].Value = expiresText;
 
-                albumGrid.UpdateCellValue(columnIndex - 1, rowIndex);
+                    albumGrid.UpdateCellValue(columnIndex - 1, rowIndex);
+                }
             }
             else
             {

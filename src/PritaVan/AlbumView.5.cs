@@ -26,6 +26,7 @@ namespace PritaVan
             lock (this.SyncRoot)
             {
                 ld = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.Title);
+                this.ColumnCount2 = 0;
                 this.overlayPanel.Visible = false;
 
                 if (!string.IsNullOrEmpty(ld) && this.RootNode != null)

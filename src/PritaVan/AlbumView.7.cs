@@ -35,9 +35,8 @@ namespace PritaVan
 				if (height>ThumbnailPanel.Height)
 				  {
 					scrollBar.ViewportSize=ThumbnailPanel.Height-ThumbnailPanel.Height/5;
-					// Math.Min caps this at 1, so it is 0 whenever height is under 200 and never
-					// above 1.
-					scrollBar.SmallChange=Math.Min(1,height/200);
+					// One step is a two-hundredth of the grid height, and at least 1.
+					scrollBar.SmallChange=Math.Max(1,height/200);
 					// The range is the grid height less the part of the viewport not covered by a;
 					// this assumes height exceeds the panel height, which the branch guarantees.
 					scrollBar.Maximum=height-(ThumbnailPanel.Height-scrollBar.ViewportSize);
@@ -158,7 +157,7 @@ namespace PritaVan
 					HoverToolTip.Show(control.ItemName,control,ScrollOrigin);	
 				  }
 				else
-					HoverToolTip.Hide(control.Thumbnail);
+					HoverToolTip.Hide(control);
 			  }
 		}
 

@@ -1005,6 +1005,7 @@ namespace PritaVan
             Cursor current = Cursor.Current;
             try
             {
+                Cursor.Current = Cursors.WaitCursor;
                 this.photoView.ResetLayout();
                 this.ClearHistory();
                 this.SetFocusPhotos(false);
@@ -1618,6 +1619,7 @@ namespace PritaVan
         {
             DGroupDataDlg dGroupDataDlg = new DGroupDataDlg();
             dGroupDataDlg.ShowDialog(this.groupButton);
+            dGroupDataDlg.Dispose();
         }
 
         protected override void Dispose(bool disposing)

@@ -330,6 +330,7 @@ namespace PritaVan
                 Cursor = Cursors.WaitCursor;
                 Thread.Sleep(10);
                 viewer.ShowDialog(Program.MainForm);
+                viewer.Dispose();
                 Cursor = Cursors.Arrow;
                 // The thumbnail can be disposed while the dialog is open, for example by a removal
                 // in the viewer, so it is left alone then.
@@ -540,7 +541,7 @@ namespace PritaVan
                 // still turned off.
                 if (_pictureBottom > _toolStripBottom)
                 {
-                    _belowToolStrip = PointToScreen(Location).Y > _toolStripBottom;
+                    _belowToolStrip = PointToScreen(Point.Empty).Y > _toolStripBottom;
                     MouseReallyIn = true;
                     Refresh();
                 }
