@@ -16,23 +16,23 @@ namespace GalriLix
 {
     internal static class SharedHelpers
     {
-        internal const int Code192 = 192;
-        internal const int Code193 = 193;
-        internal const int Code200 = 200;
-        internal const int Code196 = 196;
-        internal const int Code208 = 208;
-        internal const int Code209 = 209;
-        internal const int Code216 = 216;
-        internal const int Code217 = 217;
-        internal const int Code218 = 218;
-        internal const int Code221 = 221;
-        internal const int Code224 = 224;
-        internal const int Code225 = 225;
-        internal const int Code226 = 226;
-        internal const int Code236 = 236;
-        internal const int Code237 = 237;
-        internal const int Code219 = 219;
-        internal const int Code305 = 305;
+        internal const int StartOfFrameBaseline = 192;
+        internal const int StartOfFrameExtended = 193;
+        internal const int JpegReserved = 200;
+        internal const int DefineHuffmanTable = 196;
+        internal const int RestartMarkerZero = 208;
+        internal const int RestartMarkerOne = 209;
+        internal const int StartOfImage = 216;
+        internal const int EndOfImage = 217;
+        internal const int StartOfScan = 218;
+        internal const int DefineRestartInterval = 221;
+        internal const int AppMarkerZero = 224;
+        internal const int AppMarkerOne = 225;
+        internal const int AppMarkerTwo = 226;
+        internal const int AppMarkerTwelve = 236;
+        internal const int AppMarkerThirteen = 237;
+        internal const int DefineQuantizationTable = 219;
+        internal const int MaxTableLength = 305;
 
         private static readonly uint[] LuminanceTable;
 
