@@ -186,28 +186,28 @@ namespace GalriLix
             return xmlNodes;
         }
 
-        internal static double AspectRatio(Image a)
+        internal static double AspectRatio(Image image)
         {
             // The height is clamped to at least 1 so an image reporting zero height cannot cause a
             // division by zero.
-            return (double)a.Width / (double)Math.Max(1, a.Height);
+            return (double)image.Width / (double)Math.Max(1, image.Height);
         }
 
         /// <summary>
-        /// The longer side becomes "a" and the shorter side follows the ratio "b" (width over
-        /// height). With a = 200 and b = 1.5 the result is 200x133. With b = 0.5 it is 100x200. A
-        /// ratio of exactly 1 takes the second branch and gives a square.
+        /// The longer side becomes "longSide" and the shorter side follows "ratio" (width over
+        /// height). With longSide = 200 and ratio = 1.5 the result is 200x133. With ratio = 0.5 it
+        /// is 100x200. A ratio of exactly 1 takes the second branch and gives a square.
         /// </summary>
-        internal static Size ScaleSize(int a, double b)
+        internal static Size ScaleSize(int longSide, double ratio)
         {
             Size size;
-            if (b > 1)
+            if (ratio > 1)
             {
-                size = new Size(a, (int)((double)a / b));
+                size = new Size(longSide, (int)((double)longSide / ratio));
             }
             else
             {
-                size = new Size((int)((double)a * b), a);
+                size = new Size((int)((double)longSide * ratio), longSide);
             }
             // Truncation of extreme ratios can produce 0. Both sides are clamped to 1 so the
             // Bitmap constructor never gets a zero dimension.
@@ -221,99 +221,99 @@ namespace GalriLix
         /// The result is null when the file does not exist or when either load path throws. Callers
         /// must be ready for a null return.
         /// </summary>
-        internal static Image LoadImage(string a)
+        internal static Image LoadImage(string path)
         {
-            Image bitmap;
-            IntPtr zero = IntPtr.Zero;
-            Bitmap bitmap1 = null;
+            Image image;
+            IntPtr handle = IntPtr.Zero;
+            Bitmap bitmap = null;
             lock (SharedHelpers.SyncRoot)
             {
-                if (File.Exists(a))
+                if (File.Exists(path))
                 {
                     try
                     {
-                        // A zero status from the native GDI+ load means the handle in "zero" is
+                        // A zero status from the native GDI+ load means the returned handle is
                         // valid. That handle is then wrapped as a Bitmap through a non-public
                         // static member found by reflection. Any other status is logged and the
                         // load is retried with Image.FromFile.
-                        if (DImage.GdiPlusNative.GdipLoadImageFromFile(a, out zero) == 0)
+                        if (DImage.GdiPlusNative.GdipLoadImageFromFile(path, out handle) == 0)
                         {
-                            object[] args = new object[] { zero };
+                            object[] args = new object[] { handle };
                             // Exceptions from the reflection call land in the catch below, leaving
-                            // bitmap1 null.
-                            bitmap1 = (Bitmap)typeof(Bitmap).InvokeMember(ResourceStrings.LookupString(5983), BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Static, null, null, args, SharedHelpers.Culture);
+                            // bitmap null.
+                            bitmap = (Bitmap)typeof(Bitmap).InvokeMember(ResourceStrings.LookupString(5983), BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Static, null, null, args, SharedHelpers.Culture);
                         }
                         else
                         {
-                            CacheManager.WriteLogEntry(LogLevel.Error, string.Format(ResourceStrings.LookupString(5963), a));
-                            bitmap1 = (Bitmap)Image.FromFile(a);
+                            CacheManager.WriteLogEntry(LogLevel.Error, string.Format(ResourceStrings.LookupString(5963), path));
+                            bitmap = (Bitmap)Image.FromFile(path);
                         }
                     }
                     catch (Exception exception)
                     {
-                        CacheManager.LogException(string.Format(ResourceStrings.LookupString(2192), a), exception);
+                        CacheManager.LogException(string.Format(ResourceStrings.LookupString(2192), path), exception);
                     }
                 }
-                bitmap = bitmap1;
+                image = bitmap;
             }
-            return bitmap;
+            return image;
         }
 
-        internal static Image CreateThumbnail(string a, int b)
+        internal static Image CreateThumbnail(string path, int maxSize)
         {
-            Image image1 = null;
-            Image image2 = SharedHelpers.LoadImage(a);
-            if (image2 != null)
+            Image thumbnail = null;
+            Image image = SharedHelpers.LoadImage(path);
+            if (image != null)
             {
-                // The thumbnail box is square with side "b", and the longer side of the image is
+                // The thumbnail box is square with side "maxSize", and the longer side of the image is
                 // fitted to it.
-                Size size = SharedHelpers.ScaleSize(b, SharedHelpers.AspectRatio(image2));
-                image1 = SharedHelpers.ResizeImage(image2, size);
+                Size size = SharedHelpers.ScaleSize(maxSize, SharedHelpers.AspectRatio(image));
+                thumbnail = SharedHelpers.ResizeImage(image, size);
                 // ResizeImage hands back a new image, so the full-size one is released here.
-                image2.Dispose();
+                image.Dispose();
             }
             else
             {
-                CacheManager.WriteLogEntry(LogLevel.Debug, string.Format("Image.Load() failure:Load(..) return null {0}", a));
+                CacheManager.WriteLogEntry(LogLevel.Debug, string.Format("Image.Load() failure:Load(..) return null {0}", path));
             }
-            return image1;
+            return thumbnail;
         }
 
-        internal static Image ResizeImage(Image a, Size b)
+        internal static Image ResizeImage(Image source, Size target)
         {
             Graphics graphic = null;
             Image image = null;
-            if (a != null)
+            if (source != null)
             {
-                Size size = a.Size;
+                Size size = source.Size;
                 // Only the longest side is compared. An image whose longest side already fits
                 // within the target's longest side is cloned rather than scaled, so the result is
                 // never enlarged. A clone is returned even here, so the caller gets an image
                 // separate from the source.
-                if (Math.Max(size.Width, a.Size.Height) <= Math.Max(b.Width, b.Height))
+                if (Math.Max(size.Width, source.Size.Height) <= Math.Max(target.Width, target.Height))
                 {
-                    image = (Image)a.Clone();
+                    image = (Image)source.Clone();
                 }
                 else
                 {
                     // The new bitmap is handed to the caller on success. If DrawImage throws,
                     // image stays null and this bitmap is disposed.
-                    Bitmap bitmap1 = new Bitmap(b.Width, b.Height);
-                    Rectangle rectangle = new Rectangle(0, 0, b.Width, b.Height);
-                    graphic = Graphics.FromImage(bitmap1);
+                    Bitmap bitmap = new Bitmap(target.Width, target.Height);
+                    Rectangle rectangle = new Rectangle(0, 0, target.Width, target.Height);
+                    graphic = Graphics.FromImage(bitmap);
                     try
                     {
                         try
                         {
                             // The whole source is stretched into the target rectangle. The target
                             // size should already keep the aspect ratio, as ScaleSize produces.
-                            graphic.DrawImage(a, rectangle, 0, 0, a.Width, a.Height, GraphicsUnit.Pixel);
-                            image = bitmap1;
+                            graphic.DrawImage(source, rectangle, 0, 0, source.Width, source.Height, GraphicsUnit.Pixel);
+                            image = bitmap;
                         }
                         catch (Exception exception)
                         {
                             CacheManager.LogException("Image resize failure", exception);
-                            bitmap1.Dispose();
+                            bitmap.Dispose();
                         }
                     }
                     finally
@@ -328,37 +328,37 @@ namespace GalriLix
             return image;
         }
 
-        internal static bool IsImageFile(string a)
+        internal static bool IsImageFile(string path)
         {
-            return SharedHelpers.IsImageExtension(Path.GetExtension(a));
+            return SharedHelpers.IsImageExtension(Path.GetExtension(path));
         }
 
-        internal static bool IsImageExtension(string a)
+        internal static bool IsImageExtension(string extension)
         {
-            bool flag = false;
-            if (!string.IsNullOrEmpty(a))
+            bool isImage = false;
+            if (!string.IsNullOrEmpty(extension))
             {
                 // The check is a substring search in one extension list, on the lowercased
                 // extension including its dot.
-                flag = SharedHelpers.ImageExtensions.Contains(a.ToLower(CultureInfo.CurrentCulture));
+                isImage = SharedHelpers.ImageExtensions.Contains(extension.ToLower(CultureInfo.CurrentCulture));
             }
-            return flag;
+            return isImage;
         }
 
-        internal static bool IsImageFileValid(string a)
+        internal static bool IsImageFileValid(string path)
         {
-            string debug;
-            bool flag = false;
-            if (!File.Exists(a))
+            string message;
+            bool isValid = false;
+            if (!File.Exists(path))
             {
-                debug = string.Format(ResourceStrings.LookupString(2286), a, ResourceStrings.LookupString(2073));
-                CacheManager.WriteLogEntry(LogLevel.Error, debug);
+                message = string.Format(ResourceStrings.LookupString(2286), path, ResourceStrings.LookupString(2073));
+                CacheManager.WriteLogEntry(LogLevel.Error, message);
             }
-            else if (SharedHelpers.IsImageFile(a))
+            else if (SharedHelpers.IsImageFile(path))
             {
-                flag = true;
+                isValid = true;
             }
-            return flag;
+            return isValid;
         }
 
         /// <summary>
@@ -366,33 +366,33 @@ namespace GalriLix
         /// before checking. The method stops at the first image found. Null or empty input returns
         /// false.
         /// </summary>
-        internal static bool ContainsImageFiles(string[] a)
+        internal static bool ContainsImageFiles(string[] paths)
         {
-            bool flag = false;
-            if (a != null)
+            bool found = false;
+            if (paths != null)
             {
-                string[] strArrays = a;
+                string[] strArrays = paths;
                 for (int num = 0; num < strArrays.Length; num++)
                 {
-                    string str = SharedHelpers.ResolveShortcutPath(strArrays[num]);
-                    if (SharedHelpers.IsDirectory(str))
+                    string path = SharedHelpers.ResolveShortcutPath(strArrays[num]);
+                    if (SharedHelpers.IsDirectory(path))
                     {
-                        string[] fileSystemEntries = Directory.GetFileSystemEntries(str);
+                        string[] fileSystemEntries = Directory.GetFileSystemEntries(path);
                         // The flag is overwritten on each entry, but the loop breaks as soon as it
                         // is true, so a later non-image cannot clear an earlier hit.
-                        flag = SharedHelpers.ContainsImageFiles(fileSystemEntries);
+                        found = SharedHelpers.ContainsImageFiles(fileSystemEntries);
                     }
                     else
                     {
-                        flag = SharedHelpers.IsImageFile(str);
+                        found = SharedHelpers.IsImageFile(path);
                     }
-                    if (flag)
+                    if (found)
                     {
                         break;
                     }
                 }
             }
-            return flag;
+            return found;
         }
 
         internal static void OpenUri(Control a, Uri b, bool c)
@@ -632,20 +632,20 @@ namespace GalriLix
 
         static SharedHelpers()
         {
-            uint[] numArray = new uint[] { 16, 11, 10, 16, 24, 40, 51, 61, 12, 12, 14, 19, 26, 58, 60, 55, 14, 13, 16, 24, 40, 57, 69, 56, 14, 17, 22, 29, 51, 87, 80, 62, 18, 22, 37, 56, 68, 109, 103, 77, 24, 35, 55, 64, 81, 104, 113, 92, 49, 64, 78, 87, 103, 121, 120, 101, 72, 92, 95, 98, 112, 100, 103, 99 };
-            uint[] numArray1 = new uint[] { 17, 18, 24, 47, 99, 99, 99, 99, 18, 21, 26, 66, 99, 99, 99, 99, 24, 26, 56, 99, 99, 99, 99, 99, 47, 66, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99 };
-            uint[] numArray2 = new uint[] { 0, 1, 8, 16, 9, 2, 3, 10, 17, 24, 32, 25, 18, 11, 4, 5, 12, 19, 26, 33, 40, 48, 41, 34, 27, 20, 13, 6, 7, 14, 21, 28, 35, 42, 49, 56, 57, 50, 43, 36, 29, 22, 15, 23, 30, 37, 44, 51, 58, 59, 52, 45, 38, 31, 39, 46, 53, 60, 61, 54, 47, 55, 62, 63 };
-            SharedHelpers.LuminanceTable = numArray;
-            SharedHelpers.ChrominanceTable = numArray1;
-            SharedHelpers.ZigzagOrder = numArray2;
+            uint[] luminance = new uint[] { 16, 11, 10, 16, 24, 40, 51, 61, 12, 12, 14, 19, 26, 58, 60, 55, 14, 13, 16, 24, 40, 57, 69, 56, 14, 17, 22, 29, 51, 87, 80, 62, 18, 22, 37, 56, 68, 109, 103, 77, 24, 35, 55, 64, 81, 104, 113, 92, 49, 64, 78, 87, 103, 121, 120, 101, 72, 92, 95, 98, 112, 100, 103, 99 };
+            uint[] chrominance = new uint[] { 17, 18, 24, 47, 99, 99, 99, 99, 18, 21, 26, 66, 99, 99, 99, 99, 24, 26, 56, 99, 99, 99, 99, 99, 47, 66, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99, 99 };
+            uint[] zigzag = new uint[] { 0, 1, 8, 16, 9, 2, 3, 10, 17, 24, 32, 25, 18, 11, 4, 5, 12, 19, 26, 33, 40, 48, 41, 34, 27, 20, 13, 6, 7, 14, 21, 28, 35, 42, 49, 56, 57, 50, 43, 36, 29, 22, 15, 23, 30, 37, 44, 51, 58, 59, 52, 45, 38, 31, 39, 46, 53, 60, 61, 54, 47, 55, 62, 63 };
+            SharedHelpers.LuminanceTable = luminance;
+            SharedHelpers.ChrominanceTable = chrominance;
+            SharedHelpers.ZigzagOrder = zigzag;
             // Key 0 maps to the first table, and keys 1 to 3 share the second table's array
             // instance.
-            Dictionary<int, uint[]> nums = new Dictionary<int, uint[]>();
-            nums.Add(0, SharedHelpers.LuminanceTable);
-            nums.Add(1, SharedHelpers.ChrominanceTable);
-            nums.Add(2, SharedHelpers.ChrominanceTable);
-            nums.Add(3, SharedHelpers.ChrominanceTable);
-            SharedHelpers.QuantizationTables = nums;
+            Dictionary<int, uint[]> tables = new Dictionary<int, uint[]>();
+            tables.Add(0, SharedHelpers.LuminanceTable);
+            tables.Add(1, SharedHelpers.ChrominanceTable);
+            tables.Add(2, SharedHelpers.ChrominanceTable);
+            tables.Add(3, SharedHelpers.ChrominanceTable);
+            SharedHelpers.QuantizationTables = tables;
             SharedHelpers.ImageExtensions = ResourceStrings.LookupString(2374);
             // The shell object is created once from a CLSID held in resources and shared by all
             // shortcut resolution.
