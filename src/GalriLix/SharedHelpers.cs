@@ -62,116 +62,116 @@ namespace GalriLix
             }
         }
 
-        internal static void SetLeft(Control a, int b)
+        internal static void SetLeft(Control control, int left)
         {
-            a.Location = new Point(b, a.Location.Y);
+            control.Location = new Point(left, control.Location.Y);
         }
 
-        internal static void CenterHorizontally(int a, Control b)
+        internal static void CenterHorizontally(int width, Control control)
         {
-            int num = (a - b.Width) / 2;
-            SharedHelpers.SetLeft(b, num);
+            int left = (width - control.Width) / 2;
+            SharedHelpers.SetLeft(control, left);
         }
 
-        internal static void LogElapsed(DateTime num, string a, int b)
+        internal static void LogElapsed(DateTime start, string prefix, int count)
         {
-            // The tick difference uses local DateTime.Now, so "num" should also be a local time.
-            TimeSpan timeSpan = new TimeSpan(DateTime.Now.Ticks - num.Ticks);
-            string str = string.Concat(a, SharedHelpers.FormatElapsed(timeSpan, b));
-            CacheManager.WriteLogEntry(LogLevel.Default, str);
+            // The tick difference uses local DateTime.Now, so "start" should also be a local time.
+            TimeSpan timeSpan = new TimeSpan(DateTime.Now.Ticks - start.Ticks);
+            string message = string.Concat(prefix, SharedHelpers.FormatElapsed(timeSpan, count));
+            CacheManager.WriteLogEntry(LogLevel.Default, message);
         }
 
-        private static string FormatElapsed(TimeSpan a, int b)
+        private static string FormatElapsed(TimeSpan elapsed, int count)
         {
-            string str1 = "";
-            string str2 = "";
-            double totalSeconds = a.TotalSeconds;
-            if (b > 0)
+            string perItem = "";
+            string text = "";
+            double totalSeconds = elapsed.TotalSeconds;
+            if (count > 0)
             {
-                // "b" is a count of items, and the per-item time is the total divided by it. A
+                // "count" is a count of items, and the per-item time is the total divided by it. A
                 // count of zero or less skips the division and uses the plain total format.
-                double totalSeconds1 = totalSeconds / (double)b;
-                str1 = totalSeconds1.ToString("F2");
+                double secondsPerItem = totalSeconds / (double)count;
+                perItem = secondsPerItem.ToString("F2");
                 if (totalSeconds < 60)
                 {
-                    str2 = string.Format("({0}s, {1}s/song)", totalSeconds.ToString("F2"), str1);
+                    text = string.Format("({0}s, {1}s/song)", totalSeconds.ToString("F2"), perItem);
                 }
                 else
                 {
                     // The total is split into whole minutes and leftover seconds. For 135 s,
                     // minutes = 2.25 and the fraction is 0.25, giving 2 minutes and 15.00 seconds.
                     double minutes = totalSeconds / 60.0;
-                    double num = minutes - Math.Truncate(minutes);
-                    str2 = string.Format(ResourceStrings.LookupString(6103), (minutes - num).ToString(ResourceStrings.LookupString(5914)), (60.0 * num).ToString("F2"), str1);
+                    double fraction = minutes - Math.Truncate(minutes);
+                    text = string.Format(ResourceStrings.LookupString(6103), (minutes - fraction).ToString(ResourceStrings.LookupString(5914)), (60.0 * fraction).ToString("F2"), perItem);
                 }
             }
             else
             {
-                str2 = string.Format(ResourceStrings.LookupString(6016), totalSeconds);
+                text = string.Format(ResourceStrings.LookupString(6016), totalSeconds);
             }
-            return str2;
+            return text;
         }
 
         /// <summary>
-        /// If "b" is given, the search for "c" under album attributes runs only when some attribute
-        /// has the value "b". If "b" is empty, "c" is looked up among all attributes. Any parse or
-        /// lookup failure is logged and PreviewForm.DefaultContent is returned, as it is when
-        /// nothing matches.
+        /// If "key" is given, the search for "name" under album attributes runs only when some
+        /// attribute has the value "key". If "key" is empty, "name" is looked up among all
+        /// attributes. Any parse or lookup failure is logged and PreviewForm.DefaultContent is
+        /// returned, as it is when nothing matches.
         /// </summary>
-        internal static string ExtractXmlValue(string a, string b, string c)
+        internal static string ExtractXmlValue(string xml, string key, string name)
         {
-            string emptyString = PreviewForm.DefaultContent;
+            string content = PreviewForm.DefaultContent;
             try
             {
                 XmlDocument xmlDocument = new XmlDocument();
-                xmlDocument.LoadXml(a);
+                xmlDocument.LoadXml(xml);
                 XmlNode node = null;
-                if (!string.IsNullOrEmpty(b))
+                if (!string.IsNullOrEmpty(key))
                 {
-                    node = SharedHelpers.GetNamedNode("//attribute", xmlDocument, b);
+                    node = SharedHelpers.GetNamedNode("//attribute", xmlDocument, key);
                     if (node != null)
                     {
-                        node = SharedHelpers.GetNamedNode("//album/attribute", xmlDocument, c);
+                        node = SharedHelpers.GetNamedNode("//album/attribute", xmlDocument, name);
                     }
                 }
                 else
                 {
-                    node = SharedHelpers.GetNamedNode("//attribute", xmlDocument, c);
+                    node = SharedHelpers.GetNamedNode("//attribute", xmlDocument, name);
                 }
                 if (node != null)
                 {
-                    emptyString = node.InnerXml;
+                    content = node.InnerXml;
                 }
             }
             catch (Exception exception)
             {
-                CacheManager.LogException(string.Concat("Error reading attribute value for \"", c, "\" from this XML: "), exception);
-                emptyString = PreviewForm.DefaultContent;
+                CacheManager.LogException(string.Concat("Error reading attribute value for \"", name, "\" from this XML: "), exception);
+                content = PreviewForm.DefaultContent;
             }
-            return emptyString;
+            return content;
         }
 
         /// <summary>
-        /// This returns the first node selected by XPath "a" whose "value" attribute equals "c"
+        /// This returns the first node selected by XPath "xpath" whose "value" attribute equals "name"
         /// exactly (ordinal, case-sensitive), or null if none matches.
         /// </summary>
-        private static XmlNode GetNamedNode(string a, XmlDocument b, string c)
+        private static XmlNode GetNamedNode(string xpath, XmlDocument document, string name)
         {
-            XmlNodeList xmlNodeLists = b.DocumentElement.SelectNodes(a);
-            XmlNode xmlNodes = null;
-            IEnumerator enumerator = xmlNodeLists.GetEnumerator();
+            XmlNodeList nodes = document.DocumentElement.SelectNodes(xpath);
+            XmlNode found = null;
+            IEnumerator enumerator = nodes.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
                     XmlNode current = (XmlNode)enumerator.Current;
                     // Every selected node is expected to carry a "value" attribute.
-                    XmlAttribute namedItem = (XmlAttribute)current.Attributes.GetNamedItem("value");
-                    if (namedItem.Value != c)
+                    XmlAttribute valueAttribute = (XmlAttribute)current.Attributes.GetNamedItem("value");
+                    if (valueAttribute.Value != name)
                     {
                         continue;
                     }
-                    xmlNodes = current;
+                    found = current;
                     break;
                 }
             }
@@ -183,7 +183,7 @@ namespace GalriLix
                     disposable.Dispose();
                 }
             }
-            return xmlNodes;
+            return found;
         }
 
         internal static double AspectRatio(Image image)
@@ -395,29 +395,29 @@ namespace GalriLix
             return found;
         }
 
-        internal static void OpenUri(Control a, Uri b, bool c)
+        internal static void OpenUri(Control owner, Uri uri, bool relative)
         {
             Uri absoluteUri;
-            if (c)
+            if (relative)
             {
                 // The relative part is joined to the endpoint by plain string concatenation, so
                 // any separator must already be in one of the two parts.
-                absoluteUri = new Uri(string.Concat(PhotoService.EndpointUri.ToString(), b.ToString()), UriKind.Absolute);
+                absoluteUri = new Uri(string.Concat(PhotoService.EndpointUri.ToString(), uri.ToString()), UriKind.Absolute);
             }
             else
             {
-                absoluteUri = b;
+                absoluteUri = uri;
             }
-            SharedHelpers.OpenInBrowser(a, absoluteUri);
+            SharedHelpers.OpenInBrowser(owner, absoluteUri);
         }
 
-        internal static void OpenInBrowser(Control a, Uri b)
+        internal static void OpenInBrowser(Control owner, Uri uri)
         {
             // The URI is passed as the file to start, so the shell opens it with its default
             // handler. A failure is logged and shown to the user instead of being thrown.
             using (Process process = new Process())
             {
-                ProcessStartInfo processStartInfo = new ProcessStartInfo(b.ToString(), "");
+                ProcessStartInfo processStartInfo = new ProcessStartInfo(uri.ToString(), "");
                 process.StartInfo = processStartInfo;
                 try
                 {
@@ -425,9 +425,9 @@ namespace GalriLix
                 }
                 catch (Exception exception)
                 {
-                    string str = string.Format("Cannot open uri {0} : with error {1}", b.ToString(), exception.Message);
-                    CacheManager.WriteLogEntry(LogLevel.Error, str);
-                    Dialogs.ShowError(a, str);
+                    string message = string.Format("Cannot open uri {0} : with error {1}", uri.ToString(), exception.Message);
+                    CacheManager.WriteLogEntry(LogLevel.Error, message);
+                    Dialogs.ShowError(owner, message);
                 }
             }
         }
@@ -436,23 +436,23 @@ namespace GalriLix
         /// Shortcuts are replaced by their existing targets. Duplicates, compared as exact strings,
         /// are kept only once. Shortcuts whose targets are missing are dropped and logged.
         /// </summary>
-        internal static StringCollection ResolveUniquePaths(StringCollection a)
+        internal static StringCollection ResolveUniquePaths(StringCollection paths)
         {
-            StringCollection strs = new StringCollection();
-            string str;
-            StringEnumerator stringEnumerator = a.GetEnumerator();
+            StringCollection unique = new StringCollection();
+            string path;
+            StringEnumerator stringEnumerator = paths.GetEnumerator();
             try
             {
                 while (stringEnumerator.MoveNext())
                 {
-                    str = stringEnumerator.Current;
-                    if (SharedHelpers.IsShortcutFile(str))
+                    path = stringEnumerator.Current;
+                    if (SharedHelpers.IsShortcutFile(path))
                     {
-                        SharedHelpers.AddResolvedPath(strs, str);
+                        SharedHelpers.AddResolvedPath(unique, path);
                     }
-                    else if (!strs.Contains(str))
+                    else if (!unique.Contains(path))
                     {
-                        strs.Add(str);
+                        unique.Add(path);
                     }
                 }
             }
@@ -464,23 +464,23 @@ namespace GalriLix
                     disposable.Dispose();
                 }
             }
-            return strs;
+            return unique;
         }
 
-        private static void AddResolvedPath(StringCollection a, string b)
+        private static void AddResolvedPath(StringCollection paths, string shortcut)
         {
             // A duplicate target is logged against the shortcut path. A missing target is logged
             // against the target path.
-            string targetFile = SharedHelpers.ResolveShortcutPath(b);
+            string targetFile = SharedHelpers.ResolveShortcutPath(shortcut);
             if (File.Exists(targetFile) || Directory.Exists(targetFile))
             {
-                if (!a.Contains(targetFile))
+                if (!paths.Contains(targetFile))
                 {
-                    a.Add(targetFile);
+                    paths.Add(targetFile);
                 }
                 else
                 {
-                    SharedHelpers.LogFileNotice(b, ResourceStrings.LookupString(2133));
+                    SharedHelpers.LogFileNotice(shortcut, ResourceStrings.LookupString(2133));
                 }
             }
             else
@@ -489,43 +489,43 @@ namespace GalriLix
             }
         }
 
-        internal static void LogFileNotice(string a, string b)
+        internal static void LogFileNotice(string path, string notice)
         {
-            string text = b;
-            if (!File.Exists(a))
+            string text = notice;
+            if (!File.Exists(path))
             {
                 text += ResourceStrings.LookupString(2168);
             }
             // A message is written only if the caller gave text or the file is missing.
             if (!string.IsNullOrEmpty(text))
             {
-                CacheManager.WriteLogEntry(LogLevel.Debug, string.Format(ResourceStrings.LookupString(2441), a, text));
+                CacheManager.WriteLogEntry(LogLevel.Debug, string.Format(ResourceStrings.LookupString(2441), path, text));
             }
         }
 
-        internal static bool IsDirectory(string a)
+        internal static bool IsDirectory(string path)
         {
-            bool flag = false;
-            if (!string.IsNullOrEmpty(a))
+            bool isDirectory = false;
+            if (!string.IsNullOrEmpty(path))
             {
-                FileInfo fileInfo = new FileInfo(SharedHelpers.ResolveShortcutPath(a));
+                FileInfo fileInfo = new FileInfo(SharedHelpers.ResolveShortcutPath(path));
                 // FileInfo.Attributes reports -1 for a path that does not exist. The non-negative
                 // check makes missing paths count as not a directory.
-                flag = fileInfo.Attributes >= 0 && (fileInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory;
+                isDirectory = fileInfo.Attributes >= 0 && (fileInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory;
             }
-            return flag;
+            return isDirectory;
         }
 
-        internal static bool IsShortcutFile(string a)
+        internal static bool IsShortcutFile(string path)
         {
-            bool flag = false;
-            if (!string.IsNullOrEmpty(a))
+            bool isShortcut = false;
+            if (!string.IsNullOrEmpty(path))
             {
                 // A shortcut must exist on disk and have the shortcut extension. The extension is
                 // compared case-insensitively.
-                flag = File.Exists(a) && string.Compare(Path.GetExtension(a), ResourceStrings.LookupString(2481), true, CultureInfo.CurrentCulture) == 0;
+                isShortcut = File.Exists(path) && string.Compare(Path.GetExtension(path), ResourceStrings.LookupString(2481), true, CultureInfo.CurrentCulture) == 0;
             }
-            return flag;
+            return isShortcut;
         }
 
         internal static string ResolveShortcutPath(string argPath)
@@ -544,17 +544,17 @@ namespace GalriLix
         /// Unlike ResolveUniquePaths, this keeps order, duplicates and missing targets, with one
         /// output entry per input.
         /// </summary>
-        internal static StringCollection ResolveAllShortcuts(StringCollection a)
+        internal static StringCollection ResolveAllShortcuts(StringCollection paths)
         {
-            StringCollection strs = new StringCollection();
-            string str;
-            StringEnumerator stringEnumerator = a.GetEnumerator();
+            StringCollection resolved = new StringCollection();
+            string path;
+            StringEnumerator stringEnumerator = paths.GetEnumerator();
             try
             {
                 while (stringEnumerator.MoveNext())
                 {
-                    str = stringEnumerator.Current;
-                    strs.Add(SharedHelpers.ResolveShortcutPath(str));
+                    path = stringEnumerator.Current;
+                    resolved.Add(SharedHelpers.ResolveShortcutPath(path));
                 }
             }
             finally
@@ -565,7 +565,7 @@ namespace GalriLix
                     disposable.Dispose();
                 }
             }
-            return strs;
+            return resolved;
         }
 
         /// <summary>
@@ -583,18 +583,18 @@ namespace GalriLix
             return targetPath;
         }
 
-        internal static void AppendIndented(string a, int b, StringBuilder c)
+        internal static void AppendIndented(string line, int level, StringBuilder builder)
         {
-            c.Append(SharedHelpers.GetIndent(b));
-            c.Append(a);
-            c.Append(ResourceStrings.LookupString(2474));
+            builder.Append(SharedHelpers.GetIndent(level));
+            builder.Append(line);
+            builder.Append(ResourceStrings.LookupString(2474));
         }
 
-        internal static string GetIndent(int a)
+        internal static string GetIndent(int level)
         {
             // This returns IndentWidth characters per level. A level asking for more characters
             // than IndentText holds throws ArgumentOutOfRangeException.
-            return SharedHelpers.IndentText.Substring(0, a * SharedHelpers.IndentWidth);
+            return SharedHelpers.IndentText.Substring(0, level * SharedHelpers.IndentWidth);
         }
 
         internal static string EncodeSpecialChars(string argString)
