@@ -90,7 +90,7 @@ namespace GalriLix
             {
                 // "count" is a count of items, and the per-item time is the total divided by it. A
                 // count of zero or less skips the division and uses the plain total format.
-                double secondsPerItem = totalSeconds / (double)count;
+                double secondsPerItem = totalSeconds / count;
                 perItem = secondsPerItem.ToString("F2");
                 if (totalSeconds < 60)
                 {
@@ -190,7 +190,7 @@ namespace GalriLix
         {
             // The height is clamped to at least 1 so an image reporting zero height cannot cause a
             // division by zero.
-            return (double)image.Width / (double)Math.Max(1, image.Height);
+            return (double)image.Width / Math.Max(1, image.Height);
         }
 
         /// <summary>
@@ -203,11 +203,11 @@ namespace GalriLix
             Size size;
             if (ratio > 1)
             {
-                size = new Size(longSide, (int)((double)longSide / ratio));
+                size = new Size(longSide, (int)(longSide / ratio));
             }
             else
             {
-                size = new Size((int)((double)longSide * ratio), longSide);
+                size = new Size((int)(longSide * ratio), longSide);
             }
             // Truncation of extreme ratios can produce 0. Both sides are clamped to 1 so the
             // Bitmap constructor never gets a zero dimension.
@@ -320,7 +320,7 @@ namespace GalriLix
                     {
                         if (graphic != null)
                         {
-                            ((IDisposable)graphic).Dispose();
+                            graphic.Dispose();
                         }
                     }
                 }
@@ -371,10 +371,9 @@ namespace GalriLix
             bool found = false;
             if (paths != null)
             {
-                string[] strArrays = paths;
-                for (int num = 0; num < strArrays.Length; num++)
+                for (int i = 0; i < paths.Length; i++)
                 {
-                    string path = SharedHelpers.ResolveShortcutPath(strArrays[num]);
+                    string path = SharedHelpers.ResolveShortcutPath(paths[i]);
                     if (SharedHelpers.IsDirectory(path))
                     {
                         string[] fileSystemEntries = Directory.GetFileSystemEntries(path);
