@@ -70,7 +70,7 @@ namespace GalriLix
 		/// Slot 0 is compared with the luminance reference and slots 1 to 3 with the chrominance
 		/// reference.
 		/// </summary>
-		static readonly Dictionary<int, uint[]> Quantums = new Dictionary<int, uint[]>
+		static readonly Dictionary<int, uint[]> QuantizationTables = new Dictionary<int, uint[]>
 		{
 			{ 0, TableLuminance },
 			{ 1, TableChrominance },
@@ -86,8 +86,8 @@ namespace GalriLix
 		{
 			ImageCodecInfo encoderInfo;
 			EncoderParameters encoderParams;
-			FileInfo f;
-			double fs = 0;
+			FileInfo fileInfo;
+			double length = 0;
 			try
 			{
 				ImageFormat format = ImageFormat.Jpeg;
@@ -95,8 +95,8 @@ namespace GalriLix
 				encoderParams = new EncoderParameters(1);
 				encoderParams.Param[0] = new EncoderParameter(Encoder.Quality, quality);
 				image.Save(file, encoderInfo, encoderParams);
-				f = new FileInfo(file);
-				fs = f.Length;
+				fileInfo = new FileInfo(file);
+				length = fileInfo.Length;
 			}
 			catch (Exception x)
 			{
@@ -104,7 +104,7 @@ namespace GalriLix
 			}
 			// Returns 0 and sets msg when saving or reading the file fails; msg is left untouched
 			// on success.
-			return fs;
+			return length;
 		}
 
 		internal static Size ThumbnailSize(double area, Size size)
@@ -125,7 +125,7 @@ namespace GalriLix
 		{
 			ImageCodecInfo encoderInfo = null;
 			EncoderParameters encoderParams = null;
-			double fs = 0;
+			double length = 0;
 			if (image != null)
 			{
 				try
@@ -137,7 +137,7 @@ namespace GalriLix
 					using (MemoryStream ms = new MemoryStream())
 					{
 						image.Save(ms, encoderInfo, encoderParams);
-						fs = ms.Length;
+						length = ms.Length;
 					}
 				}
 				catch (Exception x)
@@ -147,7 +147,7 @@ namespace GalriLix
 			}
 			// Returns 0 for a null image or a failed encode; only the encoded length is kept, the
 			// bytes are discarded.
-			return fs;
+			return length;
 		}
 
 		internal static MemoryStream ToJpegStream(Image image, int quality, ref string msg)
@@ -198,23 +198,23 @@ namespace GalriLix
 
 		internal static int ParseJpegQuality(MemoryStream ms)
 		{
-			byte[] array = new byte[2];
-			int num2 = 0;
+			byte[] lengthBytes = new byte[2];
+			int marker = 0;
 			double[] avgs = new double[4];
-			// -1 marks a table slot never seen, so AverageQuantizationError averages only the
+			// -1 marks a table slot never seen, so AverageQuality averages only the
 			// tables present.
 			avgs[3] = avgs[2] = avgs[1] = avgs[0] = -1;
-			int currMarker = 0;
+			int tableCount = 0;
 			ms.Seek(0, SeekOrigin.Begin);
-			while (num2 != -1)
+			while (marker != -1)
 			{
-				num2 = ms.ReadByte();
-				if (num2 == 0xFF)
+				marker = ms.ReadByte();
+				if (marker == 0xFF)
 				{
-					num2 = ms.ReadByte();
-					if (num2 == DImage.DefineQuantizationTable)
+					marker = ms.ReadByte();
+					if (marker == DImage.DefineQuantizationTable)
 					{
-						if (CheckDQT(ms, ref array, ref avgs, ref currMarker))
+						if (CheckDQT(ms, ref lengthBytes, ref avgs, ref tableCount))
 						{
 							continue;
 						}
@@ -222,73 +222,73 @@ namespace GalriLix
 					}
 					// Standalone markers carry no length field, so only other segments are skipped
 					// by their two-byte big-endian length, which includes itself.
-					if (!IsJpegMarker(num2) && ms.Read(array, 0, 2) == 2)
+					if (!IsJpegMarker(marker) && ms.Read(lengthBytes, 0, 2) == 2)
 					{
-						uint num3 = (uint)(array[0] << 8 | array[1]);
-						ms.Seek(num3 - 2U, SeekOrigin.Current);
+						uint segmentLength = (uint)(lengthBytes[0] << 8 | lengthBytes[1]);
+						ms.Seek(segmentLength - 2U, SeekOrigin.Current);
 					}
 				}
 			}
-			return AverageQuantizationError(avgs);
+			return AverageQuality(avgs);
 		}
 
-		static bool CheckDQT(MemoryStream sr, ref byte[] marker, ref double[] averages, ref int currMarker)
+		static bool CheckDQT(MemoryStream stream, ref byte[] lengthBytes, ref double[] averages, ref int tableCount)
 		{
-			int num;
+			int tableLength;
 			bool highPrecision;
-			int tqd;
-			if (sr.Read(marker, 0, 2) != 2)
+			int tableId;
+			if (stream.Read(lengthBytes, 0, 2) != 2)
 			{
 				return false;
 			}
-			int lqt = sr.ReadByte();
+			int tableInfo = stream.ReadByte();
 			// The length field counts its own two bytes and the table-info byte, so 3 is taken off
 			// to leave the table bytes; the subtraction is applied to the low byte only before
 			// OR-ing.
-			num = (marker[0] << 8) | (marker[1] - 3);
-			highPrecision = ((lqt & 0xF0) >> 4) != 0;
+			tableLength = (lengthBytes[0] << 8) | (lengthBytes[1] - 3);
+			highPrecision = ((tableInfo & 0xF0) >> 4) != 0;
 			// Only the low two bits pick the table slot, so the index always falls in 0..3, the
-			// keys of Quantums and the size of averages.
-			tqd = lqt & 0x03;
-			averages[tqd] = DImage.ComputeTableQuality(sr, num, tqd, highPrecision);
-			currMarker++;
+			// keys of QuantizationTables and the size of averages.
+			tableId = tableInfo & 0x03;
+			averages[tableId] = DImage.ComputeTableQuality(stream, tableLength, tableId, highPrecision);
+			tableCount++;
 			return true;
 		}
 
-		internal static double ComputeTableQuality(Stream fs, long num, int tqd, bool highp)
+		internal static double ComputeTableQuality(Stream stream, long length, int tableId, bool highPrecision)
 		{
 			long qc = 0;
-			long readBytes = fs.Position + num;
+			long end = stream.Position + length;
 			double avgQ = 0d;
 			uint val;
-			bool isFirst = true;
-			for (; fs.Position < readBytes && qc < 64; qc++)
+			bool allOnes = true;
+			for (; stream.Position < end && qc < 64; qc++)
 			{
-				val = (uint)fs.ReadByte();
-				if (highp)
+				val = (uint)stream.ReadByte();
+				if (highPrecision)
 				{
 					val <<= 8;
-					val += (uint)fs.ReadByte();
+					val += (uint)stream.ReadByte();
 				}
 				// Stays true only while every entry read so far equals 1, the all-ones table that
 				// GetQuality maps straight to 100.
-				isFirst = isFirst && (val == 1);
+				allOnes = allOnes && (val == 1);
 				// Each entry is read in zigzag order, so ZigzagTable maps it back to the row-major
 				// index of the reference table. A zero entry counts as 999.99 so it cannot divide
 				// by zero and pulls the average far up.
-				double zigzg = val == 0 ? 999.99 : (100 * (double)val) / Quantums[tqd][ZigzagTable[qc]];
-				avgQ += zigzg;
+				double percent = val == 0 ? 999.99 : (100 * (double)val) / QuantizationTables[tableId][ZigzagTable[qc]];
+				avgQ += percent;
 			}
 			// If no bytes could be read, qc is 0 and this yields NaN, which
-			// AverageQuantizationError then skips because NaN is not >= 0.
+			// AverageQuality then skips because NaN is not >= 0.
 			avgQ /= qc;
-			return GetQuality(isFirst, avgQ);
+			return GetQuality(allOnes, avgQ);
 		}
 
-		static double GetQuality(bool isFirst, double avgQ)
+		static double GetQuality(bool allOnes, double avgQ)
 		{
 			double qFactor = 0;
-			if (isFirst)
+			if (allOnes)
 			{
 				qFactor = 100;
 			}
@@ -322,24 +322,24 @@ namespace GalriLix
 			return marker <= 0xD9;
 		}
 
-		internal static int AverageQuantizationError(double[] averages)
+		internal static int AverageQuality(double[] averages)
 		{
-			int j = 0, avgQ = 0;
+			int count = 0, average = 0;
 			double qSum = 0;
 			foreach (double avg in averages)
 			{
 				if (avg >= 0)
 				{
 					qSum += avg;
-					j++;
+					count++;
 				}
 			}
-			if (j > 0)
+			if (count > 0)
 			{
 				// Truncates toward zero, so 79.9 becomes 79. With no tables found the result is 0.
-				avgQ = (int)(qSum / j);
+				average = (int)(qSum / count);
 			}
-			return avgQ;
+			return average;
 		}
 
 		internal static class GdiPlusNative
