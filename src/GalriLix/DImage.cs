@@ -315,11 +315,11 @@ namespace GalriLix
 			{
 				return true;
 			}
-			if (marker < 0xD0)
+			if (marker < RestartMarkerZero)
 			{
 				return false;
 			}
-			return marker <= 0xD9;
+			return marker <= EndOfImage;
 		}
 
 		internal static int AverageQuality(double[] averages)
@@ -353,7 +353,7 @@ namespace GalriLix
 			{
 				{ 0, ResourceStrings.LookupString(5797) },
 				{ 1, ResourceStrings.LookupString(5704) },
-				{ 2, ResourceStrings.LookupString(5844) },
+				{ InvalidParameterStatus, ResourceStrings.LookupString(5844) },
 				{ 3, ResourceStrings.LookupString(6038) },
 				{ 4, ResourceStrings.LookupString(5655) },
 				{ 5, ResourceStrings.LookupString(5746) },
