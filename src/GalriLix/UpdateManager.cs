@@ -76,20 +76,20 @@ namespace GalriLix
         /// <returns></returns>
         internal static bool WaitBeforeRetry(int waittime)
         {
-            int num = 100;
-            bool flag = false;
+            int interval = 100;
+            bool timedOut = false;
             while (busy)
             {
-                Thread.Sleep(num);
-                waittime -= num;
+                Thread.Sleep(interval);
+                waittime -= interval;
                 if (waittime < 0)
                 {
-                    flag = true;
+                    timedOut = true;
                     break;
                 }
             }
 
-            return !flag;
+            return !timedOut;
         }
 
         
@@ -121,26 +121,26 @@ namespace GalriLix
         
         private static void OnVersionInfoDownloaded(object sender, AsyncCompletedEventArgs e)
         {
-            string tempStr = null;
-            bool tempBool = false;
+            string installerUrl = null;
+            bool downloading = false;
             if (File.Exists(versionFile))
             {
-                string tempStr2 = File.ReadAllText(versionFile);
-                if (!string.IsNullOrEmpty(tempStr2) && PhotoService.HasSuccessStatus(tempStr2))
+                string reply = File.ReadAllText(versionFile);
+                if (!string.IsNullOrEmpty(reply) && PhotoService.HasSuccessStatus(reply))
                 {
-                    newVersion = PhotoService.ExtractTagContent(tempStr2, ResourceStrings.LookupString(6191));
+                    newVersion = PhotoService.ExtractTagContent(reply, ResourceStrings.LookupString(6191));
                     if (IsNewerVersion(newVersion))
                     {
-                        tempStr = PhotoService.ExtractTagContent(tempStr2, ResourceStrings.LookupString(6235));
-                        tempBool = true;
-                        DownloadUpdate(tempStr);
+                        installerUrl = PhotoService.ExtractTagContent(reply, ResourceStrings.LookupString(6235));
+                        downloading = true;
+                        DownloadUpdate(installerUrl);
                     }
                 }
 
                 File.Delete(versionFile);
             }
 
-            if (!tempBool)
+            if (!downloading)
             {
                 busy = false;
             }
@@ -149,48 +149,48 @@ namespace GalriLix
         
         internal static void CleanupOldFiles()
         {
-            foreach (string text2 in Directory.GetFiles(folder, ResourceStrings.LookupString(6230), SearchOption.TopDirectoryOnly))
+            foreach (string file in Directory.GetFiles(folder, ResourceStrings.LookupString(6230), SearchOption.TopDirectoryOnly))
             {
-                File.Delete(text2);
+                File.Delete(file);
             }
         }
 
         /// <summary>
         /// Compares the given version with the current one, part by part, and returns true when it is higher.
         /// </summary>
-        /// <param name="codestr"></param>
+        /// <param name="version"></param>
         /// <returns></returns>
-        internal static bool IsNewerVersion(string codestr)
+        internal static bool IsNewerVersion(string version)
         {
             bool result = false;
             
-            if (!string.IsNullOrEmpty(codestr))
+            if (!string.IsNullOrEmpty(version))
             {
-                string[] array = new string[4];
-                array[0] = ResourceStrings.LookupString(6216);
-                array[1] = ResourceStrings.LookupString(6216);
-                array[2] = ResourceStrings.LookupString(6216);
-                array[3] = ResourceStrings.LookupString(6216);
-                string[] array3 = currentVersion.Split(new char[]
+                string[] newParts = new string[4];
+                newParts[0] = ResourceStrings.LookupString(6216);
+                newParts[1] = ResourceStrings.LookupString(6216);
+                newParts[2] = ResourceStrings.LookupString(6216);
+                newParts[3] = ResourceStrings.LookupString(6216);
+                string[] currentParts = currentVersion.Split(new char[]
 				{
 					'.'
 				});
-                string[] array2 = codestr.Split(new char[]
+                string[] parts = version.Split(new char[]
 				{
 					'.'
 				});
-                int num = Math.Min(array2.GetLength(0), 4);
-                for (int i = 0; i < num; i++)
+                int count = Math.Min(parts.GetLength(0), 4);
+                for (int i = 0; i < count; i++)
                 {
-                    array[i] = array2[i];
+                    newParts[i] = parts[i];
                 }
 
-                num = Math.Min(array3.GetLength(0), 4);
-                for (int j = 0; j < num; j++)
+                count = Math.Min(currentParts.GetLength(0), 4);
+                for (int j = 0; j < count; j++)
                 {
                     int newPart;
                     int currentPart;
-                    if (int.TryParse(array[j], out newPart) && int.TryParse(array3[j], out currentPart))
+                    if (int.TryParse(newParts[j], out newPart) && int.TryParse(currentParts[j], out currentPart))
                     {
                         if (newPart > currentPart)
                         {
@@ -243,17 +243,17 @@ namespace GalriLix
         
         private static void OnUpdateDownloaded(object sender, AsyncCompletedEventArgs e)
         {
-            string text = null;
+            string message = null;
 
             busy = false;
-            string text2;
+            string url;
             if (e != null)
             {
                 if (e.Error != null)
                 {
-                    text2 = e.UserState as string;
-                    text = string.Format(ResourceStrings.LookupString(6622), text2);
-                    CacheManager.LogException(text, e.Error);
+                    url = e.UserState as string;
+                    message = string.Format(ResourceStrings.LookupString(6622), url);
+                    CacheManager.LogException(message, e.Error);
                     return;
                 }
             }
@@ -299,18 +299,18 @@ namespace GalriLix
         
         internal static bool PromptUserToInstall(string version, Control owner)
         {
-            bool flag = false;
-            string text = ResourceStrings.LookupString(6524);
-            string text2 = null;
+            bool install = false;
+            string detail = ResourceStrings.LookupString(6524);
+            string message = null;
             if (Environment.OSVersion.Version.Major != 6)
             {
-                text = "";
+                detail = "";
             }
 
-            text2 = string.Format(ResourceStrings.LookupString(6807), version, text);
-            if (Dialogs.ShowMessage(owner, text2, ResourceStrings.LookupString(6867) + version, MessageBoxButtons.OKCancel) == DialogResult.OK)
+            message = string.Format(ResourceStrings.LookupString(6807), version, detail);
+            if (Dialogs.ShowMessage(owner, message, ResourceStrings.LookupString(6867) + version, MessageBoxButtons.OKCancel) == DialogResult.OK)
             {
-                flag = true;
+                install = true;
             }
             else if (File.Exists(updateFile))
             {
@@ -318,14 +318,14 @@ namespace GalriLix
                 CacheManager.WriteLogEntry(LogLevel.Info, ResourceStrings.LookupString(6859));
             }
 
-            return flag;
+            return install;
         }
 
         
         internal static bool LaunchInstaller(string version)
         {
-            string text = "";
-            bool flag = false;
+            string error = "";
+            bool started = false;
             if (CheckDownloadedFile(version))
             {
                 updateFile = string.Format(ResourceStrings.LookupString(6222), folder, baseName, version.Replace(ResourceStrings.LookupString(6265), ResourceStrings.LookupString(6271)));
@@ -335,26 +335,26 @@ namespace GalriLix
                     {
                         process.StartInfo.FileName = updateFile;
                         process.StartInfo.Arguments = ResourceStrings.LookupString(6899);
-                        flag = process.Start();
+                        started = process.Start();
                     }
                 }
                 catch (Exception ex)
                 {
-                    text = ResourceStrings.LookupString(6881) + ex.Message;
+                    error = ResourceStrings.LookupString(6881) + ex.Message;
                 }
             }
             else
             {
-                text = ResourceStrings.LookupString(6712);
+                error = ResourceStrings.LookupString(6712);
                 File.Delete(updateFile);
             }
 
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(error))
             {
-                CacheManager.WriteLogEntry(LogLevel.Warning, string.Format(ResourceStrings.LookupString(6735), text, updateFile));
+                CacheManager.WriteLogEntry(LogLevel.Warning, string.Format(ResourceStrings.LookupString(6735), error, updateFile));
             }
 
-            return flag;
+            return started;
         }
     }
 }
