@@ -11,7 +11,6 @@ using System.Xml.XPath;
 
 using GalriLix;
 using Microsoft.VisualBasic;
-using System.IO;
 
 namespace GalriLix
 {
