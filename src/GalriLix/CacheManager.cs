@@ -204,7 +204,7 @@ namespace GalriLix
 				if (currentLevel >= level)
 				{
 					time = now.ToString(timeFormat);
-					levelName = GetFolderName(level);
+					levelName = GetLevelName(level);
 					text = TrimTrailingSeparator(message);
 					line = string.Format(ResourceStrings.LookupString(3884), entryPrefix, time, levelName, text);
 					File.AppendAllText(CurrentFilePath, line, Encoding.ASCII);
@@ -225,7 +225,7 @@ namespace GalriLix
 			}
 		}
 
-		static internal string GetFolderName(LogLevel level)
+		static internal string GetLevelName(LogLevel level)
 		{
 			string name = "~";
 			if (levelNames.ContainsKey(level))
