@@ -20,26 +20,26 @@ namespace GalriLix
 
         #region Internal Methods -------------------------------------------------------------------
 
-        ///<summary>Returns whether <paramref name="emailServer"/> is a valid email address.</summary>
-        internal static bool IsValidEmail(string emailServer)
+        ///<summary>Returns whether <paramref name="emailAddress"/> is a valid email address.</summary>
+        internal static bool IsValidEmail(string emailAddress)
         {
             // Cleared before each call so a failure from an earlier address does not leak into
             // this one.
             _IsInvalidEmailServer = false;
-            if (string.IsNullOrEmpty(emailServer))
+            if (string.IsNullOrEmpty(emailAddress))
             {
                 return false;
             }
 
             // Each match is rewritten by _AsciiAndSuffix, so an international domain is turned to
             // its ASCII form before the syntax check.
-            emailServer = Regex.Replace(emailServer, ResourceStrings.LookupString(2419), _AsciiAndSuffix);
+            emailAddress = Regex.Replace(emailAddress, ResourceStrings.LookupString(2419), _AsciiAndSuffix);
             if (_IsInvalidEmailServer)
             {
                 return false;
             }
 
-            return Regex.IsMatch(emailServer, ResourceStrings.LookupString(2408), RegexOptions.IgnoreCase);
+            return Regex.IsMatch(emailAddress, ResourceStrings.LookupString(2408), RegexOptions.IgnoreCase);
         }
 
         #endregion
