@@ -32,11 +32,11 @@ namespace GalriLix
         /// <summary>
         /// The raw reply; null until a reply was read.
         /// </summary>
-        internal string Note { get; set; }
+        internal string Reply { get; set; }
 
         /// <summary>
         /// The key of the value that gets PhotoService's replacements in the URL.
         /// </summary>
-        internal string Tag { get; set; }
+        internal string ReplacementKey { get; set; }
     }
 }

@@ -167,7 +167,7 @@ namespace GalriLix
                 request = new DownloadRequest(ResourceStrings.LookupString(3245), ResourceStrings.LookupString(3292), endpointUri, 5000);
                 if (SendRequest(request, null))
                 {
-                    authenticated = HasSuccessStatus(request.Note);
+                    authenticated = HasSuccessStatus(request.Reply);
                 }
 
                 wmiMatch = authenticated;
@@ -260,11 +260,11 @@ namespace GalriLix
             lastError = "";
             if (SendRequestGuarded(request, null))
             {
-                result = ExtractTagContent(request.Note, ResourceStrings.LookupString(7567));
+                result = ExtractTagContent(request.Reply, ResourceStrings.LookupString(7567));
             }
             else
             {
-                lastError = ParseResult(request.Note);
+                lastError = ParseResult(request.Reply);
             }
 
             return result;
@@ -290,16 +290,16 @@ namespace GalriLix
         }
 
         /// <summary>
-        /// Setting Tag means ApplyReplacements runs on the value under that key when the URL is
-        /// built. Note is returned even when the send failed or never ran, so it may be the raw
+        /// Setting ReplacementKey means ApplyReplacements runs on the value under that key when the URL is
+        /// built. Reply is returned even when the send failed or never ran, so it may be the raw
         /// error reply, or null if it was never set.
         /// </summary>
         internal static string RequestContent(Dictionary<string, string> values)
         {
             DownloadRequest request = new DownloadRequest(ResourceStrings.LookupString(3488), ResourceStrings.LookupString(3542), endpointUri);
-            request.Tag = ResourceStrings.LookupString(7593);
+            request.ReplacementKey = ResourceStrings.LookupString(7593);
             SendRequestGuarded(request, values);
-            return request.Note;
+            return request.Reply;
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace GalriLix
             {
                 Monitor.Enter(syncLock, ref lockTaken);
                 // Nothing is sent unless the WMI check reports a match. The method then returns
-                // false and leaves Note untouched.
+                // false and leaves Reply untouched.
                 if (DetectWmiFlag())
                 {
                     result = SendRequest(request, values);
@@ -399,16 +399,16 @@ namespace GalriLix
                         response = (HttpWebResponse)webRequest.GetResponse();
                         stream = response.GetResponseStream();
                         reader = new StreamReader(stream, Encoding.GetEncoding(ResourceStrings.LookupString(3525)));
-                        request.Note = reader.ReadToEnd();
+                        request.Reply = reader.ReadToEnd();
                         reader.Close();
                         stream.Close();
                         response.Close();
-                        // Note holds the raw reply even on failure, so callers such as
+                        // Reply holds the raw reply even on failure, so callers such as
                         // RequestStatus can parse the error from it.
-                        success = HasSuccessStatus(request.Note);
+                        success = HasSuccessStatus(request.Reply);
                         if (!success)
                         {
-                            lastError = ResourceStrings.LookupString(3571) + request.Note;
+                            lastError = ResourceStrings.LookupString(3571) + request.Reply;
                         }
 
                         // The loop ends after any completed HTTP exchange, whether the status says
@@ -469,7 +469,7 @@ namespace GalriLix
                 foreach (var pair in decoded)
                 {
                     string value = pair.Value;
-                    if (pair.Key == request.Tag)
+                    if (pair.Key == request.ReplacementKey)
                     {
                         value = ApplyReplacements(value);
                     }
