@@ -70,8 +70,7 @@ namespace GalriLix
             string secret = Session.gc(encodedSecret);
             builder.Append(secret);
             builder.Append(apiKey);
-            var signature = ComputeMd5Hash(builder.ToString());
-            return signature;
+            return ComputeMd5Hash(builder.ToString());
         }
 
         /// <summary>
@@ -451,7 +450,6 @@ namespace GalriLix
         internal static Uri BuildRequestUri(DownloadRequest request, Dictionary<string, string> values)
         {
             StringBuilder builder;
-            Uri source = default;
             Dictionary<string, string> decoded = null;
             if (values != null)
             {
@@ -462,8 +460,7 @@ namespace GalriLix
             // dictionary enumerates.
             string query = BuildQueryString(decoded, request);
             builder = new StringBuilder("");
-            source = request.Source;
-            builder.AppendFormat(ResourceStrings.LookupString(3421), source.ToString(), request.Name);
+            builder.AppendFormat(ResourceStrings.LookupString(3421), request.Source.ToString(), request.Name);
             if (decoded != null)
             {
                 foreach (var pair in decoded)
@@ -487,13 +484,11 @@ namespace GalriLix
         /// </summary>
         internal static bool HasSuccessStatus(string response)
         {
-            string text;
             string status;
             bool result = false;
             if (!string.IsNullOrEmpty(response))
             {
-                text = response;
-                status = ExtractBetween(text, ResourceStrings.LookupString(3426));
+                status = ExtractBetween(response, ResourceStrings.LookupString(3426));
                 if (status == ResourceStrings.LookupString(3736))
                 {
                     result = true;
@@ -661,12 +656,10 @@ namespace GalriLix
         internal static string BuildQueryString(Dictionary<string, string> values, DownloadRequest request)
         {
             Dictionary<string, string> parameters;
-            string method;
             string[] keys, parameterValues;
             int index;
             StringBuilder builder = new StringBuilder();
-            method = request.Name;
-            parameters = BuildParameters(values, builder, method);
+            parameters = BuildParameters(values, builder, request.Name);
             keys = new string[parameters.Count];
             parameterValues = new string[parameters.Count];
             parameters.Keys.CopyTo(keys, 0);
