@@ -5,12 +5,12 @@ namespace GalriLix
     /// </summary>
     internal static class AppResources
     {
-        internal const string NeitherTryAgain = "The photo could not be shown. Please try again.";
+        internal const string PhotoNotShown = "The photo could not be shown. Please try again.";
         internal const string Error = "Error";
-        internal const string FileNotFound1 = "The file ";
-        internal const string FileNotFound2 = " was not found.";
+        internal const string FileNotFoundPrefix = "The file ";
+        internal const string FileNotFoundSuffix = " was not found.";
         internal const string FileNotFoundCaption = "File not found";
-        internal const string PhotoFileName = "Photo: ";
+        internal const string TitlePrefix = "Photo: ";
     }
 
     /// <summary>
@@ -18,7 +18,7 @@ namespace GalriLix
     /// </summary>
     internal static class AppCommands
     {
-        internal const string PhotoNotRotated = "The photo {0} could not be loaded and was not shown.";
+        internal const string PhotoNotLoaded = "The photo {0} could not be loaded and was not shown.";
         internal const string RotatingFile = "Showing {0} rotated by {1} degrees.";
     }
 }

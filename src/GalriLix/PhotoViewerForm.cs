@@ -95,7 +95,7 @@ namespace GalriLix
 			catch (Exception ex)
 			{
 				CacheManager.LogException ("GettingFormInitially", ex);
-				Dialogs.ShowMessage (this, AppResources.NeitherTryAgain, AppResources.Error);
+				Dialogs.ShowMessage (this, AppResources.PhotoNotShown, AppResources.Error);
 			}
 		}
 
@@ -138,7 +138,7 @@ namespace GalriLix
 		{
 			string photoPath = photo.FilePath;
 			CacheManager.WriteLogEntry (LogLevel.Warning, string.Format (
-				AppCommands.PhotoNotRotated, photoPath));
+				AppCommands.PhotoNotLoaded, photoPath));
 			accepted = true;
 			Close ();
 		}
@@ -164,8 +164,8 @@ namespace GalriLix
 					if (retval)
 						return retval;
 				}
-				Dialogs.ShowMessage (this, AppResources.FileNotFound1
-					+ photo.FilePath + AppResources.FileNotFound2, AppResources.FileNotFoundCaption);
+				Dialogs.ShowMessage (this, AppResources.FileNotFoundPrefix
+					+ photo.FilePath + AppResources.FileNotFoundSuffix, AppResources.FileNotFoundCaption);
 			}
 			return retval;
 		}
@@ -253,7 +253,7 @@ namespace GalriLix
 			}
 			int wi = (int)useWidth;
 			int hi = (int)zoomedHeightW;
-			Text = AppResources.PhotoFileName + fileFullyQualified;
+			Text = AppResources.TitlePrefix + fileFullyQualified;
 			// When the doubled width fit and the height with them still fits, the window adds the
 			// border, caption and button panel around the image. Otherwise the outer size is
 			// trimmed so the window stays within the area.
@@ -318,7 +318,7 @@ namespace GalriLix
 					catch (Exception ex)
 					{
 						CacheManager.LogException ("ChangePhoto", ex);
-						Dialogs.ShowMessage (this, AppResources.NeitherTryAgain, AppResources.Error);
+						Dialogs.ShowMessage (this, AppResources.PhotoNotShown, AppResources.Error);
 					}
 					BeginInvoke (new MethodInvoker (UnlockIt));
 					Cursor = Cursors.Arrow;
