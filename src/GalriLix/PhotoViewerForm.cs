@@ -39,7 +39,7 @@ namespace GalriLix
 		private TPortal portal;
 		private Rectangle maxClientRect;
 		private int maxImageSize;
-		private bool accepted;
+		private bool abandoned;
 		private bool actionBusy;
 		private bool wantResize;
 
@@ -62,16 +62,16 @@ namespace GalriLix
 
 		#region Methods
 		/// <summary>
-		/// Must be called before the form is shown, because Load immediately displays inInfo.
+		/// Must be called before the form is shown, because Load immediately displays inPhoto.
 		/// buttonBitmaps needs at least three entries: previous, OK and remove.
 		/// </summary>
-		internal void Initialize (TPortal inPortal, TPhoto inInfo, PhotoRequestHandler changeDelegate, Icon inIcon,
+		internal void Initialize (TPortal inPortal, TPhoto inPhoto, PhotoRequestHandler changeDelegate, Icon inIcon,
 			Rectangle clientArea, Image[] buttonBitmaps, int inImageSize)
 		{
 			portal = inPortal;
 			changePhoto = changeDelegate;
 			Icon = inIcon;
-			photo = inInfo;
+			photo = inPhoto;
 			maxClientRect = clientArea;
 			maxImageSize = inImageSize;
 
@@ -127,7 +127,7 @@ namespace GalriLix
 		/// True after AbandonPhoto, meaning the photo could not be loaded and the viewer gave up on
 		/// it.
 		/// </summary>
-		internal bool Accepted { get { return accepted; } }
+		internal bool Abandoned { get { return abandoned; } }
 
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace GalriLix
 			string photoPath = photo.FilePath;
 			CacheManager.WriteLogEntry (LogLevel.Warning, string.Format (
 				AppCommands.PhotoNotLoaded, photoPath));
-			accepted = true;
+			abandoned = true;
 			Close ();
 		}
 
@@ -434,7 +434,7 @@ namespace GalriLix
 		/// <summary>
 		/// The OK button moves to the next photo.
 		/// </summary>
-		private void OnMouseClick_ProgressLeft (object sender, MouseEventArgs e)
+		private void OnMouseClick_Next (object sender, MouseEventArgs e)
 		{
 			ChangePhoto (true);
 		}
@@ -450,7 +450,7 @@ namespace GalriLix
 		/// <summary>
 		/// The first button moves to the previous photo.
 		/// </summary>
-		private void OnMouseClick_ProgressRight (object sender, MouseEventArgs e)
+		private void OnMouseClick_Previous (object sender, MouseEventArgs e)
 		{
 			ChangePhoto (false);
 		}
@@ -512,7 +512,7 @@ namespace GalriLix
 			this.NoRotateButton.Text = "      Unchanged";
 			this.NoRotateButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
 			this.NoRotateButton.UseVisualStyleBackColor = false;
-			this.NoRotateButton.MouseClick += new System.Windows.Forms.MouseEventHandler (this.OnMouseClick_ProgressRight);
+			this.NoRotateButton.MouseClick += new System.Windows.Forms.MouseEventHandler (this.OnMouseClick_Previous);
 			// 
 			// CwRotateButton
 			// 
@@ -568,7 +568,7 @@ namespace GalriLix
 			this.OkButton.Text = "     OK";
 			this.OkButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
 			this.OkButton.UseVisualStyleBackColor = false;
-			this.OkButton.MouseClick += new System.Windows.Forms.MouseEventHandler (this.OnMouseClick_ProgressLeft);
+			this.OkButton.MouseClick += new System.Windows.Forms.MouseEventHandler (this.OnMouseClick_Next);
 			// 
 			// bottomPanel
 			// 
