@@ -25,7 +25,7 @@ namespace GalriLix
 									string acqXferDir,
 									string wiaDeviceID,
 									int acquireMax,
-									ref StringCollection acquiredxFilePaths,
+									ref StringCollection acquiredFilePaths,
 									WIA.CommonDialog dmWIACommon,
 									WIA.DeviceInfo deviceInfo)
 		{
@@ -53,7 +53,7 @@ namespace GalriLix
 							if (dmWIAItems != null)
 							{
 								TransferItemsWithProgress(mainForm, acqXferDir, dmWIAItems,
-											  ref acquiredxFilePaths, acquireMax);
+											  ref acquiredFilePaths, acquireMax);
 							}
 						}
 					}
@@ -112,27 +112,27 @@ namespace GalriLix
 
 		// Reports a scan exception, either by asking the user or by logging it quietly
 		internal static bool HandleScanError(
-							Form owner, bool isSilent, Exception ex)
+							Form owner, bool deviceConnected, Exception ex)
 		{
 			var cancelSearch = false;
 			// Errors whose message contains this text are ignored and never cancel the search.
 			if (!ex.Message.Contains(ResourceStrings.LookupString(5299)))
 			{
-				if (!isSilent)
+				if (!deviceConnected)
 				{
-					var itemTag = ResourceStrings.LookupString(5294);
-					if (Dialogs.ShowPrompt(owner, itemTag, ResourceStrings.LookupString(5122),
+					var promptText = ResourceStrings.LookupString(5294);
+					if (Dialogs.ShowPrompt(owner, promptText, ResourceStrings.LookupString(5122),
 							  MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.OK)
 					{
-						// Returns true only when the user confirms the prompt; the silent path
-						// always returns false.
+						// Returns true only when the user confirms the prompt; the connected-device
+						// path always returns false.
 						cancelSearch = true;
 					}
 				}
 				else
 				{
-					var itemTag = ResourceStrings.LookupString(5362);
-					CacheManager.LogException(itemTag, ex);
+					var logText = ResourceStrings.LookupString(5362);
+					CacheManager.LogException(logText, ex);
 					Dialogs.ShowMessage(owner, ResourceStrings.LookupString(5171),
 								  ResourceStrings.LookupString(5242));
 				}
@@ -151,7 +151,7 @@ namespace GalriLix
 		// Transfers the selected images to the temp directory while a progress
 		// dialog is shown, then collects the paths of the files that were saved
 		internal static void TransferItemsWithProgress(Form mainForm,
-			string qDirectory, WIA.Items selectedItems,
+			string tempDirectory, WIA.Items selectedItems,
 			ref StringCollection filePathsSaved, int acquisitionMax)
 		{
 			TransferDelegate transferImages = new TransferDelegate(TransferItems);
@@ -168,7 +168,7 @@ namespace GalriLix
 			// The handle is made before the worker starts, so its closing call is queued for the
 			// dialog even when it ends before ShowDialog runs.
 			IntPtr dialogHandle = dmWIAProgressDlg.Handle;
-			IAsyncResult asyncResult = transferImages.BeginInvoke(qDirectory,
+			IAsyncResult asyncResult = transferImages.BeginInvoke(tempDirectory,
 															  dmWIAProgressDlg, null, null);
 			// ShowDialog blocks here while TransferItems runs on a pool thread, and EndInvoke then
 			// collects its result or rethrows its exception.
@@ -189,7 +189,7 @@ namespace GalriLix
 		}
 
 		// Saves each selected image item into the temp directory, runs on a worker thread
-		private static string[] TransferItems(string qDirectory, ProgressDialog dmWIAProgressDlg)
+		private static string[] TransferItems(string tempDirectory, ProgressDialog dmWIAProgressDlg)
 		{
 			string itemName = null;
 			string itemExtension = null;
@@ -214,7 +214,7 @@ namespace GalriLix
 								ResourceStrings.LookupString(5273));
 							itemExtension = GetPropertyValue(selectedItem.Properties,
 								ResourceStrings.LookupString(5271));
-							savedFilePath = BuildUniqueFilePath(qDirectory, itemName, itemExtension);
+							savedFilePath = BuildUniqueFilePath(tempDirectory, itemName, itemExtension);
 							savedFilePaths[acquisitionIndex] = savedFilePath;
 							transferImage.SaveFile(savedFilePath);
 							acquisitionCount++;
@@ -287,21 +287,21 @@ namespace GalriLix
 		}
 
 		// Removes all files from temp directory
-		internal static void ClearDirectoryFiles(string hostDirectory)
+		internal static void ClearDirectoryFiles(string directory)
 		{
-			string itemForTransfer = "";
-			string[] transferredFiles = Directory.GetFiles(hostDirectory);
-			for (int transferIndex = 0;
-				transferIndex < transferredFiles.Length; transferIndex++)
+			string filePath = "";
+			string[] filePaths = Directory.GetFiles(directory);
+			for (int fileIndex = 0;
+				fileIndex < filePaths.Length; fileIndex++)
 			{
-				itemForTransfer = transferredFiles[transferIndex];
-				if (File.Exists(itemForTransfer))
+				filePath = filePaths[fileIndex];
+				if (File.Exists(filePath))
 				{
 					try
 					{
 						// A file that cannot be deleted is left in place and the rest are still
 						// removed.
-						File.Delete(itemForTransfer);
+						File.Delete(filePath);
 					}
 					catch { }
 				}
