@@ -336,7 +336,7 @@ namespace GalriLix
                     // Each dash is a 2-pixel line in the background colour drawn over the
                     // gradient, 8 pixels apart, starting at x = 3. The loop runs through i ==
                     // maxDashes, so one more dash than whole segments is drawn.
-                    g.DrawLine(dashPen, (int)((dashSize * i) + 3), 0, (int)((dashSize * i) + 3), this.Height);
+                    g.DrawLine(dashPen, (dashSize * i) + 3, 0, (dashSize * i) + 3, this.Height);
                     i++;
                 }
                 dashPen.Dispose();

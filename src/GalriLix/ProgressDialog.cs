@@ -122,7 +122,7 @@ namespace GalriLix
 			captionFormat = format;
 			// The caption format is expected to take one argument, the percentage; it shows 0
 			// until the next refresh.
-			this.Text = string.Format(captionFormat, (object)0);
+			this.Text = string.Format(captionFormat, 0);
 		}
 		internal void AddProgress(int amount)
 		{
@@ -144,7 +144,7 @@ namespace GalriLix
 			if (this.InvokeRequired) {
 				// Re-enters on the UI thread; the counting and redraw below then run there, and
 				// the worker blocks until they finish.
-				this.Invoke((System.Delegate)new ProcessUpdatesDelegate(this.ProcessUpdates));
+				this.Invoke(new ProcessUpdatesDelegate(this.ProcessUpdates));
 			} else if (this.cancelled) {
 				// After cancel the count stops, but the caller is still throttled by the poll
 				// interval.
@@ -174,7 +174,7 @@ namespace GalriLix
 				// With current 37 and maximum 200 this gives 18, integer division rounding down.
 				percent = System.Math.Min(100, current * 100 / maximum);
 				this.progressBar.OverlayText = percent.ToString() + ResourceStrings.LookupString(3683);
-				this.Text = string.Format(captionFormat, (object)percent);
+				this.Text = string.Format(captionFormat, percent);
 				this.progressBar.Value = System.Math.Min(maximum, current);
 				this.displayedCount = current;
 				this.countLabel.Text = this.displayedCount.ToString();

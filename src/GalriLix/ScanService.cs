@@ -46,7 +46,7 @@ namespace GalriLix
 						if (GetPropertyValue(dmWIAdevice.Properties, ResourceStrings.LookupString(4897)).StartsWith
 							(ResourceStrings.LookupString(4957), StringComparison.CurrentCulture))
 						{
-							dmWIAItems = ((ICommonDialog)dmWIACommon).ShowSelectItems
+							dmWIAItems = dmWIACommon.ShowSelectItems
 								(dmWIAdevice, WiaImageIntent.ColorIntent,
 								 WiaImageBias.MaximizeQuality, false, true, false);
 							// Nothing is transferred when the selection dialog returns no items.
