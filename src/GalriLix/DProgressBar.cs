@@ -269,13 +269,13 @@ namespace GalriLix
             Graphics g = e.Graphics;
                 SolidBrush backBrush = new SolidBrush(this.m_BarBackgroundColor);
                 GraphicsPath backgroundPath = new GraphicsPath();
-                int yagain = 1;
-                int xagain = 1;
+                int top = 1;
+                int left = 1;
                 int backWidth = this.Width - 1;
                 int backHeight = this.Height - 1;
                 // The twelve points trace a rectangle with two-pixel bevelled corners, inset one
                 // pixel on the top and left, so the background fill matches the rounded border.
-                Point[] backPoints = new Point[] { new Point(xagain + 2, yagain), new Point(backWidth - 2, yagain), new Point(backWidth - 1, yagain + 1), new Point(backWidth, yagain + 2), new Point(backWidth, backHeight - 3), new Point(backWidth - 1, backHeight - 2), new Point(backWidth - 2, backHeight - 1), new Point(xagain + 2, backHeight), new Point(xagain + 1, backHeight - 2), new Point(xagain, backHeight - 3), new Point(xagain, yagain + 2), new Point(xagain + 1, yagain + 1) };
+                Point[] backPoints = new Point[] { new Point(left + 2, top), new Point(backWidth - 2, top), new Point(backWidth - 1, top + 1), new Point(backWidth, top + 2), new Point(backWidth, backHeight - 3), new Point(backWidth - 1, backHeight - 2), new Point(backWidth - 2, backHeight - 1), new Point(left + 2, backHeight), new Point(left + 1, backHeight - 2), new Point(left, backHeight - 3), new Point(left, top + 2), new Point(left + 1, top + 1) };
                 backgroundPath.AddLines(backPoints);
                 Region regionBack = new Region(backgroundPath);
                 g.FillRegion(backBrush, regionBack);
@@ -375,10 +375,8 @@ namespace GalriLix
 
         protected void DrawBorder(Graphics graphics)
         {
-            Rectangle rect = this.ClientRectangle;
-        int width = rect.Width;
-        rect = this.ClientRectangle;
-        int height = rect.Height;
+        int width = this.ClientRectangle.Width;
+        int height = this.ClientRectangle.Height;
             // The points form a closed octagon with cut corners; a tension of 0 makes DrawCurve
             // draw straight segments between them.
             Point[] pts = new Point[] { new Point(1, 2), new Point(2, 1), new Point(3, 0), new Point(width - 4, 0), new Point(width - 3, 1), new Point(width - 2, 2), new Point(width - 2, height - 3), new Point(width - 3, height - 2), new Point(width - 4, height - 1), new Point(3, height - 1), new Point(2, height - 2), new Point(1, height - 3), new Point(1, 2) };
