@@ -291,10 +291,10 @@ namespace GalriLix
                 // still drawn so the control never shows a bare background.
                 if ((barWidth == 0) || (this.m_Maximum == this.m_Minimum) || (this.m_Value == 0))
                 {
-                    // The 0x2f threshold is 47 percent of the width: the text switches to
+                    // The threshold is 47 percent of the width: the text switches to
                     // TextColorBarRight once the bar passes that point, which is near the centre
                     // where the text sits.
-                    DrawOverlayText(new Rectangle(1, 1, this.Width - 2, this.Height - 2), g, barWidth > ((this.Width * 0x2f) / 100));
+                    DrawOverlayText(new Rectangle(1, 1, this.Width - 2, this.Height - 2), g, barWidth > ((this.Width * 47) / 100));
                     DrawBorder(g);
             return;
                 }
@@ -319,7 +319,7 @@ namespace GalriLix
                     Rectangle barRectangle = new Rectangle(1, 1, barWidth, this.Height - 2);
                     this.FillBar(g, barRectangle);
                     this.DrawDashes(g, barWidth);
-                    DrawOverlayText(new Rectangle(1, 1, this.Width - 2, this.Height - 2), g, barWidth > ((this.Width * 0x2f) / 100));
+                    DrawOverlayText(new Rectangle(1, 1, this.Width - 2, this.Height - 2), g, barWidth > ((this.Width * 47) / 100));
                     DrawBorder(g);
         }
 
@@ -403,7 +403,7 @@ namespace GalriLix
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.BackColor = Color.Transparent;
             this.Name = "DProgressBar";
-            this.Size = new Size(400, 0x18);
+            this.Size = new Size(400, 24);
             this.AutoScaleDimensions = new SizeF(96f, 96f);
             base.ResumeLayout(false);
         }
