@@ -52,7 +52,7 @@ namespace GalriLix
             _Browser.Navigate(ResourceStrings.LookupString(2617));
         }
 
-        private void _DialogLoad(object sender, EventArgs e)
+        private void _DialogShown(object sender, EventArgs e)
         {
             // Content is written straight into a new document, because AllowNavigation is false.
             var htmlDocument = _Browser.Document.OpenNew(false);
@@ -220,7 +220,7 @@ namespace GalriLix
             this.Text = ResourceStrings.LookupString(2648);
             this.TopMost = true;
             this.Load += _BrowserLoad;
-            Shown += _DialogLoad;
+            Shown += _DialogShown;
             this.ResumeLayout(false);
         }
 
