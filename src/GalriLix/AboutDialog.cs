@@ -81,7 +81,7 @@ namespace GalriLix
 			okButton.UseVisualStyleBackColor = false;
 			okButton.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler( this.OnPreviewKeyDownClose );
 			this.titleLabel.AutoSize = true;
-			this.titleLabel.Font = new System.Drawing.Font( "DějVuSansCondensed", 12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0 );
+			this.titleLabel.Font = new System.Drawing.Font( "DejaVu Sans Condensed", 12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0 );
 			this.titleLabel.Location = new System.Drawing.Point( 53, 11 );
 			this.titleLabel.Name = "biggerText";
 			this.titleLabel.Size = new System.Drawing.Size( 212, 19 );
@@ -118,7 +118,7 @@ namespace GalriLix
 			this.Controls.Add( this.warningPicture );
 			this.Controls.Add( bugPicture );
 			this.Controls.Add( okButton );
-			this.Font = new System.Drawing.Font( "DějVuSansCondensed", 9.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0 );
+			this.Font = new System.Drawing.Font( "DejaVu Sans Condensed", 9.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0 );
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false ;
 			this.MinimizeBox = false ;
