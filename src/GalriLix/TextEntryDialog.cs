@@ -30,7 +30,6 @@ namespace GalriLix
 		}
 		private void TextEntryDialog_Load(object sender, System.EventArgs e)
 		{
-			System.Drawing.Image image = default(System.Drawing.Image);
 			string format = ResourceStrings.LookupString(4474);
 			string argument = ResourceStrings.LookupString(6265);
 			System.Drawing.Bitmap bitmap;
@@ -38,8 +37,7 @@ namespace GalriLix
 			if (item != null && item.HasPath)
 			{
 				bitmap = new System.Drawing.Bitmap(item.Thumbnail, new System.Drawing.Size(64, 64));
-				image = bitmap;
-				this.thumbnailButton.Image = image;
+				this.thumbnailButton.Image = bitmap;
 				this.linkLabel.Text = item.Description;
 				argument = ResourceStrings.LookupString(4453);
 				this.pathLabel.Text = item.Path;
