@@ -13,7 +13,7 @@ using GalriLix;
 
 namespace PritaVan
 {
-    partial class AlbumView : UserControl, GalriLix.IAlbumView
+    internal partial class AlbumView : UserControl, IAlbumView
     {
         void UpdateLayout(object sender, EventArgs e)
         {

@@ -12,7 +12,7 @@ using PritaVan.Properties;
 
 namespace PritaVan
 {
-    internal partial class AlbumView : UserControl,IAlbumView
+    internal partial class AlbumView : UserControl, IAlbumView
     {
         #region discovery
 

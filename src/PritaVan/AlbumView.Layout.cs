@@ -9,7 +9,7 @@ namespace PritaVan
 {
 	//--------
 
-	partial class AlbumView:UserControl, IAlbumView
+	internal partial class AlbumView : UserControl, IAlbumView
 	{
 	  #region _
 

@@ -9,7 +9,7 @@ using System.Xml.XPath;
 
 namespace PritaVan
 {
-    internal partial class AlbumView : System.Windows.Forms.UserControl, GalriLix.IAlbumView
+    internal partial class AlbumView : UserControl, GalriLix.IAlbumView
     {
         #region Scan
 

@@ -10,7 +10,7 @@ using Microsoft.VisualBasic.Devices;
 
 namespace PritaVan
 {
-    partial class AlbumView : UserControl, IAlbumView
+    internal partial class AlbumView : UserControl, IAlbumView
     {
         internal ThumbnailPanel FindItem(PhotoFile item)
         {

@@ -7,7 +7,7 @@ using GalriLix;
 
 namespace PritaVan
 {
-    partial class AlbumView : UserControl, IAlbumView
+    internal partial class AlbumView : UserControl, IAlbumView
     {
         void SelectIntersecting()
         {
