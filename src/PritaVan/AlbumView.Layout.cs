@@ -11,8 +11,6 @@ namespace PritaVan
 
 	internal partial class AlbumView : UserControl, IAlbumView
 	{
-	  #region _
-
 		private void LayoutItems()
 		{
 			Size cellSize=new Size(thumbnailSize.Width+ItemSize.Width,
@@ -338,8 +336,6 @@ namespace PritaVan
 				Owner.ImportPaths(files);
 			  }
 		}
-
-	  #endregion _
 
 	}//class
 }//namespace
