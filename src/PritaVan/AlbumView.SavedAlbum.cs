@@ -17,48 +17,48 @@ namespace PritaVan
         /// Loads the album saved in settings into the list passed in and returns true only when at
         /// least one photo was added. Each call replaces ClipboardItems with that list.
         /// </summary>
-        internal bool TryLoad(ref List<PhotoFile> a)
+        internal bool TryLoad(ref List<PhotoFile> items)
         {
-            string ld = null;
+            string albumXml = null;
 
             // The whole load runs under SyncRoot, so a second load cannot interleave with this
             // one.
             lock (this.SyncRoot)
             {
-                ld = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.Title);
+                albumXml = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.Title);
                 this.ColumnCount2 = 0;
                 this.overlayPanel.Visible = false;
 
-                if (!string.IsNullOrEmpty(ld) && this.RootNode != null)
+                if (!string.IsNullOrEmpty(albumXml) && this.RootNode != null)
                 {
-                    this.ClipboardItems = a;
-                    this.ParseDocument(ld);
+                    this.ClipboardItems = items;
+                    this.ParseDocument(albumXml);
                 }
                 return (this.ColumnCount2 > 0);
             }
         }
 
-        private void ParseDocument(string a)
+        private void ParseDocument(string xml)
         {
-            XmlDocument ld = new XmlDocument();
+            XmlDocument document = new XmlDocument();
             // No resolver is set, so external entities and DTDs named in the saved text are not
             // fetched.
-            ld.XmlResolver = null;
+            document.XmlResolver = null;
             try
             {
                 this.ComputeZoom();
-                ld.LoadXml(a);
+                document.LoadXml(xml);
                 // The page node is read from the second top-level child, so the saved text needs a
                 // leading node, such as an XML declaration, before the root element.
-                if (ld.ChildNodes.Count > 1)
+                if (document.ChildNodes.Count > 1)
                 {
-                    if (ld.ChildNodes[1].Name == ResourceStrings.LookupString(14599) &&
-                        ld.ChildNodes[1].ChildNodes.Count > 0)
+                    if (document.ChildNodes[1].Name == ResourceStrings.LookupString(14599) &&
+                        document.ChildNodes[1].ChildNodes.Count > 0)
                     {
-                        if (ld.ChildNodes[1].ChildNodes[0].Name == ResourceStrings.LookupString(14652))
+                        if (document.ChildNodes[1].ChildNodes[0].Name == ResourceStrings.LookupString(14652))
                         {
-                            XmlNode lf = ld.ChildNodes[1].ChildNodes[0];
-                            if (!this.TryAddPage(lf))
+                            XmlNode pageNode = document.ChildNodes[1].ChildNodes[0];
+                            if (!this.TryAddPage(pageNode))
                             {
                                 throw new FormatException(ResourceStrings.LookupString(14647));
                             }
@@ -66,10 +66,10 @@ namespace PritaVan
                     }
                 }
             }
-            catch (Exception lf)
+            catch (Exception ex)
             {
                 this.ColumnCount2 = 0;
-                GalriLix.CacheManager.LogException(ResourceStrings.LookupString(14713), lf);
+                GalriLix.CacheManager.LogException(ResourceStrings.LookupString(14713), ex);
             }
             finally
             {
@@ -77,29 +77,29 @@ namespace PritaVan
             }
         }
 
-        private bool TryAddPage(XmlNode a)
+        private bool TryAddPage(XmlNode pageNode)
         {
-            bool lf = false;
-            if (a != null)
+            bool added = false;
+            if (pageNode != null)
             {
-                XmlAttribute lg = (XmlAttribute)a.Attributes.GetNamedItem(ResourceStrings.LookupString(14690));
-                if (lg != null)
+                XmlAttribute countAttribute = (XmlAttribute)pageNode.Attributes.GetNamedItem(ResourceStrings.LookupString(14690));
+                if (countAttribute != null)
                 {
-                    if (!string.IsNullOrEmpty(lg.Value))
+                    if (!string.IsNullOrEmpty(countAttribute.Value))
                     {
-                        int lh;
+                        int count;
                         // A count attribute that is present but not numeric is read as zero, which
                         // takes the inline path and does not show the progress dialog.
-                        if (!int.TryParse(lg.Value, out lh))
+                        if (!int.TryParse(countAttribute.Value, out count))
                         {
-                            lh = 0;
+                            count = 0;
                         }
-                        this.AddPageAsync(a, lh);
-                        lf = true;
+                        this.AddPageAsync(pageNode, count);
+                        added = true;
                     }
                 }
             }
-            return (lf);
+            return (added);
         }
 
         private static void ReportStatus()
@@ -110,16 +110,16 @@ namespace PritaVan
             }
         }
 
-        private void AddPageAsync(XmlNode a, int lf)
+        private void AddPageAsync(XmlNode pageNode, int fileCount)
         {
-            IAsyncResult lg = null;
-            bool lh = true;
+            IAsyncResult asyncResult = null;
+            bool retry = true;
 
-            while (lh)
+            while (retry)
             {
                 // Missing files are counted on every pass, so the choice between the background
                 // read and the inline read is recomputed each time the loop runs.
-                this.IsClosingPopup = (lf > ColumnCount);
+                this.IsClosingPopup = (fileCount > ColumnCount);
                 // Both counters and the list of photos found are cleared on each pass, so a retry
                 // counts found and missing files afresh and does not add to the previous attempt.
                 this.ColumnCount2 = 0;
@@ -128,18 +128,18 @@ namespace PritaVan
 
                 if (this.IsClosingPopup)
                 {
-                    AlbumNodeHandler lk = new AlbumNodeHandler(this.OnPageAdded);
-                    this.ShowResultDialog(lf, ResourceStrings.LookupString(14998), ResourceStrings.LookupString(14985), System.Drawing.Color.Green);
+                    AlbumNodeHandler handler = new AlbumNodeHandler(this.OnPageAdded);
+                    this.ShowResultDialog(fileCount, ResourceStrings.LookupString(14998), ResourceStrings.LookupString(14985), System.Drawing.Color.Green);
                     // ReadPageInfo runs on a pool thread through the delegate while ShowDialog
                     // blocks the UI thread; EndInvoke comes after the dialog closes and rethrows
                     // any exception from the background read.
-                    lg = lk.BeginInvoke(a, null, null);
+                    asyncResult = handler.BeginInvoke(pageNode, null, null);
                     progressDialog.ShowDialog(this.Owner);
-                    lk.EndInvoke(lg);
+                    handler.EndInvoke(asyncResult);
                 }
                 else
                 {
-                    this.ReadPageInfo(a);
+                    this.ReadPageInfo(pageNode);
                 }
 
                 // Exits when every listed file was found. Otherwise the user can fix the paths and
@@ -149,19 +149,19 @@ namespace PritaVan
                 {
                     break;
                 }
-                DialogResult lj;
-                string lm = string.Format(ResourceStrings.LookupString(14982), new object[] { lf, this.PendingLoads }) + ResourceStrings.LookupString(14857);
-                lj = GalriLix.Dialogs.ShowQuestion(this, lm, ResourceStrings.LookupString(15242), MessageBoxButtons.RetryCancel);
-                if (lj == DialogResult.Cancel)
+                DialogResult answer;
+                string message = string.Format(ResourceStrings.LookupString(14982), new object[] { fileCount, this.PendingLoads }) + ResourceStrings.LookupString(14857);
+                answer = GalriLix.Dialogs.ShowQuestion(this, message, ResourceStrings.LookupString(15242), MessageBoxButtons.RetryCancel);
+                if (answer == DialogResult.Cancel)
                 {
-                    lh = false;
+                    retry = false;
                 }
             }
         }
 
-        private void OnPageAdded(XmlNode a)
+        private void OnPageAdded(XmlNode pageNode)
         {
-            this.ReadPageInfo(a);
+            this.ReadPageInfo(pageNode);
             // Clears the flag after the read so the preview is refreshed once per background pass.
             if (this.IsClosingPopup)
             {
@@ -170,31 +170,31 @@ namespace PritaVan
             }
         }
 
-        private bool ReadPageInfo(XmlNode a)
+        private bool ReadPageInfo(XmlNode pageNode)
         {
-            string ln = default;
-            string lm = default;
-            string ll = default;
-            if (a != null)
+            string caption = default;
+            string subtitle = default;
+            string key = default;
+            if (pageNode != null)
             {
-                XmlNodeList lo = a.SelectNodes(ResourceStrings.LookupString(15281));
-                if (lo != null)
+                XmlNodeList albumNodes = pageNode.SelectNodes(ResourceStrings.LookupString(15281));
+                if (albumNodes != null)
                 {
-                    if (lo.Count > 0)
+                    if (albumNodes.Count > 0)
                     {
-                        if (lo[0] != null)
+                        if (albumNodes[0] != null)
                         {
-                            XPathNavigator lp = lo[0].CreateNavigator();
-                            ln = GalriLix.SharedHelpers.SelectNodeXml(lp, ResourceStrings.LookupString(15265));
-                            lm = GalriLix.SharedHelpers.SelectNodeXml(lp, ResourceStrings.LookupString(15275));
-                            ll = GalriLix.SharedHelpers.SelectNodeXml(lp, ResourceStrings.LookupString(5976));
-                            if (!string.IsNullOrEmpty(ln))
+                            XPathNavigator navigator = albumNodes[0].CreateNavigator();
+                            caption = GalriLix.SharedHelpers.SelectNodeXml(navigator, ResourceStrings.LookupString(15265));
+                            subtitle = GalriLix.SharedHelpers.SelectNodeXml(navigator, ResourceStrings.LookupString(15275));
+                            key = GalriLix.SharedHelpers.SelectNodeXml(navigator, ResourceStrings.LookupString(5976));
+                            if (!string.IsNullOrEmpty(caption))
                             {
                                 this.CreateAlbum();
-                                this.CurrentViewState.Settings.Caption = ln;
-                                this.CurrentViewState.Settings.Subtitle = lm;
-                                this.CurrentViewState.Settings.Key = ll;
-                                this.ReadItems(lo[0]);
+                                this.CurrentViewState.Settings.Caption = caption;
+                                this.CurrentViewState.Settings.Subtitle = subtitle;
+                                this.CurrentViewState.Settings.Key = key;
+                                this.ReadItems(albumNodes[0]);
                             }
                         }
                     }
@@ -204,37 +204,37 @@ namespace PritaVan
             return (this.ColumnCount2 > 0);
         }
 
-        private bool ReadItems(XmlNode a)
+        private bool ReadItems(XmlNode albumNode)
         {
-            bool lm = false;
-            if (a != null)
+            bool result = false;
+            if (albumNode != null)
             {
                 if (CurrentViewState != null)
                 {
-                    XmlNodeList ln = a.SelectNodes(ResourceStrings.LookupString(15323));
-                    if (ln != null)
+                    XmlNodeList itemNodes = albumNode.SelectNodes(ResourceStrings.LookupString(15323));
+                    if (itemNodes != null)
                     {
-                        lm = this.AddItems(ln);
+                        result = this.AddItems(itemNodes);
                     }
                 }
             }
-            return (lm);
+            return (result);
         }
 
-        private bool AddItems(XmlNodeList a)
+        private bool AddItems(XmlNodeList itemNodes)
         {
-            bool ln = true; int lo = 0; PhotoFile lp = default;
+            bool completed = true; int index = 0; PhotoFile item = default;
             // Index of the last node, so the final item always forces a commit even when the count
             // is not a multiple of the column count.
-            int ll = (a.Count - 1);
+            int lastIndex = (itemNodes.Count - 1);
 
-            while (lo < a.Count)
+            while (index < itemNodes.Count)
             {
-                lp = this.CreateItem(a[lo], this.CurrentViewState);
-                if (lp != null)
+                item = this.CreateItem(itemNodes[index], this.CurrentViewState);
+                if (item != null)
                 {
-                    ClipboardItems.Add(lp);
-                    this.CurrentViewState.AddPending(lp);
+                    ClipboardItems.Add(item);
+                    this.CurrentViewState.AddPending(item);
                     this.ColumnCount2++;
                     AccumulatedOffset++;
                 }
@@ -243,67 +243,67 @@ namespace PritaVan
                 if (this.IsClosingPopup && !this.ShowPreview(false))
                 {
                     this.UpdateProgress(true);
-                    ln = false;
+                    completed = false;
                     break;
                 }
                 this.Owner.UpdatePhotoCount();
-                this.UpdateProgress(lo == ll);
-                lo++;
+                this.UpdateProgress(index == lastIndex);
+                index++;
             }
             this.RefreshView();
-            return (ln);
+            return (completed);
         }
 
-        private PhotoFile CreateItem(XmlNode a, AlbumItemList lo)
+        private PhotoFile CreateItem(XmlNode itemNode, AlbumItemList album)
         {
-            string lm = null;
-            XmlNode ll = default;
-            PhotoFile lp = null;
+            string path = null;
+            XmlNode rotationNode = default;
+            PhotoFile item = null;
 
-            if (a != null)
+            if (itemNode != null)
             {
-                XPathNavigator lq = a.CreateNavigator();
+                XPathNavigator navigator = itemNode.CreateNavigator();
                 // The path is the folder value, a separator, then the file-name value. An empty
                 // folder gives a path rooted at the separator.
-                lm = GalriLix.SharedHelpers.SelectNodeXml(lq, ResourceStrings.LookupString(15309)) +
+                path = GalriLix.SharedHelpers.SelectNodeXml(navigator, ResourceStrings.LookupString(15309)) +
                         Path.DirectorySeparatorChar +
-                        GalriLix.SharedHelpers.SelectNodeXml(lq, ResourceStrings.LookupString(15355));
-                ll = a.SelectSingleNode(ResourceStrings.LookupString(15316));
+                        GalriLix.SharedHelpers.SelectNodeXml(navigator, ResourceStrings.LookupString(15355));
+                rotationNode = itemNode.SelectSingleNode(ResourceStrings.LookupString(15316));
                 // A missing file is only logged and counted here. The retry prompt in AddPageAsync
                 // reports the count.
-                if (!System.IO.File.Exists(lm))
+                if (!System.IO.File.Exists(path))
                 {
-                    string ln = string.Format(ResourceStrings.LookupString(15345), lm);
-                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, ln);
+                    string message = string.Format(ResourceStrings.LookupString(15345), path);
+                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, message);
                     this.PendingLoads++;
-                    return (lp);
+                    return (item);
                 }
-                lp = new PhotoFile(lm, lo);
-                lp.TryLoad();
-                if (ll != null)
+                item = new PhotoFile(path, album);
+                item.TryLoad();
+                if (rotationNode != null)
                 {
-                    short lr = 0;
+                    short rotation = 0;
                     // A rotation value that is not a valid short is ignored, and the photo keeps
                     // the rotation from its own TryLoad.
-                    if (short.TryParse(ll.InnerXml, out lr))
+                    if (short.TryParse(rotationNode.InnerXml, out rotation))
                     {
-                        lp.RotationAngle = lr;
+                        item.RotationAngle = rotation;
                     }
                 }
             }
-            return (lp);
+            return (item);
         }
 
         // Commits the images found to the list and refreshes the grid
-        private bool UpdateProgress(bool a)
+        private bool UpdateProgress(bool isLast)
         {
-            bool lr = true;
+            bool committed = true;
             // Commits once per full row, for example after photos 4, 8 and 12 with four columns,
             // and on the final item. A zero column count makes this throw.
-            if ((ColumnCount2 % PritaVan.GridLayout.Columns == 0) || a)
+            if ((ColumnCount2 % PritaVan.GridLayout.Columns == 0) || isLast)
             {
-                lr = this.CurrentViewState.CommitPending();
-                if (!lr)
+                committed = this.CurrentViewState.CommitPending();
+                if (!committed)
                 {
                     Owner.ShowLimitMessage();
                 }
@@ -316,7 +316,7 @@ namespace PritaVan
                     Thread.Sleep(100);
                 }
             }
-            return (lr);
+            return (committed);
         }
         #endregion Scan
 
@@ -324,29 +324,29 @@ namespace PritaVan
 
         internal bool ShowAndLoad()
         {
-            bool lo = false;
+            bool result = false;
             try
             {
                 IsInitialized = false;
                 IsSortedAscending = false;
                 if (TreeRoot != null)
                 {
-                    AlbumSettingsForm lp = new AlbumSettingsForm(Owner);
-                    if (lp.ShowDialog(this) == DialogResult.OK)
+                    AlbumSettingsForm settingsForm = new AlbumSettingsForm(Owner);
+                    if (settingsForm.ShowDialog(this) == DialogResult.OK)
                     {
                         // These settings are applied before the reset and the load checks, so they
                         // hold even when no upload starts.
-                        this.CurrentViewState.ConfigureSettings(lp.EnteredText, lp.SelectedTagValue);
+                        this.CurrentViewState.ConfigureSettings(settingsForm.EnteredText, settingsForm.SelectedTagValue);
                         IsBusy = true;
-                        GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(15133), lp.EnteredText));
-                        if (lp.HasChanges)
+                        GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(15133), settingsForm.EnteredText));
+                        if (settingsForm.HasChanges)
                         {
                             this.CurrentViewState.ResetItems();
                         }
                         // Falls back to RunUploadWorker only when the load was not started.
                         if (!this.TryBeginLoad())
                         {
-                            lo = this.RunUploadWorker();
+                            result = this.RunUploadWorker();
                         }
                     }
                 }
@@ -355,14 +355,14 @@ namespace PritaVan
             {
                 // The flags are reset only when the worker reported success. On an exception or a
                 // false result they stay as they were.
-                if (lo)
+                if (result)
                 {
                     IsBusy = false;
                     IsInitialized = false;
                     IsSortedAscending = false;
                 }
             }
-            return (lo);
+            return (result);
         }
 
         private bool TryBeginLoad()
