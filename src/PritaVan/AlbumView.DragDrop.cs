@@ -39,9 +39,9 @@ namespace PritaVan
         {
             // Image files or "DWA_Track" data are accepted as a copy. Plain text (dragged
             // thumbnails) is accepted as a move.
-            Boolean cc = e.Data.GetDataPresent(DataFormats.FileDrop);
-            Boolean cd = e.Data.GetDataPresent("DWA_Track");
-            if ((cc && GalriLix.SharedHelpers.ContainsImageFiles(e.Data.GetData(DataFormats.FileDrop) as String[])) || cd)
+            Boolean hasFiles = e.Data.GetDataPresent(DataFormats.FileDrop);
+            Boolean hasTrackData = e.Data.GetDataPresent("DWA_Track");
+            if ((hasFiles && GalriLix.SharedHelpers.ContainsImageFiles(e.Data.GetData(DataFormats.FileDrop) as String[])) || hasTrackData)
             {
                 e.Effect = DragDropEffects.Copy;
             }
@@ -95,19 +95,19 @@ namespace PritaVan
                 String data = (String)e.Data.GetData(DataFormats.StringFormat);
                 if (!String.IsNullOrEmpty(data))
                 {
-                    String[] songs = data.Split(',');
+                    String[] indices = data.Split(',');
                     // Drag borders are cleared before the reorder, while the indices still match
                     // the controls in itemPanel.
-                    this.RemoveIndices(songs);
+                    this.RemoveIndices(indices);
                     if (HoverItem != null)
                     {
-                        Int32 i = HoverItem.Item.Position;
+                        Int32 insertIndex = HoverItem.Item.Position;
                         // Dropping after the hovered item inserts one slot further. For example,
                         // hovering position 4 with After gives 5.
-                        if (ScrollState == DropPosition.After) i++;
+                        if (ScrollState == DropPosition.After) insertIndex++;
                         HoverItem = null;
                         ScrollState = DropPosition.None;
-                        this.ReorderItems(i, songs);
+                        this.ReorderItems(insertIndex, indices);
                     }
                 }
             }
@@ -119,94 +119,90 @@ namespace PritaVan
         /// </summary>
         Boolean IsNotInIndexList(ThumbnailPanel target, String indices)
         {
-            Int32 i, i2;
-            Boolean loc = false;
+            Int32 index, neighbour;
+            Boolean found = false;
 
-            String[] songs = indices.Split(',');
+            String[] entries = indices.Split(',');
             Int32 position = target.Item.Position;
             if (ScrollState == DropPosition.Before)
-                i2 = position - 1;
+                neighbour = position - 1;
             else
-                i2 = position + 1;
+                neighbour = position + 1;
 
-            foreach (String song in songs)
+            foreach (String entry in entries)
             {
-                if (Int32.TryParse(song, out i) && i == i2)
+                if (Int32.TryParse(entry, out index) && index == neighbour)
                 {
-                    loc = true;
+                    found = true;
                     break;
                 }
             }
 
-            return !loc;
+            return !found;
         }
-        void RemoveIndices(String[] songs)
+        void RemoveIndices(String[] indices)
         {
-            String sss;
-            String[] ps;
+            String entry;
             Int32 j;
 
-            Int32 num = 0;
-            ps = songs;
-            for (j = 0; j < ps.Length; j++)
+            Int32 index = 0;
+            for (j = 0; j < indices.Length; j++)
             {
-                sss = ps[j];
-                if (!Int32.TryParse(sss, out num))
+                entry = indices[j];
+                if (!Int32.TryParse(entry, out index))
                     continue;
 
-                ThumbnailPanel m = (ThumbnailPanel)itemPanel.Controls[num];
-                m.ShowDragBorder = false;
+                ThumbnailPanel panel = (ThumbnailPanel)itemPanel.Controls[index];
+                panel.ShowDragBorder = false;
             }
         }
         /// <summary>
-        /// Moves the listed items so they start at insertion index i, keeping their listed order.
+        /// Moves the listed items so they start at insertIndex, keeping their listed order.
         /// </summary>
-        void ReorderItems(Int32 i, String[] songs)
+        void ReorderItems(Int32 insertIndex, String[] indices)
         {
-            List<PhotoFile> llist = new List<PhotoFile>();
+            List<PhotoFile> items = new List<PhotoFile>();
             List<PhotoFile> moved = new List<PhotoFile>();
-            Int32 c = 0;
-            String sss;
-            String[] ps;
+            Int32 itemIndex = 0;
+            String entry;
             Int32 j;
-            ps = songs;
-            for (j = 0; j < ps.Length; j++)
+            for (j = 0; j < indices.Length; j++)
             {
-                sss = ps[j];
-                if (!Int32.TryParse(sss, out c))
+                entry = indices[j];
+                if (!Int32.TryParse(entry, out itemIndex))
                     continue;
 
-                PhotoFile track = CurrentViewState[c];
-                llist.Add(track);
+                PhotoFile item = CurrentViewState[itemIndex];
+                items.Add(item);
             }
 
             // Both undo steps share this stamp, so the remove and the re-add belong to one stamp
             // until ResetStamp.
-            Int32 index = Owner.NextStamp();
+            Int32 stamp = Owner.NextStamp();
 
             // Each moved item that sits before the insertion point shifts it left by one once
-            // removed. For example, moving positions 1 and 2 to index 5 gives i = 3.
-            foreach (PhotoFile per in llist)
+            // removed. For example, moving positions 1 and 2 to index 5 gives insertIndex = 3.
+            foreach (PhotoFile item in items)
             {
-                if ((per != null) && (per.Position < i))
-                    i--;
+                if ((item != null) && (item.Position < insertIndex))
+                    insertIndex--;
             }
 
-            CurrentViewState.RemoveItems(llist.ToArray());
-            Owner.PushUndo(new ItemsUndoStep(llist.ToArray(), this, DUndoType.Remove, index));
-            foreach (PhotoFile track in llist)
+            CurrentViewState.RemoveItems(items.ToArray());
+            Owner.PushUndo(new ItemsUndoStep(items.ToArray(), this, DUndoType.Remove, stamp));
+            foreach (PhotoFile item in items)
             {
                 // Copies carry the new positions, so the items recorded in the remove undo step
                 // keep their old positions.
-                PhotoFile track2 = track.Copy();
-                track2.Position = i;
-                i++;
-                moved.Add(track2);
+                PhotoFile copy = item.Copy();
+                copy.Position = insertIndex;
+                insertIndex++;
+                moved.Add(copy);
             }
 
-            this.RemoveItems(llist.ToArray());
+            this.RemoveItems(items.ToArray());
             CurrentViewState.ReorderItems(moved.ToArray());
-            Owner.PushUndo(new ItemsUndoStep(moved.ToArray(), this, DUndoType.Add, index));
+            Owner.PushUndo(new ItemsUndoStep(moved.ToArray(), this, DUndoType.Add, stamp));
             Owner.ResetStamp();
             this.RefreshView();
         }
@@ -219,52 +215,52 @@ namespace PritaVan
         }
         void OnTileMouseDown(object sender, MouseEventArgs e)
         {
-            ThumbnailPanel label = sender as ThumbnailPanel;
-            this.RouteMouseDown(e, label);
+            ThumbnailPanel tile = sender as ThumbnailPanel;
+            this.RouteMouseDown(e, tile);
         }
         void OnPanelRightClick(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {
-                Control nya = sender as Control;
-                this.ShowContextMenu(nya.PointToScreen(e.Location));
+                Control control = sender as Control;
+                this.ShowContextMenu(control.PointToScreen(e.Location));
             }
         }
-        internal void RouteMouseDown(MouseEventArgs e, ThumbnailPanel s)
+        internal void RouteMouseDown(MouseEventArgs e, ThumbnailPanel tile)
         {
             if (e.Button == MouseButtons.Left)
             {
-                BeginDragSelection(e, s);
+                BeginDragSelection(e, tile);
                 return;
             }
 
             if (e.Button == MouseButtons.Right)
             {
-                Point loc;
-                if (s != null)
-                    loc = s.PointToScreen(e.Location);
+                Point location;
+                if (tile != null)
+                    location = tile.PointToScreen(e.Location);
                 else
-                    loc = itemPanel.PointToScreen(e.Location);
+                    location = itemPanel.PointToScreen(e.Location);
 
-                this.ShowContextMenu(loc);
+                this.ShowContextMenu(location);
             }
         }
-        void BeginDragSelection(MouseEventArgs e, ThumbnailPanel s)
+        void BeginDragSelection(MouseEventArgs e, ThumbnailPanel tile)
         {
             Boolean ctrl = false;
-            Keyboard ks = new Keyboard();
+            Keyboard keyboard = new Keyboard();
 
             itemPanel.Capture = true;
             this.IsLoading = true;
             this.IsRefreshing = false;
-            ctrl = ks.CtrlKeyDown;
+            ctrl = keyboard.CtrlKeyDown;
             // Holding Ctrl adds to the existing selection instead of replacing it.
             if (!ctrl)
             {
                 this.ReloadSelection(false);
             }
 
-            if (s == null)
+            if (tile == null)
             {
                 dragOrigin = e.Location;
             }
@@ -272,8 +268,8 @@ namespace PritaVan
             {
                 // Tile-relative coordinates are shifted by the tile's location so the origin is in
                 // panel coordinates.
-                Point src = s.Location, dest = e.Location;
-                this.dragOrigin = new Point(src.X + dest.X, src.Y + dest.Y);
+                Point tileLocation = tile.Location, mouseLocation = e.Location;
+                this.dragOrigin = new Point(tileLocation.X + mouseLocation.X, tileLocation.Y + mouseLocation.Y);
             }
         }
         void CompleteDragSelect(object sender, MouseEventArgs e)
