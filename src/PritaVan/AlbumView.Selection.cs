@@ -15,9 +15,9 @@ namespace PritaVan
         internal ThumbnailPanel FindItem(PhotoFile item)
         {
             ThumbnailPanel found = null;
-            foreach (Control c in this.itemPanel.Controls)
+            foreach (Control control in this.itemPanel.Controls)
             {
-                if (c is ThumbnailPanel && ((ThumbnailPanel)c).Item == item) { found = (ThumbnailPanel)c; break; }
+                if (control is ThumbnailPanel && ((ThumbnailPanel)control).Item == item) { found = (ThumbnailPanel)control; break; }
             }
             // Returns null when no panel shows the item.
             return found;
@@ -36,39 +36,39 @@ namespace PritaVan
             return Height - toolStrip.Height - itemPanel.Location.Y;
         }
 
-        internal void SetFolderItemsSelected(AlbumItemList folder, bool exp)
+        internal void SetFolderItemsSelected(AlbumItemList folder, bool centered)
         {
-            // Scrolling happens when exp is set or when no panel of the folder is on screen, so an
-            // already visible folder keeps its scroll position.
-            if (exp || !IsFolderVisible(folder))
+            // Scrolling happens when centered is set or when no panel of the folder is on screen,
+            // so an already visible folder keeps its scroll position.
+            if (centered || !IsFolderVisible(folder))
             {
-                foreach (Control c in this.itemPanel.Controls)
+                foreach (Control control in this.itemPanel.Controls)
                 {
-                    ThumbnailPanel abox = c as ThumbnailPanel;
-                    if (abox != null && abox.Metadata == folder)
+                    ThumbnailPanel panel = control as ThumbnailPanel;
+                    if (panel != null && panel.Metadata == folder)
                     {
-                        ScrollToControl(abox, exp);
+                        ScrollToControl(panel, centered);
                     }
                 }
             }
         }
         private bool IsFolderVisible(AlbumItemList folder)
         {
-            int top = LayoutState.Position + this.Height; bool ret = false;
-            foreach (Control c in this.itemPanel.Controls)
+            int bottom = LayoutState.Position + this.Height; bool visible = false;
+            foreach (Control control in this.itemPanel.Controls)
             {
-                ThumbnailPanel abox = c as ThumbnailPanel;
-                if (abox != null && abox.Metadata == folder)
+                ThumbnailPanel panel = control as ThumbnailPanel;
+                if (panel != null && panel.Metadata == folder)
                 {
-                    Point apos = c.Location, anext = c.Location;
+                    Point location = control.Location;
                     // A panel counts as visible when its vertical span overlaps the window from
                     // LayoutState.Position to Position plus Height. With Position 400 and Height
                     // 300 the window is 400 to 700, so a panel at Y 650 with height 100 (650 to
                     // 750) counts.
-                    if (apos.Y + c.Height > LayoutState.Position && anext.Y < top) { ret = true; break; }
+                    if (location.Y + control.Height > LayoutState.Position && location.Y < bottom) { visible = true; break; }
                 }
             }
-            return ret;
+            return visible;
         }
 
         internal void ReloadSelection(bool selected)
@@ -76,10 +76,10 @@ namespace PritaVan
             selectedItems.Clear();
             selectedItems.AddRange(CurrentViewState.SelectItems(selected));
             PushSelectUndo();
-            foreach (Control c in itemPanel.Controls)
+            foreach (Control control in itemPanel.Controls)
             {
-                ThumbnailPanel abox = c as ThumbnailPanel;
-                if (abox != null) { SetItemSelected(abox, selected); }
+                ThumbnailPanel panel = control as ThumbnailPanel;
+                if (panel != null) { SetItemSelected(panel, selected); }
             }
             RefreshLayout2();
         }
@@ -90,10 +90,10 @@ namespace PritaVan
                 selectedItems.Clear();
                 selectedItems.AddRange(CurrentViewState.SelectItems(selected));
                 PushSelectUndo();
-                foreach (Control c in itemPanel.Controls)
+                foreach (Control control in itemPanel.Controls)
                 {
-                    ThumbnailPanel abox = c as ThumbnailPanel;
-                    if (abox != null && abox.Metadata == CurrentViewState) { SetItemSelected(abox, selected); }
+                    ThumbnailPanel panel = control as ThumbnailPanel;
+                    if (panel != null && panel.Metadata == CurrentViewState) { SetItemSelected(panel, selected); }
                 }
             }
             RefreshLayout2();
@@ -107,12 +107,12 @@ namespace PritaVan
         internal void HandleItemClick(ThumbnailPanel panel)
         {
             bool ctrl = false, shift = false;
-            Keyboard k;
+            Keyboard keyboard;
             if (panel != null)
             {
-                k = new Keyboard();
-                if (k.CtrlKeyDown) { ctrl = true; }
-                if (k.ShiftKeyDown) { shift = true; }
+                keyboard = new Keyboard();
+                if (keyboard.CtrlKeyDown) { ctrl = true; }
+                if (keyboard.ShiftKeyDown) { shift = true; }
                 // A plain click clears every selection and then selects only the clicked panel.
                 // The stamp calls bracket these steps.
                 if (!ctrl && !shift)
@@ -145,18 +145,18 @@ namespace PritaVan
             RefreshLayout2();
         }
 
-        internal void SetItemSelected(ThumbnailPanel panel, bool exp)
+        internal void SetItemSelected(ThumbnailPanel panel, bool selected)
         {
             // Panels that are not in itemPanel are ignored, and SelectedItem is left unchanged.
             if (itemPanel.Controls.Contains(panel))
             {
-                panel.IsSelected = exp; SelectedItem = panel;
+                panel.IsSelected = selected; SelectedItem = panel;
             }
         }
 
         internal void AddItems(PhotoFile[] items)
         {
-            PhotoFile item; PhotoFile[] list; int i;
+            PhotoFile item; int i;
             // A null or empty array does nothing, and the selection and scroll position stay
             // unchanged.
             if (items != null && items.GetLength(0) > 0)
@@ -164,10 +164,9 @@ namespace PritaVan
                 // Layout is suspended so the whole batch of toggles causes one layout pass when it
                 // resumes.
                 itemPanel.SuspendLayout();
-                list = items;
-                for (i = 0; i < list.Length; i++)
+                for (i = 0; i < items.Length; i++)
                 {
-                    item = list[i];
+                    item = items[i];
                     item.ToggleSelected();
                 }
                 SelectFirstItem(); itemPanel.ResumeLayout(true);
@@ -176,18 +175,18 @@ namespace PritaVan
 
         private void SelectFirstItem()
         {
-            ThumbnailPanel abox = null;
-            foreach (Control c in itemPanel.Controls)
+            ThumbnailPanel first = null;
+            foreach (Control control in itemPanel.Controls)
             {
-                ThumbnailPanel abox2 = c as ThumbnailPanel;
-                if (abox2 != null && abox2.SyncSelection())
+                ThumbnailPanel panel = control as ThumbnailPanel;
+                if (panel != null && panel.SyncSelection())
                 {
                     // The loop keeps going after the first match so that every panel gets
                     // SyncSelection; only the first synced panel is kept for scrolling.
-                    if (abox == null) { abox = abox2; }
+                    if (first == null) { first = panel; }
                 }
             }
-            ScrollToControl(abox, true);
+            ScrollToControl(first, true);
         }
 
         internal void RefreshView()
@@ -203,7 +202,7 @@ namespace PritaVan
 
         internal bool ShowPreview(bool finish)
         {
-            bool ret = false;
+            bool result = false;
             if (progressDialog != null && !progressDialog.IsDisposed)
             {
                 if (finish)
@@ -212,19 +211,19 @@ namespace PritaVan
                     this.BeginInvoke(new MethodInvoker(Owner.Show));
                     // The cancel state is read before the close is queued, so it reflects the
                     // dialog while it is still open.
-                    ret = !progressDialog.IsCancelled;
+                    result = !progressDialog.IsCancelled;
                     this.BeginInvoke(new MethodInvoker(progressDialog.ForceClose));
                     // The calling thread waits 250 ms after queuing the close, which gives the UI
                     // thread time to process it.
                     Thread.Sleep(250);
                 }
-                else { ret = progressDialog.ProcessUpdates(); }
+                else { result = progressDialog.ProcessUpdates(); }
             }
-            return ret;
+            return result;
         }
         internal bool ShowPreviewDialog(bool finish)
         {
-            bool ret = false;
+            bool result = false;
             // This only acts while IsBusy is set; otherwise it returns false without touching the
             // dialog.
             if (IsBusy && progressDialog != null && !progressDialog.IsDisposed)
@@ -233,13 +232,13 @@ namespace PritaVan
                 {
                     IsInitialized = false;
                     this.Invoke(new MethodInvoker(Owner.Show));
-                    ret = !progressDialog.IsCancelled;
+                    result = !progressDialog.IsCancelled;
                     this.BeginInvoke(new MethodInvoker(progressDialog.ForceClose));
                     Thread.Sleep(250);
                 }
-                else { ret = progressDialog.ProcessUpdates(); }
+                else { result = progressDialog.ProcessUpdates(); }
             }
-            return ret;
+            return result;
         }
     }
 }
