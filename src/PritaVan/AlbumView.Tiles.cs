@@ -53,15 +53,13 @@ namespace PritaVan
         void UpdateDragRect()
         {
             int left = 0, right, top, bottom;
-            Point location;
 
             right = itemPanel.Width;
             // The drag rectangle is clamped to the visible part of itemPanel. top and bottom are
             // converted to itemPanel coordinates by taking the panel's negative scroll offset, and
             // the bottom edge excludes the tool strip.
             top = Math.Max(0, -itemPanel.Location.Y);
-            location = itemPanel.Location;
-            bottom = -location.Y + this.Height - toolStrip.Height;
+            bottom = -itemPanel.Location.Y + this.Height - toolStrip.Height;
             dragOrigin.X = Math.Max(dragOrigin.X, left);
             dragOrigin.Y = Math.Max(dragOrigin.Y, top);
             dragOrigin.X = Math.Min(dragOrigin.X, right);
@@ -216,7 +214,7 @@ namespace PritaVan
                 // Stores the scroll position as a fraction of the scrollable range so it can be
                 // reapplied after a resize. For example, Value 300 with a range of 1200 gives
                 // 0.25.
-                ZoomFactor = (double)scrollBar.Value / (double)(scrollBar.Maximum - scrollBar.ViewportSize);
+                ZoomFactor = (double)scrollBar.Value / (scrollBar.Maximum - scrollBar.ViewportSize);
             }
         }
 
@@ -339,15 +337,15 @@ namespace PritaVan
             }
         }
 
-        internal void RemoveItem(ThumbnailPanel item)
+        internal void RemoveItem(ThumbnailPanel panel)
         {
             // The index is taken before anything is removed, because RemovePhotos may change
             // itemPanel.Controls. The bounds check below guards against that.
-            if (item != null && itemPanel.Controls.Count > 0)
+            if (panel != null && itemPanel.Controls.Count > 0)
             {
                 PhotoFile[] files = new PhotoFile[1];
-                files[0] = item.Item;
-                int index = itemPanel.Controls.IndexOf(item);
+                files[0] = panel.Item;
+                int index = itemPanel.Controls.IndexOf(panel);
                 itemPanel.SuspendLayout();
                 CurrentViewState.RemoveItems(files);
                 Owner.RemovePhotos(files, false);
@@ -363,7 +361,7 @@ namespace PritaVan
                 if (index >= 0 && index < itemPanel.Controls.Count)
                 {
                     itemPanel.Controls.RemoveAt(index);
-                    item.Dispose();
+                    panel.Dispose();
                 }
                 itemPanel.ResumeLayout(true);
                 RefreshView();
@@ -374,12 +372,11 @@ namespace PritaVan
         {
             PhotoFile file;
             List<Control> removed = new List<Control>();
-            PhotoFile[] list = files;
             // Only the first panel that matches each file is removed; a file with no panel is
             // skipped.
-            for (int i = 0; i < list.Length; i++)
+            for (int i = 0; i < files.Length; i++)
             {
-                file = list[i];
+                file = files[i];
                 foreach (Control control in itemPanel.Controls)
                 {
                     ThumbnailPanel panel = (ThumbnailPanel)control;
