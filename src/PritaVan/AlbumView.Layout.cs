@@ -116,13 +116,13 @@ namespace PritaVan
 
 		//---------------------
 		
-		internal void TryGetItemView(PhotoFile item, bool visible, out PhotoFile result)
+		internal void TryGetItemView(PhotoFile item, bool forward, out PhotoFile result)
 		{
 			ThumbnailPanel	control=FindItem(item);
 			result=null;
 
 			int index;
-			if (TrySelectControl(control,visible, out index))
+			if (TrySelectControl(control,forward, out index))
 			  {
 				ThumbnailPanel panel=itemPanel.Controls[index] as ThumbnailPanel;
 				if (panel!=null)
@@ -145,11 +145,11 @@ namespace PritaVan
 
 		//--------
 
-		internal void UpdateToolTip(ThumbnailPanel control, bool state)
+		internal void UpdateToolTip(ThumbnailPanel control, bool show)
 		{
 			if (control!=null)
 			  {
-				if (state)
+				if (show)
 				  { 
 				    HoverToolTip.SetToolTip(control,control.ItemName);
 					HoverToolTip.Show(control.ItemName,control,ScrollOrigin);	
@@ -260,20 +260,20 @@ namespace PritaVan
 		{
 			// The neighbour search looks for the nearest selected panel before the target and the
 			// first one after it; -1 means none.
-			int row=itemPanel.Controls.IndexOf(control);
+			int index=itemPanel.Controls.IndexOf(control);
 			int previous=-1;
 			int next=-1;
 
 			for (int i=0;i<itemPanel.Controls.Count;i++)
 			  {
-				ThumbnailPanel cont=itemPanel.Controls[i] as ThumbnailPanel;
-				if (cont!=null)
+				ThumbnailPanel panel=itemPanel.Controls[i] as ThumbnailPanel;
+				if (panel!=null)
 				  {
-					if (i<row && cont.IsSelected)
+					if (i<index && panel.IsSelected)
 						previous=i;
 
-					if (i>row && next<0)
-					   if (cont.IsSelected)
+					if (i>index && next<0)
+					   if (panel.IsSelected)
 						  {
 							next=i;
 							break;
@@ -281,12 +281,12 @@ namespace PritaVan
 				  }
 			}
 
-			return PhotoImporter.ClampRange(row,ref first,ref last,previous,next);
+			return PhotoImporter.ClampRange(index,ref first,ref last,previous,next);
 		}
 
 		//------
 
-		private ThumbnailPanel FindControlAt(Point r)
+		private ThumbnailPanel FindControlAt(Point point)
 		{
 			Boolean found=false;
 			Rectangle bounds;
@@ -297,19 +297,19 @@ namespace PritaVan
 				// When no panel is hit, the last control becomes the result and the drop goes
 				// after it.
 				result=itemPanel.Controls[itemPanel.Controls.Count-1] as ThumbnailPanel;
-				r=itemPanel.PointToClient(r);
+				point=itemPanel.PointToClient(point);
 				found=false;
 				foreach (Control control in itemPanel.Controls)
 				  { 
 					bounds=control.Bounds;
 					// Inflating by 4 pixels counts the gaps between cells as hits.
 					bounds.Inflate(4,4);
-					if (bounds.Contains(r))
+					if (bounds.Contains(point))
 					  {
 						result=control as ThumbnailPanel;
 						// The left half of a cell gives position b, the right half gives position
 						// c.
-						if (r.X<control.Bounds.X+control.Width/2)
+						if (point.X<control.Bounds.X+control.Width/2)
 							ScrollState=DropPosition.Before;
 						else 
 							ScrollState=DropPosition.After;

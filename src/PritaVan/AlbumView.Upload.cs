@@ -18,7 +18,7 @@ namespace PritaVan
       BackgroundWorker worker;
       AboutForm about;
       string caption;
-      bool ret = false;
+      bool completed = false;
 
       if(IsSortedAscending == false)
       {
@@ -44,7 +44,7 @@ namespace PritaVan
           Owner.ReduceCount();
           about.ShowDialog(this);
           AccumulatedOffset = 0;
-          ret = true;
+          completed = true;
         }
         else if(dialog.IsPaused == true)
         {
@@ -62,19 +62,19 @@ namespace PritaVan
         }
       }
 
-      return(ret);
+      return(completed);
     }
 
     private void OnDialogWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
       // The dialog is closed only if the DoWork handler returned it as the Result. Any other
       // result leaves ShowDialog in RunUploadWorker blocked.
-      Form result = e.Result as Form;
+      Form dialog = e.Result as Form;
 
-      if(result != null)
+      if(dialog != null)
       {
-        result.DialogResult = DialogResult.OK;
-        result.Close();
+        dialog.DialogResult = DialogResult.OK;
+        dialog.Close();
       }
     }
 
@@ -127,20 +127,19 @@ namespace PritaVan
       }
     }
 
-    private bool ProcessUploadState(BackgroundWorker bg, DUploadState state)
+    private bool ProcessUploadState(BackgroundWorker worker, DUploadState state)
     {
       PhotoFile photoFile = state.Item;
       LogLevel level = LogLevel.Info;
       string info = "";
-      bool ret = false;
-      UploadSession result = state.Session;
+      bool done = false;
 
-      switch(result)
+      switch(state.Session)
       {
       case UploadSession.Abort:
         if(progressDialog.IsCancelled == true)
         {
-          info = HandleCancelRequest(bg);
+          info = HandleCancelRequest(worker);
         }
         break;
 
@@ -156,7 +155,7 @@ namespace PritaVan
         break;
 
       case UploadSession.Done:
-        ret = true;
+        done = true;
         break;
 
       case UploadSession.Uploading:
@@ -182,20 +181,20 @@ namespace PritaVan
         CacheManager.WriteLogEntry(level, info);
       }
 
-      return(ret);
+      return(done);
     }
 
     /// <summary>
     /// Shows the preview, sets IsSortedAscending and drops this worker from the pool. It returns
     /// the message text for the caller to log.
     /// </summary>
-    private string HandleCancelRequest(BackgroundWorker bg)
+    private string HandleCancelRequest(BackgroundWorker worker)
     {
       string info = ResourceStrings.LookupString(15447);
 
       ShowPreviewDialog(true);
       IsSortedAscending = true;
-      UploadWorkerPool.RemoveWorker(bg);
+      UploadWorkerPool.RemoveWorker(worker);
 
       return(info);
     }
