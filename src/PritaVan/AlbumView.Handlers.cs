@@ -135,16 +135,16 @@ namespace PritaVan
 
 		private void OnItemMouseDown(object sender, MouseEventArgs e)
 		{
-			Button src = sender as Button;
+			Button button = sender as Button;
 
-			Program.ShowDialogAt(Owner, src.Tag as string);
+			Program.ShowDialogAt(Owner, button.Tag as string);
 		}
 
 		private void OnItemHover(object sender, EventArgs e)
 		{
-			Button btn_sender = sender as Button;
+			Button button = sender as Button;
 
-			HoverToolTip.Show(ResourceStrings.LookupString(15783), btn_sender, 3000);
+			HoverToolTip.Show(ResourceStrings.LookupString(15783), button, 3000);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -161,12 +161,9 @@ namespace PritaVan
 
 		private void OnPaintThumbnails(object sender, PaintEventArgs e)
 		{
-			Graphics g;
-
 			if (HoverItem != null)
 			{
-				g = e.Graphics;
-				g.FillRectangle(Brushes.Black, HighlightBounds);
+				e.Graphics.FillRectangle(Brushes.Black, HighlightBounds);
 			}
 		}
 	}

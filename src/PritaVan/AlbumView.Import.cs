@@ -150,7 +150,7 @@ namespace PritaVan
             if(this.ItemCount==this.ItemCount2)
             {
                 this.RefreshButton.Text=DefaultCaption;
-                this.RefreshButton.Image=(Image)Resources.Picture39;
+                this.RefreshButton.Image=Resources.Picture39;
                 this.RefreshButton.ToolTipText=
                     this.RefreshButton.ToolTipText.Replace
                         (ResourceStrings.LookupString(14766),ResourceStrings.LookupString(14753));
@@ -158,7 +158,7 @@ namespace PritaVan
             }
 
             this.RefreshButton.Text=DefaultButtonText;
-            this.RefreshButton.Image=(Image)Resources.Picture35;
+            this.RefreshButton.Image=Resources.Picture35;
             this.RefreshButton.ToolTipText=RefreshButton.ToolTipText.Replace(ResourceStrings.LookupString(14753),ResourceStrings.LookupString(14766));
         }
 

@@ -307,7 +307,7 @@ namespace PritaVan
 			}
 			IsClosingPopup = false;
 			// Invoke closes the dialog on the thread that owns this control's handle.
-			Invoke((Delegate)new MethodInvoker(progressDialog.Close));
+			Invoke(new MethodInvoker(progressDialog.Close));
 		}
 
 		internal bool HasSelection => CurrentViewState.HasItems;
@@ -329,7 +329,7 @@ namespace PritaVan
 			// finish.
 			if (InvokeRequired)
 			{
-				BeginInvoke((Delegate)new MethodInvoker(RefreshLayout2));
+				BeginInvoke(new MethodInvoker(RefreshLayout2));
 				return;
 			}
 			bool hasSelection = HasSelection;
@@ -402,7 +402,7 @@ namespace PritaVan
 			SyncControls();
 			RefreshLayout();
 			// Refresh is queued, so it runs after the current message finishes.
-			BeginInvoke((Delegate)new MethodInvoker(Refresh));
+			BeginInvoke(new MethodInvoker(Refresh));
 			Owner.UpdateStatus();
 			RefreshLayout2();
 		}
