@@ -36,7 +36,7 @@ namespace PritaVan
       // them.
       IdleTickInterval = 250;
       BusyTickInterval = 2000;
-      ColumnCount = 5;
+      InlineLoadLimit = 5;
 
     }// End of constructor of initialize stuff
 

@@ -17,50 +17,50 @@ namespace PritaVan
         #region discovery
 
         /// <summary>
-        /// Resets both counters before the drop. ColumnCount2 ends up counting the added items plus
-        /// dropped paths already in the view, and RowCount counts the new valid image files. The
-        /// method returns true only when ColumnCount2 is above zero.
+        /// Resets both counters before the drop. AddedCount ends up counting the added items plus
+        /// dropped paths already in the view, and ValidImageCount counts the new valid image files.
+        /// The method returns true only when AddedCount is above zero.
         /// </summary>
         internal bool TryLoadItems(StringCollection paths,ref List<PhotoFile> items)
         {
             lock(SyncRoot)
             {
-                this.ColumnCount2=0;
-                this.RowCount=0;
+                this.AddedCount=0;
+                this.ValidImageCount=0;
 
-                this.IsFullscreen=false;
+                this.IsLimitReached=false;
 
                 try
                 {
                     this.overlayPanel.Visible=false;
-                    this.ComputeZoom();
+                    this.ComputePageCapacity();
                     this.ClipboardItems=items;
 
-                    // A drop that HandleDrop rejects zeroes ColumnCount2, so the call reports
+                    // A drop that HandleDrop rejects zeroes AddedCount, so the call reports
                     // failure even if counting had begun.
                     if(this.HandleDrop(paths))
                         this.ItemsPerRow=0;
                     else
-                        this.ColumnCount2=0;
+                        this.AddedCount=0;
                 }
                 catch(Exception ex)
                 {
                     // Any import exception counts as nothing loaded. Exceptions from the
                     // background import arrive here through EndInvoke in ImportPaths.
-                    this.ColumnCount2=0;
+                    this.AddedCount=0;
                     CacheManager.LogException(ResourceStrings.LookupString(14411),ex);
-                    this.CloseDetachedPopup();
+                    this.CloseProgressDialog();
                 }
                 finally
                 {
                     // The completion report runs only when something was counted, even after an
                     // exception.
-                    if(this.ColumnCount2>0)
+                    if(this.AddedCount>0)
                         this.ReportCompletion();
                 }
 
                 this.UpdateStatus();
-                return(this.ColumnCount2>0);
+                return(this.AddedCount>0);
             }
         }
 
@@ -83,9 +83,9 @@ namespace PritaVan
                 this.RefreshAll2();
             }
 
-            // IsFullscreen is set when a drop went past Program.ThumbnailSize and was cut short.
+            // IsLimitReached is set when a drop went past Program.ThumbnailSize and was cut short.
             // The notice is skipped when there was no progress dialog or the user cancelled it.
-            if(this.IsFullscreen)
+            if(this.IsLimitReached)
             {
                 if(progressDialog!=null&&!progressDialog.IsCancelled)
                 {
@@ -96,7 +96,7 @@ namespace PritaVan
 
             // More valid images found than counted means some files were not added, for example
             // because the limit was reached or the import stopped.
-            if(this.RowCount>this.ColumnCount2)
+            if(this.ValidImageCount>this.AddedCount)
             {
                 if(progressDialog!=null&&!progressDialog.IsCancelled)
                 {
@@ -111,7 +111,7 @@ namespace PritaVan
             if(!string.IsNullOrEmpty(GalriLix.ProgressDialog.StatusText2))
             {
                 CacheManager.WriteLogEntry(LogLevel.Warning,ResourceStrings.LookupString(14772)+GalriLix.ProgressDialog.StatusText2);
-                if(this.ColumnCount2>0)
+                if(this.AddedCount>0)
                 {
                     this.Owner.RefreshView();
                     // The pause lets the owner's redraw settle before this control repaints.
@@ -121,8 +121,8 @@ namespace PritaVan
                 return;
             }
 
-            if(this.ColumnCount2<this.RowCount)
-                this.CloseDetachedPopup();
+            if(this.AddedCount<this.ValidImageCount)
+                this.CloseProgressDialog();
         }
 
         internal ThumbnailPanel ViewState
@@ -137,12 +137,12 @@ namespace PritaVan
             }
         }
 
-        private void ComputeZoom()
+        private void ComputePageCapacity()
         {
             // Whole cells only. For example, an 800 wide panel with 100 + 60 per cell gives 5
-            // columns, a 500 high panel with 100 + 25 per cell gives 4 rows, so CurrentPage is 20.
+            // columns, a 500 high panel with 100 + 25 per cell gives 4 rows, so PageCapacity is 20.
             GridLayout.Columns=ThumbnailPanel.Width/(thumbnailSize.Width+ItemSize.Width);
-            this.CurrentPage=GridLayout.Columns*(ThumbnailPanel.Height/(thumbnailSize.Height+ItemSize.Height));
+            this.PageCapacity=GridLayout.Columns*(ThumbnailPanel.Height/(thumbnailSize.Height+ItemSize.Height));
         }
 
         private void RefreshToggleButton()
@@ -236,7 +236,7 @@ namespace PritaVan
                     // item by item.
                     if(files.Count<Program.ThumbnailSize)
                         continue;
-                    this.IsFullscreen=true;
+                    this.IsLimitReached=true;
                     break;
                 }
 
@@ -255,7 +255,7 @@ namespace PritaVan
         private StringCollection LimitPaths(StringCollection paths)
         {
             // Keeps the first Program.ThumbnailSize paths in drop order, before sorting. A drop of
-            // exactly the limit also sets IsFullscreen.
+            // exactly the limit also sets IsLimitReached.
             if(paths.Count>=Program.ThumbnailSize)
             {
                 var limited=new StringCollection();
@@ -267,7 +267,7 @@ namespace PritaVan
                     index++;
                 }
 
-                this.IsFullscreen=true;
+                this.IsLimitReached=true;
                 return limited;
             }
             return paths;
@@ -284,11 +284,11 @@ namespace PritaVan
 
             this.CurrentViewState.InsertAt=0;
 
-            // Batches larger than ColumnCount run on a worker thread with a modal progress dialog.
-            // Smaller batches run inline.
-            this.IsClosingPopup=paths.Count>ColumnCount;
+            // Batches larger than InlineLoadLimit run on a worker thread with a modal progress
+            // dialog. Smaller batches run inline.
+            this.IsBackgroundLoad=paths.Count>InlineLoadLimit;
 
-            if(this.IsClosingPopup)
+            if(this.IsBackgroundLoad)
             {
                 var handler=new ImportHandler(this.ProcessPaths);
                 this.ShowResultDialog(paths.Count,ResourceStrings.LookupString(14820),ResourceStrings.LookupString(14616),Color.Green);
@@ -326,20 +326,20 @@ namespace PritaVan
             int last=count-1;
 
             this.CurrentViewState.ClearPending();
-            this.RowCount=0;
+            this.ValidImageCount=0;
 
             for(int i=0;i<count;i++)
             {
                 string path=unique[i];
                 if(this.CurrentViewState.ContainsPath(path))
                 {
-                    // A path already in the view still counts toward ColumnCount2, so dropping
+                    // A path already in the view still counts toward AddedCount, so dropping
                     // only duplicates still reports success.
-                    this.ColumnCount2++;
+                    this.AddedCount++;
                 }
                 else if(!string.IsNullOrEmpty(path)&&SharedHelpers.IsImageFileValid(path))
                 {
-                    this.RowCount++;
+                    this.ValidImageCount++;
 
                     var item=this.CurrentViewState.LoadItem(path);
                     // The last index tells the progress update to finish. A false result stops the
@@ -354,14 +354,14 @@ namespace PritaVan
 
         private bool TryAddItem(bool isLast,PhotoFile item)
         {
-            if(this.IsClosingPopup&&!this.ShowPreview(false))
+            if(this.IsBackgroundLoad&&!this.ShowPreview(false))
                 return false;
 
             // Checked before any counter changes, so a rejected item leaves every count untouched.
             if(!this.UpdateProgress(isLast)||this.AccumulatedOffset>=Program.ThumbnailSize)
                 return false;
 
-            this.ColumnCount2++;
+            this.AddedCount++;
             this.AccumulatedOffset++;
             this.ClipboardItems.Add(item);
             this.CurrentViewState.AddPending(item);

@@ -26,7 +26,7 @@ namespace PritaVan
             lock (this.SyncRoot)
             {
                 albumXml = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.Title);
-                this.ColumnCount2 = 0;
+                this.AddedCount = 0;
                 this.overlayPanel.Visible = false;
 
                 if (!string.IsNullOrEmpty(albumXml) && this.RootNode != null)
@@ -34,7 +34,7 @@ namespace PritaVan
                     this.ClipboardItems = items;
                     this.ParseDocument(albumXml);
                 }
-                return (this.ColumnCount2 > 0);
+                return (this.AddedCount > 0);
             }
         }
 
@@ -46,7 +46,7 @@ namespace PritaVan
             document.XmlResolver = null;
             try
             {
-                this.ComputeZoom();
+                this.ComputePageCapacity();
                 document.LoadXml(xml);
                 // The page node is read from the second top-level child, so the saved text needs a
                 // leading node, such as an XML declaration, before the root element.
@@ -68,7 +68,7 @@ namespace PritaVan
             }
             catch (Exception ex)
             {
-                this.ColumnCount2 = 0;
+                this.AddedCount = 0;
                 GalriLix.CacheManager.LogException(ResourceStrings.LookupString(14713), ex);
             }
             finally
@@ -119,14 +119,14 @@ namespace PritaVan
             {
                 // Missing files are counted on every pass, so the choice between the background
                 // read and the inline read is recomputed each time the loop runs.
-                this.IsClosingPopup = (fileCount > ColumnCount);
+                this.IsBackgroundLoad = (fileCount > InlineLoadLimit);
                 // Both counters and the list of photos found are cleared on each pass, so a retry
                 // counts found and missing files afresh and does not add to the previous attempt.
-                this.ColumnCount2 = 0;
-                this.PendingLoads = 0;
+                this.AddedCount = 0;
+                this.MissingCount = 0;
                 this.ClipboardItems.Clear();
 
-                if (this.IsClosingPopup)
+                if (this.IsBackgroundLoad)
                 {
                     AlbumNodeHandler handler = new AlbumNodeHandler(this.OnPageAdded);
                     this.ShowResultDialog(fileCount, ResourceStrings.LookupString(14998), ResourceStrings.LookupString(14985), System.Drawing.Color.Green);
@@ -145,12 +145,12 @@ namespace PritaVan
                 // Exits when every listed file was found. Otherwise the user can fix the paths and
                 // Retry, which reads the whole page again from the start with the counters reset
                 // above.
-                if (this.PendingLoads <= 0)
+                if (this.MissingCount <= 0)
                 {
                     break;
                 }
                 DialogResult answer;
-                string message = string.Format(ResourceStrings.LookupString(14982), new object[] { fileCount, this.PendingLoads }) + ResourceStrings.LookupString(14857);
+                string message = string.Format(ResourceStrings.LookupString(14982), new object[] { fileCount, this.MissingCount }) + ResourceStrings.LookupString(14857);
                 answer = GalriLix.Dialogs.ShowQuestion(this, message, ResourceStrings.LookupString(15242), MessageBoxButtons.RetryCancel);
                 if (answer == DialogResult.Cancel)
                 {
@@ -163,9 +163,9 @@ namespace PritaVan
         {
             this.ReadPageInfo(pageNode);
             // Clears the flag after the read so the preview is refreshed once per background pass.
-            if (this.IsClosingPopup)
+            if (this.IsBackgroundLoad)
             {
-                IsClosingPopup = false;
+                IsBackgroundLoad = false;
                 this.ShowPreview(true);
             }
         }
@@ -201,7 +201,7 @@ namespace PritaVan
                 }
             }
             // Returns true when some photo was found, including photos added by an earlier call.
-            return (this.ColumnCount2 > 0);
+            return (this.AddedCount > 0);
         }
 
         private bool ReadItems(XmlNode albumNode)
@@ -235,12 +235,12 @@ namespace PritaVan
                 {
                     ClipboardItems.Add(item);
                     this.CurrentViewState.AddPending(item);
-                    this.ColumnCount2++;
+                    this.AddedCount++;
                     AccumulatedOffset++;
                 }
                 // In background mode a failed preview refresh stops the loop. The final commit is
                 // still forced so the photos already added are not lost.
-                if (this.IsClosingPopup && !this.ShowPreview(false))
+                if (this.IsBackgroundLoad && !this.ShowPreview(false))
                 {
                     this.UpdateProgress(true);
                     completed = false;
@@ -275,7 +275,7 @@ namespace PritaVan
                 {
                     string message = string.Format(ResourceStrings.LookupString(15345), path);
                     GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, message);
-                    this.PendingLoads++;
+                    this.MissingCount++;
                     return (item);
                 }
                 item = new PhotoFile(path, album);
@@ -300,7 +300,7 @@ namespace PritaVan
             bool committed = true;
             // Commits once per full row, for example after photos 4, 8 and 12 with four columns,
             // and on the final item. A zero column count makes this throw.
-            if ((ColumnCount2 % PritaVan.GridLayout.Columns == 0) || isLast)
+            if ((AddedCount % PritaVan.GridLayout.Columns == 0) || isLast)
             {
                 committed = this.CurrentViewState.CommitPending();
                 if (!committed)
@@ -308,7 +308,7 @@ namespace PritaVan
                     Owner.ShowLimitMessage();
                 }
                 AccumulatedOffset = this.CurrentViewState.Count;
-                if (ColumnCount2 <= this.CurrentPage && PritaVan.GridLayout.Columns > 0)
+                if (AddedCount <= this.PageCapacity && PritaVan.GridLayout.Columns > 0)
                 {
                     // Runs RefreshView on the UI thread. The short sleep gives the grid time to
                     // paint while the first page fills.

@@ -19,7 +19,7 @@ namespace PritaVan
 
 		private static readonly int BusyTickInterval;
 
-		private static readonly int ColumnCount;
+		private static readonly int InlineLoadLimit;
 
 		private static Size ItemSize;
 
@@ -75,23 +75,23 @@ namespace PritaVan
 
 		private int ItemsPerRow;
 
-		private int RowCount;
+		private int ValidImageCount;
 
-		private int ColumnCount2;
+		private int AddedCount;
 
-		private int PendingLoads;
+		private int MissingCount;
 
-		private int CurrentPage;
+		private int PageCapacity;
 
 		private int PageSizeSetting;
 
-		private bool IsClosingPopup;
+		private bool IsBackgroundLoad;
 
 		private bool IsBusy;
 
 		private bool IsInitialized;
 
-		private bool IsFullscreen;
+		private bool IsLimitReached;
 
 		private bool IsSortedAscending;
 
@@ -299,13 +299,13 @@ namespace PritaVan
 
 		internal TreeNode TreeRoot => RootNode;
 
-		private void CloseDetachedPopup()
+		private void CloseProgressDialog()
 		{
-			if (IsClosingPopup || progressDialog == null || progressDialog.IsDisposed)
+			if (IsBackgroundLoad || progressDialog == null || progressDialog.IsDisposed)
 			{
 				return;
 			}
-			IsClosingPopup = false;
+			IsBackgroundLoad = false;
 			// Invoke closes the dialog on the thread that owns this control's handle.
 			Invoke(new MethodInvoker(progressDialog.Close));
 		}
