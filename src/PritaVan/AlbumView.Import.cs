@@ -291,7 +291,7 @@ namespace PritaVan
             if(this.IsBackgroundLoad)
             {
                 var handler=new ImportHandler(this.ProcessPaths);
-                this.ShowResultDialog(paths.Count,ResourceStrings.LookupString(14820),ResourceStrings.LookupString(14616),Color.Green);
+                this.CreateProgressDialog(paths.Count,ResourceStrings.LookupString(14820),ResourceStrings.LookupString(14616),Color.Green);
                 IAsyncResult result=handler.BeginInvoke(paths,null,null);
                 // The modal dialog blocks this thread while the worker runs ProcessPaths.
                 // EndInvoke then waits for the worker and rethrows its exception.
@@ -349,12 +349,12 @@ namespace PritaVan
                 }
             }
 
-            this.ShowPreview(true);
+            this.PollProgressDialog(true);
         }
 
         private bool TryAddItem(bool isLast,PhotoFile item)
         {
-            if(this.IsBackgroundLoad&&!this.ShowPreview(false))
+            if(this.IsBackgroundLoad&&!this.PollProgressDialog(false))
                 return false;
 
             // Checked before any counter changes, so a rejected item leaves every count untouched.
@@ -371,7 +371,7 @@ namespace PritaVan
             return true;
         }
 
-        private void ShowResultDialog(int count,string caption,string text,Color color)
+        private void CreateProgressDialog(int count,string caption,string text,Color color)
         {
             // The previous dialog is disposed before a new one replaces it. Only Green and Blue
             // get a display update.

@@ -129,7 +129,7 @@ namespace PritaVan
                 if (this.IsBackgroundLoad)
                 {
                     AlbumNodeHandler handler = new AlbumNodeHandler(this.OnPageAdded);
-                    this.ShowResultDialog(fileCount, ResourceStrings.LookupString(14998), ResourceStrings.LookupString(14985), System.Drawing.Color.Green);
+                    this.CreateProgressDialog(fileCount, ResourceStrings.LookupString(14998), ResourceStrings.LookupString(14985), System.Drawing.Color.Green);
                     // ReadPageInfo runs on a pool thread through the delegate while ShowDialog
                     // blocks the UI thread; EndInvoke comes after the dialog closes and rethrows
                     // any exception from the background read.
@@ -162,11 +162,12 @@ namespace PritaVan
         private void OnPageAdded(XmlNode pageNode)
         {
             this.ReadPageInfo(pageNode);
-            // Clears the flag after the read so the preview is refreshed once per background pass.
+            // Clears the flag after the read so PollProgressDialog closes the dialog once per
+            // background pass.
             if (this.IsBackgroundLoad)
             {
                 IsBackgroundLoad = false;
-                this.ShowPreview(true);
+                this.PollProgressDialog(true);
             }
         }
 
@@ -238,9 +239,9 @@ namespace PritaVan
                     this.AddedCount++;
                     AccumulatedOffset++;
                 }
-                // In background mode a failed preview refresh stops the loop. The final commit is
-                // still forced so the photos already added are not lost.
-                if (this.IsBackgroundLoad && !this.ShowPreview(false))
+                // In background mode a failed PollProgressDialog call stops the loop. The final
+                // commit is still forced so the photos already added are not lost.
+                if (this.IsBackgroundLoad && !this.PollProgressDialog(false))
                 {
                     this.UpdateProgress(true);
                     completed = false;
@@ -328,7 +329,7 @@ namespace PritaVan
             try
             {
                 IsInitialized = false;
-                IsSortedAscending = false;
+                IsUploadCancelled = false;
                 if (TreeRoot != null)
                 {
                     AlbumSettingsForm settingsForm = new AlbumSettingsForm(Owner);
@@ -359,7 +360,7 @@ namespace PritaVan
                 {
                     IsBusy = false;
                     IsInitialized = false;
-                    IsSortedAscending = false;
+                    IsUploadCancelled = false;
                 }
             }
             return (result);
@@ -380,7 +381,7 @@ namespace PritaVan
                         Thread.Sleep(10);
                         PritaVan.UploadWorkerPool.StopUploads(UploadSession.Shutdown, false);
                         this.CurrentViewState.RefreshItems();
-                        this.ShowResultDialog(this.CurrentViewState.Count, ResourceStrings.LookupString(15162), ResourceStrings.LookupString(15165), System.Drawing.Color.Blue);
+                        this.CreateProgressDialog(this.CurrentViewState.Count, ResourceStrings.LookupString(15162), ResourceStrings.LookupString(15165), System.Drawing.Color.Blue);
                         progressDialog.AddProgress(this.CurrentViewState.ErrorCount);
                         Thread.Sleep(100);
                         this.IsInitialized = true;
@@ -397,7 +398,7 @@ namespace PritaVan
 
         /// <summary>
         /// The dialog opens only when the view is idle, loading was started, the control is busy
-        /// and the dialog still exists. A cancel there is stored in IsSortedAscending.
+        /// and the dialog still exists. A cancel there is stored in IsUploadCancelled.
         /// </summary>
         private void ShowProgress()
         {
@@ -408,7 +409,7 @@ namespace PritaVan
                 !this.progressDialog.IsDisposed)
             {
                 this.progressDialog.ShowDialog(this);
-                this.IsSortedAscending = this.progressDialog.IsCancelled;
+                this.IsUploadCancelled = this.progressDialog.IsCancelled;
             }
         }
         #endregion Report User Properties

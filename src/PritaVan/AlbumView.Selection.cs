@@ -200,7 +200,7 @@ namespace PritaVan
             RefreshLayout2();
         }
 
-        internal bool ShowPreview(bool finish)
+        internal bool PollProgressDialog(bool finish)
         {
             bool result = false;
             if (progressDialog != null && !progressDialog.IsDisposed)
@@ -221,7 +221,7 @@ namespace PritaVan
             }
             return result;
         }
-        internal bool ShowPreviewDialog(bool finish)
+        internal bool PollUploadDialog(bool finish)
         {
             bool result = false;
             // This only acts while IsBusy is set; otherwise it returns false without touching the

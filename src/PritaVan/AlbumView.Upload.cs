@@ -11,7 +11,7 @@ namespace PritaVan
   {
     /// <summary>
     /// Returns true only when the dialog ends with KeepRunning set. Nothing runs when
-    /// IsSortedAscending is already true.
+    /// IsUploadCancelled is already true.
     /// </summary>
     private bool RunUploadWorker()
     {
@@ -20,7 +20,7 @@ namespace PritaVan
       string caption;
       bool completed = false;
 
-      if(IsSortedAscending == false)
+      if(IsUploadCancelled == false)
       {
         ProgressDialog dialog = new ProgressDialog(CurrentViewState.Settings.Caption);
 
@@ -185,15 +185,15 @@ namespace PritaVan
     }
 
     /// <summary>
-    /// Shows the preview, sets IsSortedAscending and drops this worker from the pool. It returns
-    /// the message text for the caller to log.
+    /// Closes the upload dialog through PollUploadDialog, sets IsUploadCancelled and drops this
+    /// worker from the pool. It returns the message text for the caller to log.
     /// </summary>
     private string HandleCancelRequest(BackgroundWorker worker)
     {
       string info = ResourceStrings.LookupString(15447);
 
-      ShowPreviewDialog(true);
-      IsSortedAscending = true;
+      PollUploadDialog(true);
+      IsUploadCancelled = true;
       UploadWorkerPool.RemoveWorker(worker);
 
       return(info);
@@ -244,7 +244,7 @@ namespace PritaVan
 
         if(e.Error != null)
         {
-          IsSortedAscending = ShowPreviewDialog(true);
+          IsUploadCancelled = PollUploadDialog(true);
           CacheManager.LogException(String.Format(ResourceStrings.LookupString(15467), percent), e.Error);
         }
 
@@ -268,7 +268,7 @@ namespace PritaVan
               {
                 if(CurrentViewState.IsIdle == true)
                 {
-                  ShowPreviewDialog(true);
+                  PollUploadDialog(true);
 
                   progressDialog.Visible = false;
                   // This blocks the UI thread for 100 ms after hiding the progress dialog and
@@ -294,13 +294,13 @@ namespace PritaVan
       {
         if(IsInitialized == true)
         {
-          // Repeats until ProcessedCount reaches ErrorCount. If the preview dialog returns false,
+          // Repeats until ProcessedCount reaches ErrorCount. If PollUploadDialog returns false,
           // all uploads are stopped with Abort and the loop is left.
           while(progressDialog.ProcessedCount < CurrentViewState.ErrorCount)
           {
-            if(ShowPreviewDialog(false) == false)
+            if(PollUploadDialog(false) == false)
             {
-              IsSortedAscending = true;
+              IsUploadCancelled = true;
               UploadWorkerPool.StopUploads(UploadSession.Abort, false);
               return;
             }

@@ -93,7 +93,7 @@ namespace PritaVan
 
 		private bool IsLimitReached;
 
-		private bool IsSortedAscending;
+		private bool IsUploadCancelled;
 
 		private bool ThumbnailsShown = true;
 
