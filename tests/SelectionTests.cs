@@ -211,7 +211,7 @@ namespace PritaVan.Tests
             {
                 ThumbnailPanel[] tiles = Tiles(view);
                 MethodInfo findAt = typeof(AlbumView).GetMethod("FindControlAt", Private);
-                FieldInfo position = typeof(AlbumView).GetField("ScrollState", Private);
+                FieldInfo position = typeof(AlbumView).GetField("DropSide", Private);
                 Func<Point, string> dropAt = p =>
                 {
                     var tile = (ThumbnailPanel)findAt.Invoke(view, new object[] { view.ItemsContainer.PointToScreen(p) });

@@ -66,14 +66,14 @@ namespace PritaVan
                     String data = (String)e.Data.GetData(DataFormats.StringFormat);
                     if (data != null && this.IsNotInIndexList(target, data))
                     {
-                        HighlightBounds = itemPanel.RectangleToClient(target.GetDropBounds(ScrollState, ItemSize.Width));
+                        HighlightBounds = itemPanel.RectangleToClient(target.GetDropBounds(DropSide, CellMargin.Width));
                         HoverItem = target;
                     }
                 }
                 else
                 {
                     HoverItem = null;
-                    ScrollState = DropPosition.None;
+                    DropSide = DropPosition.None;
                 }
 
                 itemPanel.Refresh();
@@ -104,9 +104,9 @@ namespace PritaVan
                         Int32 insertIndex = HoverItem.Item.Position;
                         // Dropping after the hovered item inserts one slot further. For example,
                         // hovering position 4 with After gives 5.
-                        if (ScrollState == DropPosition.After) insertIndex++;
+                        if (DropSide == DropPosition.After) insertIndex++;
                         HoverItem = null;
-                        ScrollState = DropPosition.None;
+                        DropSide = DropPosition.None;
                         this.ReorderItems(insertIndex, indices);
                     }
                 }
@@ -124,7 +124,7 @@ namespace PritaVan
 
             String[] entries = indices.Split(',');
             Int32 position = target.Item.Position;
-            if (ScrollState == DropPosition.Before)
+            if (DropSide == DropPosition.Before)
                 neighbour = position - 1;
             else
                 neighbour = position + 1;
@@ -251,8 +251,8 @@ namespace PritaVan
             Keyboard keyboard = new Keyboard();
 
             itemPanel.Capture = true;
-            this.IsLoading = true;
-            this.IsRefreshing = false;
+            this.IsFrameSelecting = true;
+            this.IsFrameDrawn = false;
             ctrl = keyboard.CtrlKeyDown;
             // Holding Ctrl adds to the existing selection instead of replacing it.
             if (!ctrl)
@@ -274,26 +274,26 @@ namespace PritaVan
         }
         void CompleteDragSelect(object sender, MouseEventArgs e)
         {
-            if (HasSelection && e.Button == MouseButtons.Left && IsLoading)
+            if (HasSelection && e.Button == MouseButtons.Left && IsFrameSelecting)
             {
-                // IsLoading is cleared while the rectangle updates and restored afterwards.
-                IsLoading = false;
-                if (IsRefreshing)
+                // IsFrameSelecting is cleared while the rectangle updates and restored afterwards.
+                IsFrameSelecting = false;
+                if (IsFrameDrawn)
                     this.UpdateDragRect();
                 LastMousePoint = e.Location;
                 this.UpdateDragRect();
-                IsRefreshing = true;
-                IsLoading = true;
+                IsFrameDrawn = true;
+                IsFrameSelecting = true;
             }
         }
         void CancelDragSelect(object sender, MouseEventArgs e)
         {
-            if (HasSelection && e.Button == MouseButtons.Left && IsLoading)
+            if (HasSelection && e.Button == MouseButtons.Left && IsFrameSelecting)
             {
-                IsLoading = false;
+                IsFrameSelecting = false;
 
                 itemPanel.Capture = false;
-                if (IsRefreshing)
+                if (IsFrameDrawn)
                 {
                     this.UpdateDragRect();
                     // Holding Ctrl adds the framed tiles to the existing selection.
@@ -302,9 +302,9 @@ namespace PritaVan
                     this.SelectIntersecting();
 
                     // Zeroing the bounds ends the marquee, so the next drag starts fresh.
-                    ContentBounds.Width = 0;
-                    ContentBounds.Height = 0;
-                    IsRefreshing = false;
+                    FrameBounds.Width = 0;
+                    FrameBounds.Height = 0;
+                    IsFrameDrawn = false;
                 }
             }
         }

@@ -22,8 +22,8 @@ namespace PritaVan
 				EndUpdate(e.Index, e.IsSelected);
 				if (!e.IsSelected)
 				{
-					Owner.PushUndo(new MoveUndoStep(this, PageSizeSetting, e.Index));
-					PageSizeSetting = e.Index;
+					Owner.PushUndo(new MoveUndoStep(this, ThumbnailSizeSetting, e.Index));
+					ThumbnailSizeSetting = e.Index;
 				}
 				Refresh();
 			}

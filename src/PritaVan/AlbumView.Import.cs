@@ -34,7 +34,7 @@ namespace PritaVan
                 {
                     this.overlayPanel.Visible=false;
                     this.ComputePageCapacity();
-                    this.ClipboardItems=items;
+                    this.LoadedItems=items;
 
                     // A drop that HandleDrop rejects zeroes AddedCount, so the call reports
                     // failure even if counting had begun.
@@ -141,8 +141,8 @@ namespace PritaVan
         {
             // Whole cells only. For example, an 800 wide panel with 100 + 60 per cell gives 5
             // columns, a 500 high panel with 100 + 25 per cell gives 4 rows, so PageCapacity is 20.
-            GridLayout.Columns=ThumbnailPanel.Width/(thumbnailSize.Width+ItemSize.Width);
-            this.PageCapacity=GridLayout.Columns*(ThumbnailPanel.Height/(thumbnailSize.Height+ItemSize.Height));
+            GridLayout.Columns=ThumbnailPanel.Width/(thumbnailSize.Width+CellMargin.Width);
+            this.PageCapacity=GridLayout.Columns*(ThumbnailPanel.Height/(thumbnailSize.Height+CellMargin.Height));
         }
 
         private void RefreshToggleButton()
@@ -363,7 +363,7 @@ namespace PritaVan
 
             this.AddedCount++;
             this.AccumulatedOffset++;
-            this.ClipboardItems.Add(item);
+            this.LoadedItems.Add(item);
             this.CurrentViewState.AddPending(item);
             this.selectedItems.Add(item);
             this.Owner.UpdatePhotoCount();

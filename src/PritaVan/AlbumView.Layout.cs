@@ -13,21 +13,21 @@ namespace PritaVan
 	{
 		private void LayoutItems()
 		{
-			Size cellSize=new Size(thumbnailSize.Width+ItemSize.Width,
-							 thumbnailSize.Height+ItemSize.Height);
+			Size cellSize=new Size(thumbnailSize.Width+CellMargin.Width,
+							 thumbnailSize.Height+CellMargin.Height);
 			// The scroll bar's width is reserved up front; it is given back below only when the
 			// grid fits without scrolling.
 			int width=ThumbnailPanel.Width-scrollBar.Width;
 			int count=CurrentViewState.Count;
 			if (LayoutState!=null)
 				{
-				int height=GridLayout.ComputeGridHeight(count,cellSize,width,ItemSize.Height);
+				int height=GridLayout.ComputeGridHeight(count,cellSize,width,CellMargin.Height);
 				// If the grid fits without the scroll bar, the layout is recomputed at full width,
 				// since more columns can reduce the height.
 				if (height<ThumbnailPanel.Height)
 				  {
 					width+=scrollBar.Width;
-					height=GridLayout.ComputeGridHeight(count,cellSize,width,ItemSize.Height);
+					height=GridLayout.ComputeGridHeight(count,cellSize,width,CellMargin.Height);
 					scrollBar.Visible=false;
 				  }
 				if (height>ThumbnailPanel.Height)
@@ -55,8 +55,8 @@ namespace PritaVan
  
 		private void ArrangeControls(Size cellSize)
 		{
-			int left=ItemSize.Width/2;
-			int top=ItemSize.Height/2;
+			int left=CellMargin.Width/2;
+			int top=CellMargin.Height/2;
 			int column=0;
 			foreach (Control control in itemPanel.Controls)
 			  { 
@@ -65,7 +65,7 @@ namespace PritaVan
 				if (column==GridLayout.Columns) 
 				  {
 					top+=cellSize.Height;
-					left=ItemSize.Width/2;
+					left=CellMargin.Width/2;
 					column=0;
 				  }
 				control.Location=new Point(left,top);
@@ -99,7 +99,7 @@ namespace PritaVan
 					if (missing)
 					  { 
 						panel=new ThumbnailPanel();
-						panel.Initialize(item,PageSizeSetting,this);
+						panel.Initialize(item,ThumbnailSizeSetting,this);
 						panel.TryLoadImage(thumbnailSize.Width);
 						itemPanel.Controls.Add(panel);
 						// Child index follows item.Position, so positions must be current before
@@ -152,7 +152,7 @@ namespace PritaVan
 				if (show)
 				  { 
 				    HoverToolTip.SetToolTip(control,control.ItemName);
-					HoverToolTip.Show(control.ItemName,control,ScrollOrigin);	
+					HoverToolTip.Show(control.ItemName,control,ToolTipLocation);	
 				  }
 				else
 					HoverToolTip.Hide(control);
@@ -310,16 +310,16 @@ namespace PritaVan
 						// The left half of a cell gives position b, the right half gives position
 						// c.
 						if (point.X<control.Bounds.X+control.Width/2)
-							ScrollState=DropPosition.Before;
+							DropSide=DropPosition.Before;
 						else 
-							ScrollState=DropPosition.After;
+							DropSide=DropPosition.After;
 						found=true;
 						if (found) break;
 					  }
 				}		
 
 				if (found==false)
-					ScrollState=DropPosition.After;
+					DropSide=DropPosition.After;
 			  }
 
 			return result;

@@ -15,7 +15,7 @@ namespace PritaVan
 
         /// <summary>
         /// Loads the album saved in settings into the list passed in and returns true only when at
-        /// least one photo was added. Each call replaces ClipboardItems with that list.
+        /// least one photo was added. Each call replaces LoadedItems with that list.
         /// </summary>
         internal bool TryLoad(ref List<PhotoFile> items)
         {
@@ -31,7 +31,7 @@ namespace PritaVan
 
                 if (!string.IsNullOrEmpty(albumXml) && this.RootNode != null)
                 {
-                    this.ClipboardItems = items;
+                    this.LoadedItems = items;
                     this.ParseDocument(albumXml);
                 }
                 return (this.AddedCount > 0);
@@ -124,7 +124,7 @@ namespace PritaVan
                 // counts found and missing files afresh and does not add to the previous attempt.
                 this.AddedCount = 0;
                 this.MissingCount = 0;
-                this.ClipboardItems.Clear();
+                this.LoadedItems.Clear();
 
                 if (this.IsBackgroundLoad)
                 {
@@ -234,7 +234,7 @@ namespace PritaVan
                 item = this.CreateItem(itemNodes[index], this.CurrentViewState);
                 if (item != null)
                 {
-                    ClipboardItems.Add(item);
+                    LoadedItems.Add(item);
                     this.CurrentViewState.AddPending(item);
                     this.AddedCount++;
                     AccumulatedOffset++;

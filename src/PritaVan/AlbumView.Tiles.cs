@@ -14,10 +14,10 @@ namespace PritaVan
             // Drags no more than 10 pixels wide are ignored and leave the selection unchanged. If
             // the drag is wide but no more than 10 pixels tall, the selection list is cleared and
             // nothing is selected.
-            if (ContentBounds.Width > 10)
+            if (FrameBounds.Width > 10)
 			{
 				selectedItems.Clear();
-				if (ContentBounds.Height > 10)
+				if (FrameBounds.Height > 10)
 				{
 					foreach (Control control in itemPanel.Controls)
 					{
@@ -27,7 +27,7 @@ namespace PritaVan
 							// Only the image area of the thumbnail is tested, translated into
 							// itemPanel coordinates, not the whole panel.
 							Rectangle bounds = new Rectangle(panel.Bounds.X + panel.Thumbnail.Location.X, panel.Bounds.Y + panel.Thumbnail.Location.Y, panel.Thumbnail.Width, panel.Thumbnail.Height);
-							if (bounds.IntersectsWith(ContentBounds))
+							if (bounds.IntersectsWith(FrameBounds))
 							{
 								SetItemSelected(panel, true);
 								selectedItems.Add(panel.Item);
@@ -71,7 +71,7 @@ namespace PritaVan
 
             int width = dragOrigin.X - LastMousePoint.X;
             int height = dragOrigin.Y - LastMousePoint.Y;
-            // A rectangle with zero width or height is never drawn, and ContentBounds keeps its
+            // A rectangle with zero width or height is never drawn, and FrameBounds keeps its
             // previous value.
             if (width == 0 || height == 0)
             {
@@ -80,28 +80,28 @@ namespace PritaVan
             // Normalises the rectangle so it has a positive size whichever way the user dragged.
             if (width > 0)
             {
-                ContentBounds.X = LastMousePoint.X;
-                ContentBounds.Width = width;
+                FrameBounds.X = LastMousePoint.X;
+                FrameBounds.Width = width;
             }
             else
             {
-                ContentBounds.X = dragOrigin.X;
-                ContentBounds.Width = -width;
+                FrameBounds.X = dragOrigin.X;
+                FrameBounds.Width = -width;
             }
 
             if (height > 0)
             {
-                ContentBounds.Y = LastMousePoint.Y;
-                ContentBounds.Height = height;
+                FrameBounds.Y = LastMousePoint.Y;
+                FrameBounds.Height = height;
             }
             else
             {
-                ContentBounds.Y = dragOrigin.Y;
-                ContentBounds.Height = -height;
+                FrameBounds.Y = dragOrigin.Y;
+                FrameBounds.Height = -height;
             }
             // A reversible frame draws by inverting screen pixels, so drawing the same rectangle
             // again erases it.
-            ControlPaint.DrawReversibleFrame(itemPanel.RectangleToScreen(ContentBounds), this.BackColor, FrameStyle.Dashed);
+            ControlPaint.DrawReversibleFrame(itemPanel.RectangleToScreen(FrameBounds), this.BackColor, FrameStyle.Dashed);
         }
 
         /// <summary>
@@ -138,24 +138,24 @@ namespace PritaVan
         }
 
         /// <summary>
-        /// Waits while IsDragging is set, raising AutoFit on each pass so that a running
+        /// Waits while IsResizing is set, raising AbortResize on each pass so that a running
         /// BeginUpdate leaves its resize loop early.
         /// </summary>
         internal void EndUpdate(int size, bool keepVisible)
         {
-            while (IsDragging)
+            while (IsResizing)
             {
-                AutoFit = true;
+                AbortResize = true;
                 Thread.Sleep(1);
             }
 
-            if (!IsDragging)
+            if (!IsResizing)
             {
-                // BeginUpdate resets AutoFit to false and leaves layout suspended, so the branch
-                // below always runs and each panel is shown again after being hidden.
+                // BeginUpdate resets AbortResize to false and leaves layout suspended, so the
+                // branch below always runs and each panel is shown again after being hidden.
                 BeginUpdate(size, keepVisible);
 
-                if (!AutoFit)
+                if (!AbortResize)
                 {
                     if (!keepVisible)
                     {
@@ -171,7 +171,7 @@ namespace PritaVan
                 itemPanel.ResumeLayout(false);
                 itemPanel.PerformLayout();
                 itemPanel.Refresh();
-                IsDragging = false;
+                IsResizing = false;
                 // The scroll position is restored only after layout has finished, because the
                 // scroll range changes when the panels are resized.
                 ApplyScrollPosition();
@@ -180,10 +180,10 @@ namespace PritaVan
 
         void BeginUpdate(int size, bool keepVisible)
         {
-            IsDragging = true;
+            IsResizing = true;
 
             UpdateScrollRatio();
-            AutoFit = false;
+            AbortResize = false;
             itemPanel.SuspendLayout();
 
             if (!keepVisible)
@@ -198,7 +198,7 @@ namespace PritaVan
                 ThumbnailPanel panel = control as ThumbnailPanel;
                 if (panel != null)
                 {
-                    if (AutoFit)
+                    if (AbortResize)
                     {
                         break;
                     }
@@ -214,7 +214,7 @@ namespace PritaVan
                 // Stores the scroll position as a fraction of the scrollable range so it can be
                 // reapplied after a resize. For example, Value 300 with a range of 1200 gives
                 // 0.25.
-                ZoomFactor = (double)scrollBar.Value / (scrollBar.Maximum - scrollBar.ViewportSize);
+                ScrollRatio = (double)scrollBar.Value / (scrollBar.Maximum - scrollBar.ViewportSize);
             }
         }
 
@@ -226,7 +226,7 @@ namespace PritaVan
                 {
                     // Converts the stored fraction back to an absolute value within the new range:
                     // 0.25 with a range of 2000 gives 500.
-                    int position = (int)(ZoomFactor * (scrollBar.Maximum - scrollBar.ViewportSize));
+                    int position = (int)(ScrollRatio * (scrollBar.Maximum - scrollBar.ViewportSize));
                     scrollBar.Value = position;
                     ScrollOffsetHandler handler = new ScrollOffsetHandler(SetScrollPosition);
                     // The offset is posted with BeginInvoke so it is applied after the current
@@ -237,7 +237,7 @@ namespace PritaVan
         }
 
         /// <summary>
-        /// With useCache set, the first lookup is stored in DragTarget and reused on later calls.
+        /// With useCache set, the first lookup is stored in CachedItem and reused on later calls.
         /// Without it, the cached value is cleared and a fresh lookup is done.
         /// </summary>
         ThumbnailPanel GetCachedItem(bool useCache)
@@ -246,9 +246,9 @@ namespace PritaVan
             ThumbnailPanel item = null;
             if (useCache)
             {
-                if (DragTarget != null)
+                if (CachedItem != null)
                 {
-                    item = DragTarget;
+                    item = CachedItem;
                 }
                 else
                 {
@@ -257,7 +257,7 @@ namespace PritaVan
             }
             else
             {
-                DragTarget = null;
+                CachedItem = null;
             }
 
             if (item == null)
@@ -267,7 +267,7 @@ namespace PritaVan
 
             if (store)
             {
-                DragTarget = item;
+                CachedItem = item;
             }
             return item;
         }

@@ -21,17 +21,17 @@ namespace PritaVan
 
 		private static readonly int InlineLoadLimit;
 
-		private static Size ItemSize;
+		private static Size CellMargin;
 
-		private Rectangle ContentBounds = default(Rectangle);
+		private Rectangle FrameBounds = default(Rectangle);
 
 		private Point dragOrigin = default(Point);
 
 		private Point LastMousePoint = default(Point);
 
-		private bool IsLoading;
+		private bool IsFrameSelecting;
 
-		private bool IsRefreshing;
+		private bool IsFrameDrawn;
 
 		private MainForm Owner;
 
@@ -45,13 +45,13 @@ namespace PritaVan
 
 		private Rectangle HighlightBounds;
 
-		private DropPosition ScrollState;
+		private DropPosition DropSide;
 
-		private ThumbnailPanel DragTarget;
+		private ThumbnailPanel CachedItem;
 
 		private List<PhotoFile> selectedItems = new List<PhotoFile>();
 
-		private List<PhotoFile> ClipboardItems = new List<PhotoFile>();
+		private List<PhotoFile> LoadedItems = new List<PhotoFile>();
 
 		private GridLayout LayoutState = new GridLayout();
 
@@ -61,7 +61,7 @@ namespace PritaVan
 
 		private Size thumbnailSize;
 
-		private Point ScrollOrigin = new Point(0, 0);
+		private Point ToolTipLocation = new Point(0, 0);
 
 		private object SyncRoot = new object();
 
@@ -69,7 +69,7 @@ namespace PritaVan
 
 		private string DropDownToolTip = "";
 
-		private double ZoomFactor;
+		private double ScrollRatio;
 
 		private int AccumulatedOffset;
 
@@ -83,7 +83,7 @@ namespace PritaVan
 
 		private int PageCapacity;
 
-		private int PageSizeSetting;
+		private int ThumbnailSizeSetting;
 
 		private bool IsBackgroundLoad;
 
@@ -101,9 +101,9 @@ namespace PritaVan
 
 		private bool CaptionsShown = true;
 
-		private bool AutoFit;
+		private bool AbortResize;
 
-		private bool IsDragging;
+		private bool IsResizing;
 
 		private bool IsFirstLoad = true;
 
@@ -182,7 +182,7 @@ namespace PritaVan
 			RefreshButton.Text = DefaultButtonText;
 			RefreshButton.Image = Properties.Resources.Picture35;
 			toolStrip.PerformLayout();
-			PageSizeSetting = NavigatorHost.MyButtons.Value;
+			ThumbnailSizeSetting = NavigatorHost.MyButtons.Value;
 			thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(NavigatorHost.MyButtons.Value);
 			// Keeps a copy of the view menu items, so RebuildDropDownItems can add them back after
 			// the drop-down has been emptied.
@@ -193,9 +193,9 @@ namespace PritaVan
 			Dock = DockStyle.Fill;
 			CreateAlbum();
 			Padding margin = itemPanel.Margin;
-			// The item size is the sum of the panel margins. For example, margins of 3 on each
+			// The cell margin is the sum of the panel margins. For example, margins of 3 on each
 			// side give 6 by 6. This static value is overwritten by every new instance.
-			ItemSize = new Size(margin.Left + itemPanel.Margin.Right, itemPanel.Margin.Top + itemPanel.Margin.Bottom);
+			CellMargin = new Size(margin.Left + itemPanel.Margin.Right, itemPanel.Margin.Top + itemPanel.Margin.Bottom);
 			// Upload progress and completion are routed to this view. The callbacks are set once
 			// per constructed view.
 			UploadWorkerPool.SetCallbacks(new ProgressChangedEventHandler(OnUploadProgressChanged), new RunWorkerCompletedEventHandler(OnUploadWorkerCompleted));
@@ -285,7 +285,7 @@ namespace PritaVan
 				// Stores the setting first, then derives the displayed size from it.
 				// ThumbnailWidth then returns the derived width, not the raw value.
 				NavigatorHost.MyButtons.Value = value;
-				PageSizeSetting = value;
+				ThumbnailSizeSetting = value;
 				thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(value);
 			}
 		}
