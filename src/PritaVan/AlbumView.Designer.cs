@@ -115,9 +115,9 @@ namespace PritaVan
       this.ThumbnailPanel.Name = ResourceStrings.LookupString(15738);
       this.ThumbnailPanel.Size = new System.Drawing.Size(984, 566);
       this.ThumbnailPanel.TabIndex = 2;
-      this.ThumbnailPanel.DragDrop += new System.Windows.Forms.DragEventHandler(this.HandleDrop);
+      this.ThumbnailPanel.DragDrop += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
       this.ThumbnailPanel.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnPanelDragEnter);
-      this.ThumbnailPanel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
+      this.ThumbnailPanel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
       this.ThumbnailPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.RouteMouseDownNoTile);
       // 
       // overlayPanel
@@ -128,9 +128,9 @@ namespace PritaVan
       this.overlayPanel.Name = ResourceStrings.LookupString(12380);
       this.overlayPanel.Size = new System.Drawing.Size(655, 207);
       this.overlayPanel.TabIndex = 0;
-      this.overlayPanel.DragDrop += new System.Windows.Forms.DragEventHandler(this.HandleDrop);
+      this.overlayPanel.DragDrop += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
       this.overlayPanel.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnPanelDragEnter);
-      this.overlayPanel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
+      this.overlayPanel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
       this.overlayPanel.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseClickOff);
       this.overlayPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnPanelRightClick);
       // 
@@ -146,9 +146,9 @@ namespace PritaVan
       this.StatusLabel.TabIndex = 7;
       this.StatusLabel.Text = ResourceStrings.LookupString(16283);
       this.StatusLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-      this.StatusLabel.DragDrop += new System.Windows.Forms.DragEventHandler(this.HandleDrop);
+      this.StatusLabel.DragDrop += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
       this.StatusLabel.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnPanelDragEnter);
-      this.StatusLabel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
+      this.StatusLabel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
       this.StatusLabel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnPanelRightClick);
       // 
       // itemPanel
@@ -160,14 +160,14 @@ namespace PritaVan
       this.itemPanel.Name = ResourceStrings.LookupString(16260);
       this.itemPanel.Size = new System.Drawing.Size(966, 563);
       this.itemPanel.TabIndex = 2;
-      this.itemPanel.DragDrop += new System.Windows.Forms.DragEventHandler(this.HandleDrop);
+      this.itemPanel.DragDrop += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
       this.itemPanel.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnPanelDragEnter);
-      this.itemPanel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
+      this.itemPanel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
       this.itemPanel.Paint += new System.Windows.Forms.PaintEventHandler(this.OnPaintThumbnails);
       this.itemPanel.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseClickOff);
       this.itemPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnTileMouseDown);
-      this.itemPanel.MouseMove += new System.Windows.Forms.MouseEventHandler(this.CompleteDragSelect);
-      this.itemPanel.MouseUp += new System.Windows.Forms.MouseEventHandler(this.CancelDragSelect);
+      this.itemPanel.MouseMove += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseMove);
+      this.itemPanel.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseUp);
       // 
       // scrollBar
       // 
@@ -247,7 +247,7 @@ namespace PritaVan
       this.ViewModeMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
       this.ViewModeMenuItem.Size = new System.Drawing.Size(276, 22);
       this.ViewModeMenuItem.Text = ResourceStrings.LookupString(16175);
-      this.ViewModeMenuItem.Click += new System.EventHandler(this.OnBeginRefresh);
+      this.ViewModeMenuItem.Click += new System.EventHandler(this.OnOpenFilesClick);
       // 
       // ViewMenuSeparator
       // 
@@ -260,7 +260,7 @@ namespace PritaVan
       this.SettingsMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F)));
       this.SettingsMenuItem.Size = new System.Drawing.Size(276, 22);
       this.SettingsMenuItem.Text = ResourceStrings.LookupString(15813);
-      this.SettingsMenuItem.Click += new System.EventHandler(this.OnBeginReset);
+      this.SettingsMenuItem.Click += new System.EventHandler(this.OnBrowseFolderClick);
       // 
       // SettingsSeparator
       // 
@@ -273,7 +273,7 @@ namespace PritaVan
       this.SlideshowMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
       this.SlideshowMenuItem.Size = new System.Drawing.Size(276, 22);
       this.SlideshowMenuItem.Text = ResourceStrings.LookupString(15672);
-      this.SlideshowMenuItem.Click += new System.EventHandler(this.OnControllerStopped);
+      this.SlideshowMenuItem.Click += new System.EventHandler(this.OnPasteClick);
       // 
       // SlideshowSeparator
       // 
@@ -285,7 +285,7 @@ namespace PritaVan
       this.FullscreenMenuItem.Name = ResourceStrings.LookupString(12535);
       this.FullscreenMenuItem.Size = new System.Drawing.Size(276, 22);
       this.FullscreenMenuItem.Text = ResourceStrings.LookupString(12310);
-      this.FullscreenMenuItem.Click += new System.EventHandler(this.OnLayoutChanged);
+      this.FullscreenMenuItem.Click += new System.EventHandler(this.OnCameraImportClick);
       // 
       // PreviousButton
       // 
@@ -300,7 +300,7 @@ namespace PritaVan
       this.PreviousButton.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
       this.PreviousButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
       this.PreviousButton.ToolTipText = ResourceStrings.LookupString(12770);
-      this.PreviousButton.Click += new System.EventHandler(this.OnReloadRequested);
+      this.PreviousButton.Click += new System.EventHandler(this.OnDeleteClick);
       // 
       // RefreshButton
       // 
@@ -316,7 +316,7 @@ namespace PritaVan
       this.RefreshButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
       this.RefreshButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
       this.RefreshButton.ToolTipText = ResourceStrings.LookupString(15700);
-      this.RefreshButton.Click += new System.EventHandler(this.OnFilterChanged);
+      this.RefreshButton.Click += new System.EventHandler(this.OnSelectAllClick);
       // 
       // NextButton
       // 
@@ -332,7 +332,7 @@ namespace PritaVan
       this.NextButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
       this.NextButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
       this.NextButton.ToolTipText = ResourceStrings.LookupString(16344);
-      this.NextButton.Click += new System.EventHandler(this.OnFirstPageClicked);
+      this.NextButton.Click += new System.EventHandler(this.OnUndoClick);
       // 
       // LastButton
       // 
@@ -348,7 +348,7 @@ namespace PritaVan
       this.LastButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
       this.LastButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
       this.LastButton.ToolTipText = ResourceStrings.LookupString(12405);
-      this.LastButton.Click += new System.EventHandler(this.OnLastPageClicked);
+      this.LastButton.Click += new System.EventHandler(this.OnRedoClick);
       // 
       // ToolbarSeparator
       // 
@@ -385,7 +385,7 @@ namespace PritaVan
       this.ContextOpenMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
       this.ContextOpenMenuItem.Size = new System.Drawing.Size(233, 22);
       this.ContextOpenMenuItem.Text = ResourceStrings.LookupString(15719);
-      this.ContextOpenMenuItem.Click += new System.EventHandler(this.OnBeginRefresh);
+      this.ContextOpenMenuItem.Click += new System.EventHandler(this.OnOpenFilesClick);
       // 
       // ContextSeparatorOne
       // 
@@ -398,7 +398,7 @@ namespace PritaVan
       this.HelpMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F)));
       this.HelpMenuItem.Size = new System.Drawing.Size(233, 22);
       this.HelpMenuItem.Text = ResourceStrings.LookupString(16093);
-      this.HelpMenuItem.Click += new System.EventHandler(this.OnBeginReset);
+      this.HelpMenuItem.Click += new System.EventHandler(this.OnBrowseFolderClick);
       // 
       // HelpSeparator
       // 
@@ -411,7 +411,7 @@ namespace PritaVan
       this.ContextSlideshowItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
       this.ContextSlideshowItem.Size = new System.Drawing.Size(233, 22);
       this.ContextSlideshowItem.Text = ResourceStrings.LookupString(15672);
-      this.ContextSlideshowItem.Click += new System.EventHandler(this.OnControllerStopped);
+      this.ContextSlideshowItem.Click += new System.EventHandler(this.OnPasteClick);
       // 
       // ContextSeparatorTwo
       // 
@@ -423,7 +423,7 @@ namespace PritaVan
       this.ContextDeleteItem.Name = ResourceStrings.LookupString(12705);
       this.ContextDeleteItem.Size = new System.Drawing.Size(233, 22);
       this.ContextDeleteItem.Text = ResourceStrings.LookupString(12747);
-      this.ContextDeleteItem.Click += new System.EventHandler(this.OnLayoutChanged);
+      this.ContextDeleteItem.Click += new System.EventHandler(this.OnCameraImportClick);
       // 
       // HoverToolTip
       // 
@@ -448,13 +448,13 @@ namespace PritaVan
       this.Name = ResourceStrings.LookupString(16329);
       this.Size = new System.Drawing.Size(984, 591);
       this.Load += new System.EventHandler(this.HandleInitialized);
-      this.DragDrop += new System.Windows.Forms.DragEventHandler(this.HandleDrop);
+      this.DragDrop += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
       this.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnPanelDragEnter);
-      this.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
+      this.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
       this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseClickOff);
       this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnTileMouseDown);
-      this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.CompleteDragSelect);
-      this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.CancelDragSelect);
+      this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseMove);
+      this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseUp);
       this.Resize += new System.EventHandler(this.UpdateLayout);
       this.ThumbnailPanel.ResumeLayout(false);
       this.overlayPanel.ResumeLayout(false);

@@ -54,7 +54,7 @@ namespace PritaVan
                 e.Effect = DragDropEffects.None;
             }
         }
-        void OnPanelDragDrop(object sender, DragEventArgs e)
+        void OnPanelDragOver(object sender, DragEventArgs e)
         {
             ThumbnailPanel target = this.FindControlAt(new Point(e.X, e.Y));
             if (target != null)
@@ -80,7 +80,7 @@ namespace PritaVan
                 target.Refresh();
             }
         }
-        void HandleDrop(object sender, DragEventArgs e)
+        void OnPanelDragDrop(object sender, DragEventArgs e)
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop) && GalriLix.SharedHelpers.ContainsImageFiles(e.Data.GetData(DataFormats.FileDrop) as String[]))
             {
@@ -211,7 +211,7 @@ namespace PritaVan
             // The click that ends a frame comes before its mouse-up; with Ctrl held the selection
             // is kept for the frame to add to.
             if (!new Keyboard().CtrlKeyDown)
-                this.ReloadSelection(false);
+                this.SetAllSelected(false);
         }
         void OnTileMouseDown(object sender, MouseEventArgs e)
         {
@@ -257,7 +257,7 @@ namespace PritaVan
             // Holding Ctrl adds to the existing selection instead of replacing it.
             if (!ctrl)
             {
-                this.ReloadSelection(false);
+                this.SetAllSelected(false);
             }
 
             if (tile == null)
@@ -272,7 +272,7 @@ namespace PritaVan
                 this.dragOrigin = new Point(tileLocation.X + mouseLocation.X, tileLocation.Y + mouseLocation.Y);
             }
         }
-        void CompleteDragSelect(object sender, MouseEventArgs e)
+        void OnPanelMouseMove(object sender, MouseEventArgs e)
         {
             if (HasSelection && e.Button == MouseButtons.Left && IsFrameSelecting)
             {
@@ -286,7 +286,7 @@ namespace PritaVan
                 IsFrameSelecting = true;
             }
         }
-        void CancelDragSelect(object sender, MouseEventArgs e)
+        void OnPanelMouseUp(object sender, MouseEventArgs e)
         {
             if (HasSelection && e.Button == MouseButtons.Left && IsFrameSelecting)
             {
@@ -298,7 +298,7 @@ namespace PritaVan
                     this.UpdateDragRect();
                     // Holding Ctrl adds the framed tiles to the existing selection.
                     if (!new Keyboard().CtrlKeyDown)
-                        this.ReloadSelection(false);
+                        this.SetAllSelected(false);
                     this.SelectIntersecting();
 
                     // Zeroing the bounds ends the marquee, so the next drag starts fresh.

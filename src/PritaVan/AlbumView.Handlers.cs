@@ -76,37 +76,37 @@ namespace PritaVan
 		/// <summary>
 		/// BeginInvoke defers the owner call until this event handler has returned.
 		/// </summary>
-		void OnBeginRefresh(object sender, EventArgs e)
+		void OnOpenFilesClick(object sender, EventArgs e)
 		{
 			BeginInvoke(new MethodInvoker(Owner.OpenPhotoFiles));
 		}
 
-		void OnBeginReset(object sender, EventArgs e)
+		void OnBrowseFolderClick(object sender, EventArgs e)
 		{
 			BeginInvoke(new MethodInvoker(Owner.BrowseFolder));
 		}
 
-		private void OnControllerStopped(object sender, EventArgs e)
+		private void OnPasteClick(object sender, EventArgs e)
 		{
 			Owner.PasteFiles();
 		}
 
-		private void OnLayoutChanged(object sender, EventArgs e)
+		private void OnCameraImportClick(object sender, EventArgs e)
 		{
-			LoadSelection();
+			ImportFromCamera();
 		}
 
-		private void OnReloadRequested(object sender, EventArgs e)
+		private void OnDeleteClick(object sender, EventArgs e)
 		{
 			Owner.DeleteSelected();
 		}
 
-		private void OnFilterChanged(object sender, EventArgs e)
+		private void OnSelectAllClick(object sender, EventArgs e)
 		{
-			ReloadSelection(RefreshButton.Text.Contains(ResourceStrings.LookupString(14766)));
+			SetAllSelected(RefreshButton.Text.Contains(ResourceStrings.LookupString(14766)));
 		}
 
-		private void OnFirstPageClicked(object sender, EventArgs e)
+		private void OnUndoClick(object sender, EventArgs e)
 		{
 			TryMoveFirst();
 		}
@@ -117,7 +117,7 @@ namespace PritaVan
 				RefreshView();
 		}
 
-		private void OnLastPageClicked(object sender, EventArgs e)
+		private void OnRedoClick(object sender, EventArgs e)
 		{
 			TryMoveLast();
 		}

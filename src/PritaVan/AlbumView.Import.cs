@@ -145,7 +145,7 @@ namespace PritaVan
             this.PageCapacity=GridLayout.Columns*(ThumbnailPanel.Height/(thumbnailSize.Height+CellMargin.Height));
         }
 
-        private void RefreshToggleButton()
+        private void UpdateSelectAllButton()
         {
             if(this.ItemCount==this.ItemCount2)
             {

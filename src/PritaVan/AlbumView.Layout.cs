@@ -122,7 +122,7 @@ namespace PritaVan
 			result=null;
 
 			int index;
-			if (TrySelectControl(control,forward, out index))
+			if (TryGetNeighbourIndex(control,forward, out index))
 			  {
 				ThumbnailPanel panel=itemPanel.Controls[index] as ThumbnailPanel;
 				if (panel!=null)
@@ -256,7 +256,7 @@ namespace PritaVan
 
 		//------
 
-		private bool TryFindDropSlot(ThumbnailPanel control, ref int first, ref int last)
+		private bool TryFindSelectedRange(ThumbnailPanel control, ref int first, ref int last)
 		{
 			// The neighbour search looks for the nearest selected panel before the target and the
 			// first one after it; -1 means none.
@@ -327,7 +327,7 @@ namespace PritaVan
 
 		//------
 
-		private void LoadSelection()
+		private void ImportFromCamera()
 		{
 			StringCollection files=PhotoImporter.PickCameraFiles(Owner);
 			if (files.Count>0)

@@ -36,7 +36,7 @@ namespace PritaVan
             return Height - toolStrip.Height - itemPanel.Location.Y;
         }
 
-        internal void SetFolderItemsSelected(AlbumItemList folder, bool centered)
+        internal void ScrollToFolder(AlbumItemList folder, bool centered)
         {
             // Scrolling happens when centered is set or when no panel of the folder is on screen,
             // so an already visible folder keeps its scroll position.
@@ -71,7 +71,7 @@ namespace PritaVan
             return visible;
         }
 
-        internal void ReloadSelection(bool selected)
+        internal void SetAllSelected(bool selected)
         {
             selectedItems.Clear();
             selectedItems.AddRange(CurrentViewState.SelectItems(selected));
@@ -83,7 +83,7 @@ namespace PritaVan
             }
             RefreshLayout2();
         }
-        internal void ReloadFolder(bool selected)
+        internal void SetAlbumItemsSelected(bool selected)
         {
             if (CurrentViewState != null)
             {
@@ -118,7 +118,7 @@ namespace PritaVan
                 if (!ctrl && !shift)
                 {
                     Owner.NextStamp();
-                    ReloadSelection(false);
+                    SetAllSelected(false);
                     selectedItems.Clear();
                     SetItemSelected(panel, true);
                     selectedItems.Add(panel.Item);

@@ -316,7 +316,7 @@ namespace PritaVan
       int last  = -1;
 
       // If no slot is found, nothing is selected.
-      if(TryFindDropSlot(panel, ref first, ref last) == true)
+      if(TryFindSelectedRange(panel, ref first, ref last) == true)
       {
         for(int i = 0; i < itemPanel.Controls.Count; i++)
         {

@@ -340,7 +340,7 @@ namespace PritaVan
 			CaptionsShown = !hasSelection;
 			NextButton.Enabled = Owner.HasUndo;
 			LastButton.Enabled = Owner.HasRedo;
-			RefreshToggleButton();
+			UpdateSelectAllButton();
 		}
 
 		internal void SetEmptyStateVisible(bool isEmpty)
@@ -357,7 +357,7 @@ namespace PritaVan
 
 		internal void ReloadItems()
 		{
-			ReloadFolder(true);
+			SetAlbumItemsSelected(true);
 		}
 
 		internal void SetSlideshowEnabled(bool enabled)
@@ -469,7 +469,7 @@ namespace PritaVan
 		{
 			// Only moves when exactly one item counts toward ItemCount and the selected panel
 			// still exists.
-			if (!NavigationShown || ItemCount != 1 || SelectedItem == null || SelectedItem.IsDisposed || !TrySelectControl(SelectedItem, forward, out var index))
+			if (!NavigationShown || ItemCount != 1 || SelectedItem == null || SelectedItem.IsDisposed || !TryGetNeighbourIndex(SelectedItem, forward, out var index))
 			{
 				return;
 			}
@@ -489,7 +489,7 @@ namespace PritaVan
 			ScrollToControl(next, false);
 		}
 
-		private bool TrySelectControl(ThumbnailPanel panel, bool forward, out int index)
+		private bool TryGetNeighbourIndex(ThumbnailPanel panel, bool forward, out int index)
 		{
 			bool result = false;
 			index = itemPanel.Controls.IndexOf(panel);
