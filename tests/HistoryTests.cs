@@ -95,8 +95,8 @@ namespace PritaVan.Tests
                 ProgramRun.Run(new string[0], form =>
                 {
                     AlbumView view = form.PhotoView;
-                    var undoButton = Private<ToolStripButton>(view, "NextButton");
-                    var redoButton = Private<ToolStripButton>(view, "LastButton");
+                    var undoButton = Private<ToolStripButton>(view, "UndoButton");
+                    var redoButton = Private<ToolStripButton>(view, "RedoButton");
                     form.ImportPaths(MakePhotos(folder, "p1", "p2"));
                     form.ImportPaths(MakePhotos(folder, "p3"));
 
@@ -125,7 +125,7 @@ namespace PritaVan.Tests
                     Assert.Equal(90, tile.Item.RotationAngle);
 
                     // Size: a click on the slider's track, then undo, a second click, undo
-                    var slider = Private<SelectionHost>(view, "NavigatorHost").MyButtons;
+                    var slider = Private<SelectionHost>(view, "SizeSliderHost").MyButtons;
                     MethodInfo mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
                     int start = view.ThumbnailWidth;
                     mouseDown.Invoke(slider, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 100, 5, 0) });

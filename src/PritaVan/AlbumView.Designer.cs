@@ -27,7 +27,7 @@ namespace PritaVan
     {
       // The static constructor runs once per type, before any AlbumView instance is created.
       DefaultButtonText = ResourceStrings.LookupString(12586);
-      // DefaultCaption uses the same string id as the text of RefreshButton, so the caption and
+      // DefaultCaption uses the same string id as the text of SelectAllButton, so the caption and
       // that button's default label read the same.
       DefaultCaption = ResourceStrings.LookupString(15706);
 
@@ -60,7 +60,7 @@ namespace PritaVan
       this.components = new System.ComponentModel.Container();
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AlbumView));
       this.refreshTimer = new System.Windows.Forms.Timer(this.components);
-      this.ThumbnailPanel = new System.Windows.Forms.Panel();
+      this.thumbnailHost = new System.Windows.Forms.Panel();
       this.overlayPanel = new System.Windows.Forms.Panel();
       this.StatusLabel = new System.Windows.Forms.Label();
       this.itemPanel = new System.Windows.Forms.Panel();
@@ -68,31 +68,31 @@ namespace PritaVan
       this.IconImages = new System.Windows.Forms.ImageList(this.components);
       this.ThumbnailImages = new System.Windows.Forms.ImageList(this.components);
       this.toolStrip = new System.Windows.Forms.ToolStrip();
-      this.ViewMenuButton = new System.Windows.Forms.ToolStripDropDownButton();
-      this.ViewModeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      this.ViewMenuSeparator = new System.Windows.Forms.ToolStripSeparator();
-      this.SettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      this.SettingsSeparator = new System.Windows.Forms.ToolStripSeparator();
-      this.SlideshowMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      this.SlideshowSeparator = new System.Windows.Forms.ToolStripSeparator();
-      this.FullscreenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      this.PreviousButton = new System.Windows.Forms.ToolStripButton();
-      this.RefreshButton = new System.Windows.Forms.ToolStripButton();
-      this.NextButton = new System.Windows.Forms.ToolStripButton();
-      this.LastButton = new System.Windows.Forms.ToolStripButton();
+      this.AddMenuButton = new System.Windows.Forms.ToolStripDropDownButton();
+      this.OpenFilesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.OpenFilesSeparator = new System.Windows.Forms.ToolStripSeparator();
+      this.BrowseFolderMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.BrowseFolderSeparator = new System.Windows.Forms.ToolStripSeparator();
+      this.PasteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.PasteSeparator = new System.Windows.Forms.ToolStripSeparator();
+      this.CameraImportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.DeleteButton = new System.Windows.Forms.ToolStripButton();
+      this.SelectAllButton = new System.Windows.Forms.ToolStripButton();
+      this.UndoButton = new System.Windows.Forms.ToolStripButton();
+      this.RedoButton = new System.Windows.Forms.ToolStripButton();
       this.ToolbarSeparator = new System.Windows.Forms.ToolStripSeparator();
-      this.NavigatorHost = new SelectionHost();
+      this.SizeSliderHost = new SelectionHost();
       this.contextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
       this.ContextOpenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
       this.ContextSeparatorOne = new System.Windows.Forms.ToolStripSeparator();
-      this.HelpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      this.HelpSeparator = new System.Windows.Forms.ToolStripSeparator();
-      this.ContextSlideshowItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.ContextBrowseFolderItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.ContextBrowseFolderSeparator = new System.Windows.Forms.ToolStripSeparator();
+      this.ContextPasteItem = new System.Windows.Forms.ToolStripMenuItem();
       this.ContextSeparatorTwo = new System.Windows.Forms.ToolStripSeparator();
-      this.ContextDeleteItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.ContextCameraImportItem = new System.Windows.Forms.ToolStripMenuItem();
       this.HoverToolTip = new System.Windows.Forms.ToolTip(this.components);
 
-      this.ThumbnailPanel.SuspendLayout();
+      this.thumbnailHost.SuspendLayout();
       this.overlayPanel.SuspendLayout();
       this.toolStrip.SuspendLayout();
       this.contextMenu.SuspendLayout();
@@ -103,22 +103,22 @@ namespace PritaVan
       this.refreshTimer.Interval = 1000;
       this.refreshTimer.Tick += new System.EventHandler(this.OnPollTick);
       // 
-      // ThumbnailPanel
+      // thumbnailHost
       // 
-      this.ThumbnailPanel.AllowDrop = true;
-      this.ThumbnailPanel.BackColor = System.Drawing.Color.White;
-      this.ThumbnailPanel.Controls.Add(this.overlayPanel);
-      this.ThumbnailPanel.Controls.Add(this.itemPanel);
-      this.ThumbnailPanel.Controls.Add(this.scrollBar);
-      this.ThumbnailPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-      this.ThumbnailPanel.Location = new System.Drawing.Point(0, 25);
-      this.ThumbnailPanel.Name = ResourceStrings.LookupString(15738);
-      this.ThumbnailPanel.Size = new System.Drawing.Size(984, 566);
-      this.ThumbnailPanel.TabIndex = 2;
-      this.ThumbnailPanel.DragDrop += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
-      this.ThumbnailPanel.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnPanelDragEnter);
-      this.ThumbnailPanel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
-      this.ThumbnailPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.RouteMouseDownNoTile);
+      this.thumbnailHost.AllowDrop = true;
+      this.thumbnailHost.BackColor = System.Drawing.Color.White;
+      this.thumbnailHost.Controls.Add(this.overlayPanel);
+      this.thumbnailHost.Controls.Add(this.itemPanel);
+      this.thumbnailHost.Controls.Add(this.scrollBar);
+      this.thumbnailHost.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.thumbnailHost.Location = new System.Drawing.Point(0, 25);
+      this.thumbnailHost.Name = ResourceStrings.LookupString(15738);
+      this.thumbnailHost.Size = new System.Drawing.Size(984, 566);
+      this.thumbnailHost.TabIndex = 2;
+      this.thumbnailHost.DragDrop += new System.Windows.Forms.DragEventHandler(this.OnPanelDragDrop);
+      this.thumbnailHost.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnPanelDragEnter);
+      this.thumbnailHost.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
+      this.thumbnailHost.MouseDown += new System.Windows.Forms.MouseEventHandler(this.RouteMouseDownNoTile);
       // 
       // overlayPanel
       // 
@@ -209,13 +209,13 @@ namespace PritaVan
       this.toolStrip.Font = new System.Drawing.Font(ResourceStrings.LookupString(7775), 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
       this.toolStrip.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
       this.toolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.ViewMenuButton,
-            this.PreviousButton,
-            this.RefreshButton,
-            this.NextButton,
-            this.LastButton,
+            this.AddMenuButton,
+            this.DeleteButton,
+            this.SelectAllButton,
+            this.UndoButton,
+            this.RedoButton,
             this.ToolbarSeparator,
-            this.NavigatorHost});
+            this.SizeSliderHost});
       this.toolStrip.LayoutStyle = System.Windows.Forms.ToolStripLayoutStyle.HorizontalStackWithOverflow;
       this.toolStrip.Location = new System.Drawing.Point(0, 0);
       this.toolStrip.Name = ResourceStrings.LookupString(16327);
@@ -223,159 +223,159 @@ namespace PritaVan
       this.toolStrip.TabIndex = 5;
       this.toolStrip.Text = ResourceStrings.LookupString(16327);
       // 
-      // ViewMenuButton
+      // AddMenuButton
       // 
-      this.ViewMenuButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-      this.ViewMenuButton.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.ViewModeMenuItem,
-            this.ViewMenuSeparator,
-            this.SettingsMenuItem,
-            this.SettingsSeparator,
-            this.SlideshowMenuItem,
-            this.SlideshowSeparator,
-            this.FullscreenMenuItem});
-      this.ViewMenuButton.Image = PritaVan.Properties.Resources.Picture01;
-      this.ViewMenuButton.ImageTransparentColor = System.Drawing.Color.Magenta;
-      this.ViewMenuButton.Name = ResourceStrings.LookupString(16381);
-      this.ViewMenuButton.Size = new System.Drawing.Size(42, 22);
-      this.ViewMenuButton.Text = ResourceStrings.LookupString(14820);
-      this.ViewMenuButton.ToolTipText = ResourceStrings.LookupString(16154);
+      this.AddMenuButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+      this.AddMenuButton.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.OpenFilesMenuItem,
+            this.OpenFilesSeparator,
+            this.BrowseFolderMenuItem,
+            this.BrowseFolderSeparator,
+            this.PasteMenuItem,
+            this.PasteSeparator,
+            this.CameraImportMenuItem});
+      this.AddMenuButton.Image = PritaVan.Properties.Resources.Picture01;
+      this.AddMenuButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+      this.AddMenuButton.Name = ResourceStrings.LookupString(16381);
+      this.AddMenuButton.Size = new System.Drawing.Size(42, 22);
+      this.AddMenuButton.Text = ResourceStrings.LookupString(14820);
+      this.AddMenuButton.ToolTipText = ResourceStrings.LookupString(16154);
       // 
-      // ViewModeMenuItem
+      // OpenFilesMenuItem
       // 
-      this.ViewModeMenuItem.Name = ResourceStrings.LookupString(16134);
-      this.ViewModeMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
-      this.ViewModeMenuItem.Size = new System.Drawing.Size(276, 22);
-      this.ViewModeMenuItem.Text = ResourceStrings.LookupString(16175);
-      this.ViewModeMenuItem.Click += new System.EventHandler(this.OnOpenFilesClick);
+      this.OpenFilesMenuItem.Name = ResourceStrings.LookupString(16134);
+      this.OpenFilesMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
+      this.OpenFilesMenuItem.Size = new System.Drawing.Size(276, 22);
+      this.OpenFilesMenuItem.Text = ResourceStrings.LookupString(16175);
+      this.OpenFilesMenuItem.Click += new System.EventHandler(this.OnOpenFilesClick);
       // 
-      // ViewMenuSeparator
+      // OpenFilesSeparator
       // 
-      this.ViewMenuSeparator.Name = ResourceStrings.LookupString(16223);
-      this.ViewMenuSeparator.Size = new System.Drawing.Size(273, 6);
+      this.OpenFilesSeparator.Name = ResourceStrings.LookupString(16223);
+      this.OpenFilesSeparator.Size = new System.Drawing.Size(273, 6);
       // 
-      // SettingsMenuItem
+      // BrowseFolderMenuItem
       // 
-      this.SettingsMenuItem.Name = ResourceStrings.LookupString(15830);
-      this.SettingsMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F)));
-      this.SettingsMenuItem.Size = new System.Drawing.Size(276, 22);
-      this.SettingsMenuItem.Text = ResourceStrings.LookupString(15813);
-      this.SettingsMenuItem.Click += new System.EventHandler(this.OnBrowseFolderClick);
+      this.BrowseFolderMenuItem.Name = ResourceStrings.LookupString(15830);
+      this.BrowseFolderMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F)));
+      this.BrowseFolderMenuItem.Size = new System.Drawing.Size(276, 22);
+      this.BrowseFolderMenuItem.Text = ResourceStrings.LookupString(15813);
+      this.BrowseFolderMenuItem.Click += new System.EventHandler(this.OnBrowseFolderClick);
       // 
-      // SettingsSeparator
+      // BrowseFolderSeparator
       // 
-      this.SettingsSeparator.Name = ResourceStrings.LookupString(15840);
-      this.SettingsSeparator.Size = new System.Drawing.Size(273, 6);
+      this.BrowseFolderSeparator.Name = ResourceStrings.LookupString(15840);
+      this.BrowseFolderSeparator.Size = new System.Drawing.Size(273, 6);
       // 
-      // SlideshowMenuItem
+      // PasteMenuItem
       // 
-      this.SlideshowMenuItem.Name = ResourceStrings.LookupString(15636);
-      this.SlideshowMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
-      this.SlideshowMenuItem.Size = new System.Drawing.Size(276, 22);
-      this.SlideshowMenuItem.Text = ResourceStrings.LookupString(15672);
-      this.SlideshowMenuItem.Click += new System.EventHandler(this.OnPasteClick);
+      this.PasteMenuItem.Name = ResourceStrings.LookupString(15636);
+      this.PasteMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
+      this.PasteMenuItem.Size = new System.Drawing.Size(276, 22);
+      this.PasteMenuItem.Text = ResourceStrings.LookupString(15672);
+      this.PasteMenuItem.Click += new System.EventHandler(this.OnPasteClick);
       // 
-      // SlideshowSeparator
+      // PasteSeparator
       // 
-      this.SlideshowSeparator.Name = ResourceStrings.LookupString(12495);
-      this.SlideshowSeparator.Size = new System.Drawing.Size(273, 6);
+      this.PasteSeparator.Name = ResourceStrings.LookupString(12495);
+      this.PasteSeparator.Size = new System.Drawing.Size(273, 6);
       // 
-      // FullscreenMenuItem
+      // CameraImportMenuItem
       // 
-      this.FullscreenMenuItem.Name = ResourceStrings.LookupString(12535);
-      this.FullscreenMenuItem.Size = new System.Drawing.Size(276, 22);
-      this.FullscreenMenuItem.Text = ResourceStrings.LookupString(12310);
-      this.FullscreenMenuItem.Click += new System.EventHandler(this.OnCameraImportClick);
+      this.CameraImportMenuItem.Name = ResourceStrings.LookupString(12535);
+      this.CameraImportMenuItem.Size = new System.Drawing.Size(276, 22);
+      this.CameraImportMenuItem.Text = ResourceStrings.LookupString(12310);
+      this.CameraImportMenuItem.Click += new System.EventHandler(this.OnCameraImportClick);
       // 
-      // PreviousButton
+      // DeleteButton
       // 
-      this.PreviousButton.AutoToolTip = false;
-      this.PreviousButton.Enabled = false;
-      this.PreviousButton.Image = PritaVan.Properties.Resources.Picture05;
-      this.PreviousButton.ImageTransparentColor = System.Drawing.Color.Magenta;
-      this.PreviousButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
-      this.PreviousButton.Name = ResourceStrings.LookupString(12328);
-      this.PreviousButton.Size = new System.Drawing.Size(71, 22);
-      this.PreviousButton.Text = ResourceStrings.LookupString(12778);
-      this.PreviousButton.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-      this.PreviousButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
-      this.PreviousButton.ToolTipText = ResourceStrings.LookupString(12770);
-      this.PreviousButton.Click += new System.EventHandler(this.OnDeleteClick);
+      this.DeleteButton.AutoToolTip = false;
+      this.DeleteButton.Enabled = false;
+      this.DeleteButton.Image = PritaVan.Properties.Resources.Picture05;
+      this.DeleteButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+      this.DeleteButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
+      this.DeleteButton.Name = ResourceStrings.LookupString(12328);
+      this.DeleteButton.Size = new System.Drawing.Size(71, 22);
+      this.DeleteButton.Text = ResourceStrings.LookupString(12778);
+      this.DeleteButton.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+      this.DeleteButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
+      this.DeleteButton.ToolTipText = ResourceStrings.LookupString(12770);
+      this.DeleteButton.Click += new System.EventHandler(this.OnDeleteClick);
       // 
-      // RefreshButton
+      // SelectAllButton
       // 
-      this.RefreshButton.AutoToolTip = false;
-      this.RefreshButton.Enabled = false;
-      this.RefreshButton.Image = PritaVan.Properties.Resources.Picture39;
-      this.RefreshButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-      this.RefreshButton.ImageTransparentColor = System.Drawing.Color.Magenta;
-      this.RefreshButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
-      this.RefreshButton.Name = ResourceStrings.LookupString(15667);
-      this.RefreshButton.Size = new System.Drawing.Size(90, 22);
-      this.RefreshButton.Text = ResourceStrings.LookupString(15706);
-      this.RefreshButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-      this.RefreshButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
-      this.RefreshButton.ToolTipText = ResourceStrings.LookupString(15700);
-      this.RefreshButton.Click += new System.EventHandler(this.OnSelectAllClick);
+      this.SelectAllButton.AutoToolTip = false;
+      this.SelectAllButton.Enabled = false;
+      this.SelectAllButton.Image = PritaVan.Properties.Resources.Picture39;
+      this.SelectAllButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+      this.SelectAllButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+      this.SelectAllButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
+      this.SelectAllButton.Name = ResourceStrings.LookupString(15667);
+      this.SelectAllButton.Size = new System.Drawing.Size(90, 22);
+      this.SelectAllButton.Text = ResourceStrings.LookupString(15706);
+      this.SelectAllButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+      this.SelectAllButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
+      this.SelectAllButton.ToolTipText = ResourceStrings.LookupString(15700);
+      this.SelectAllButton.Click += new System.EventHandler(this.OnSelectAllClick);
       // 
-      // NextButton
+      // UndoButton
       // 
-      this.NextButton.AutoToolTip = false;
-      this.NextButton.Enabled = false;
-      this.NextButton.Image = PritaVan.Properties.Resources.Picture38;
-      this.NextButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-      this.NextButton.ImageTransparentColor = System.Drawing.Color.Magenta;
-      this.NextButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
-      this.NextButton.Name = ResourceStrings.LookupString(16304);
-      this.NextButton.Size = new System.Drawing.Size(56, 22);
-      this.NextButton.Text = ResourceStrings.LookupString(16294);
-      this.NextButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-      this.NextButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
-      this.NextButton.ToolTipText = ResourceStrings.LookupString(16344);
-      this.NextButton.Click += new System.EventHandler(this.OnUndoClick);
+      this.UndoButton.AutoToolTip = false;
+      this.UndoButton.Enabled = false;
+      this.UndoButton.Image = PritaVan.Properties.Resources.Picture38;
+      this.UndoButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+      this.UndoButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+      this.UndoButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
+      this.UndoButton.Name = ResourceStrings.LookupString(16304);
+      this.UndoButton.Size = new System.Drawing.Size(56, 22);
+      this.UndoButton.Text = ResourceStrings.LookupString(16294);
+      this.UndoButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+      this.UndoButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
+      this.UndoButton.ToolTipText = ResourceStrings.LookupString(16344);
+      this.UndoButton.Click += new System.EventHandler(this.OnUndoClick);
       // 
-      // LastButton
+      // RedoButton
       // 
-      this.LastButton.AutoToolTip = false;
-      this.LastButton.Enabled = false;
-      this.LastButton.Image = PritaVan.Properties.Resources.Picture21;
-      this.LastButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-      this.LastButton.ImageTransparentColor = System.Drawing.Color.Magenta;
-      this.LastButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
-      this.LastButton.Name = ResourceStrings.LookupString(12365);
-      this.LastButton.Size = new System.Drawing.Size(55, 22);
-      this.LastButton.Text = ResourceStrings.LookupString(12403);
-      this.LastButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-      this.LastButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
-      this.LastButton.ToolTipText = ResourceStrings.LookupString(12405);
-      this.LastButton.Click += new System.EventHandler(this.OnRedoClick);
+      this.RedoButton.AutoToolTip = false;
+      this.RedoButton.Enabled = false;
+      this.RedoButton.Image = PritaVan.Properties.Resources.Picture21;
+      this.RedoButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+      this.RedoButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+      this.RedoButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
+      this.RedoButton.Name = ResourceStrings.LookupString(12365);
+      this.RedoButton.Size = new System.Drawing.Size(55, 22);
+      this.RedoButton.Text = ResourceStrings.LookupString(12403);
+      this.RedoButton.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+      this.RedoButton.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
+      this.RedoButton.ToolTipText = ResourceStrings.LookupString(12405);
+      this.RedoButton.Click += new System.EventHandler(this.OnRedoClick);
       // 
       // ToolbarSeparator
       // 
       this.ToolbarSeparator.Name = ResourceStrings.LookupString(12388);
       this.ToolbarSeparator.Size = new System.Drawing.Size(6, 25);
       // 
-      // NavigatorHost
+      // SizeSliderHost
       // 
-      this.NavigatorHost.BackColor = System.Drawing.Color.Transparent;
-      this.NavigatorHost.BackgroundImage = ((System.Drawing.Image)(resources.GetObject(ResourceStrings.LookupString(16199))));
-      this.NavigatorHost.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-      this.NavigatorHost.Font = new System.Drawing.Font(ResourceStrings.LookupString(7775), 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-      this.NavigatorHost.Margin = new System.Windows.Forms.Padding(6, 1, 0, 2);
-      this.NavigatorHost.Name = ResourceStrings.LookupString(12438);
-      this.NavigatorHost.Size = new System.Drawing.Size(142, 22);
-      this.NavigatorHost.ToolTipText = ResourceStrings.LookupString(12416);
+      this.SizeSliderHost.BackColor = System.Drawing.Color.Transparent;
+      this.SizeSliderHost.BackgroundImage = ((System.Drawing.Image)(resources.GetObject(ResourceStrings.LookupString(16199))));
+      this.SizeSliderHost.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+      this.SizeSliderHost.Font = new System.Drawing.Font(ResourceStrings.LookupString(7775), 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+      this.SizeSliderHost.Margin = new System.Windows.Forms.Padding(6, 1, 0, 2);
+      this.SizeSliderHost.Name = ResourceStrings.LookupString(12438);
+      this.SizeSliderHost.Size = new System.Drawing.Size(142, 22);
+      this.SizeSliderHost.ToolTipText = ResourceStrings.LookupString(12416);
       // 
       // contextMenu
       // 
       this.contextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.ContextOpenMenuItem,
             this.ContextSeparatorOne,
-            this.HelpMenuItem,
-            this.HelpSeparator,
-            this.ContextSlideshowItem,
+            this.ContextBrowseFolderItem,
+            this.ContextBrowseFolderSeparator,
+            this.ContextPasteItem,
             this.ContextSeparatorTwo,
-            this.ContextDeleteItem});
+            this.ContextCameraImportItem});
       this.contextMenu.Name = ResourceStrings.LookupString(16225);
       this.contextMenu.Size = new System.Drawing.Size(234, 110);
       // 
@@ -392,38 +392,38 @@ namespace PritaVan
       this.ContextSeparatorOne.Name = ResourceStrings.LookupString(16011);
       this.ContextSeparatorOne.Size = new System.Drawing.Size(230, 6);
       // 
-      // HelpMenuItem
+      // ContextBrowseFolderItem
       // 
-      this.HelpMenuItem.Name = ResourceStrings.LookupString(16063);
-      this.HelpMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F)));
-      this.HelpMenuItem.Size = new System.Drawing.Size(233, 22);
-      this.HelpMenuItem.Text = ResourceStrings.LookupString(16093);
-      this.HelpMenuItem.Click += new System.EventHandler(this.OnBrowseFolderClick);
+      this.ContextBrowseFolderItem.Name = ResourceStrings.LookupString(16063);
+      this.ContextBrowseFolderItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F)));
+      this.ContextBrowseFolderItem.Size = new System.Drawing.Size(233, 22);
+      this.ContextBrowseFolderItem.Text = ResourceStrings.LookupString(16093);
+      this.ContextBrowseFolderItem.Click += new System.EventHandler(this.OnBrowseFolderClick);
       // 
-      // HelpSeparator
+      // ContextBrowseFolderSeparator
       // 
-      this.HelpSeparator.Name = ResourceStrings.LookupString(16120);
-      this.HelpSeparator.Size = new System.Drawing.Size(230, 6);
+      this.ContextBrowseFolderSeparator.Name = ResourceStrings.LookupString(16120);
+      this.ContextBrowseFolderSeparator.Size = new System.Drawing.Size(230, 6);
       // 
-      // ContextSlideshowItem
+      // ContextPasteItem
       // 
-      this.ContextSlideshowItem.Name = ResourceStrings.LookupString(12680);
-      this.ContextSlideshowItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
-      this.ContextSlideshowItem.Size = new System.Drawing.Size(233, 22);
-      this.ContextSlideshowItem.Text = ResourceStrings.LookupString(15672);
-      this.ContextSlideshowItem.Click += new System.EventHandler(this.OnPasteClick);
+      this.ContextPasteItem.Name = ResourceStrings.LookupString(12680);
+      this.ContextPasteItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
+      this.ContextPasteItem.Size = new System.Drawing.Size(233, 22);
+      this.ContextPasteItem.Text = ResourceStrings.LookupString(15672);
+      this.ContextPasteItem.Click += new System.EventHandler(this.OnPasteClick);
       // 
       // ContextSeparatorTwo
       // 
       this.ContextSeparatorTwo.Name = ResourceStrings.LookupString(12733);
       this.ContextSeparatorTwo.Size = new System.Drawing.Size(230, 6);
       // 
-      // ContextDeleteItem
+      // ContextCameraImportItem
       // 
-      this.ContextDeleteItem.Name = ResourceStrings.LookupString(12705);
-      this.ContextDeleteItem.Size = new System.Drawing.Size(233, 22);
-      this.ContextDeleteItem.Text = ResourceStrings.LookupString(12747);
-      this.ContextDeleteItem.Click += new System.EventHandler(this.OnCameraImportClick);
+      this.ContextCameraImportItem.Name = ResourceStrings.LookupString(12705);
+      this.ContextCameraImportItem.Size = new System.Drawing.Size(233, 22);
+      this.ContextCameraImportItem.Text = ResourceStrings.LookupString(12747);
+      this.ContextCameraImportItem.Click += new System.EventHandler(this.OnCameraImportClick);
       // 
       // HoverToolTip
       // 
@@ -440,7 +440,7 @@ namespace PritaVan
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
       this.AutoValidate = System.Windows.Forms.AutoValidate.EnableAllowFocusChange;
       this.BackColor = System.Drawing.SystemColors.Control;
-      this.Controls.Add(this.ThumbnailPanel);
+      this.Controls.Add(this.thumbnailHost);
       this.Controls.Add(this.toolStrip);
       this.DoubleBuffered = true;
       this.Font = new System.Drawing.Font(ResourceStrings.LookupString(7775), 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -456,7 +456,7 @@ namespace PritaVan
       this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseMove);
       this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseUp);
       this.Resize += new System.EventHandler(this.UpdateLayout);
-      this.ThumbnailPanel.ResumeLayout(false);
+      this.thumbnailHost.ResumeLayout(false);
       this.overlayPanel.ResumeLayout(false);
       this.toolStrip.ResumeLayout(false);
       this.toolStrip.PerformLayout();

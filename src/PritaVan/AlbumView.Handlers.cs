@@ -15,7 +15,7 @@ namespace PritaVan
 		{
 			bool wasShown = ThumbnailsShown;
 			ThumbnailsShown = false;
-			thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(e.Index);
+			thumbnailSize = ThumbnailPanel.CalculateSize(e.Index);
 
 			if (HasSelection)
 			{
@@ -103,7 +103,7 @@ namespace PritaVan
 
 		private void OnSelectAllClick(object sender, EventArgs e)
 		{
-			SetAllSelected(RefreshButton.Text.Contains(ResourceStrings.LookupString(14766)));
+			SetAllSelected(SelectAllButton.Text.Contains(ResourceStrings.LookupString(14766)));
 		}
 
 		private void OnUndoClick(object sender, EventArgs e)

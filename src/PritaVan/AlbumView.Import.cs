@@ -141,25 +141,25 @@ namespace PritaVan
         {
             // Whole cells only. For example, an 800 wide panel with 100 + 60 per cell gives 5
             // columns, a 500 high panel with 100 + 25 per cell gives 4 rows, so PageCapacity is 20.
-            GridLayout.Columns=ThumbnailPanel.Width/(thumbnailSize.Width+CellMargin.Width);
-            this.PageCapacity=GridLayout.Columns*(ThumbnailPanel.Height/(thumbnailSize.Height+CellMargin.Height));
+            GridLayout.Columns=thumbnailHost.Width/(thumbnailSize.Width+CellMargin.Width);
+            this.PageCapacity=GridLayout.Columns*(thumbnailHost.Height/(thumbnailSize.Height+CellMargin.Height));
         }
 
         private void UpdateSelectAllButton()
         {
             if(this.ItemCount==this.ItemCount2)
             {
-                this.RefreshButton.Text=DefaultCaption;
-                this.RefreshButton.Image=Resources.Picture39;
-                this.RefreshButton.ToolTipText=
-                    this.RefreshButton.ToolTipText.Replace
+                this.SelectAllButton.Text=DefaultCaption;
+                this.SelectAllButton.Image=Resources.Picture39;
+                this.SelectAllButton.ToolTipText=
+                    this.SelectAllButton.ToolTipText.Replace
                         (ResourceStrings.LookupString(14766),ResourceStrings.LookupString(14753));
                 return;
             }
 
-            this.RefreshButton.Text=DefaultButtonText;
-            this.RefreshButton.Image=Resources.Picture35;
-            this.RefreshButton.ToolTipText=RefreshButton.ToolTipText.Replace(ResourceStrings.LookupString(14753),ResourceStrings.LookupString(14766));
+            this.SelectAllButton.Text=DefaultButtonText;
+            this.SelectAllButton.Image=Resources.Picture35;
+            this.SelectAllButton.ToolTipText=SelectAllButton.ToolTipText.Replace(ResourceStrings.LookupString(14753),ResourceStrings.LookupString(14766));
         }
 
         internal bool HandleDrop(StringCollection paths)

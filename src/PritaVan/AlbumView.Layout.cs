@@ -17,27 +17,27 @@ namespace PritaVan
 							 thumbnailSize.Height+CellMargin.Height);
 			// The scroll bar's width is reserved up front; it is given back below only when the
 			// grid fits without scrolling.
-			int width=ThumbnailPanel.Width-scrollBar.Width;
+			int width=thumbnailHost.Width-scrollBar.Width;
 			int count=CurrentViewState.Count;
 			if (LayoutState!=null)
 				{
 				int height=GridLayout.ComputeGridHeight(count,cellSize,width,CellMargin.Height);
 				// If the grid fits without the scroll bar, the layout is recomputed at full width,
 				// since more columns can reduce the height.
-				if (height<ThumbnailPanel.Height)
+				if (height<thumbnailHost.Height)
 				  {
 					width+=scrollBar.Width;
 					height=GridLayout.ComputeGridHeight(count,cellSize,width,CellMargin.Height);
 					scrollBar.Visible=false;
 				  }
-				if (height>ThumbnailPanel.Height)
+				if (height>thumbnailHost.Height)
 				  {
-					scrollBar.ViewportSize=ThumbnailPanel.Height-ThumbnailPanel.Height/5;
+					scrollBar.ViewportSize=thumbnailHost.Height-thumbnailHost.Height/5;
 					// One step is a two-hundredth of the grid height, and at least 1.
 					scrollBar.SmallChange=Math.Max(1,height/200);
 					// The range is the grid height less the part of the viewport not covered by a;
 					// this assumes height exceeds the panel height, which the branch guarantees.
-					scrollBar.Maximum=height-(ThumbnailPanel.Height-scrollBar.ViewportSize);
+					scrollBar.Maximum=height-(thumbnailHost.Height-scrollBar.ViewportSize);
 				    scrollBar.Visible=true;
 					scrollBar.Refresh();
 				  }
@@ -45,7 +45,7 @@ namespace PritaVan
 					scrollBar.Reset();
 
 				// The item panel takes the grid's full height so the scroll bar can move it inside
-				// ThumbnailPanel.
+				// thumbnailHost.
 				itemPanel.Size=new Size(width,height);
 				ArrangeControls(cellSize);
 			}

@@ -111,35 +111,35 @@ namespace PritaVan
 
 		private Timer refreshTimer;
 
-		private Panel ThumbnailPanel;
+		private Panel thumbnailHost;
 
 		private ToolStrip toolStrip;
 
-		private ToolStripDropDownButton ViewMenuButton;
+		private ToolStripDropDownButton AddMenuButton;
 
-		private ToolStripMenuItem ViewModeMenuItem;
+		private ToolStripMenuItem OpenFilesMenuItem;
 
-		private ToolStripSeparator ViewMenuSeparator;
+		private ToolStripSeparator OpenFilesSeparator;
 
-		private ToolStripMenuItem SlideshowMenuItem;
+		private ToolStripMenuItem PasteMenuItem;
 
-		private ToolStripSeparator SlideshowSeparator;
+		private ToolStripSeparator PasteSeparator;
 
-		private ToolStripMenuItem FullscreenMenuItem;
+		private ToolStripMenuItem CameraImportMenuItem;
 
-		private ToolStripButton PreviousButton;
+		private ToolStripButton DeleteButton;
 
-		private ToolStripButton RefreshButton;
+		private ToolStripButton SelectAllButton;
 
-		private ToolStripButton NextButton;
+		private ToolStripButton UndoButton;
 
-		private ToolStripButton LastButton;
+		private ToolStripButton RedoButton;
 
 		private ToolStripSeparator ToolbarSeparator;
 
 		private ChannelScrollBar scrollBar;
 
-		private SelectionHost NavigatorHost;
+		private SelectionHost SizeSliderHost;
 
 		private Panel itemPanel;
 
@@ -149,11 +149,11 @@ namespace PritaVan
 
 		private ToolStripSeparator ContextSeparatorOne;
 
-		private ToolStripMenuItem ContextSlideshowItem;
+		private ToolStripMenuItem ContextPasteItem;
 
 		private ToolStripSeparator ContextSeparatorTwo;
 
-		private ToolStripMenuItem ContextDeleteItem;
+		private ToolStripMenuItem ContextCameraImportItem;
 
 		private ImageList ThumbnailImages;
 
@@ -165,31 +165,31 @@ namespace PritaVan
 
 		private ImageList IconImages;
 
-		private ToolStripMenuItem SettingsMenuItem;
+		private ToolStripMenuItem BrowseFolderMenuItem;
 
-		private ToolStripSeparator SettingsSeparator;
+		private ToolStripSeparator BrowseFolderSeparator;
 
-		private ToolStripMenuItem HelpMenuItem;
+		private ToolStripMenuItem ContextBrowseFolderItem;
 
-		private ToolStripSeparator HelpSeparator;
+		private ToolStripSeparator ContextBrowseFolderSeparator;
 
 		internal AlbumView(MainForm owner)
 		{
 			InitializeComponent();
 			Owner = owner;
 			scrollBar.Width = SystemInformation.VerticalScrollBarWidth;
-			RefreshButton.AutoSize = false;
-			RefreshButton.Text = DefaultButtonText;
-			RefreshButton.Image = Properties.Resources.Picture35;
+			SelectAllButton.AutoSize = false;
+			SelectAllButton.Text = DefaultButtonText;
+			SelectAllButton.Image = Properties.Resources.Picture35;
 			toolStrip.PerformLayout();
-			ThumbnailSizeSetting = NavigatorHost.MyButtons.Value;
-			thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(NavigatorHost.MyButtons.Value);
+			ThumbnailSizeSetting = SizeSliderHost.MyButtons.Value;
+			thumbnailSize = ThumbnailPanel.CalculateSize(SizeSliderHost.MyButtons.Value);
 			// Keeps a copy of the view menu items, so RebuildDropDownItems can add them back after
 			// the drop-down has been emptied.
-			CachedDropDownItems = new ToolStripItem[ViewMenuButton.DropDownItems.Count];
-			ViewMenuButton.DropDownItems.CopyTo(CachedDropDownItems, 0);
+			CachedDropDownItems = new ToolStripItem[AddMenuButton.DropDownItems.Count];
+			AddMenuButton.DropDownItems.CopyTo(CachedDropDownItems, 0);
 			MouseWheel += new MouseEventHandler(OnMouseWheel);
-			NavigatorHost.ButtonClick += new EventHandler<SelectionEventArgs>(HandleItemSelected);
+			SizeSliderHost.ButtonClick += new EventHandler<SelectionEventArgs>(HandleItemSelected);
 			Dock = DockStyle.Fill;
 			CreateAlbum();
 			Padding margin = itemPanel.Margin;
@@ -210,7 +210,7 @@ namespace PritaVan
 		{
 			get
 			{
-				return ThumbnailPanel;
+				return thumbnailHost;
 			}
 		}
 
@@ -284,9 +284,9 @@ namespace PritaVan
 			{
 				// Stores the setting first, then derives the displayed size from it.
 				// ThumbnailWidth then returns the derived width, not the raw value.
-				NavigatorHost.MyButtons.Value = value;
+				SizeSliderHost.MyButtons.Value = value;
 				ThumbnailSizeSetting = value;
-				thumbnailSize = PritaVan.ThumbnailPanel.CalculateSize(value);
+				thumbnailSize = ThumbnailPanel.CalculateSize(value);
 			}
 		}
 
@@ -333,13 +333,13 @@ namespace PritaVan
 				return;
 			}
 			bool hasSelection = HasSelection;
-			PreviousButton.Enabled = ItemCount > 0;
-			RefreshButton.Enabled = hasSelection;
-			NavigatorHost.Enabled = hasSelection;
+			DeleteButton.Enabled = ItemCount > 0;
+			SelectAllButton.Enabled = hasSelection;
+			SizeSliderHost.Enabled = hasSelection;
 			// Captions are hidden whenever the album has items.
 			CaptionsShown = !hasSelection;
-			NextButton.Enabled = Owner.HasUndo;
-			LastButton.Enabled = Owner.HasRedo;
+			UndoButton.Enabled = Owner.HasUndo;
+			RedoButton.Enabled = Owner.HasRedo;
 			UpdateSelectAllButton();
 		}
 
@@ -350,8 +350,8 @@ namespace PritaVan
 
 		internal void RebuildDropDownItems()
 		{
-			ViewMenuButton.DropDownItems.AddRange(CachedDropDownItems);
-			ViewMenuButton.ToolTipText = DropDownToolTip;
+			AddMenuButton.DropDownItems.AddRange(CachedDropDownItems);
+			AddMenuButton.ToolTipText = DropDownToolTip;
 			Refresh();
 		}
 
@@ -365,8 +365,8 @@ namespace PritaVan
 			// Enabled states are left unchanged while the view is hidden.
 			if (Visible)
 			{
-				SlideshowMenuItem.Enabled = enabled;
-				ContextSlideshowItem.Enabled = enabled;
+				PasteMenuItem.Enabled = enabled;
+				ContextPasteItem.Enabled = enabled;
 			}
 		}
 
@@ -429,7 +429,7 @@ namespace PritaVan
 			}
 			AlbumItemList album = panel.Item.Album;
 			Point location = itemPanel.PointToScreen(panel.Center);
-			Rectangle bounds = RectangleToScreen(ThumbnailPanel.Bounds);
+			Rectangle bounds = RectangleToScreen(thumbnailHost.Bounds);
 			// The view does not move when the thumbnail centre is already on screen, or when the
 			// item has no album.
 			if (bounds.Contains(location) || album == null)
@@ -534,7 +534,7 @@ namespace PritaVan
 			{
 				return index;
 			}
-			if (!(itemPanel.Controls[index] is PritaVan.ThumbnailPanel))
+			if (!(itemPanel.Controls[index] is ThumbnailPanel))
 			{
 				index += step;
 			}
