@@ -165,7 +165,7 @@ namespace PritaVan
       this.itemPanel.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
       this.itemPanel.Paint += new System.Windows.Forms.PaintEventHandler(this.OnPaintThumbnails);
       this.itemPanel.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseClickOff);
-      this.itemPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnTileMouseDown);
+      this.itemPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseDown);
       this.itemPanel.MouseMove += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseMove);
       this.itemPanel.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseUp);
       // 
@@ -452,7 +452,7 @@ namespace PritaVan
       this.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnPanelDragEnter);
       this.DragOver += new System.Windows.Forms.DragEventHandler(this.OnPanelDragOver);
       this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseClickOff);
-      this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnTileMouseDown);
+      this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseDown);
       this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseMove);
       this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnPanelMouseUp);
       this.Resize += new System.EventHandler(this.UpdateLayout);

@@ -33,7 +33,7 @@ namespace PritaVan
         }
         internal String GetItemName(PhotoFile item)
         {
-            return CurrentViewState.JoinNames(item);
+            return CurrentAlbum.JoinNames(item);
         }
         void OnPanelDragEnter(object sender, DragEventArgs e)
         {
@@ -98,7 +98,7 @@ namespace PritaVan
                     String[] indices = data.Split(',');
                     // Drag borders are cleared before the reorder, while the indices still match
                     // the controls in itemPanel.
-                    this.RemoveIndices(indices);
+                    this.ClearDragBorders(indices);
                     if (HoverItem != null)
                     {
                         Int32 insertIndex = HoverItem.Item.Position;
@@ -140,7 +140,7 @@ namespace PritaVan
 
             return !found;
         }
-        void RemoveIndices(String[] indices)
+        void ClearDragBorders(String[] indices)
         {
             String entry;
             Int32 j;
@@ -172,7 +172,7 @@ namespace PritaVan
                 if (!Int32.TryParse(entry, out itemIndex))
                     continue;
 
-                PhotoFile item = CurrentViewState[itemIndex];
+                PhotoFile item = CurrentAlbum[itemIndex];
                 items.Add(item);
             }
 
@@ -188,7 +188,7 @@ namespace PritaVan
                     insertIndex--;
             }
 
-            CurrentViewState.RemoveItems(items.ToArray());
+            CurrentAlbum.RemoveItems(items.ToArray());
             Owner.PushUndo(new ItemsUndoStep(items.ToArray(), this, DUndoType.Remove, stamp));
             foreach (PhotoFile item in items)
             {
@@ -201,7 +201,7 @@ namespace PritaVan
             }
 
             this.RemoveItems(items.ToArray());
-            CurrentViewState.ReorderItems(moved.ToArray());
+            CurrentAlbum.ReorderItems(moved.ToArray());
             Owner.PushUndo(new ItemsUndoStep(moved.ToArray(), this, DUndoType.Add, stamp));
             Owner.ResetStamp();
             this.RefreshView();
@@ -213,7 +213,7 @@ namespace PritaVan
             if (!new Keyboard().CtrlKeyDown)
                 this.SetAllSelected(false);
         }
-        void OnTileMouseDown(object sender, MouseEventArgs e)
+        void OnPanelMouseDown(object sender, MouseEventArgs e)
         {
             ThumbnailPanel tile = sender as ThumbnailPanel;
             this.RouteMouseDown(e, tile);

@@ -11,7 +11,7 @@ namespace PritaVan
 		/// Thumbnail display is suspended while the selection changes and restored to its previous
 		/// value afterwards, not forced on.
 		/// </summary>
-		private void HandleItemSelected(object sender, SelectionEventArgs e)
+		private void OnSizeSliderChanged(object sender, SelectionEventArgs e)
 		{
 			bool wasShown = ThumbnailsShown;
 			ThumbnailsShown = false;

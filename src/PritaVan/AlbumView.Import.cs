@@ -278,11 +278,11 @@ namespace PritaVan
             if(paths==null||node==null)
                 return;
 
-            if(this.CurrentViewState==null)
+            if(this.CurrentAlbum==null)
                 throw new ArgumentException
                     (ResourceStrings.LookupString(14610)+node.Text);
 
-            this.CurrentViewState.InsertAt=0;
+            this.CurrentAlbum.InsertAt=0;
 
             // Batches larger than InlineLoadLimit run on a worker thread with a modal progress
             // dialog. Smaller batches run inline.
@@ -306,16 +306,16 @@ namespace PritaVan
 
         internal void ProcessPaths(StringCollection paths)
         {
-            if(paths!=null&&this.CurrentViewState!=null)
+            if(paths!=null&&this.CurrentAlbum!=null)
             {
                 this.AddPathsToTree(paths);
 
                 // A failed commit is reported as the album limit. AccumulatedOffset is then
                 // resynchronised to the real count.
-                if(!this.CurrentViewState.CommitPending())
+                if(!this.CurrentAlbum.CommitPending())
                     this.Owner.ShowLimitMessage();
 
-                this.AccumulatedOffset=this.CurrentViewState.Count;
+                this.AccumulatedOffset=this.CurrentAlbum.Count;
             }
         }
 
@@ -325,13 +325,13 @@ namespace PritaVan
             int count=unique.Count;
             int last=count-1;
 
-            this.CurrentViewState.ClearPending();
+            this.CurrentAlbum.ClearPending();
             this.ValidImageCount=0;
 
             for(int i=0;i<count;i++)
             {
                 string path=unique[i];
-                if(this.CurrentViewState.ContainsPath(path))
+                if(this.CurrentAlbum.ContainsPath(path))
                 {
                     // A path already in the view still counts toward AddedCount, so dropping
                     // only duplicates still reports success.
@@ -341,7 +341,7 @@ namespace PritaVan
                 {
                     this.ValidImageCount++;
 
-                    var item=this.CurrentViewState.LoadItem(path);
+                    var item=this.CurrentAlbum.LoadItem(path);
                     // The last index tells the progress update to finish. A false result stops the
                     // loop, for example on cancel or at the limit.
                     if(item!=null&&!this.TryAddItem(i==last,item))
@@ -358,13 +358,13 @@ namespace PritaVan
                 return false;
 
             // Checked before any counter changes, so a rejected item leaves every count untouched.
-            if(!this.UpdateProgress(isLast)||this.AccumulatedOffset>=Program.ThumbnailSize)
+            if(!this.CommitPendingItems(isLast)||this.AccumulatedOffset>=Program.ThumbnailSize)
                 return false;
 
             this.AddedCount++;
             this.AccumulatedOffset++;
             this.LoadedItems.Add(item);
-            this.CurrentViewState.AddPending(item);
+            this.CurrentAlbum.AddPending(item);
             this.selectedItems.Add(item);
             this.Owner.UpdatePhotoCount();
 

@@ -18,7 +18,7 @@ namespace PritaVan
 			// The scroll bar's width is reserved up front; it is given back below only when the
 			// grid fits without scrolling.
 			int width=thumbnailHost.Width-scrollBar.Width;
-			int count=CurrentViewState.Count;
+			int count=CurrentAlbum.Count;
 			if (LayoutState!=null)
 				{
 				int height=GridLayout.ComputeGridHeight(count,cellSize,width,CellMargin.Height);
@@ -79,12 +79,12 @@ namespace PritaVan
 		internal void SyncControls()
 		{
 			// Adds panels only for items that have none; existing panels are kept as they are.
-			if (CurrentViewState.HasChanges)		
+			if (CurrentAlbum.HasChanges)		
 				{
 				itemPanel.SuspendLayout();
 				ThumbnailPanel 	panel;
 				bool missing;
-				foreach (PhotoFile item in CurrentViewState.Items)
+				foreach (PhotoFile item in CurrentAlbum.Items)
 				  {
 					missing=true;
 					foreach (Control control in itemPanel.Controls)
@@ -109,7 +109,7 @@ namespace PritaVan
 				 }
 				// Renumbering comes after the panels are inserted, because SetChildIndex above
 				// relies on the old positions.
-				CurrentViewState.RenumberItems(0);
+				CurrentAlbum.RenumberItems(0);
 				itemPanel.ResumeLayout(true);
 			}
 		}
@@ -245,13 +245,13 @@ namespace PritaVan
 
 		private void CreateAlbum()
 		{
-			if (CurrentViewState!=null)
-				CurrentViewState.ClearItems();
-			CurrentViewState=new AlbumItemList();
-			CurrentViewState.Attach(this);
-			CurrentViewState.Settings.Key=ResourceStrings.LookupString(6216);
-			RootNode.Tag=CurrentViewState;
-			CurrentViewState.Node=RootNode;
+			if (CurrentAlbum!=null)
+				CurrentAlbum.ClearItems();
+			CurrentAlbum=new AlbumItemList();
+			CurrentAlbum.Attach(this);
+			CurrentAlbum.Settings.Key=ResourceStrings.LookupString(6216);
+			RootNode.Tag=CurrentAlbum;
+			CurrentAlbum.Node=RootNode;
 		}
 
 		//------

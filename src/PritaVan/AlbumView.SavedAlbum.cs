@@ -192,9 +192,9 @@ namespace PritaVan
                             if (!string.IsNullOrEmpty(caption))
                             {
                                 this.CreateAlbum();
-                                this.CurrentViewState.Settings.Caption = caption;
-                                this.CurrentViewState.Settings.Subtitle = subtitle;
-                                this.CurrentViewState.Settings.Key = key;
+                                this.CurrentAlbum.Settings.Caption = caption;
+                                this.CurrentAlbum.Settings.Subtitle = subtitle;
+                                this.CurrentAlbum.Settings.Key = key;
                                 this.ReadItems(albumNodes[0]);
                             }
                         }
@@ -210,7 +210,7 @@ namespace PritaVan
             bool result = false;
             if (albumNode != null)
             {
-                if (CurrentViewState != null)
+                if (CurrentAlbum != null)
                 {
                     XmlNodeList itemNodes = albumNode.SelectNodes(ResourceStrings.LookupString(15323));
                     if (itemNodes != null)
@@ -231,11 +231,11 @@ namespace PritaVan
 
             while (index < itemNodes.Count)
             {
-                item = this.CreateItem(itemNodes[index], this.CurrentViewState);
+                item = this.CreateItem(itemNodes[index], this.CurrentAlbum);
                 if (item != null)
                 {
                     LoadedItems.Add(item);
-                    this.CurrentViewState.AddPending(item);
+                    this.CurrentAlbum.AddPending(item);
                     this.AddedCount++;
                     AccumulatedOffset++;
                 }
@@ -243,12 +243,12 @@ namespace PritaVan
                 // commit is still forced so the photos already added are not lost.
                 if (this.IsBackgroundLoad && !this.PollProgressDialog(false))
                 {
-                    this.UpdateProgress(true);
+                    this.CommitPendingItems(true);
                     completed = false;
                     break;
                 }
                 this.Owner.UpdatePhotoCount();
-                this.UpdateProgress(index == lastIndex);
+                this.CommitPendingItems(index == lastIndex);
                 index++;
             }
             this.RefreshView();
@@ -296,19 +296,19 @@ namespace PritaVan
         }
 
         // Commits the images found to the list and refreshes the grid
-        private bool UpdateProgress(bool isLast)
+        private bool CommitPendingItems(bool isLast)
         {
             bool committed = true;
             // Commits once per full row, for example after photos 4, 8 and 12 with four columns,
             // and on the final item. A zero column count makes this throw.
             if ((AddedCount % PritaVan.GridLayout.Columns == 0) || isLast)
             {
-                committed = this.CurrentViewState.CommitPending();
+                committed = this.CurrentAlbum.CommitPending();
                 if (!committed)
                 {
                     Owner.ShowLimitMessage();
                 }
-                AccumulatedOffset = this.CurrentViewState.Count;
+                AccumulatedOffset = this.CurrentAlbum.Count;
                 if (AddedCount <= this.PageCapacity && PritaVan.GridLayout.Columns > 0)
                 {
                     // Runs RefreshView on the UI thread. The short sleep gives the grid time to
@@ -337,15 +337,15 @@ namespace PritaVan
                     {
                         // These settings are applied before the reset and the load checks, so they
                         // hold even when no upload starts.
-                        this.CurrentViewState.ConfigureSettings(settingsForm.EnteredText, settingsForm.SelectedTagValue);
+                        this.CurrentAlbum.ConfigureSettings(settingsForm.EnteredText, settingsForm.SelectedTagValue);
                         IsBusy = true;
                         GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(15133), settingsForm.EnteredText));
                         if (settingsForm.HasChanges)
                         {
-                            this.CurrentViewState.ResetItems();
+                            this.CurrentAlbum.ResetItems();
                         }
                         // Falls back to RunUploadWorker only when the load was not started.
-                        if (!this.TryBeginLoad())
+                        if (!this.TryBeginUpload())
                         {
                             result = this.RunUploadWorker();
                         }
@@ -366,23 +366,23 @@ namespace PritaVan
             return (result);
         }
 
-        private bool TryBeginLoad()
+        private bool TryBeginUpload()
         {
             // Starts false, so the method returns true only when the inner block runs.
             IsBusy = false;
-            if (this.CurrentViewState.IsIdle)
+            if (this.CurrentAlbum.IsIdle)
             {
                 // Double-checked: IsIdle is checked again under the lock, so only one caller
                 // starts the upload.
                 lock (this.syncLock)
                 {
-                    if (this.CurrentViewState.IsIdle)
+                    if (this.CurrentAlbum.IsIdle)
                     {
                         Thread.Sleep(10);
                         PritaVan.UploadWorkerPool.StopUploads(UploadSession.Shutdown, false);
-                        this.CurrentViewState.RefreshItems();
-                        this.CreateProgressDialog(this.CurrentViewState.Count, ResourceStrings.LookupString(15162), ResourceStrings.LookupString(15165), System.Drawing.Color.Blue);
-                        progressDialog.AddProgress(this.CurrentViewState.ErrorCount);
+                        this.CurrentAlbum.RefreshItems();
+                        this.CreateProgressDialog(this.CurrentAlbum.Count, ResourceStrings.LookupString(15162), ResourceStrings.LookupString(15165), System.Drawing.Color.Blue);
+                        progressDialog.AddProgress(this.CurrentAlbum.ErrorCount);
                         Thread.Sleep(100);
                         this.IsInitialized = true;
                         IsBusy = true;
@@ -400,9 +400,9 @@ namespace PritaVan
         /// The dialog opens only when the view is idle, loading was started, the control is busy
         /// and the dialog still exists. A cancel there is stored in IsUploadCancelled.
         /// </summary>
-        private void ShowProgress()
+        private void ShowUploadDialog()
         {
-            if (this.CurrentViewState.IsIdle &&
+            if (this.CurrentAlbum.IsIdle &&
                 this.IsInitialized &&
                 this.IsBusy &&
                 progressDialog != null &&

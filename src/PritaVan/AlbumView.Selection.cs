@@ -74,7 +74,7 @@ namespace PritaVan
         internal void SetAllSelected(bool selected)
         {
             selectedItems.Clear();
-            selectedItems.AddRange(CurrentViewState.SelectItems(selected));
+            selectedItems.AddRange(CurrentAlbum.SelectItems(selected));
             PushSelectUndo();
             foreach (Control control in itemPanel.Controls)
             {
@@ -85,15 +85,15 @@ namespace PritaVan
         }
         internal void SetAlbumItemsSelected(bool selected)
         {
-            if (CurrentViewState != null)
+            if (CurrentAlbum != null)
             {
                 selectedItems.Clear();
-                selectedItems.AddRange(CurrentViewState.SelectItems(selected));
+                selectedItems.AddRange(CurrentAlbum.SelectItems(selected));
                 PushSelectUndo();
                 foreach (Control control in itemPanel.Controls)
                 {
                     ThumbnailPanel panel = control as ThumbnailPanel;
-                    if (panel != null && panel.Metadata == CurrentViewState) { SetItemSelected(panel, selected); }
+                    if (panel != null && panel.Metadata == CurrentAlbum) { SetItemSelected(panel, selected); }
                 }
             }
             RefreshLayout2();

@@ -112,7 +112,7 @@ namespace PritaVan
         internal PhotoFile[] ExtractSelectedItems()
         {
             List<PhotoFile> files = new List<PhotoFile>();
-            files.AddRange(CurrentViewState.TakeSelected());
+            files.AddRange(CurrentAlbum.TakeSelected());
             // Panels are gathered first and removed in a second loop because removing from
             // itemPanel.Controls while enumerating it would break the enumeration.
             List<ThumbnailPanel> panels = new List<ThumbnailPanel>();
@@ -347,7 +347,7 @@ namespace PritaVan
                 files[0] = panel.Item;
                 int index = itemPanel.Controls.IndexOf(panel);
                 itemPanel.SuspendLayout();
-                CurrentViewState.RemoveItems(files);
+                CurrentAlbum.RemoveItems(files);
                 Owner.RemovePhotos(files, false);
 
                 // Moves the button display to the following thumbnail. This is posted with

@@ -22,11 +22,11 @@ namespace PritaVan
 
       if(IsUploadCancelled == false)
       {
-        ProgressDialog dialog = new ProgressDialog(CurrentViewState.Settings.Caption);
+        ProgressDialog dialog = new ProgressDialog(CurrentAlbum.Settings.Caption);
 
         worker = new BackgroundWorker();
         worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnDialogWorkerCompleted);
-        worker.DoWork += new DoWorkEventHandler(CurrentViewState.ProcessInBackground);
+        worker.DoWork += new DoWorkEventHandler(CurrentAlbum.ProcessInBackground);
         worker.RunWorkerAsync(dialog);
 
         // This is modal and returns once OnDialogWorkerCompleted closes the dialog or the user
@@ -35,11 +35,11 @@ namespace PritaVan
 
         if(dialog.IsCancelRequested == true)
         {
-          CacheManager.WriteLogEntry(LogLevel.Warning, String.Format(ResourceStrings.LookupString(15146), CurrentViewState.Settings.Caption));
+          CacheManager.WriteLogEntry(LogLevel.Warning, String.Format(ResourceStrings.LookupString(15146), CurrentAlbum.Settings.Caption));
         }
         else if(dialog.KeepRunning == true)
         {
-          about = new AboutForm(CurrentViewState);
+          about = new AboutForm(CurrentAlbum);
 
           Owner.ReduceCount();
           about.ShowDialog(this);
@@ -82,9 +82,9 @@ namespace PritaVan
     {
       if(UploadWorkerPool.ActiveCount == 0)
       {
-        if(CurrentViewState.IsIdle == false)
+        if(CurrentAlbum.IsIdle == false)
         {
-          UploadWorkerPool.StartUploads(CurrentViewState.GetReadyItems(), Program.GetPrimaryLimit(), Program.GetSecondaryLimit());
+          UploadWorkerPool.StartUploads(CurrentAlbum.GetReadyItems(), Program.GetPrimaryLimit(), Program.GetSecondaryLimit());
         }
       }
     }
@@ -150,7 +150,7 @@ namespace PritaVan
       case UploadSession.Started:
         if(IsBusy == true)
         {
-          BeginInvoke(new MethodInvoker(ShowProgress));
+          BeginInvoke(new MethodInvoker(ShowUploadDialog));
         }
         break;
 
@@ -258,7 +258,7 @@ namespace PritaVan
       {
         if(IsBusy == true)
         {
-          if(CurrentViewState.IsIdle == true)
+          if(CurrentAlbum.IsIdle == true)
           {
             // IsBusy and IsIdle are tested again inside the lock because another progress or
             // completion handler may have changed them before the lock was taken.
@@ -266,7 +266,7 @@ namespace PritaVan
             {
               if(IsBusy == true)
               {
-                if(CurrentViewState.IsIdle == true)
+                if(CurrentAlbum.IsIdle == true)
                 {
                   PollUploadDialog(true);
 
@@ -296,7 +296,7 @@ namespace PritaVan
         {
           // Repeats until ProcessedCount reaches ErrorCount. If PollUploadDialog returns false,
           // all uploads are stopped with Abort and the loop is left.
-          while(progressDialog.ProcessedCount < CurrentViewState.ErrorCount)
+          while(progressDialog.ProcessedCount < CurrentAlbum.ErrorCount)
           {
             if(PollUploadDialog(false) == false)
             {

@@ -37,7 +37,7 @@ namespace PritaVan
 
 		private ToolStripItem[] CachedDropDownItems;
 
-		private AlbumItemList CurrentViewState;
+		private AlbumItemList CurrentAlbum;
 
 		private ThumbnailPanel SelectedItem;
 
@@ -189,7 +189,7 @@ namespace PritaVan
 			CachedDropDownItems = new ToolStripItem[AddMenuButton.DropDownItems.Count];
 			AddMenuButton.DropDownItems.CopyTo(CachedDropDownItems, 0);
 			MouseWheel += new MouseEventHandler(OnMouseWheel);
-			SizeSliderHost.ButtonClick += new EventHandler<SelectionEventArgs>(HandleItemSelected);
+			SizeSliderHost.ButtonClick += new EventHandler<SelectionEventArgs>(OnSizeSliderChanged);
 			Dock = DockStyle.Fill;
 			CreateAlbum();
 			Padding margin = itemPanel.Margin;
@@ -234,7 +234,7 @@ namespace PritaVan
 		{
 			get
 			{
-				return CurrentViewState;
+				return CurrentAlbum;
 			}
 		}
 
@@ -310,13 +310,13 @@ namespace PritaVan
 			Invoke(new MethodInvoker(progressDialog.Close));
 		}
 
-		internal bool HasSelection => CurrentViewState.HasItems;
+		internal bool HasSelection => CurrentAlbum.HasItems;
 
 		internal int CurrentOffset => AccumulatedOffset;
 
-		public int ItemCount2 => CurrentViewState.Count;
+		public int ItemCount2 => CurrentAlbum.Count;
 
-		internal int ItemCount => CurrentViewState.UnselectedCount;
+		internal int ItemCount => CurrentAlbum.UnselectedCount;
 
 		internal void AddOffset(int offset)
 		{
@@ -343,9 +343,9 @@ namespace PritaVan
 			UpdateSelectAllButton();
 		}
 
-		internal void SetEmptyStateVisible(bool isEmpty)
+		internal void SetEmptyStateVisible(bool hasPhotos)
 		{
-			overlayPanel.Visible = !isEmpty;
+			overlayPanel.Visible = !hasPhotos;
 		}
 
 		internal void RebuildDropDownItems()
