@@ -105,7 +105,7 @@ namespace PritaVan
         }
 
         /// <summary>
-        /// Panels whose item was taken from the view state are detached from itemPanel and reset,
+        /// Panels whose item was taken from the album are detached from itemPanel and reset,
         /// and the taken files are returned. Every child of itemPanel is cast to ThumbnailPanel
         /// here, so another kind of control throws InvalidCastException.
         /// </summary>

@@ -184,7 +184,7 @@ namespace PritaVan
 			toolStrip.PerformLayout();
 			ThumbnailSizeSetting = SizeSliderHost.MyButtons.Value;
 			thumbnailSize = ThumbnailPanel.CalculateSize(SizeSliderHost.MyButtons.Value);
-			// Keeps a copy of the view menu items, so RebuildDropDownItems can add them back after
+			// Keeps a copy of the add menu items, so RebuildDropDownItems can add them back after
 			// the drop-down has been emptied.
 			CachedDropDownItems = new ToolStripItem[AddMenuButton.DropDownItems.Count];
 			AddMenuButton.DropDownItems.CopyTo(CachedDropDownItems, 0);
