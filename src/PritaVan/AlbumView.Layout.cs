@@ -221,9 +221,9 @@ namespace PritaVan
 	
 		//------
 
-		internal void ShowContextMenu(Point p)
+		internal void ShowContextMenu(Point location)
 		{
-			contextMenu.Show(p);
+			contextMenu.Show(location);
 		}
 
 		//------
