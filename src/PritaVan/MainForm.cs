@@ -84,8 +84,7 @@ namespace PritaVan
             this.photoView.Dock = DockStyle.Fill;
             this.viewPanel.Controls.Add(this.photoView);
             this.pagePanel.Location = new Point(this.offsetPanel.Location.X, this.offsetPanel.Location.Y);
-            bool flag = Program.Thumbnail != null;
-            if (flag)
+            if (Program.Thumbnail != null)
             {
                 this.ApplyGroupButtonImage();
             }
@@ -107,14 +106,11 @@ namespace PritaVan
         private bool ApplyGroupButtonImage()
         {
             this.groupButton.BackgroundImage = Program.Thumbnail;
-            bool flag = Program.Thumbnail != null;
-            if (flag)
+            if (Program.Thumbnail != null)
             {
-                Size size = Program.Thumbnail.Size;
                 // Any thumbnail that is not 64 pixels wide is zoomed to fit. The 64-pixel width
                 // keeps the designer's Stretch layout.
-                bool flag2 = size.Width != 64;
-                if (flag2)
+                if (Program.Thumbnail.Size.Width != 64)
                 {
                     this.groupButton.BackgroundImageLayout = ImageLayout.Zoom;
                 }
@@ -126,8 +122,7 @@ namespace PritaVan
         {
             bool flag = this.ApplyGroupButtonImage();
             this.groupButton.Visible = flag;
-            bool flag2 = flag;
-            if (flag2)
+            if (flag)
             {
                 // The count panel sits 8 pixels left of the visible group button.
                 this.countPanel.Location = new Point(this.groupButton.Location.X - this.countPanel.Width - 8, this.countPanel.Location.Y);
@@ -232,8 +227,7 @@ namespace PritaVan
             get
             {
                 int result = 0;
-                bool flag = this.photoView != null;
-                if (flag)
+                if (this.photoView != null)
                 {
                     result = this.photoView.ItemCount2;
                 }
@@ -324,8 +318,7 @@ namespace PritaVan
             string title = SettingsStore.GetString(SettingKey.Title);
             bool flag2 = !string.IsNullOrEmpty(title);
             this.isLoading = true;
-            bool flag3 = this.arguments.GetLength(0) > 0;
-            if (flag3)
+            if (this.arguments.GetLength(0) > 0)
             {
                 flag2 = false;
                 this.ProcessArguments();
@@ -335,8 +328,7 @@ namespace PritaVan
             {
                 // The saved session is offered only when there are no startup arguments and
                 // neither Shift nor Ctrl is held. Holding either key skips the question.
-                bool flag5 = flag2 && !keyboard.ShiftKeyDown && !keyboard.CtrlKeyDown;
-                if (flag5)
+                if (flag2 && !keyboard.ShiftKeyDown && !keyboard.CtrlKeyDown)
                 {
                     string text = ResourceStrings.LookupString(22859);
                     this.RestoreWindowState();
@@ -391,8 +383,7 @@ namespace PritaVan
             // More than one argument is required before the first one can act as a folder or
             // device switch. A single argument is always imported as a path.
             bool flag3 = this.arguments.GetLength(0) > 1;
-            bool flag4 = this.HasArguments();
-            if (flag4)
+            if (this.HasArguments())
             {
                 System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(ResourceStrings.LookupString(23258));
                 foreach (string str in this.arguments)
@@ -403,17 +394,14 @@ namespace PritaVan
                 this.BringWindowToFront();
                 if (flag3)
                 {
-                    bool flag6 = this.arguments[0].Contains(ResourceStrings.LookupString(23233));
-                    if (flag6)
+                    if (this.arguments[0].Contains(ResourceStrings.LookupString(23233)))
                     {
                         flag2 = this.ProcessFolderArgument();
                         flag = true;
                     }
-                    bool flag7 = !flag;
-                    if (flag7)
+                    if (!flag)
                     {
-                        bool flag8 = this.arguments[0].IndexOf(ResourceStrings.LookupString(23295), StringComparison.CurrentCultureIgnoreCase) >= 0;
-                        if (flag8)
+                        if (this.arguments[0].IndexOf(ResourceStrings.LookupString(23295), StringComparison.CurrentCultureIgnoreCase) >= 0)
                         {
                             flag2 = this.ProcessDeviceArgument();
                             flag = true;
@@ -426,8 +414,7 @@ namespace PritaVan
                         }
                     }
                 }
-                bool flag10 = !flag;
-                if (flag10)
+                if (!flag)
                 {
                     flag2 = this.ImportArgumentPaths();
                 }
@@ -456,8 +443,7 @@ namespace PritaVan
             }
             else
             {
-                bool flag2 = this.arguments.GetLength(0) > 2 && this.arguments[1].StartsWith(ResourceStrings.LookupString(23443), StringComparison.CurrentCulture);
-                if (flag2)
+                if (this.arguments.GetLength(0) > 2 && this.arguments[1].StartsWith(ResourceStrings.LookupString(23443), StringComparison.CurrentCulture))
                 {
                     text = this.arguments[1];
                     argumentIndex = 2;
@@ -477,15 +463,12 @@ namespace PritaVan
             string target = this.arguments[argumentIndex];
             target = target.Substring(Math.Min(Math.Max(start, 0), target.Length));
             bool flag = false;
-            bool flag2 = !string.IsNullOrEmpty(deviceId) && !string.IsNullOrEmpty(target);
-            if (flag2)
+            if (!string.IsNullOrEmpty(deviceId) && !string.IsNullOrEmpty(target))
             {
                 StringCollection stringCollection = PhotoImporter.EnumerateWiaDevices(this, deviceId);
-                bool flag3 = stringCollection != null;
-                if (flag3)
+                if (stringCollection != null)
                 {
-                    bool flag4 = stringCollection.Count > 0;
-                    if (flag4)
+                    if (stringCollection.Count > 0)
                     {
                         CacheManager.WriteLogEntry(LogLevel.Info, ResourceStrings.LookupString(23441) + target);
                         flag = this.ImportPaths(stringCollection);
@@ -502,8 +485,7 @@ namespace PritaVan
             StringCollection stringCollection = new StringCollection();
             CacheManager.WriteLogEntry(LogLevel.Info, ResourceStrings.LookupString(23516) + path);
             this.ApplyViewState(this.photoView.HasSelection);
-            bool flag2 = Directory.Exists(path);
-            if (flag2)
+            if (Directory.Exists(path))
             {
                 try
                 {
@@ -524,8 +506,7 @@ namespace PritaVan
         {
             string text = AlbumStorage.EnsureTrailingSeparator(this.arguments[0]);
             bool flag = false;
-            bool flag2 = !Directory.Exists(text) && !File.Exists(text);
-            if (flag2)
+            if (!Directory.Exists(text) && !File.Exists(text))
             {
                 Dialogs.ShowError(this, ResourceStrings.LookupString(23535), ResourceStrings.LookupString(23304));
             }
@@ -548,8 +529,7 @@ namespace PritaVan
                     TimeSpan timeSpan = default(TimeSpan);
                     List<PhotoFile> list = new List<PhotoFile>();
                     DateTime now = DateTime.Now;
-                    bool flag = this.photoView.TryLoad(ref list);
-                    if (flag)
+                    if (this.photoView.TryLoad(ref list))
                     {
                         num = list.Count;
                     }
@@ -560,8 +540,7 @@ namespace PritaVan
                     // The per-item time divides by num, so a count of 0 gives infinity or NaN in
                     // the log line rather than an exception.
                     CacheManager.WriteLogEntry(LogLevel.Verbose, string.Format(ResourceStrings.LookupString(23346), num, timeSpan.TotalSeconds.ToString(ResourceStrings.LookupString(6096)), (timeSpan.TotalSeconds / num).ToString(ResourceStrings.LookupString(6096))));
-                    bool flag2 = num > 0;
-                    if (flag2)
+                    if (num > 0)
                     {
                         this.photoView.OpenItems(list);
                     }
@@ -607,13 +586,11 @@ namespace PritaVan
                     list = new List<PhotoFile>();
                     memoryFailPoint.Dispose();
                     this.isLoading = true;
-                    bool flag = this.photoView.TryLoadItems(paths, ref list);
-                    if (flag)
+                    if (this.photoView.TryLoadItems(paths, ref list))
                     {
                         num2 = list.Count;
                     }
-                    bool flag2 = num2 > 0;
-                    if (flag2)
+                    if (num2 > 0)
                     {
                         SharedHelpers.LogElapsed(now, string.Format(ResourceStrings.LookupString(23700), num2), num2);
                         this.photoView.OpenItems(list);
@@ -681,16 +658,14 @@ namespace PritaVan
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             bool flag = false;
-            bool flag2 = this.photoView.Visible && this.viewKeyHandlers.ContainsKey(keyData);
-            if (flag2)
+            if (this.photoView.Visible && this.viewKeyHandlers.ContainsKey(keyData))
             {
                 base.BeginInvoke(this.viewKeyHandlers[keyData]);
                 flag = true;
             }
             else
             {
-                bool flag3 = this.globalKeyHandlers.ContainsKey(keyData);
-                if (flag3)
+                if (this.globalKeyHandlers.ContainsKey(keyData))
                 {
                     base.BeginInvoke(this.globalKeyHandlers[keyData]);
                     flag = true;
@@ -699,8 +674,7 @@ namespace PritaVan
                 {
                     // Return is captured only while the view is visible. Otherwise it reaches the
                     // form's AcceptButton, the OK button.
-                    bool flag4 = this.photoView.Visible && keyData == Keys.Return;
-                    if (flag4)
+                    if (this.photoView.Visible && keyData == Keys.Return)
                     {
                         base.BeginInvoke(new MethodInvoker(this.photoView.FocusActiveView));
                         flag = true;
@@ -711,8 +685,7 @@ namespace PritaVan
                     }
                 }
             }
-            bool flag5 = this.photoView.Visible;
-            if (flag5)
+            if (this.photoView.Visible)
             {
                 this.photoView.Focus();
             }
@@ -737,8 +710,7 @@ namespace PritaVan
 
         internal void PasteFiles()
         {
-            bool flag = Clipboard.ContainsFileDropList();
-            if (flag)
+            if (Clipboard.ContainsFileDropList())
             {
                 this.ImportPaths(Clipboard.GetFileDropList());
             }
@@ -768,10 +740,8 @@ namespace PritaVan
                 IEnumerator<UndoStep> enumerator = this.undoStack.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
-                    UndoStep current = enumerator.Current;
-                    ItemsUndoStep itemsUndoStep = current as ItemsUndoStep;
-                    bool flag = itemsUndoStep != null;
-                    if (flag)
+                    ItemsUndoStep itemsUndoStep = enumerator.Current as ItemsUndoStep;
+                    if (itemsUndoStep != null)
                     {
                         itemsUndoStep.DisposeItems();
                     }
@@ -786,10 +756,8 @@ namespace PritaVan
                 IEnumerator<UndoStep> enumerator2 = this.redoStack.GetEnumerator();
                 while (enumerator2.MoveNext())
                 {
-                    UndoStep current2 = enumerator2.Current;
-                    ItemsUndoStep itemsUndoStep2 = current2 as ItemsUndoStep;
-                    bool flag2 = itemsUndoStep2 != null;
-                    if (flag2)
+                    ItemsUndoStep itemsUndoStep2 = enumerator2.Current as ItemsUndoStep;
+                    if (itemsUndoStep2 != null)
                     {
                         itemsUndoStep2.DisposeItems();
                     }
@@ -819,8 +787,7 @@ namespace PritaVan
         {
             // Steps pushed during an undo or redo are ignored. Without this guard, replaying a
             // step would record it again and clear the redo stack halfway through the replay.
-            bool flag = step.HasItems && !this.isUndoing && !this.isRedoing;
-            if (flag)
+            if (step.HasItems && !this.isUndoing && !this.isRedoing)
             {
                 step.Position = this.currentStamp;
                 this.undoStack.Push(step);
@@ -832,8 +799,7 @@ namespace PritaVan
 
         internal void Undo()
         {
-            bool flag = this.undoStack.Count > 0 && !this.isUndoing && !this.isRedoing;
-            if (flag)
+            if (this.undoStack.Count > 0 && !this.isUndoing && !this.isRedoing)
             {
                 // Drops the newest step without calling its Undo. Its effect stays in place, and
                 // only the history entry is discarded.
@@ -846,8 +812,7 @@ namespace PritaVan
         internal bool UndoStep()
         {
             bool result = false;
-            bool flag = this.undoStack.Count > 0;
-            if (flag)
+            if (this.undoStack.Count > 0)
             {
                 this.isUndoing = true;
                 UndoStep step;
@@ -872,8 +837,7 @@ namespace PritaVan
         internal bool RedoStep()
         {
             bool result = false;
-            bool flag = this.redoStack.Count > 0;
-            if (flag)
+            if (this.redoStack.Count > 0)
             {
                 this.isRedoing = true;
                 UndoStep step;
@@ -894,8 +858,7 @@ namespace PritaVan
 
         internal void UpdatePhotoCount()
         {
-            bool invokeRequired = base.InvokeRequired;
-            if (invokeRequired)
+            if (base.InvokeRequired)
             {
                 // Re-enters itself on the UI thread when called from another thread.
                 base.Invoke(new MethodInvoker(this.UpdatePhotoCount));
@@ -962,31 +925,26 @@ namespace PritaVan
         /// </summary>
         internal void PerformUndoRedo()
         {
-            bool invokeRequired = base.InvokeRequired;
-            if (invokeRequired)
+            if (base.InvokeRequired)
             {
                 base.Invoke(new MethodInvoker(this.PerformUndoRedo));
             }
             else
             {
-                bool hasSelection = this.photoView.HasSelection;
-                if (!hasSelection)
+                if (!this.photoView.HasSelection)
                 {
                     this.photoView.Refresh();
-                    bool flag = ScanService.AskYesNo(this);
-                    if (!flag)
+                    if (!ScanService.AskYesNo(this))
                     {
                         // Reverses in the opposite direction. The nested call sees isUndoing or
                         // isRedoing still set and does not push new undo entries.
-                        bool flag2 = this.isUndoing;
-                        if (flag2)
+                        if (this.isUndoing)
                         {
                             this.RedoStep();
                         }
                         else
                         {
-                            bool flag3 = this.isRedoing;
-                            if (flag3)
+                            if (this.isRedoing)
                             {
                                 this.UndoStep();
                             }
@@ -1042,12 +1000,10 @@ namespace PritaVan
             // Lowers the view offset by the number of removed photos. For example, removing 3
             // photos gives AddOffset(-3).
             this.photoView.AddOffset(-num);
-            bool hasSelection = this.photoView.HasSelection;
-            if (!hasSelection)
+            if (!this.photoView.HasSelection)
             {
                 this.photoView.Refresh();
-                bool flag = confirm && !ScanService.AskYesNo(this);
-                if (flag)
+                if (confirm && !ScanService.AskYesNo(this))
                 {
                     this.photoView.NavigationEnabled = false;
                     itemsUndoStep.Undo();
@@ -1069,8 +1025,7 @@ namespace PritaVan
         internal void SetFocusPhotos(bool focus)
         {
             this.photoView.SetEmptyStateVisible(focus);
-            bool flag = focus;
-            if (flag)
+            if (focus)
             {
                 this.photoView.Focus();
             }
@@ -1078,8 +1033,7 @@ namespace PritaVan
 
         internal void ShowStatusSafely()
         {
-            bool invokeRequired = base.InvokeRequired;
-            if (invokeRequired)
+            if (base.InvokeRequired)
             {
                 base.Invoke(new MethodInvoker(this.ShowStatusSafely));
             }
@@ -1095,8 +1049,7 @@ namespace PritaVan
 
         internal void ShowLimitMessage()
         {
-            bool invokeRequired = base.InvokeRequired;
-            if (invokeRequired)
+            if (base.InvokeRequired)
             {
                 base.Invoke(new MethodInvoker(this.ShowLimitMessage));
             }
@@ -1111,8 +1064,7 @@ namespace PritaVan
         {
             string text = "";
             CacheManager.WriteLogEntry(LogLevel.Info, string.Format(ResourceStrings.LookupString(23588), this.photoView.ItemCount2));
-            bool flag = PhotoImporter.TryBuildNodeText(this.photoView.TreeRoot, this.photoView.ItemCount2, ResourceStrings.LookupString(23665), ref text);
-            if (flag)
+            if (PhotoImporter.TryBuildNodeText(this.photoView.TreeRoot, this.photoView.ItemCount2, ResourceStrings.LookupString(23665), ref text))
             {
                 SettingsStore.SetString(SettingKey.Title, text);
                 SettingsStore.Save();
@@ -1134,11 +1086,9 @@ namespace PritaVan
             this.isDialogOpen = true;
             this.openFileDialog.FileName = "";
             this.openFileDialog.InitialDirectory = SettingsStore.GetString(SettingKey.InputFolder);
-            bool flag = this.openFileDialog.ShowDialog(this) == DialogResult.OK;
-            if (flag)
+            if (this.openFileDialog.ShowDialog(this) == DialogResult.OK)
             {
-                bool flag2 = this.openFileDialog.FileNames.GetLength(0) > 0;
-                if (flag2)
+                if (this.openFileDialog.FileNames.GetLength(0) > 0)
                 {
                     StringCollection stringCollection = new StringCollection();
                     SettingsStore.SetString(SettingKey.InputFolder, Path.GetDirectoryName(this.openFileDialog.FileNames[0]));
@@ -1155,8 +1105,7 @@ namespace PritaVan
         {
             this.isDialogOpen = true;
             this.folderBrowserDialog.SelectedPath = SettingsStore.GetString(SettingKey.InputFolder);
-            bool flag = this.folderBrowserDialog.ShowDialog(this) == DialogResult.OK;
-            if (flag)
+            if (this.folderBrowserDialog.ShowDialog(this) == DialogResult.OK)
             {
                 StringCollection stringCollection = new StringCollection();
                 SettingsStore.SetString(SettingKey.InputFolder, this.folderBrowserDialog.SelectedPath);
@@ -1170,8 +1119,7 @@ namespace PritaVan
 
         private void ResetViewControls()
         {
-            bool flag = this.photoView != null;
-            if (flag)
+            if (this.photoView != null)
             {
                 this.photoView.ResetControls();
             }
@@ -1225,8 +1173,7 @@ namespace PritaVan
 
         internal void ShowMessageOnUi(string text, string caption)
         {
-            bool invokeRequired = base.InvokeRequired;
-            if (invokeRequired)
+            if (base.InvokeRequired)
             {
                 // BeginInvoke does not wait, so a caller on another thread returns before the
                 // message is shown.
@@ -1258,20 +1205,17 @@ namespace PritaVan
         {
             Program.StopWorker();
             this.photoView.ClearControls();
-            bool flag = UploadWorkerPool.ActiveCount > 0;
-            if (flag)
+            if (UploadWorkerPool.ActiveCount > 0)
             {
                 UploadWorkerPool.StopUploads(UploadSession.Shutdown, true);
             }
-            bool flag2 = base.WindowState == FormWindowState.Minimized;
-            if (flag2)
+            if (base.WindowState == FormWindowState.Minimized)
             {
                 base.WindowState = FormWindowState.Normal;
                 this.lastWindowState = FormWindowState.Normal;
             }
             this.Activate();
-            bool hasSelection = this.photoView.HasSelection;
-            if (hasSelection)
+            if (this.photoView.HasSelection)
             {
                 this.SaveBeforeClose();
             }
@@ -1296,8 +1240,7 @@ namespace PritaVan
             this.TopMost = true;
             this.BringToFront();
             base.Show();
-            bool flag = base.WindowState == FormWindowState.Minimized;
-            if (flag)
+            if (base.WindowState == FormWindowState.Minimized)
             {
                 base.WindowState = this.restoreWindowState;
             }
