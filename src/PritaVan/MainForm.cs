@@ -69,11 +69,11 @@ namespace PritaVan
         private int stampCounter = 1;
         private bool firstMenuShow = true;
 
-        internal MainForm(string[] a)
+        internal MainForm(string[] args)
         {
             this.InitializeComponent();
             base.Icon = Program.Icon;
-            this.arguments = a;
+            this.arguments = args;
             this.groupButton.FlatAppearance.BorderColor = MainForm.buttonBorderColor;
             base.Text = MainForm.appTitle;
         }
@@ -120,9 +120,9 @@ namespace PritaVan
 
         internal void UpdateInfoPanel()
         {
-            bool flag = this.ApplyGroupButtonImage();
-            this.groupButton.Visible = flag;
-            if (flag)
+            bool hasThumbnail = this.ApplyGroupButtonImage();
+            this.groupButton.Visible = hasThumbnail;
+            if (hasThumbnail)
             {
                 // The count panel sits 8 pixels left of the visible group button.
                 this.countPanel.Location = new Point(this.groupButton.Location.X - this.countPanel.Width - 8, this.countPanel.Location.Y);
@@ -313,29 +313,29 @@ namespace PritaVan
 
         private bool ProcessStartup()
         {
-            bool flag = false;
+            bool argumentsProcessed = false;
             Keyboard keyboard = new Keyboard();
             string title = SettingsStore.GetString(SettingKey.Title);
-            bool flag2 = !string.IsNullOrEmpty(title);
+            bool restoreSession = !string.IsNullOrEmpty(title);
             this.isLoading = true;
             if (this.arguments.GetLength(0) > 0)
             {
-                flag2 = false;
+                restoreSession = false;
                 this.ProcessArguments();
-                flag = true;
+                argumentsProcessed = true;
             }
             else
             {
                 // The saved session is offered only when there are no startup arguments and
                 // neither Shift nor Ctrl is held. Holding either key skips the question.
-                if (flag2 && !keyboard.ShiftKeyDown && !keyboard.CtrlKeyDown)
+                if (restoreSession && !keyboard.ShiftKeyDown && !keyboard.CtrlKeyDown)
                 {
                     string text = ResourceStrings.LookupString(22859);
                     this.RestoreWindowState();
-                    flag2 = (DialogResult.Yes == Dialogs.ShowQuestion(this, text, ResourceStrings.LookupString(23217), MessageBoxButtons.YesNo));
+                    restoreSession = (DialogResult.Yes == Dialogs.ShowQuestion(this, text, ResourceStrings.LookupString(23217), MessageBoxButtons.YesNo));
                 }
             }
-            if (flag2)
+            if (restoreSession)
             {
                 // Loading is deferred until after Shown returns. isLoading stays true until
                 // LoadPhotos clears it.
@@ -346,7 +346,7 @@ namespace PritaVan
             this.UpdateOkButton();
             this.UpdateStatus();
             this.isLocked = true;
-            return flag;
+            return argumentsProcessed;
         }
 
         internal void RestoreWindowState()
@@ -378,49 +378,49 @@ namespace PritaVan
 
         private bool ProcessArguments()
         {
-            bool flag = false;
-            bool flag2 = false;
+            bool switchHandled = false;
+            bool imported = false;
             // More than one argument is required before the first one can act as a folder or
             // device switch. A single argument is always imported as a path.
-            bool flag3 = this.arguments.GetLength(0) > 1;
+            bool mayHaveSwitch = this.arguments.GetLength(0) > 1;
             if (this.HasArguments())
             {
                 System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(ResourceStrings.LookupString(23258));
-                foreach (string str in this.arguments)
+                foreach (string argument in this.arguments)
                 {
-                    stringBuilder.AppendLine(ResourceStrings.LookupString(23235) + str);
+                    stringBuilder.AppendLine(ResourceStrings.LookupString(23235) + argument);
                 }
                 CacheManager.WriteLogEntry(LogLevel.Info, stringBuilder.ToString());
                 this.BringWindowToFront();
-                if (flag3)
+                if (mayHaveSwitch)
                 {
                     if (this.arguments[0].Contains(ResourceStrings.LookupString(23233)))
                     {
-                        flag2 = this.ProcessFolderArgument();
-                        flag = true;
+                        imported = this.ProcessFolderArgument();
+                        switchHandled = true;
                     }
-                    if (!flag)
+                    if (!switchHandled)
                     {
                         if (this.arguments[0].IndexOf(ResourceStrings.LookupString(23295), StringComparison.CurrentCultureIgnoreCase) >= 0)
                         {
-                            flag2 = this.ProcessDeviceArgument();
-                            flag = true;
-                            if (!flag2)
+                            imported = this.ProcessDeviceArgument();
+                            switchHandled = true;
+                            if (!imported)
                             {
-                                string cap = ResourceStrings.LookupString(23275);
-                                CacheManager.WriteLogEntry(LogLevel.Warning, cap);
-                                Dialogs.ShowError(this, cap, ResourceStrings.LookupString(23157));
+                                string message = ResourceStrings.LookupString(23275);
+                                CacheManager.WriteLogEntry(LogLevel.Warning, message);
+                                Dialogs.ShowError(this, message, ResourceStrings.LookupString(23157));
                             }
                         }
                     }
                 }
-                if (!flag)
+                if (!switchHandled)
                 {
-                    flag2 = this.ImportArgumentPaths();
+                    imported = this.ImportArgumentPaths();
                 }
                 this.arguments = null;
             }
-            return flag2;
+            return imported;
         }
 
         private bool HasArguments()
@@ -430,30 +430,30 @@ namespace PritaVan
 
         private bool ProcessDeviceArgument()
         {
-            bool flag = false;
-            string text = "";
+            bool imported = false;
+            string deviceId = "";
             // The device id runs from the first '{' in the first argument. If no brace is found,
             // it is taken from the second argument when more than two arguments are given.
             int index = this.arguments[0].IndexOf('{');
             int argumentIndex = -1;
             if (index > 0)
             {
-                text = this.arguments[0].Substring(index);
+                deviceId = this.arguments[0].Substring(index);
                 argumentIndex = 1;
             }
             else
             {
                 if (this.arguments.GetLength(0) > 2 && this.arguments[1].StartsWith(ResourceStrings.LookupString(23443), StringComparison.CurrentCulture))
                 {
-                    text = this.arguments[1];
+                    deviceId = this.arguments[1];
                     argumentIndex = 2;
                 }
             }
             if (argumentIndex >= 0)
             {
-                flag = this.ImportFromDevice(index, text, argumentIndex);
+                imported = this.ImportFromDevice(index, deviceId, argumentIndex);
             }
-            return flag;
+            return imported;
         }
 
         private bool ImportFromDevice(int start, string deviceId, int argumentIndex)
@@ -462,27 +462,27 @@ namespace PritaVan
             // (start -1) the target is taken whole, and a shorter target leaves it empty.
             string target = this.arguments[argumentIndex];
             target = target.Substring(Math.Min(Math.Max(start, 0), target.Length));
-            bool flag = false;
+            bool imported = false;
             if (!string.IsNullOrEmpty(deviceId) && !string.IsNullOrEmpty(target))
             {
-                StringCollection stringCollection = PhotoImporter.EnumerateWiaDevices(this, deviceId);
-                if (stringCollection != null)
+                StringCollection paths = PhotoImporter.EnumerateWiaDevices(this, deviceId);
+                if (paths != null)
                 {
-                    if (stringCollection.Count > 0)
+                    if (paths.Count > 0)
                     {
                         CacheManager.WriteLogEntry(LogLevel.Info, ResourceStrings.LookupString(23441) + target);
-                        flag = this.ImportPaths(stringCollection);
+                        imported = this.ImportPaths(paths);
                     }
                 }
             }
-            return flag;
+            return imported;
         }
 
         private bool ProcessFolderArgument()
         {
-            bool flag = false;
+            bool imported = false;
             string path = AlbumStorage.EnsureTrailingSeparator(this.arguments[1]);
-            StringCollection stringCollection = new StringCollection();
+            StringCollection paths = new StringCollection();
             CacheManager.WriteLogEntry(LogLevel.Info, ResourceStrings.LookupString(23516) + path);
             this.ApplyViewState(this.photoView.HasSelection);
             if (Directory.Exists(path))
@@ -490,8 +490,8 @@ namespace PritaVan
                 try
                 {
                     this.isDialogOpen = true;
-                    stringCollection.Add(path);
-                    flag = this.ImportPaths(stringCollection);
+                    paths.Add(path);
+                    imported = this.ImportPaths(paths);
                 }
                 finally
                 {
@@ -499,50 +499,50 @@ namespace PritaVan
                     this.isDialogOpen = false;
                 }
             }
-            return flag;
+            return imported;
         }
 
         private bool ImportArgumentPaths()
         {
-            string text = AlbumStorage.EnsureTrailingSeparator(this.arguments[0]);
-            bool flag = false;
-            if (!Directory.Exists(text) && !File.Exists(text))
+            string path = AlbumStorage.EnsureTrailingSeparator(this.arguments[0]);
+            bool imported = false;
+            if (!Directory.Exists(path) && !File.Exists(path))
             {
                 Dialogs.ShowError(this, ResourceStrings.LookupString(23535), ResourceStrings.LookupString(23304));
             }
             else
             {
-                StringCollection stringCollection = new StringCollection();
-                stringCollection.AddRange(this.arguments);
-                flag = this.ImportPaths(stringCollection);
+                StringCollection paths = new StringCollection();
+                paths.AddRange(this.arguments);
+                imported = this.ImportPaths(paths);
             }
-            return flag;
+            return imported;
         }
 
         private void LoadPhotos()
         {
-            int num = 0;
+            int count = 0;
             try
             {
                 try
                 {
-                    TimeSpan timeSpan = default(TimeSpan);
-                    List<PhotoFile> list = new List<PhotoFile>();
-                    DateTime now = DateTime.Now;
-                    if (this.photoView.TryLoad(ref list))
+                    TimeSpan elapsed = default(TimeSpan);
+                    List<PhotoFile> photos = new List<PhotoFile>();
+                    DateTime start = DateTime.Now;
+                    if (this.photoView.TryLoad(ref photos))
                     {
-                        num = list.Count;
+                        count = photos.Count;
                     }
                     this.isLoading = false;
                     this.UpdateOkButton();
-                    DateTime now2 = DateTime.Now;
-                    timeSpan = new TimeSpan(now2.Ticks - now.Ticks);
-                    // The per-item time divides by num, so a count of 0 gives infinity or NaN in
+                    DateTime end = DateTime.Now;
+                    elapsed = new TimeSpan(end.Ticks - start.Ticks);
+                    // The per-item time divides by count, so a count of 0 gives infinity or NaN in
                     // the log line rather than an exception.
-                    CacheManager.WriteLogEntry(LogLevel.Verbose, string.Format(ResourceStrings.LookupString(23346), num, timeSpan.TotalSeconds.ToString(ResourceStrings.LookupString(6096)), (timeSpan.TotalSeconds / num).ToString(ResourceStrings.LookupString(6096))));
-                    if (num > 0)
+                    CacheManager.WriteLogEntry(LogLevel.Verbose, string.Format(ResourceStrings.LookupString(23346), count, elapsed.TotalSeconds.ToString(ResourceStrings.LookupString(6096)), (elapsed.TotalSeconds / count).ToString(ResourceStrings.LookupString(6096))));
+                    if (count > 0)
                     {
-                        this.photoView.OpenItems(list);
+                        this.photoView.OpenItems(photos);
                     }
                     else
                     {
@@ -551,7 +551,7 @@ namespace PritaVan
                 }
                 catch (Exception ex)
                 {
-                    string text = string.Format(ResourceStrings.LookupString(23410), num);
+                    string text = string.Format(ResourceStrings.LookupString(23410), count);
                     CacheManager.LogException(text, ex);
                 }
             }
@@ -563,14 +563,14 @@ namespace PritaVan
 
         internal bool ImportPaths(StringCollection paths)
         {
-            List<PhotoFile> list = null;
-            DateTime now = DateTime.Now;
+            List<PhotoFile> photos = null;
+            DateTime start = DateTime.Now;
             // Memory reservation in megabytes, one megabyte more than the estimate. With
             // memoryPerItem of 1024 bytes, 3,000 paths give 1 + 3,072,000 / 1,000,000 = 4 MB, and
             // 500 paths give 1 + 512,000 / 1,000,000 = 1 MB. The multiplication runs in int before
             // the division.
-            int num = 1 + paths.Count * MainForm.memoryPerItem / 1000000;
-            int num2 = 0;
+            int megabytes = 1 + paths.Count * MainForm.memoryPerItem / 1000000;
+            int count = 0;
             // isLocked stays false for the whole import and is set back to true only after the
             // finally block. If something other than Exception escapes, the form is left unlocked.
             this.isLocked = false;
@@ -582,27 +582,27 @@ namespace PritaVan
                     // cannot be made. That is caught below and logged with the path count and the
                     // megabytes asked for, so nothing is loaded in that case. The reservation is
                     // released once the result list is created.
-                    MemoryFailPoint memoryFailPoint = new MemoryFailPoint(num);
-                    list = new List<PhotoFile>();
+                    MemoryFailPoint memoryFailPoint = new MemoryFailPoint(megabytes);
+                    photos = new List<PhotoFile>();
                     memoryFailPoint.Dispose();
                     this.isLoading = true;
-                    if (this.photoView.TryLoadItems(paths, ref list))
+                    if (this.photoView.TryLoadItems(paths, ref photos))
                     {
-                        num2 = list.Count;
+                        count = photos.Count;
                     }
-                    if (num2 > 0)
+                    if (count > 0)
                     {
-                        SharedHelpers.LogElapsed(now, string.Format(ResourceStrings.LookupString(23700), num2), num2);
-                        this.photoView.OpenItems(list);
+                        SharedHelpers.LogElapsed(start, string.Format(ResourceStrings.LookupString(23700), count), count);
+                        this.photoView.OpenItems(photos);
                     }
                 }
                 catch (InsufficientMemoryException ex)
                 {
-                    CacheManager.LogException(string.Format(ResourceStrings.LookupString(23737), paths.Count, num), ex);
+                    CacheManager.LogException(string.Format(ResourceStrings.LookupString(23737), paths.Count, megabytes), ex);
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    CacheManager.LogException(ResourceStrings.LookupString(23798), ex2);
+                    CacheManager.LogException(ResourceStrings.LookupString(23798), ex);
                 }
             }
             finally
@@ -612,13 +612,13 @@ namespace PritaVan
             }
             this.isLocked = true;
             // Returns true only when at least one item was loaded and handed to the view.
-            return num2 > 0;
+            return count > 0;
         }
 
         internal void RefreshView()
         {
-            bool flag = !this.isLoading && this.photoView.ViewStateAccess == null;
-            if (!flag)
+            bool nothingLoaded = !this.isLoading && this.photoView.ViewStateAccess == null;
+            if (!nothingLoaded)
             {
                 this.SetFocusPhotos(true);
                 this.photoView.RefreshView();
@@ -657,18 +657,18 @@ namespace PritaVan
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            bool flag = false;
+            bool handled = false;
             if (this.photoView.Visible && this.viewKeyHandlers.ContainsKey(keyData))
             {
                 base.BeginInvoke(this.viewKeyHandlers[keyData]);
-                flag = true;
+                handled = true;
             }
             else
             {
                 if (this.globalKeyHandlers.ContainsKey(keyData))
                 {
                     base.BeginInvoke(this.globalKeyHandlers[keyData]);
-                    flag = true;
+                    handled = true;
                 }
                 else
                 {
@@ -677,11 +677,11 @@ namespace PritaVan
                     if (this.photoView.Visible && keyData == Keys.Return)
                     {
                         base.BeginInvoke(new MethodInvoker(this.photoView.FocusActiveView));
-                        flag = true;
+                        handled = true;
                     }
                     else
                     {
-                        flag = base.ProcessCmdKey(ref msg, keyData);
+                        handled = base.ProcessCmdKey(ref msg, keyData);
                     }
                 }
             }
@@ -689,7 +689,7 @@ namespace PritaVan
             {
                 this.photoView.Focus();
             }
-            return flag;
+            return handled;
         }
 
         /// <summary>
@@ -723,10 +723,10 @@ namespace PritaVan
 
         internal void ReceiveArguments(string[] paths)
         {
-            StringCollection stringCollection = new StringCollection();
+            StringCollection pathCollection = new StringCollection();
             this.Activate();
-            stringCollection.AddRange(paths);
-            this.ImportPaths(stringCollection);
+            pathCollection.AddRange(paths);
+            this.ImportPaths(pathCollection);
         }
 
         /// <summary>
@@ -737,10 +737,10 @@ namespace PritaVan
         {
             try
             {
-                IEnumerator<UndoStep> enumerator = this.undoStack.GetEnumerator();
-                while (enumerator.MoveNext())
+                IEnumerator<UndoStep> undoEnumerator = this.undoStack.GetEnumerator();
+                while (undoEnumerator.MoveNext())
                 {
-                    ItemsUndoStep itemsUndoStep = enumerator.Current as ItemsUndoStep;
+                    ItemsUndoStep itemsUndoStep = undoEnumerator.Current as ItemsUndoStep;
                     if (itemsUndoStep != null)
                     {
                         itemsUndoStep.DisposeItems();
@@ -753,13 +753,13 @@ namespace PritaVan
             }
             try
             {
-                IEnumerator<UndoStep> enumerator2 = this.redoStack.GetEnumerator();
-                while (enumerator2.MoveNext())
+                IEnumerator<UndoStep> redoEnumerator = this.redoStack.GetEnumerator();
+                while (redoEnumerator.MoveNext())
                 {
-                    ItemsUndoStep itemsUndoStep2 = enumerator2.Current as ItemsUndoStep;
-                    if (itemsUndoStep2 != null)
+                    ItemsUndoStep itemsUndoStep = redoEnumerator.Current as ItemsUndoStep;
+                    if (itemsUndoStep != null)
                     {
-                        itemsUndoStep2.DisposeItems();
+                        itemsUndoStep.DisposeItems();
                     }
                 }
             }
@@ -960,7 +960,7 @@ namespace PritaVan
 
         internal void RunWithWaitCursor()
         {
-            Cursor current = Cursor.Current;
+            Cursor previousCursor = Cursor.Current;
             try
             {
                 Cursor.Current = Cursors.WaitCursor;
@@ -970,7 +970,7 @@ namespace PritaVan
             }
             finally
             {
-                Cursor.Current = current;
+                Cursor.Current = previousCursor;
             }
         }
 
@@ -979,8 +979,8 @@ namespace PritaVan
             // Asks for confirmation only when the two item counts are equal. Declining cancels the
             // delete, and in every other case the delete goes ahead without asking.
             this.photoView.RefreshAll();
-            bool flag = this.photoView.ItemCount == this.photoView.ItemCount2 && !ScanService.AskYesNo(this);
-            if (!flag)
+            bool cancelled = this.photoView.ItemCount == this.photoView.ItemCount2 && !ScanService.AskYesNo(this);
+            if (!cancelled)
             {
                 this.RemovePhotos(this.photoView.ExtractSelectedItems(), false);
                 this.photoView.RefreshView();
@@ -994,12 +994,12 @@ namespace PritaVan
             // confirmation is declined, the same step is undone right away, with navigation turned
             // off during the restore.
             ItemsUndoStep itemsUndoStep = new ItemsUndoStep(photos, this.photoView, DUndoType.Remove);
-            int num = photos.GetLength(0);
+            int count = photos.GetLength(0);
             GC.Collect();
             this.PushUndo(itemsUndoStep);
             // Lowers the view offset by the number of removed photos. For example, removing 3
             // photos gives AddOffset(-3).
-            this.photoView.AddOffset(-num);
+            this.photoView.AddOffset(-count);
             if (!this.photoView.HasSelection)
             {
                 this.photoView.Refresh();
@@ -1062,11 +1062,11 @@ namespace PritaVan
 
         private void SaveTitle()
         {
-            string text = "";
+            string nodeText = "";
             CacheManager.WriteLogEntry(LogLevel.Info, string.Format(ResourceStrings.LookupString(23588), this.photoView.ItemCount2));
-            if (PhotoImporter.TryBuildNodeText(this.photoView.TreeRoot, this.photoView.ItemCount2, ResourceStrings.LookupString(23665), ref text))
+            if (PhotoImporter.TryBuildNodeText(this.photoView.TreeRoot, this.photoView.ItemCount2, ResourceStrings.LookupString(23665), ref nodeText))
             {
-                SettingsStore.SetString(SettingKey.Title, text);
+                SettingsStore.SetString(SettingKey.Title, nodeText);
                 SettingsStore.Save();
             }
         }
@@ -1090,11 +1090,11 @@ namespace PritaVan
             {
                 if (this.openFileDialog.FileNames.GetLength(0) > 0)
                 {
-                    StringCollection stringCollection = new StringCollection();
+                    StringCollection paths = new StringCollection();
                     SettingsStore.SetString(SettingKey.InputFolder, Path.GetDirectoryName(this.openFileDialog.FileNames[0]));
                     SettingsStore.Save();
-                    stringCollection.AddRange(this.openFileDialog.FileNames);
-                    this.ImportPaths(stringCollection);
+                    paths.AddRange(this.openFileDialog.FileNames);
+                    this.ImportPaths(paths);
                     this.photoView.ResetInfoPanelPosition();
                 }
             }
@@ -1107,11 +1107,11 @@ namespace PritaVan
             this.folderBrowserDialog.SelectedPath = SettingsStore.GetString(SettingKey.InputFolder);
             if (this.folderBrowserDialog.ShowDialog(this) == DialogResult.OK)
             {
-                StringCollection stringCollection = new StringCollection();
+                StringCollection paths = new StringCollection();
                 SettingsStore.SetString(SettingKey.InputFolder, this.folderBrowserDialog.SelectedPath);
                 SettingsStore.Save();
-                stringCollection.Add(this.folderBrowserDialog.SelectedPath);
-                this.ImportPaths(stringCollection);
+                paths.Add(this.folderBrowserDialog.SelectedPath);
+                this.ImportPaths(paths);
                 this.photoView.ResetInfoPanelPosition();
             }
             this.isDialogOpen = false;
@@ -1336,26 +1336,26 @@ namespace PritaVan
 
         private bool CheckAuthenticated(string action, bool connect)
         {
-            bool flag = false;
+            bool authenticated = false;
             // Only when connect is true does this try to sign in, with a wait cursor. Otherwise it
             // just reads the current state. Either failure shows the same notice.
             if (connect)
             {
                 Cursor cursor = this.Cursor;
                 this.Cursor = Cursors.WaitCursor;
-                flag = PhotoService.EnsureAuthenticated(connect);
+                authenticated = PhotoService.EnsureAuthenticated(connect);
                 this.Cursor = cursor;
             }
             else
             {
-                flag = PhotoService.Authenticated;
+                authenticated = PhotoService.Authenticated;
             }
-            if (!flag)
+            if (!authenticated)
             {
                 string text = string.Format(ResourceStrings.LookupString(23868), action);
                 Dialogs.ShowInfo(this, text, ResourceStrings.LookupString(23906));
             }
-            return flag;
+            return authenticated;
         }
 
         private void MainForm_Resize(object sender, EventArgs e)
@@ -1436,7 +1436,7 @@ namespace PritaVan
 
         private void menuButton_Click(object sender, EventArgs e)
         {
-            Point point = this.bottomPanel.PointToScreen(this.menuButton.Location);
+            Point buttonLocation = this.bottomPanel.PointToScreen(this.menuButton.Location);
             if (this.firstMenuShow)
             {
                 // On the first show, the menu is shown off-screen and hidden again. This lets its
@@ -1451,7 +1451,7 @@ namespace PritaVan
             // that same click must not reopen it. The flag is consumed here.
             if (!this.menuJustClosed)
             {
-                this.contextMenu.Show(new Point(point.X + 3, point.Y - 4 - this.contextMenu.Size.Height));
+                this.contextMenu.Show(new Point(buttonLocation.X + 3, buttonLocation.Y - 4 - this.contextMenu.Size.Height));
                 return;
             }
             this.menuJustClosed = false;
@@ -1560,9 +1560,9 @@ namespace PritaVan
 
         private void groupButton_Click(object sender, EventArgs e)
         {
-            DGroupDataDlg dGroupDataDlg = new DGroupDataDlg();
-            dGroupDataDlg.ShowDialog(this.groupButton);
-            dGroupDataDlg.Dispose();
+            DGroupDataDlg dialog = new DGroupDataDlg();
+            dialog.ShowDialog(this.groupButton);
+            dialog.Dispose();
         }
 
         protected override void Dispose(bool disposing)
