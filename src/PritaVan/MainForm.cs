@@ -38,7 +38,7 @@ namespace PritaVan
         private OpenFileDialog openFileDialog;
         private Panel viewPanel;
         private ToolStripMenuItem aboutMenuItem;
-        private ToolStripSeparator menuSeparator1;
+        private ToolStripSeparator helpSeparator;
         private FolderBrowserDialog folderBrowserDialog;
         internal ToolTip toolTip;
         private Button menuButton;
@@ -48,7 +48,7 @@ namespace PritaVan
         private Button okButton;
         private Panel bottomPanel;
         private ToolStripMenuItem helpMenuItem;
-        private ToolStripSeparator menuSeparator2;
+        private ToolStripSeparator settingsSeparator;
         private Panel pagePanel;
         private Label pageCaptionLabel;
         private Label pageCountLabel;
@@ -1489,7 +1489,7 @@ namespace PritaVan
         {
             bool hasPage = Program.HasPage;
             this.settingsMenuItem.Visible = !hasPage;
-            this.menuSeparator2.Visible = !hasPage;
+            this.settingsSeparator.Visible = !hasPage;
             if (!hasPage)
             {
                 this.settingsMenuItem.Text = string.Format(this.savedMenuText, Program.PageOffset);
@@ -1581,13 +1581,13 @@ namespace PritaVan
             this.openFileDialog = new OpenFileDialog();
             this.toolTip = new ToolTip(this.components);
             this.okButton = new Button();
-            this.menuSeparator1 = new ToolStripSeparator();
+            this.helpSeparator = new ToolStripSeparator();
             this.aboutMenuItem = new ToolStripMenuItem();
             this.folderBrowserDialog = new FolderBrowserDialog();
             this.contextMenu = new ContextMenuStrip(this.components);
             this.helpMenuItem = new ToolStripMenuItem();
             this.settingsMenuItem = new ToolStripMenuItem();
-            this.menuSeparator2 = new ToolStripSeparator();
+            this.settingsSeparator = new ToolStripSeparator();
             this.viewPanel = new Panel();
             this.menuButton = new Button();
             this.photoCountLabel = new Label();
@@ -1634,8 +1634,8 @@ namespace PritaVan
             this.okButton.Text = ResourceStrings.LookupString(24556);
             this.okButton.UseVisualStyleBackColor = true;
             this.okButton.Click += new EventHandler(this.okButton_Click);
-            this.menuSeparator1.Name = ResourceStrings.LookupString(15840);
-            this.menuSeparator1.Size = new Size(268, 6);
+            this.helpSeparator.Name = ResourceStrings.LookupString(15840);
+            this.helpSeparator.Size = new Size(268, 6);
             this.aboutMenuItem.Name = ResourceStrings.LookupString(24350);
             this.aboutMenuItem.Size = new Size(271, 22);
             this.aboutMenuItem.Text = ResourceStrings.LookupString(24422);
@@ -1645,9 +1645,9 @@ namespace PritaVan
             this.contextMenu.Items.AddRange(new ToolStripItem[]
             {
                 this.helpMenuItem,
-                this.menuSeparator1,
+                this.helpSeparator,
                 this.settingsMenuItem,
-                this.menuSeparator2,
+                this.settingsSeparator,
                 this.aboutMenuItem
             });
             this.contextMenu.Name = ResourceStrings.LookupString(20646);
@@ -1665,8 +1665,8 @@ namespace PritaVan
             this.settingsMenuItem.Size = new Size(271, 22);
             this.settingsMenuItem.Text = ResourceStrings.LookupString(24305);
             this.settingsMenuItem.Click += new EventHandler(this.settingsMenuItem_Click);
-            this.menuSeparator2.Name = ResourceStrings.LookupString(24072);
-            this.menuSeparator2.Size = new Size(268, 6);
+            this.settingsSeparator.Name = ResourceStrings.LookupString(24072);
+            this.settingsSeparator.Size = new Size(268, 6);
             this.viewPanel.BackColor = SystemColors.Control;
             this.viewPanel.Dock = DockStyle.Fill;
             this.viewPanel.Location = new Point(0, 0);
