@@ -341,10 +341,10 @@ namespace PritaVan {
         }
 
         /// <summary>
-        /// Обрабатывает событие перехода по ссылке сайта: открывает папку кэша.
+        /// Обрабатывает событие перехода по ссылке сайта: открывает сайт сервиса.
         /// </summary>
         private void OnSiteLinkClicked(Object sender, LinkLabelLinkClickedEventArgs e) {
-            MainForm.OpenCacheFolder();
+            MainForm.OpenServiceSite();
             // Returns focus to OK so Enter closes the dialog after the link is used.
             okButton.Focus();
         }

@@ -154,7 +154,7 @@ namespace PritaVan
             }
         }
 
-        internal bool IsClosing
+        internal bool IsLoaded
         {
             get
             {
@@ -716,7 +716,7 @@ namespace PritaVan
             }
         }
 
-        internal static void OpenCacheFolder()
+        internal static void OpenServiceSite()
         {
             SharedHelpers.OpenUri(Program.MainForm, PhotoService.BaseUri, false);
         }
@@ -797,7 +797,7 @@ namespace PritaVan
             }
         }
 
-        internal void Undo()
+        internal void DropLastStep()
         {
             if (this.undoStack.Count > 0 && !this.isUndoing && !this.isRedoing)
             {
@@ -823,9 +823,9 @@ namespace PritaVan
                     this.redoStack.Push(step);
                 }
                 while (this.undoStack.Count > 0 && step.Position > 0 && step.Position == this.undoStack.Peek().Position);
-                // Runs while isUndoing is still true. If PerformUndoRedo is declined, it calls
+                // Runs while isUndoing is still true. If ConfirmEmptyAlbum is declined, it calls
                 // RedoStep, and the flag tells it which direction to reverse.
-                this.PerformUndoRedo();
+                this.ConfirmEmptyAlbum();
                 this.isUndoing = false;
                 this.photoView.RefreshLayout2();
                 this.photoView.Focus();
@@ -848,7 +848,7 @@ namespace PritaVan
                     this.undoStack.Push(step);
                 }
                 while (this.redoStack.Count > 0 && step.Position > 0 && step.Position == this.redoStack.Peek().Position);
-                this.PerformUndoRedo();
+                this.ConfirmEmptyAlbum();
                 this.isRedoing = false;
                 this.photoView.RefreshLayout2();
                 result = step.IsReversible;
@@ -923,11 +923,11 @@ namespace PritaVan
         /// continue. A "no" reverses the step that was just made, and a "yes" resets the layout and
         /// clears all history.
         /// </summary>
-        internal void PerformUndoRedo()
+        internal void ConfirmEmptyAlbum()
         {
             if (base.InvokeRequired)
             {
-                base.Invoke(new MethodInvoker(this.PerformUndoRedo));
+                base.Invoke(new MethodInvoker(this.ConfirmEmptyAlbum));
             }
             else
             {
