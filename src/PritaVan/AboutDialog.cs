@@ -107,7 +107,7 @@ namespace PritaVan {
             // 
             // logoPanel
             // 
-            this.logoPanel.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+            this.logoPanel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.logoPanel.BackColor = Color.White;
             this.logoPanel.BorderStyle = BorderStyle.Fixed3D;
             this.logoPanel.Controls.Add(this.logoPictureBox);
@@ -129,7 +129,7 @@ namespace PritaVan {
             // 
             // infoTable
             // 
-            this.infoTable.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+            this.infoTable.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.infoTable.BackColor = Color.White;
             this.infoTable.CellBorderStyle = TableLayoutPanelCellBorderStyle.OutsetDouble;
             this.infoTable.ColumnCount = 1;
@@ -186,7 +186,7 @@ namespace PritaVan {
             // 
             // siteLinkLabel
             // 
-            this.siteLinkLabel.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+            this.siteLinkLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.siteLinkLabel.BackColor = Color.White;
             this.siteLinkLabel.ForeColor = Color.Blue;
             this.siteLinkLabel.LinkColor = Color.Blue;
@@ -212,7 +212,7 @@ namespace PritaVan {
             // 
             // noteLabel
             // 
-            this.noteLabel.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+            this.noteLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.noteLabel.Font = new Font(ResourceStrings.LookupString(7775), 9F, FontStyle.Regular, GraphicsUnit.Point, ((Byte)(0)));
             this.noteLabel.Location = new Point(15, 300);
             this.noteLabel.Margin = new Padding(2);
@@ -248,7 +248,7 @@ namespace PritaVan {
             // 
             // dataButton
             // 
-            this.dataButton.Anchor = (AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Left);
+            this.dataButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.dataButton.BackColor = SystemColors.Control;
             this.dataButton.ImageAlign = ContentAlignment.MiddleLeft;
             this.dataButton.ImageKey = ResourceStrings.LookupString(609);
@@ -262,7 +262,7 @@ namespace PritaVan {
             // 
             // fileLinkLabel
             // 
-            this.fileLinkLabel.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+            this.fileLinkLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.fileLinkLabel.LinkArea = new LinkArea(206, 5);
             this.fileLinkLabel.Location = new Point(18, 236);
             this.fileLinkLabel.Name = ResourceStrings.LookupString(13752);
@@ -275,7 +275,7 @@ namespace PritaVan {
             // 
             // groupButton
             // 
-            this.groupButton.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.groupButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             this.groupButton.BackgroundImageLayout = ImageLayout.Stretch;
             this.groupButton.FlatAppearance.BorderColor = Color.DimGray;
             this.groupButton.FlatAppearance.BorderSize = 2;
