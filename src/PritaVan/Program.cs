@@ -294,7 +294,7 @@ namespace PritaVan
             // once settings, logging and registration are loaded.
             refreshTimer.Change(Timeout.Infinite, Timeout.Infinite);
             bool createdNew; /* one instance */
-            string logFolder;
+            string logLevelName;
             // Asking for initial ownership means the first instance holds the named mutex on
             // return and createdNew is true; a later launch gets createdNew false and goes to
             // SendToRunningInstance instead of starting a second copy.
@@ -309,7 +309,7 @@ namespace PritaVan
                     {
                         try
                         {
-                            logFolder = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.OutputFolder);
+                            logLevelName = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.OutputFolder);
                             // The mutex is released right after creation so that it serves only as
                             // a short lock around the hand-over files. Both SendToRunningInstance
                             // and ReadPendingArguments wait on it for at most a second, so holding
@@ -321,11 +321,11 @@ namespace PritaVan
                             GalriLix.SettingsStore.Load(AlbumStorage.GetFolderPath(FolderKind.b) + settingsFileName, defaultSettings, fixedSettings);
                             // This is read again because the read before Load happened on an empty
                             // store.
-                            logFolder = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.OutputFolder);
+                            logLevelName = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.OutputFolder);
                             // Logging is set up only after the settings load, so anything written
                             // to the log before this point has no configured target.
                             GalriLix.CacheManager.Configure(AlbumStorage.GetFolderPath(FolderKind.g), logFileName);
-                            GalriLix.CacheManager.FolderLabel = logFolder;
+                            GalriLix.CacheManager.FolderLabel = logLevelName;
                             GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Critical, string.Format(startupLogFormat, Application.ProductVersion, Environment.OSVersion.VersionString));
                             // This runs after the startup entry is written, so that entry is part
                             // of any archived log.
