@@ -354,7 +354,7 @@ namespace PritaVan
                                 // line.
                                 refreshTimer.Change(2000, timerPeriod);
                                 mainForm = new MainForm(args);
-                                System.Windows.Forms.Application.Run((System.Windows.Forms.Form)mainForm);
+                                System.Windows.Forms.Application.Run(mainForm);
                             }
                         }
                         catch (System.Exception ex)
@@ -387,7 +387,7 @@ namespace PritaVan
                 // not release ownership, which is why the release is done explicitly elsewhere.
                 if (instanceMutex != null)
                 {
-                    ((IDisposable)instanceMutex).Dispose();
+                    instanceMutex.Dispose();
                 }
             }
         }
@@ -1269,7 +1269,6 @@ namespace PritaVan
         /// </summary>
         private static void LoadAlbum()
         {
-            System.Drawing.Bitmap thumbnail = default;
             // Reset comes first, so a stored album without a path or thumbnail file leaves the
             // matching fields at their reset values.
             album.Reset();
@@ -1285,8 +1284,7 @@ namespace PritaVan
                     // The image is copied into a new Bitmap and the original disposed, so the file
                     // is not kept locked by Image.FromFile and can be deleted or overwritten
                     // later.
-                    thumbnail = new System.Drawing.Bitmap(image);
-                    album.Thumbnail = thumbnail;
+                    album.Thumbnail = new System.Drawing.Bitmap(image);
                     image.Dispose();
                 }
             }
