@@ -10,13 +10,13 @@ internal static class AlbumStorage
 {
 	private static readonly string rootFolderName;
 
-	private static readonly string subFolderJ;
+	private static readonly string importFolderName;
 
 	private static readonly string cacheFolderName;
 
 	private static readonly string subFolderD;
 
-	private static readonly string subFolderE;
+	private static readonly string albumIndexFolderName;
 
 	private static readonly Dictionary<FileKind, string> fileNames;
 
@@ -34,14 +34,14 @@ internal static class AlbumStorage
 
 	internal static string CreateSessionName()
 	{
-		string text = AlbumStorage.GetRootDataPath() + AlbumStorage.rootFolderName + AlbumStorage.cacheFolderName;
-		if (!global::System.IO.Directory.Exists(text))
+		string cacheFolder = AlbumStorage.GetRootDataPath() + AlbumStorage.rootFolderName + AlbumStorage.cacheFolderName;
+		if (!global::System.IO.Directory.Exists(cacheFolder))
 		{
-			global::System.IO.Directory.CreateDirectory(text);
+			global::System.IO.Directory.CreateDirectory(cacheFolder);
 		}
 		// The tick count makes each session name distinct between calls, and the cache folder is
 		// created first so the name points into an existing folder.
-		return global::System.String.Format(ResourceStrings.LookupString(22966), text, global::System.DateTime.Now.Ticks.ToString(), AlbumStorage.GetFileName(FileKind.d));
+		return global::System.String.Format(ResourceStrings.LookupString(22966), cacheFolder, global::System.DateTime.Now.Ticks.ToString(), AlbumStorage.GetFileName(FileKind.d));
 	}
 
 	/// <summary>
@@ -51,26 +51,25 @@ internal static class AlbumStorage
 	internal static string[] ReadCacheLines()
 	{
 		global::System.Collections.Specialized.StringCollection stringCollection = new global::System.Collections.Specialized.StringCollection();
-		string[] array = global::System.IO.Directory.GetFiles(AlbumStorage.GetFolderPath(FolderKind.Cache), ResourceStrings.LookupString(22946));
-		int num = array.GetLength(0);
-		string[] array2 = null;
-		if (num > 0)
+		string[] files = global::System.IO.Directory.GetFiles(AlbumStorage.GetFolderPath(FolderKind.Cache), ResourceStrings.LookupString(22946));
+		int fileCount = files.GetLength(0);
+		string[] lines = null;
+		if (fileCount > 0)
 		{
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < fileCount; i++)
 			{
-				stringCollection.AddRange(global::System.IO.File.ReadAllLines(array[i]));
-				global::System.IO.File.Delete(array[i]);
+				stringCollection.AddRange(global::System.IO.File.ReadAllLines(files[i]));
+				global::System.IO.File.Delete(files[i]);
 			}
-			array2 = new string[stringCollection.Count];
-			stringCollection.CopyTo(array2, 0);
+			lines = new string[stringCollection.Count];
+			stringCollection.CopyTo(lines, 0);
 		}
-		return array2;
+		return lines;
 	}
 
 	internal static string BuildFilePath(string fileName)
 	{
-		string text = AlbumStorage.GetFolderPath(FolderKind.i);
-		return text + global::System.IO.Path.DirectorySeparatorChar + fileName;
+		return AlbumStorage.GetFolderPath(FolderKind.i) + global::System.IO.Path.DirectorySeparatorChar + fileName;
 	}
 
 	internal static string GetFileName(FileKind kind)
@@ -89,16 +88,16 @@ internal static class AlbumStorage
 	/// </summary>
 	internal static string GetFolderPath(FolderKind kind)
 	{
-		string text = "";
+		string path = "";
 		if (!AlbumStorage.foldersInitialized)
 		{
 			AlbumStorage.InitializeFolders();
 		}
 		if (AlbumStorage.folderPaths.ContainsKey(kind))
 		{
-			text = AlbumStorage.folderPaths[kind];
+			path = AlbumStorage.folderPaths[kind];
 		}
-		return text;
+		return path;
 	}
 
 	/// <summary>
@@ -107,9 +106,9 @@ internal static class AlbumStorage
 	/// </summary>
 	internal static string GetRootDataPath()
 	{
-		string text = global::System.Windows.Forms.Application.LocalUserAppDataPath;
-		int num = text.IndexOf(global::System.Windows.Forms.Application.CompanyName, global::System.StringComparison.CurrentCulture);
-		return text.Substring(0, num);
+		string appDataPath = global::System.Windows.Forms.Application.LocalUserAppDataPath;
+		int companyIndex = appDataPath.IndexOf(global::System.Windows.Forms.Application.CompanyName, global::System.StringComparison.CurrentCulture);
+		return appDataPath.Substring(0, companyIndex);
 	}
 
 	/// <summary>
@@ -118,58 +117,52 @@ internal static class AlbumStorage
 	/// </summary>
 	internal static string EnsureTrailingSeparator(string path)
 	{
-		string text = path.Replace(ResourceStrings.LookupString(2507), "");
+		string result = path.Replace(ResourceStrings.LookupString(2507), "");
 		bool isShort = path.Length < 4;
 		if (!isShort)
 		{
-			string text2 = text;
-			char c = global::System.IO.Path.DirectorySeparatorChar;
-			if (text2.EndsWith(c.ToString(), global::System.StringComparison.CurrentCulture))
+			if (result.EndsWith(global::System.IO.Path.DirectorySeparatorChar.ToString(), global::System.StringComparison.CurrentCulture))
 			{
-				text = text.Substring(0, text.Length - 1);
-				return text;
+				result = result.Substring(0, result.Length - 1);
+				return result;
 			}
 		}
 		if (isShort)
 		{
-			string text3 = text;
-			char c = global::System.IO.Path.DirectorySeparatorChar;
-			if (!text3.EndsWith(c.ToString(), global::System.StringComparison.CurrentCulture))
+			if (!result.EndsWith(global::System.IO.Path.DirectorySeparatorChar.ToString(), global::System.StringComparison.CurrentCulture))
 			{
-				string text4 = text;
-				char d = global::System.IO.Path.DirectorySeparatorChar;
-				text = text4 + d.ToString();
+				result = result + global::System.IO.Path.DirectorySeparatorChar.ToString();
 			}
 		}
-		return text;
+		return result;
 	}
 
 	private static void InitializeFolders()
 	{
 		// Several kinds share the root folder; only the subfolder kinds get their own directory.
-		string text = AlbumStorage.GetRootDataPath() + AlbumStorage.rootFolderName;
+		string root = AlbumStorage.GetRootDataPath() + AlbumStorage.rootFolderName;
 		// Clearing first keeps the Add calls below from throwing on duplicate keys if this runs
 		// again.
 		AlbumStorage.folderPaths.Clear();
-		AlbumStorage.folderPaths.Add(FolderKind.b, text);
-		AlbumStorage.folderPaths.Add(FolderKind.i, text);
-		AlbumStorage.folderPaths.Add(FolderKind.f, text);
-		AlbumStorage.folderPaths.Add(FolderKind.Import, text + AlbumStorage.subFolderJ);
-		AlbumStorage.folderPaths.Add(FolderKind.Cache, text + AlbumStorage.cacheFolderName);
-		AlbumStorage.folderPaths.Add(FolderKind.d, text + AlbumStorage.subFolderD);
-		AlbumStorage.folderPaths.Add(FolderKind.e, text + AlbumStorage.subFolderE);
-		AlbumStorage.folderPaths.Add(FolderKind.g, text);
+		AlbumStorage.folderPaths.Add(FolderKind.b, root);
+		AlbumStorage.folderPaths.Add(FolderKind.i, root);
+		AlbumStorage.folderPaths.Add(FolderKind.f, root);
+		AlbumStorage.folderPaths.Add(FolderKind.Import, root + AlbumStorage.importFolderName);
+		AlbumStorage.folderPaths.Add(FolderKind.Cache, root + AlbumStorage.cacheFolderName);
+		AlbumStorage.folderPaths.Add(FolderKind.d, root + AlbumStorage.subFolderD);
+		AlbumStorage.folderPaths.Add(FolderKind.e, root + AlbumStorage.albumIndexFolderName);
+		AlbumStorage.folderPaths.Add(FolderKind.g, root);
 		Dictionary<FolderKind, string>.ValueCollection.Enumerator enumerator = AlbumStorage.folderPaths.Values.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
-				string text2 = enumerator.Current;
+				string folder = enumerator.Current;
 				// Existing folders are left untouched, so rerunning never recreates or empties
 				// them.
-				if (!global::System.IO.Directory.Exists(text2) && !global::System.String.IsNullOrEmpty(text2))
+				if (!global::System.IO.Directory.Exists(folder) && !global::System.String.IsNullOrEmpty(folder))
 				{
-					global::System.IO.Directory.CreateDirectory(text2);
+					global::System.IO.Directory.CreateDirectory(folder);
 				}
 			}
 		}
@@ -183,16 +176,16 @@ internal static class AlbumStorage
 	static AlbumStorage()
 	{
 		AlbumStorage.rootFolderName = ResourceStrings.LookupString(22948);
-		AlbumStorage.subFolderJ = ResourceStrings.LookupString(23030);
+		AlbumStorage.importFolderName = ResourceStrings.LookupString(23030);
 		AlbumStorage.cacheFolderName = ResourceStrings.LookupString(22977);
 		AlbumStorage.subFolderD = ResourceStrings.LookupString(22996);
-		AlbumStorage.subFolderE = ResourceStrings.LookupString(23033);
-		Dictionary<FileKind, string> dictionary = new Dictionary<FileKind, string>();
-		dictionary.Add(FileKind.b, ResourceStrings.LookupString(22988));
-		dictionary.Add(FileKind.c, ResourceStrings.LookupString(165));
+		AlbumStorage.albumIndexFolderName = ResourceStrings.LookupString(23033);
+		Dictionary<FileKind, string> names = new Dictionary<FileKind, string>();
+		names.Add(FileKind.b, ResourceStrings.LookupString(22988));
+		names.Add(FileKind.c, ResourceStrings.LookupString(165));
 		// Kinds c and d map to the same file name.
-		dictionary.Add(FileKind.d, ResourceStrings.LookupString(165));
-		AlbumStorage.fileNames = dictionary;
+		names.Add(FileKind.d, ResourceStrings.LookupString(165));
+		AlbumStorage.fileNames = names;
 		AlbumStorage.folderPaths = new Dictionary<FolderKind, string>();
 	}
 }
