@@ -40,22 +40,22 @@ internal sealed class GridLayout
 	/// </summary>
 	internal static int ComputeGridHeight(int itemCount, global::System.Drawing.Size cellSize, int availableWidth, int padding)
 	{
-		int g = padding / 2;
-		int h;
+		int height = padding / 2;
+		int rows;
 		// At least one column even when the available width is narrower than a cell; a zero cell
 		// width throws on the division.
 		GridLayout.columns = global::System.Math.Max(1, availableWidth / cellSize.Width);
 		if (itemCount <= 0)
 		{
-			h = 0;
+			rows = 0;
 		}
 		else
 		{
 			// With 10 items, 4 columns and cell height 50, this gives 3 rows, so padding 8 yields
 			// 4 + 150 = 154.
-			h = (itemCount + (GridLayout.columns - 1)) / GridLayout.columns;
+			rows = (itemCount + (GridLayout.columns - 1)) / GridLayout.columns;
 		}
-		g += h * cellSize.Height;
-		return global::System.Math.Min(g, GridLayout.maxHeight);
+		height += rows * cellSize.Height;
+		return global::System.Math.Min(height, GridLayout.maxHeight);
 	}
 }
