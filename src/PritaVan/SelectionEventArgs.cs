@@ -7,19 +7,19 @@ namespace PritaVan
     /// </summary>
     internal class SelectionEventArgs:EventArgs
     {
-        int buttonId;
-        bool ctrlPressed;
+        int index;
+        bool isDragging;
 
 
-        internal SelectionEventArgs(int b, bool c)
+        internal SelectionEventArgs(int index, bool isDragging)
         {
-            this.buttonId = b;
-            this.ctrlPressed = c;
+            this.index = index;
+            this.isDragging = isDragging;
         }
                 
         internal int Index
         {
-            get { return buttonId; }
+            get { return index; }
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace PritaVan
         /// </summary>
         internal bool IsSelected
         {
-            get { return ctrlPressed; }
+            get { return isDragging; }
         }
     }
 }

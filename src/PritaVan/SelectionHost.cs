@@ -12,7 +12,7 @@ namespace PritaVan
     [ToolStripItemDesignerAvailability(ToolStripItemDesignerAvailability.ToolStrip)]
     internal class SelectionHost : ToolStripControlHost
     {
-        private SliderControl btns;
+        private SliderControl slider;
         internal event EventHandler<SelectionEventArgs> ButtonClick;
         private IContainer components = null;
 
@@ -23,20 +23,20 @@ namespace PritaVan
         internal SelectionHost() : base(new SliderControl())
         {
             InitializeComponent();
-            btns = (SliderControl)Control;
+            slider = (SliderControl)Control;
             // Background transparency is applied on Load rather than here, once the slider has
             // loaded.
-            btns.Load += btns_Load;
+            slider.Load += slider_Load;
         }
 
-        private void btns_Load(object sender, EventArgs e)
+        private void slider_Load(object sender, EventArgs e)
         {
-            btns.MakeBackgroundTransparent();
+            slider.MakeBackgroundTransparent();
         }
 
         internal SliderControl MyButtons
         {
-            get { return btns; }
+            get { return slider; }
         }
 
         /// <summary>
@@ -45,24 +45,24 @@ namespace PritaVan
         /// </summary>
         protected override void OnSubscribeControlEvents(Control control)
         {
-            SliderControl buttons = (SliderControl)control;
-            buttons.ValueChanged += buttons_ButtonClick;
+            SliderControl hostedSlider = (SliderControl)control;
+            hostedSlider.ValueChanged += slider_ValueChanged;
             base.OnSubscribeControlEvents(control);
         }
 
         protected override void OnUnsubscribeControlEvents(Control control)
         {
-            SliderControl buttons = (SliderControl)control;
-            buttons.ValueChanged -= buttons_ButtonClick;
+            SliderControl hostedSlider = (SliderControl)control;
+            hostedSlider.ValueChanged -= slider_ValueChanged;
             base.OnUnsubscribeControlEvents(control);
         }
 
-        void buttons_ButtonClick(object sender, MouseEventArgs e)
+        void slider_ValueChanged(object sender, MouseEventArgs e)
         {
             // Reads Value and IsDragging from the slider at click time, not from the mouse
             // arguments.
-            int buttonId = btns.Value;
-            if (ButtonClick != null) ButtonClick(sender, new SelectionEventArgs(buttonId, btns.IsDragging));
+            int value = slider.Value;
+            if (ButtonClick != null) ButtonClick(sender, new SelectionEventArgs(value, slider.IsDragging));
         }
 
         protected override void OnPaint(PaintEventArgs e)
