@@ -35,10 +35,9 @@ namespace PritaVan
 			maxLeft = Width - markerButton.Width - EdgeMargin; travel = maxLeft - EdgeMargin; range = maximum - minimum;
 			// Starts the marker at (122 - 6) / 4 = 29 px from the left, not at the minimum value.
 			markerLeft = (maxLeft - EdgeMargin) / 4;
-			Point p = markerButton.Location;
 			// markerTop is static, so every slider instance shares the vertical position taken
 			// from the last one constructed.
-			markerTop = p.Y;
+			markerTop = markerButton.Location.Y;
 			markerButton.Location = new Point(markerLeft, markerTop);
 			halfMarkerWidth = markerButton.Width / 2;
 		}
@@ -47,8 +46,7 @@ namespace PritaVan
 		internal void MakeBackgroundTransparent()
 		{
 			Bitmap bmp;
-			Image im = BackgroundImage;
-			bmp = new Bitmap(im); bmp.MakeTransparent(Color.White); BackgroundImage = bmp;
+			bmp = new Bitmap(BackgroundImage); bmp.MakeTransparent(Color.White); BackgroundImage = bmp;
 		}
 
 		/// <summary>Returns whether the marker is being dragged by the user with the mouse.</summary>
@@ -66,29 +64,29 @@ namespace PritaVan
 		}
 
 		/// <summary>Moves the marker to the mouse position and notifies subscribers.</summary>
-		private void OnMarkerMoved(MouseEventArgs a) { MoveMarker(a.X); if (this.ValueChanged != null) if (!suppressEvent) this.ValueChanged(this, a); }
+		private void OnMarkerMoved(MouseEventArgs e) { MoveMarker(e.X); if (this.ValueChanged != null) if (!suppressEvent) this.ValueChanged(this, e); }
 
 		/// <summary>Sets slider's marker to a custom position.</summary>
-		private void MoveMarker(int a)
+		private void MoveMarker(int x)
 		{
 			// Converts the centre position to a left edge and clamps it to 6..122 so the marker
 			// never leaves the track.
-			a -= halfMarkerWidth; a = Math.Min(a, maxLeft); a = Math.Max(a, EdgeMargin);
+			x -= halfMarkerWidth; x = Math.Min(x, maxLeft); x = Math.Max(x, EdgeMargin);
 			// Redraws only on an actual move, which keeps repeated mouse-move events cheap.
-			if (a != markerLeft) { markerLeft = a; markerButton.Location = new Point(a, markerTop); Refresh(); }
+			if (x != markerLeft) { markerLeft = x; markerButton.Location = new Point(x, markerTop); Refresh(); }
 		}
 
 		/// <summary>Mouse down event handler for object.</summary>
-		private void OnSliderMouseDown(object a, MouseEventArgs o) { if (!dragging) if (o.Button == MouseButtons.Left) { OnMarkerMoved(o); dragging = false; } }
+		private void OnSliderMouseDown(object sender, MouseEventArgs e) { if (!dragging) if (e.Button == MouseButtons.Left) { OnMarkerMoved(e); dragging = false; } }
 
 		/// <summary>Mouse button down event handler for object's marker.</summary>
-		private void OnMarkerMouseDown(object a, MouseEventArgs o) { if (o.Button == MouseButtons.Left) { Capture = true; dragging = true; } }
+		private void OnMarkerMouseDown(object sender, MouseEventArgs e) { if (e.Button == MouseButtons.Left) { Capture = true; dragging = true; } }
 
 		/// <summary>Mouse move event handler for object.</summary>
-		private void OnSliderMouseMove(object a, MouseEventArgs o) { if (dragging) if (o.Button == MouseButtons.Left) OnMarkerMoved(o); }
+		private void OnSliderMouseMove(object sender, MouseEventArgs e) { if (dragging) if (e.Button == MouseButtons.Left) OnMarkerMoved(e); }
 
 		/// <summary>Mouse button up event handler for object.</summary>
-		private void OnSliderMouseUp(object a, MouseEventArgs o) { if (dragging) if (o.Button == MouseButtons.Left) { Capture = false; dragging = false; OnMarkerMoved(o); } }
+		private void OnSliderMouseUp(object sender, MouseEventArgs e) { if (dragging) if (e.Button == MouseButtons.Left) { Capture = false; dragging = false; OnMarkerMoved(e); } }
 
 		/// <summary>Disposes this UserControl.</summary>
 		protected override void Dispose(bool disposing) { if (disposing) if (components != null) components.Dispose(); base.Dispose(disposing); }
