@@ -429,13 +429,13 @@ namespace PritaVan
       /// <summary>
       /// checks a character of an album name
       /// </summary>
-      /// <param name="a">the char to test</param>
+      /// <param name="character">the char to test</param>
       /// <returns>true for an allowed character</returns>
-      internal static bool IsAllowedChar(char a)
+      internal static bool IsAllowedChar(char character)
       {
          // Letters and digits are always allowed; any other character must appear in the
          // allowedChars string.
-         return Char.IsLetterOrDigit(a) || allowedChars.IndexOf(a) >= 0;
+         return Char.IsLetterOrDigit(character) || allowedChars.IndexOf(character) >= 0;
       }
 
 
@@ -465,9 +465,9 @@ namespace PritaVan
       /// <summary>
       /// sets the selected state of all photo files
       /// </summary>
-      /// <param name="a">the new selected state</param>
+      /// <param name="selected">the new selected state</param>
       /// <returns>the files whose state changed</returns>
-      internal System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile> SelectItems(bool a)
+      internal System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile> SelectItems(bool selected)
       {
          bool lockTaken = false;
          object temp = null;
@@ -484,9 +484,9 @@ namespace PritaVan
             {
                // Only files whose state actually changes are returned, so callers can redraw just
                // those.
-               if (item.Selected != a)
+               if (item.Selected != selected)
                {
-                  item.Selected = a;
+                  item.Selected = selected;
                   newItems.Add(item);
                }
             }
@@ -507,7 +507,7 @@ namespace PritaVan
       /// <summary>
       /// adds a single file to the pending files
       /// </summary>
-      internal void AddPending(PhotoFile a)
+      internal void AddPending(PhotoFile file)
       {
          bool lockTaken = false;
          object temp = null;
@@ -517,11 +517,11 @@ namespace PritaVan
 
 
 
-            if (a != null)
+            if (file != null)
             {
                if (pendingItems != null)
                {
-                  pendingItems.Add(a);
+                  pendingItems.Add(file);
                }
             }
 
@@ -596,9 +596,9 @@ namespace PritaVan
       /// <summary>
       /// joins the positions of the selected files and of the given file
       /// </summary>
-      /// <param name="a">the file whose position is always included</param>
+      /// <param name="file">the file whose position is always included</param>
       /// <returns>the joined positions</returns>
-      internal string JoinNames(PhotoFile a)
+      internal string JoinNames(PhotoFile file)
       {
          bool lockTaken = false;
          object temp = null;
@@ -619,7 +619,7 @@ namespace PritaVan
 
             // Matching is done by Position, so the given file is found among the selected ones
             // only if positions are current.
-            newWidth = a.Position;
+            newWidth = file.Position;
 
             start = 0;
             while (start < items.Count)
@@ -670,8 +670,8 @@ namespace PritaVan
       /// <summary>
       /// renumbers the photo files by their index
       /// </summary>
-      /// <param name="a">the number of files changed</param>
-      internal void RenumberItems(int a)
+      /// <param name="changedCount">the number of files changed</param>
+      internal void RenumberItems(int changedCount)
       {
          bool lockTaken = false;
          object temp = null;
@@ -694,7 +694,7 @@ namespace PritaVan
 
             // HasChanges only shows whether the last caller passed a non-zero count; it is not set
             // from the positions themselves.
-            hasChanges = a != 0;
+            hasChanges = changedCount != 0;
 
          }
          finally
@@ -707,8 +707,8 @@ namespace PritaVan
       /// <summary>
       /// merges files into this album at their own positions
       /// </summary>
-      /// <param name="a">the files to add</param>
-      internal void InsertItems(PhotoFile[] a)
+      /// <param name="files">the files to add</param>
+      internal void InsertItems(PhotoFile[] files)
       {
          int itemNumber = 0;
          int begin = 0;
@@ -727,11 +727,11 @@ namespace PritaVan
          {
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-            if (a != null)
+            if (files != null)
             {
                // always get length of what we have
                itemCount = items.Count;
-               itemNumber = a.GetLength(0);
+               itemNumber = files.GetLength(0);
 
                // The merged array holds both lists, and each new file is placed at its own
                // Position. Example: existing A,B,C and a new file at position 1 give A,new,B,C.
@@ -747,7 +747,7 @@ namespace PritaVan
                begin = 0;
                while (begin < itemNumber)
                {
-                  item = a[begin];
+                  item = files[begin];
                   // Each new file is loaded before it is placed; a failed load does not stop the
                   // merge.
                   item.TryLoad();
@@ -779,7 +779,7 @@ namespace PritaVan
                RenumberItems(range.GetLength(0));
                view.UpdateToolbarState();
 
-               // item is the last file of a, so the view is pointed at the file merged last. An
+               // item is the last file of files, so the view is pointed at the file merged last. An
                // empty array leaves item null here.
                view.ViewState = view.FindItem(item);
             }
@@ -795,9 +795,9 @@ namespace PritaVan
       /// <summary>
       /// makes a photo file for a path
       /// </summary>
-      /// <param name="a">the file path</param>
+      /// <param name="path">the file path</param>
       /// <returns>the new file, or null if already loaded, missing or not loadable</returns>
-      internal PhotoFile LoadItem(string a)
+      internal PhotoFile LoadItem(string path)
       {
 
          System.IO.FileInfo fileInfo = default(System.IO.FileInfo);
@@ -805,15 +805,15 @@ namespace PritaVan
 
          PhotoFile result = null;
          // A path already in the album gives null without touching the disk or logging.
-         if (!ContainsPath(a))
+         if (!ContainsPath(path))
          {
-            fileInfo = new System.IO.FileInfo(a);
+            fileInfo = new System.IO.FileInfo(path);
 
             if (fileInfo.Exists)
             {
 
                // make a new file item
-               result = new PhotoFile(a, this);
+               result = new PhotoFile(path, this);
                // A file that exists but cannot be loaded gives null, and no log entry is written
                // for it.
                if (result != null)
@@ -829,7 +829,7 @@ namespace PritaVan
             }
             else // file not found
             {
-               GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, ResourceStrings.LookupString(12582) + a);
+               GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Warning, ResourceStrings.LookupString(12582) + path);
             }
 
          }
@@ -841,7 +841,7 @@ namespace PritaVan
       /// <summary>
       /// checks if a path is already loaded
       /// </summary>
-      internal bool ContainsPath(string a)
+      internal bool ContainsPath(string path)
       {
          bool lockTaken = false;
          object temp = null;
@@ -855,7 +855,7 @@ namespace PritaVan
             foreach (PhotoFile item in items)
             {
 
-               if ((item.FilePath == a))
+               if ((item.FilePath == path))
                {
                   itemsLoaded = true;
                   break;
@@ -874,8 +874,8 @@ namespace PritaVan
       /// <summary>
       /// puts files back at their positions, up to the limit
       /// </summary>
-      /// <param name="a">the files to put back</param>
-      internal void ReorderItems(PhotoFile[] a)
+      /// <param name="files">the files to put back</param>
+      internal void ReorderItems(PhotoFile[] files)
       {
          int itemsRestored;
          PhotoFile item;
@@ -891,9 +891,9 @@ namespace PritaVan
             itemsRestored = 0;
             start = 0;
 
-            while (start < a.Length)
+            while (start < files.Length)
             {
-               item = a[start];
+               item = files[start];
 
                // stop at the limit
                if (items.Count >= Program.ThumbnailSize)
@@ -931,8 +931,8 @@ namespace PritaVan
       /// <summary>
       /// removes files from this album
       /// </summary>
-      /// <param name="a">the files to remove</param>
-      internal void RemoveItems(PhotoFile[] a)
+      /// <param name="files">the files to remove</param>
+      internal void RemoveItems(PhotoFile[] files)
       {
          PhotoFile item;
 
@@ -946,9 +946,9 @@ namespace PritaVan
 
             start = 0;
 
-            while (start < a.Length)
+            while (start < files.Length)
             {
-               item = a[start];
+               item = files[start];
 
                // remove item only if loaded
                if (items.Contains(item))
@@ -958,9 +958,9 @@ namespace PritaVan
                start++;
             }
 
-            // The count passed is the length of a, even when none of its files were found, so
-            // HasChanges is set whenever a is not empty.
-            RenumberItems(a.GetLength(0));
+            // The count passed is the length of files, even when none of them were found, so
+            // HasChanges is set whenever files is not empty.
+            RenumberItems(files.GetLength(0));
 
 
          }
@@ -1275,15 +1275,15 @@ namespace PritaVan
       /// <summary>
       /// uploads the album and logs the outcome
       /// </summary>
-      /// <param name="a">the progress dialog</param>
-      /// <param name="y">the file paths to upload</param>
+      /// <param name="dialog">the progress dialog</param>
+      /// <param name="photoIds">the ids the uploaded photos were given</param>
       /// <returns>true if the upload succeeded</returns>
-      private bool Upload(ProgressDialog a, string[] y)
+      private bool Upload(ProgressDialog dialog, string[] photoIds)
       {
          bool pathsLoaded = false;
 
-         // An empty path array skips the upload, and the dialog is paused with a message instead.
-         if (!(y.GetLength(0) == 0))
+         // An empty id array skips the upload, and the dialog is paused with a message instead.
+         if (!(photoIds.GetLength(0) == 0))
          {
             // Without an access token nothing is uploaded and the dialog is not paused; the method
             // just returns false.
@@ -1291,7 +1291,7 @@ namespace PritaVan
             {
                // Settings are passed by ref, so the upload can fill in fields that are logged and
                // saved below.
-               if (Program.Catalog.UploadImage(GalriLix.AppRegistry.AccessToken, y, ref settings))
+               if (Program.Catalog.UploadImage(GalriLix.AppRegistry.AccessToken, photoIds, ref settings))
                {
                   GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Debug, string.Format(ResourceStrings.LookupString(13018), settings.Caption, settings.VisibilityLabel, settings.LockSymbol, settings.Position, settings.Author));
                   GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Info, string.Format(ResourceStrings.LookupString(12837), settings.Caption, settings.Notes));
@@ -1302,22 +1302,22 @@ namespace PritaVan
                }
                else
                {
-                  a.IsPaused = true;
-                  a.Caption = string.Format(ResourceStrings.LookupString(12815), settings.Caption, Program.Catalog.LastError);
+                  dialog.IsPaused = true;
+                  dialog.Caption = string.Format(ResourceStrings.LookupString(12815), settings.Caption, Program.Catalog.LastError);
 
-                  GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Error, a.Caption);
+                  GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Error, dialog.Caption);
 
                   // The logged caption includes the album name, but the dialog ends up showing
                   // only the bare error text.
-                  a.Caption = Program.Catalog.LastError;
+                  dialog.Caption = Program.Catalog.LastError;
                }
             }
 
          }
          else
          {
-            a.IsPaused = true;
-            a.Caption = ResourceStrings.LookupString(12931);
+            dialog.IsPaused = true;
+            dialog.Caption = ResourceStrings.LookupString(12931);
          }
 
          return pathsLoaded;
@@ -1326,15 +1326,15 @@ namespace PritaVan
       /// <summary>
       /// waits a short while for the progress dialog to be shown
       /// </summary>
-      /// <param name="a">the progress dialog</param>
-      private static void WaitForDialog(ProgressDialog a)
+      /// <param name="dialog">the progress dialog</param>
+      private static void WaitForDialog(ProgressDialog dialog)
       {
          // With 500 ms and 100 ms steps the dialog gets about six checks before the wait gives up
          // and the upload goes on anyway.
          int through = 500;
          int interval = 100;
 
-         while ((a.HasShown == false))
+         while ((dialog.HasShown == false))
          {
 
             System.Threading.Thread.Sleep(interval);
