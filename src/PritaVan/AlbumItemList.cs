@@ -174,7 +174,7 @@ namespace PritaVan
       {
          get
          {
-            bool flag;
+            bool hasItems;
 
             bool lockTaken = false;
             object temp = null;
@@ -182,7 +182,7 @@ namespace PritaVan
             {
                System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-               flag = items.Count > 0;
+               hasItems = items.Count > 0;
 
             }
             finally
@@ -191,7 +191,7 @@ namespace PritaVan
 
             }
 
-            return flag;
+            return hasItems;
          }
       }
 
@@ -203,7 +203,7 @@ namespace PritaVan
       {
          get
          {
-            int i;
+            int count;
 
             bool lockTaken = false;
             object temp = null;
@@ -211,7 +211,7 @@ namespace PritaVan
             {
                System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-               i = items.Count;
+               count = items.Count;
 
             }
             finally
@@ -220,7 +220,7 @@ namespace PritaVan
 
             }
 
-            return i;
+            return count;
 
          }
       }
@@ -233,7 +233,7 @@ namespace PritaVan
       {
          get
          {
-            bool flag;
+            bool idle;
 
             bool lockTaken = false;
             object temp = null;
@@ -242,7 +242,7 @@ namespace PritaVan
                System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
                // HasPendingItems takes no lock itself, so it is called only with syncRoot held.
-               flag = !HasPendingItems();
+               idle = !HasPendingItems();
 
             }
             finally
@@ -251,7 +251,7 @@ namespace PritaVan
 
             }
 
-            return flag;
+            return idle;
          }
       }
 
@@ -288,7 +288,7 @@ namespace PritaVan
       {
          get
          {
-            int num;
+            int count;
 
             bool lockTaken = false;
             object temp = null;
@@ -296,13 +296,13 @@ namespace PritaVan
             {
                System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-               num = 0;
+               count = 0;
                foreach (PhotoFile item in items)
                {
                   // This counts files in the Uploaded state, whatever the property name says.
                   if (item.State == ItemState.Completed)
                   {
-                     num++;
+                     count++;
                   }
                }
 
@@ -313,7 +313,7 @@ namespace PritaVan
 
             }
 
-            return num;
+            return count;
          }
       }
 
@@ -477,7 +477,7 @@ namespace PritaVan
          {
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-            System.Collections.Generic.List<PhotoFile> newItems = new System.Collections.Generic.List<PhotoFile>();
+            System.Collections.Generic.List<PhotoFile> changedItems = new System.Collections.Generic.List<PhotoFile>();
 
 
             foreach (PhotoFile item in items)
@@ -487,11 +487,11 @@ namespace PritaVan
                if (item.Selected != selected)
                {
                   item.Selected = selected;
-                  newItems.Add(item);
+                  changedItems.Add(item);
                }
             }
 
-            result = new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>(newItems);
+            result = new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>(changedItems);
 
          }
          finally
@@ -549,21 +549,21 @@ namespace PritaVan
 
             int start = 0;
             int length = 0;
-            int itemNumber;
-            bool flag = false;
+            int total;
+            bool trimmed = false;
 
             // total after adding the pending files
-            itemNumber = items.Count + pendingItems.Count;
+            total = items.Count + pendingItems.Count;
 
             if (pendingItems.Count > 0)
             {
                // drop the pending files over the limit
-               if (itemNumber > Program.ThumbnailSize)
+               if (total > Program.ThumbnailSize)
                {
-                  length = itemNumber - Program.ThumbnailSize;
+                  length = total - Program.ThumbnailSize;
                   start = pendingItems.Count - length;
                   pendingItems.RemoveRange(start, length);
-                  flag = true;
+                  trimmed = true;
                }
 
                // insert pending items at the insert index
@@ -582,7 +582,7 @@ namespace PritaVan
             }
 
 
-            result = !flag;
+            result = !trimmed;
          }
          finally
          {
@@ -604,34 +604,34 @@ namespace PritaVan
          object temp = null;
 
          System.Text.StringBuilder sb;
-         int start;
-         bool flag;
-         int newWidth;
+         int index;
+         bool included;
+         int position;
          string result;
 
          try
          {
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-            flag = false;
+            included = false;
 
             sb = new System.Text.StringBuilder();
 
             // Matching is done by Position, so the given file is found among the selected ones
             // only if positions are current.
-            newWidth = file.Position;
+            position = file.Position;
 
-            start = 0;
-            while (start < items.Count)
+            index = 0;
+            while (index < items.Count)
             {
                // only selected files
-               if (items[start].Selected)
+               if (items[index].Selected)
                {
-                  int dimension = items[start].Position;
-                  if (dimension == newWidth)
+                  int itemPosition = items[index].Position;
+                  if (itemPosition == position)
                   {
                      // the given file is already selected
-                     flag = true;
+                     included = true;
                   }
 
                   // needs separator
@@ -640,19 +640,19 @@ namespace PritaVan
                      sb.Append(ResourceStrings.LookupString(3649));
                   }
 
-                  sb.Append(dimension.ToString());
+                  sb.Append(itemPosition.ToString());
                }
-               start++;
+               index++;
             }
 
             // add the given file
-            if (!(flag))
+            if (!(included))
             {
                if (sb.Length > 0)
                {
                   sb.Append(ResourceStrings.LookupString(3649));
                }
-               sb.Append(newWidth.ToString());
+               sb.Append(position.ToString());
             }
 
 
@@ -676,20 +676,20 @@ namespace PritaVan
          bool lockTaken = false;
          object temp = null;
 
-         int start = default(int);
+         int index = default(int);
 
          try
          {
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
 
-            start = 0;
-            while (start < items.Count)
+            index = 0;
+            while (index < items.Count)
             {
                // Position always equals the list index after this, which the upload relies on when
-               // it fills itemPaths by position.
-               items[start].Position = start;
-               start++;
+               // it fills photoIds by position.
+               items[index].Position = index;
+               index++;
             }
 
             // HasChanges only shows whether the last caller passed a non-zero count; it is not set
@@ -710,10 +710,10 @@ namespace PritaVan
       /// <param name="files">the files to add</param>
       internal void InsertItems(PhotoFile[] files)
       {
-         int itemNumber = 0;
-         int begin = 0;
-         int end = 0;
-         int found = 0;
+         int newCount = 0;
+         int newIndex = 0;
+         int mergedIndex = 0;
+         int existingIndex = 0;
          int position = 0;
          PhotoFile item = default(PhotoFile);
 
@@ -721,7 +721,7 @@ namespace PritaVan
          object temp = null;
 
          int itemCount;
-         PhotoFile[] range;
+         PhotoFile[] merged;
          PhotoFile[] existing;
          try
          {
@@ -731,52 +731,52 @@ namespace PritaVan
             {
                // always get length of what we have
                itemCount = items.Count;
-               itemNumber = files.GetLength(0);
+               newCount = files.GetLength(0);
 
                // The merged array holds both lists, and each new file is placed at its own
                // Position. Example: existing A,B,C and a new file at position 1 give A,new,B,C.
-               range = new PhotoFile[itemCount + itemNumber];
+               merged = new PhotoFile[itemCount + newCount];
                existing = new PhotoFile[itemCount];
-               found = 0;
-               end = 0;
+               existingIndex = 0;
+               mergedIndex = 0;
                item = null;
 
                items.CopyTo(existing, 0);
                items.Clear();
 
-               begin = 0;
-               while (begin < itemNumber)
+               newIndex = 0;
+               while (newIndex < newCount)
                {
-                  item = files[begin];
+                  item = files[newIndex];
                   // Each new file is loaded before it is placed; a failed load does not stop the
                   // merge.
                   item.TryLoad();
                   position = item.Position;
 
                   // copy in existing items up to the new item's position
-                  for (; end < position && found < itemCount; end++, found++)
+                  for (; mergedIndex < position && existingIndex < itemCount; mergedIndex++, existingIndex++)
                   {
-                     range[end] = existing[found];
+                     merged[mergedIndex] = existing[existingIndex];
                   }
 
                   // copy in new item
-                  range[end] = item;
-                  end++;
-                  begin++;
+                  merged[mergedIndex] = item;
+                  mergedIndex++;
+                  newIndex++;
                }
 
                // copy in the remaining existing items
-               for (; found < itemCount; found++)
+               for (; existingIndex < itemCount; existingIndex++)
                {
-                  range[end] = existing[found];
-                  end++;
+                  merged[mergedIndex] = existing[existingIndex];
+                  mergedIndex++;
                }
 
-               items.AddRange(range);
+               items.AddRange(merged);
 
                // The argument counts every file in the album, not just the new ones, so HasChanges
                // is set whenever the album is not empty.
-               RenumberItems(range.GetLength(0));
+               RenumberItems(merged.GetLength(0));
                view.UpdateToolbarState();
 
                // item is the last file of files, so the view is pointed at the file merged last. An
@@ -801,7 +801,7 @@ namespace PritaVan
       {
 
          System.IO.FileInfo fileInfo = default(System.IO.FileInfo);
-         bool hasMatch = false;
+         bool loaded = false;
 
          PhotoFile result = null;
          // A path already in the album gives null without touching the disk or logging.
@@ -818,10 +818,10 @@ namespace PritaVan
                // for it.
                if (result != null)
                {
-                  hasMatch = result.TryLoad();
+                  loaded = result.TryLoad();
 
                   // drop it if it could not be loaded
-                  if (!hasMatch)
+                  if (!loaded)
                   {
                      result = null;
                   }
@@ -846,18 +846,18 @@ namespace PritaVan
          bool lockTaken = false;
          object temp = null;
 
-         bool itemsLoaded;
+         bool found;
          try
          {
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
-            itemsLoaded = false;
+            found = false;
 
             foreach (PhotoFile item in items)
             {
 
                if ((item.FilePath == path))
                {
-                  itemsLoaded = true;
+                  found = true;
                   break;
                }
             }
@@ -868,7 +868,7 @@ namespace PritaVan
 
          }
 
-         return itemsLoaded;
+         return found;
       }
 
       /// <summary>
@@ -883,17 +883,17 @@ namespace PritaVan
          bool lockTaken = false;
          object temp = null;
 
-         int start;
+         int index;
          try
          {
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
             itemsRestored = 0;
-            start = 0;
+            index = 0;
 
-            while (start < files.Length)
+            while (index < files.Length)
             {
-               item = files[start];
+               item = files[index];
 
                // stop at the limit
                if (items.Count >= Program.ThumbnailSize)
@@ -915,7 +915,7 @@ namespace PritaVan
                }
 
                itemsRestored++;
-               start++;
+               index++;
             }
 
             RenumberItems(itemsRestored);
@@ -939,23 +939,23 @@ namespace PritaVan
          bool lockTaken = false;
          object temp = null;
 
-         int start;
+         int index;
          try
          {
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-            start = 0;
+            index = 0;
 
-            while (start < files.Length)
+            while (index < files.Length)
             {
-               item = files[start];
+               item = files[index];
 
                // remove item only if loaded
                if (items.Contains(item))
                {
                   items.Remove(item);
                }
-               start++;
+               index++;
             }
 
             // The count passed is the length of files, even when none of them were found, so
@@ -1061,7 +1061,7 @@ namespace PritaVan
       /// <returns>the pending or changed files</returns>
       internal System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile> GetReadyItems()
       {
-         System.Collections.Generic.List<PhotoFile> updatedItems;
+         System.Collections.Generic.List<PhotoFile> readyItems;
          bool lockTaken = false;
          object temp = null;
 
@@ -1070,19 +1070,19 @@ namespace PritaVan
          {
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-            updatedItems = new System.Collections.Generic.List<PhotoFile>();
+            readyItems = new System.Collections.Generic.List<PhotoFile>();
 
 
             foreach (PhotoFile item in items)
             {
-               ItemState itemType = item.State;
-               if (itemType == ItemState.Pending || itemType == ItemState.Idle)
+               ItemState state = item.State;
+               if (state == ItemState.Pending || state == ItemState.Idle)
                {
-                  updatedItems.Add(item);
+                  readyItems.Add(item);
                }
             }
 
-            result = new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>(updatedItems);
+            result = new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>(readyItems);
 
          }
          finally
@@ -1127,10 +1127,10 @@ namespace PritaVan
       internal void ProcessInBackground(object sender, System.ComponentModel.DoWorkEventArgs e)
       {
          int itemsToDo = 0;
-         string[] itemPaths;
+         string[] photoIds;
          int position = 0;
-         ProgressDialog args;
-         bool pathsLoaded;
+         ProgressDialog dialog;
+         bool uploaded;
 
          bool lockTaken = false;
          object temp = null;
@@ -1141,19 +1141,19 @@ namespace PritaVan
             // by all instances.
             System.Threading.Monitor.Enter(temp = syncRoot, ref lockTaken);
 
-            args = e.Argument as ProgressDialog;
+            dialog = e.Argument as ProgressDialog;
 
             // initial state
-            pathsLoaded = false;
+            uploaded = false;
 
             try
             {
                itemsToDo = items.Count;
-               itemPaths = new string[itemsToDo];
+               photoIds = new string[itemsToDo];
                position = 0;
 
                // give the dialog time to show
-               WaitForDialog(args);
+               WaitForDialog(dialog);
 
                if (WaitForItems())
                {
@@ -1162,25 +1162,25 @@ namespace PritaVan
                      position = item.Position;
 
                      // A negative position is skipped rather than used as an index; its slot in
-                     // itemPaths stays null.
+                     // photoIds stays null.
                      if (position < 0)
                      {
                         continue;
                      }
 
                      // Positions at or past the item count taken at the start are skipped, so they
-                     // never index past the end of itemPaths.
+                     // never index past the end of photoIds.
                      if (position >= itemsToDo)
                      {
                         continue;
                      }
 
-                     itemPaths[position] = item.Title;
+                     photoIds[position] = item.Title;
                   }
 
                   // Upload runs only when WaitForItems reports every file ready; otherwise
-                  // pathsLoaded stays false and the dialog is told not to keep running.
-                  pathsLoaded = Upload(args, itemPaths);
+                  // uploaded stays false and the dialog is told not to keep running.
+                  uploaded = Upload(dialog, photoIds);
                }
 
             }
@@ -1188,19 +1188,19 @@ namespace PritaVan
             {
                // Any failure pauses the dialog and puts the album caption and the error message
                // into its caption, which is also logged.
-               args.IsPaused = true;
-               args.Caption = string.Format(ResourceStrings.LookupString(12620), settings.Caption, exception.Message);
-               GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Error, args.Caption);
+               dialog.IsPaused = true;
+               dialog.Caption = string.Format(ResourceStrings.LookupString(12620), settings.Caption, exception.Message);
+               GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Error, dialog.Caption);
             }
 
-            args.KeepRunning = pathsLoaded;
+            dialog.KeepRunning = uploaded;
 
-            e.Result = args;
+            e.Result = dialog;
 
             // close the dialog unless cancelled
-            if (!args.IsCancelRequested)
+            if (!dialog.IsCancelRequested)
             {
-               args.BeginInvoke(new System.Windows.Forms.MethodInvoker(args.Close));
+               dialog.BeginInvoke(new System.Windows.Forms.MethodInvoker(dialog.Close));
             }
 
          }
@@ -1220,21 +1220,21 @@ namespace PritaVan
       /// <returns>true if all photo files are ready</returns>
       private bool WaitForItems()
       {
-         int through;
+         int remaining;
          int interval;
-         int processed;
-         bool hasItems;
+         int readyCount;
+         bool allReady;
 
-         hasItems = false;
+         allReady = false;
 
          // start with timeout
-         through = 10000;
+         remaining = 10000;
          interval = 500;
 
-         while (!hasItems)
+         while (!allReady)
          {
 
-            processed = 0;
+            readyCount = 0;
 
             foreach (PhotoFile item in items)
             {
@@ -1244,32 +1244,32 @@ namespace PritaVan
                {
                   if (!(string.IsNullOrEmpty(item.Title)))
                   {
-                     processed++;
+                     readyCount++;
                   }
                }
             }
 
 
-            // With no files, processed and items.Count are both 0, so the wait ends at once and
+            // With no files, readyCount and items.Count are both 0, so the wait ends at once and
             // reports ready.
-            hasItems = processed == items.Count;
+            allReady = readyCount == items.Count;
 
-            if (!(hasItems))
+            if (!(allReady))
             {
                System.Threading.Thread.Sleep(interval);
-               through = through - interval;
+               remaining = remaining - interval;
             }
 
             // The budget only goes below zero after the sleep that takes it from 0 to -500, so one
             // more check runs at zero before the loop stops.
-            if (through < 0)
+            if (remaining < 0)
             {
 
                break;
             }
          }
 
-         return hasItems;
+         return allReady;
       }
 
       /// <summary>
@@ -1280,7 +1280,7 @@ namespace PritaVan
       /// <returns>true if the upload succeeded</returns>
       private bool Upload(ProgressDialog dialog, string[] photoIds)
       {
-         bool pathsLoaded = false;
+         bool uploaded = false;
 
          // An empty id array skips the upload, and the dialog is paused with a message instead.
          if (!(photoIds.GetLength(0) == 0))
@@ -1298,7 +1298,7 @@ namespace PritaVan
 
                   CacheStore.SaveEntry(settings);
 
-                  pathsLoaded = true;
+                  uploaded = true;
                }
                else
                {
@@ -1320,7 +1320,7 @@ namespace PritaVan
             dialog.Caption = ResourceStrings.LookupString(12931);
          }
 
-         return pathsLoaded;
+         return uploaded;
       }
 
       /// <summary>
@@ -1331,7 +1331,7 @@ namespace PritaVan
       {
          // With 500 ms and 100 ms steps the dialog gets about six checks before the wait gives up
          // and the upload goes on anyway.
-         int through = 500;
+         int remaining = 500;
          int interval = 100;
 
          while ((dialog.HasShown == false))
@@ -1340,8 +1340,8 @@ namespace PritaVan
             System.Threading.Thread.Sleep(interval);
 
             // check for time out
-            through = through - interval;
-            if (through < 0)
+            remaining = remaining - interval;
+            if (remaining < 0)
             {
                break;
             }
