@@ -863,11 +863,9 @@ namespace PritaVan
 
             public int Compare(object x, object y)
             {
-                int column = sortColumn;
-
                 int result = 0;
 
-                switch (column)
+                switch (sortColumn)
                 {
                     case 3:
 
