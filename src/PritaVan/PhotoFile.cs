@@ -16,7 +16,7 @@ namespace PritaVan
         private static readonly Dictionary<ItemState, ItemState[]> StateTransitions;
         private static readonly byte[] AnnotationEncodingArray;
 
-        private AlbumItemList li;
+        private AlbumItemList album;
         private Image _Image;
         private Image _Thumbnail;
         private Size _ImageSize, _PreviewSize;
@@ -76,9 +76,9 @@ namespace PritaVan
         }
 
 
-        internal PhotoFile(string filePath, AlbumItemList ListIndex)
+        internal PhotoFile(string filePath, AlbumItemList album)
         {
-            li = ListIndex;
+            this.album = album;
             path = filePath;
             _Name = System.IO.Path.GetFileNameWithoutExtension(path);
         }
@@ -91,33 +91,33 @@ namespace PritaVan
         /// </summary>
         internal PhotoFile Copy()
         {
-            PhotoFile df = new PhotoFile(path, li);
+            PhotoFile copy = new PhotoFile(path, album);
             {
-                df.Zoom = Zoom;
-                df.SizeText = SizeText;
-                df.Position = Position;
-                df.FileName = FileName;
-                df.Loaded = Loaded;
-                df.Selected = Selected;
-                df.DataSize = DataSize;
-                df.JpegQuality = JpegQuality;
-                df.OriginalImage = OriginalImage;
-                df.OriginalSize = OriginalSize;
-                df._PreviewSize = _PreviewSize;
-                df.WorkingImage = WorkingImage;
-                df.Resolution = Resolution;
-                df._Propertys = _Propertys;
-                df.fileInfoLoaded = fileInfoLoaded;
+                copy.Zoom = Zoom;
+                copy.SizeText = SizeText;
+                copy.Position = Position;
+                copy.FileName = FileName;
+                copy.Loaded = Loaded;
+                copy.Selected = Selected;
+                copy.DataSize = DataSize;
+                copy.JpegQuality = JpegQuality;
+                copy.OriginalImage = OriginalImage;
+                copy.OriginalSize = OriginalSize;
+                copy._PreviewSize = _PreviewSize;
+                copy.WorkingImage = WorkingImage;
+                copy.Resolution = Resolution;
+                copy._Propertys = _Propertys;
+                copy.fileInfoLoaded = fileInfoLoaded;
                 // Assigned directly because the copied thumbnail is already rotated; going through
                 // RotationAngle would rotate it a second time.
-                df._Orientation = RotationAngle;
-                df.Title = Title;
-                df.State = State;
-                df.Comment = Comment;
-                df.FileSizeMb = FileSizeMb;
-                df.Scale = Scale;
+                copy._Orientation = RotationAngle;
+                copy.Title = Title;
+                copy.State = State;
+                copy.Comment = Comment;
+                copy.FileSizeMb = FileSizeMb;
+                copy.Scale = Scale;
             }
-            return df;
+            return copy;
         }
 
 
@@ -287,7 +287,7 @@ namespace PritaVan
 
         internal AlbumItemList Album
         {
-            get { return li; }
+            get { return album; }
         }
 
         internal Size OriginalSize
@@ -399,8 +399,8 @@ namespace PritaVan
                     // nor logged.
                     if (value != this._State)
                     {
-                        bool judge = this.CanTransition(value);
-                        if (judge)
+                        bool allowed = this.CanTransition(value);
+                        if (allowed)
                         {
                             this._State = value;
                         }
@@ -478,21 +478,21 @@ namespace PritaVan
 
         internal bool CanTransition(ItemState value)
         {
-            bool cf = false;
+            bool allowed = false;
 
             if (StateTransitions.ContainsKey(this._State))
             {
-                ItemState[] arr = StateTransitions[_State];
-                foreach (ItemState next in arr)
+                ItemState[] targets = StateTransitions[_State];
+                foreach (ItemState next in targets)
                 {
                     if (value == next)
                     {
-                        cf = true;
+                        allowed = true;
                         break;
                     }
                 }
             }
-            return cf;
+            return allowed;
         }
 
 
@@ -534,9 +534,9 @@ namespace PritaVan
         /// With true, the thumbnail is dropped as well and the item is marked as not loaded, so the
         /// next TryLoad rebuilds everything.
         /// </summary>
-        public void ReleaseImages(bool clearbackgroud)
+        public void ReleaseImages(bool clearThumbnail)
         {
-            if (clearbackgroud)
+            if (clearThumbnail)
             {
                 if (_Thumbnail != null)
                 {
@@ -603,18 +603,18 @@ namespace PritaVan
         /// Each tag counts its value length plus 10 bytes of overhead. For example, three tags of
         /// lengths 4, 20 and 2 give 26 + 30 = 56. A null array throws.
         /// </summary>
-        internal static double ComputeDataSize(PropertyItem[] Propertys)
+        internal static double ComputeDataSize(PropertyItem[] propertyItems)
         {
-            int num = 0;
+            int size = 0;
             int overhead = 10;
-            foreach (PropertyItem item in Propertys)
+            foreach (PropertyItem item in propertyItems)
             {
-                num += item.Len + overhead;
+                size += item.Len + overhead;
             }
-            return ((double)num);
+            return ((double)size);
         }
 
-        internal void RotateClockwise(AlbumView d)
+        internal void RotateClockwise(AlbumView view)
         {
             // Wraps into 0..359, so 270 becomes 0.
             int value = this._Orientation + 90;
@@ -624,7 +624,7 @@ namespace PritaVan
             Orientate(value);
         }
 
-        internal void RotateCounterClockwise(AlbumView d)
+        internal void RotateCounterClockwise(AlbumView view)
         {
             // Wraps into 0..359, so 0 becomes 270.
             int value = _Orientation - 90;
@@ -638,14 +638,14 @@ namespace PritaVan
         {
             // The rotation applied is the difference from the current angle: going from 270 to 0
             // gives -270, which GetType turns into a 90 degree turn.
-            int num = value - _Orientation;
-            if (0 != num)
+            int difference = value - _Orientation;
+            if (0 != difference)
             {
-                RotateFlipType rotateFlip = GetType(num);
+                RotateFlipType rotateFlip = GetType(difference);
                 if (RotateFlipType.RotateNoneFlipNone != rotateFlip)
                 {
                     _Thumbnail.RotateFlip(rotateFlip);
-                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Debug, string.Format(ResourceStrings.LookupString(20798), FileName, num));
+                    GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Debug, string.Format(ResourceStrings.LookupString(20798), FileName, difference));
                     // The angle is stored only when a rotation was actually applied, so
                     // unsupported differences leave both the thumbnail and the angle unchanged.
                     _Orientation = (short)value;
@@ -707,14 +707,14 @@ namespace PritaVan
         {
             if (image.PropertyItems != null)
             {
-                bool done = false;
+                bool softwareSet = false;
                 foreach (PropertyItem item in _Propertys)
                 {
-                    done |= SetExifProperty(image, item);
+                    softwareSet |= SetExifProperty(image, item);
                 }
-                // done is true when any item was the Software tag. Otherwise the first source item
-                // is reused as a carrier for a new Software tag, if the photo has metadata at all.
-                if (!done && _Propertys.Length > 0)
+                // softwareSet is true when any item was the Software tag. Otherwise the first source
+                // item is reused as a carrier for a new Software tag, if the photo has metadata at all.
+                if (!softwareSet && _Propertys.Length > 0)
                 {
                     PropertyItem selectedProperty = _Propertys[0];
                     selectedProperty.Id = SoftwareIndex;
@@ -734,15 +734,15 @@ namespace PritaVan
         /// </summary>
         private static bool SetExifProperty(Image image, PropertyItem property)
         {
-            bool done = false;
-            bool cf = false;
+            bool isSoftware = false;
+            bool write = false;
 
             if (property.Id == SoftwareIndex)
             {
                 property.Value = AnnotationEncodingArray;
                 property.Len = AnnotationEncodingArray.GetLength(0);
-                cf = true;
-                done = true;
+                write = true;
+                isSoftware = true;
             }
             else
             {
@@ -750,18 +750,18 @@ namespace PritaVan
                 {
                     if (property.Id == id)
                     {
-                        cf = true;
+                        write = true;
                         break;
                     }
                 }
             }
 
-            if (cf)
+            if (write)
             {
                 image.SetPropertyItem(property);
             }
 
-            return done;
+            return isSoftware;
         }
 
         /// <summary>
