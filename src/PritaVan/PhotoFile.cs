@@ -637,11 +637,11 @@ namespace PritaVan
         private void Orientate(int value)
         {
             // The rotation applied is the difference from the current angle: going from 270 to 0
-            // gives -270, which GetType turns into a 90 degree turn.
+            // gives -270, which GetRotateFlipType turns into a 90 degree turn.
             int difference = value - _Orientation;
             if (0 != difference)
             {
-                RotateFlipType rotateFlip = GetType(difference);
+                RotateFlipType rotateFlip = GetRotateFlipType(difference);
                 if (RotateFlipType.RotateNoneFlipNone != rotateFlip)
                 {
                     _Thumbnail.RotateFlip(rotateFlip);
@@ -660,7 +660,7 @@ namespace PritaVan
         /// the aspect ratio is inverted as a side effect; a ratio of 1.5 becomes about 0.667.
         /// RotateImage triggers this inversion too.
         /// </summary>
-        private RotateFlipType GetType(int value)
+        private RotateFlipType GetRotateFlipType(int value)
         {
             RotateFlipType rotateFlip = RotateFlipType.RotateNoneFlipNone;
             for (; value < 0; )
@@ -687,7 +687,7 @@ namespace PritaVan
 
         internal void RotateImage(ref Image image, int rotateDegree)
         {
-            RotateFlipType type = this.GetType(rotateDegree);
+            RotateFlipType type = this.GetRotateFlipType(rotateDegree);
             if (null != image)
             {
                 if (RotateFlipType.RotateNoneFlipNone != type)
