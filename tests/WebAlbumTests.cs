@@ -106,7 +106,7 @@ namespace PritaVan.Tests
                 // then the picture as GetImageStream makes it for a photo within the size limit.
                 Func<PropertyItem[], Image> export = items =>
                 {
-                    typeof(PhotoFile).GetField("_Propertys", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(photo, items);
+                    typeof(PhotoFile).GetField("_PropertyItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(photo, items);
                     using (var original = new Bitmap(path))
                     {
                         Image resized = GalriLix.SharedHelpers.ResizeImage(original, new Size(600, 450));

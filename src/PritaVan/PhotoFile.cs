@@ -10,17 +10,17 @@ namespace PritaVan
     internal sealed class PhotoFile : IDisposable, GalriLix.IImage
     {
         private static readonly int PreviewMaxSize;
-        private static readonly int SoftwareIndex;
+        private static readonly int SoftwareTagId;
         private static readonly int MaxDimensionValue;
-        private static readonly int[] SoftwareReplaceIndex;
+        private static readonly int[] CopiedTagIds;
         private static readonly Dictionary<ItemState, ItemState[]> StateTransitions;
-        private static readonly byte[] AnnotationEncodingArray;
+        private static readonly byte[] SoftwareTagValue;
 
         private AlbumItemList album;
         private Image _Image;
         private Image _Thumbnail;
         private Size _ImageSize, _PreviewSize;
-        private PropertyItem[] _Propertys;
+        private PropertyItem[] _PropertyItems;
         private ItemState _State;
         private string _Title;
         private double _Scale;
@@ -45,9 +45,9 @@ namespace PritaVan
         static PhotoFile()
         {
             PreviewMaxSize = 235;
-            SoftwareIndex = 305;
+            SoftwareTagId = 305;
             MaxDimensionValue = 2048;
-            SoftwareReplaceIndex = new int[] { 306, 33432, 36867, 36868 };
+            CopiedTagIds = new int[] { 306, 33432, 36867, 36868 };
 
             // Allowed moves of the processing state. A target that is not listed for the current
             // state is refused and logged. Completed can only go back to Idle, and Sending cannot
@@ -61,7 +61,7 @@ namespace PritaVan
             transitions.Add(ItemState.New, new ItemState[] { ItemState.Queued, ItemState.Idle, ItemState.Pending, ItemState.Completed });
             StateTransitions = transitions;
 
-            AnnotationEncodingArray = null;
+            SoftwareTagValue = null;
 
             byte[] encoded = Encoding.ASCII.GetBytes(Program.DataFolder);
 
@@ -69,9 +69,9 @@ namespace PritaVan
             {
                 // One extra byte stays zero and terminates the string, as EXIF ASCII values (type
                 // 2) require.
-                AnnotationEncodingArray = new byte[encoded.GetLength(0) + 1];
+                SoftwareTagValue = new byte[encoded.GetLength(0) + 1];
 
-                encoded.CopyTo(AnnotationEncodingArray, 0);
+                encoded.CopyTo(SoftwareTagValue, 0);
             }
         }
 
@@ -106,7 +106,7 @@ namespace PritaVan
                 copy._PreviewSize = _PreviewSize;
                 copy.WorkingImage = WorkingImage;
                 copy.Resolution = Resolution;
-                copy._Propertys = _Propertys;
+                copy._PropertyItems = _PropertyItems;
                 copy.fileInfoLoaded = fileInfoLoaded;
                 // Assigned directly because the copied thumbnail is already rotated; going through
                 // RotationAngle would rotate it a second time.
@@ -180,8 +180,8 @@ namespace PritaVan
             }
             // Only reached on a fresh load, so the thumbnail built below starts unrotated and the
             // orientation is re-applied to it afterwards.
-            _Propertys = _Image.PropertyItems;
-            _DataSize = ComputeDataSize(_Propertys);
+            _PropertyItems = _Image.PropertyItems;
+            _DataSize = ComputeDataSize(_PropertyItems);
             _JpegQuality = GalriLix.DImage.EstimateJpegQuality(path);
             _ImageSize = _Image.Size;
 
@@ -708,19 +708,19 @@ namespace PritaVan
             if (image.PropertyItems != null)
             {
                 bool softwareSet = false;
-                foreach (PropertyItem item in _Propertys)
+                foreach (PropertyItem item in _PropertyItems)
                 {
                     softwareSet |= SetExifProperty(image, item);
                 }
                 // softwareSet is true when any item was the Software tag. Otherwise the first source
                 // item is reused as a carrier for a new Software tag, if the photo has metadata at all.
-                if (!softwareSet && _Propertys.Length > 0)
+                if (!softwareSet && _PropertyItems.Length > 0)
                 {
-                    PropertyItem selectedProperty = _Propertys[0];
-                    selectedProperty.Id = SoftwareIndex;
+                    PropertyItem selectedProperty = _PropertyItems[0];
+                    selectedProperty.Id = SoftwareTagId;
                     selectedProperty.Type = 2;
-                    selectedProperty.Len = AnnotationEncodingArray.GetLength(0);
-                    selectedProperty.Value = AnnotationEncodingArray;
+                    selectedProperty.Len = SoftwareTagValue.GetLength(0);
+                    selectedProperty.Value = SoftwareTagValue;
                     image.SetPropertyItem(selectedProperty);
                 }
                 _DataSize = ComputeDataSize(image.PropertyItems);
@@ -737,16 +737,16 @@ namespace PritaVan
             bool isSoftware = false;
             bool write = false;
 
-            if (property.Id == SoftwareIndex)
+            if (property.Id == SoftwareTagId)
             {
-                property.Value = AnnotationEncodingArray;
-                property.Len = AnnotationEncodingArray.GetLength(0);
+                property.Value = SoftwareTagValue;
+                property.Len = SoftwareTagValue.GetLength(0);
                 write = true;
                 isSoftware = true;
             }
             else
             {
-                foreach (int id in SoftwareReplaceIndex)
+                foreach (int id in CopiedTagIds)
                 {
                     if (property.Id == id)
                     {
