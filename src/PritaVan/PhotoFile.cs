@@ -93,7 +93,7 @@ namespace PritaVan
         {
             PhotoFile copy = new PhotoFile(path, album);
             {
-                copy.Zoom = Zoom;
+                copy.AspectRatio = AspectRatio;
                 copy.SizeText = SizeText;
                 copy.Position = Position;
                 copy.FileName = FileName;
@@ -279,7 +279,7 @@ namespace PritaVan
             }
         }
 
-        internal double Zoom
+        internal double AspectRatio
         {
             get { return _ImageSizeRatio; }
             set { _ImageSizeRatio = value; }
@@ -670,7 +670,7 @@ namespace PritaVan
             if (value == 90)
             {
                 rotateFlip = RotateFlipType.Rotate90FlipNone;
-                InvertZoom();
+                InvertAspectRatio();
             }
             else if (value == 180)
             {
@@ -679,7 +679,7 @@ namespace PritaVan
             if (270 == value)
             {
                 rotateFlip = RotateFlipType.Rotate270FlipNone;
-                InvertZoom();
+                InvertAspectRatio();
             }
             return rotateFlip;
         }
@@ -768,7 +768,7 @@ namespace PritaVan
         /// Used when the picture is turned by 90 or 270 degrees, because width and height swap. A
         /// ratio of zero would give infinity.
         /// </summary>
-        internal void InvertZoom()
+        internal void InvertAspectRatio()
         {
             _ImageSizeRatio = (1.0d / _ImageSizeRatio);
         }

@@ -413,24 +413,24 @@ namespace PritaVan
         /// <summary>
         /// Fits the picture inside the square less both borders. A wide picture fills the width and
         /// sits at the bottom; a tall one fills the height and is centred. Example, width 100
-        /// (inner 94): zoom 1.5 gives 94 x 62 at (3, 35); zoom 0.75 gives 70 x 94 at (15, 3).
+        /// (inner 94): ratio 1.5 gives 94 x 62 at (3, 35); ratio 0.75 gives 70 x 94 at (15, 3).
         /// </summary>
         private void ArrangePicture(int newWidthP)
         {
             Point location;
             int imageWidth;
             int imageHeight;
-            double zoom = _photo.Zoom;
+            double aspectRatio = _photo.AspectRatio;
             int inner = newWidthP - DoubleBorder;
-            if (zoom >= 1d)
+            if (aspectRatio >= 1d)
             {
                 imageWidth = inner;
-                imageHeight = (int)(inner / zoom);
+                imageHeight = (int)(inner / aspectRatio);
                 location = new Point(BorderWidth, BorderWidth + inner - imageHeight);
             }
             else
             {
-                imageWidth = (int)(inner * zoom);
+                imageWidth = (int)(inner * aspectRatio);
                 imageHeight = inner;
                 location = new Point(BorderWidth + (inner - imageWidth) / 2, BorderWidth);
             }
