@@ -156,9 +156,9 @@ namespace PritaVan {
 
     class ToggleUndoStep : UndoStep {
         private ThumbnailPanel panel;
-        private bool state;
+        private bool clockwise;
 
-        internal ToggleUndoStep(ThumbnailPanel panel, bool state) { this.panel = panel; this.state = state; }
+        internal ToggleUndoStep(ThumbnailPanel panel, bool clockwise) { this.panel = panel; this.clockwise = clockwise; }
 
         internal override bool HasItems {
             get { return (panel != null); }
@@ -170,10 +170,10 @@ namespace PritaVan {
         }
 
         /// <summary>
-        /// Undo applies the opposite of the recorded state, redo the recorded state itself.
+        /// Undo applies the opposite of the recorded direction, redo the recorded direction itself.
         /// </summary>
-        internal override void Undo() { if (HasItems) { panel.StartDrag(!state); } }
-        internal override void Redo() { if (HasItems) { panel.StartDrag( state); } }
+        internal override void Undo() { if (HasItems) { panel.Rotate(!clockwise); } }
+        internal override void Redo() { if (HasItems) { panel.Rotate( clockwise); } }
     }
 
     class MoveUndoStep : UndoStep {

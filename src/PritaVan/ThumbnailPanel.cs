@@ -254,7 +254,7 @@ namespace PritaVan
         /// The picture box is emptied before the item is changed and is given the working image
         /// again after the new layout. The step is recorded for undo.
         /// </summary>
-        internal void StartDrag(bool forward)
+        internal void Rotate(bool clockwise)
         {
             lock (expandl)
             {
@@ -265,11 +265,11 @@ namespace PritaVan
                     {
                         Cursor = Cursors.WaitCursor;
                         expandPicture.Image = null;
-                        AlbumView.ToggleItemLink(this, forward);
+                        AlbumView.ToggleItemLink(this, clockwise);
                         ArrangePicture(Width);
                         expandPicture.Image = _photo.WorkingImage;
                         expandPicture.Refresh();
-                        Program.MainForm.PushUndo(new ToggleUndoStep(this, forward));
+                        Program.MainForm.PushUndo(new ToggleUndoStep(this, clockwise));
                         // Picture bottom is recomputed because the new aspect can move it. If it
                         // is hidden under the tool strip, the buttons are hidden and hover is
                         // dropped.
@@ -757,7 +757,7 @@ namespace PritaVan
         private void OnRotateClick(object sender, EventArgs e)
         {
             _view.UpdateToolTip(this, false);
-            StartDrag(true);
+            Rotate(true);
             // Capture is taken again after the rotation so the hover buttons stay active for
             // further clicks.
             expandPicture.Capture = true;
@@ -766,7 +766,7 @@ namespace PritaVan
         private void OnRotateBackClick(object sender, EventArgs e)
         {
             _view.UpdateToolTip(this, false);
-            StartDrag(false);
+            Rotate(false);
             expandPicture.Capture = true;
         }
 
