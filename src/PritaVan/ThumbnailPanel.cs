@@ -55,16 +55,16 @@ namespace PritaVan
         /// Button order here sets the hit-test order. A button whose Tag is null is left out of
         /// showing, highlighting and click dispatch.
         /// </summary>
-        private readonly Button[] _expandButtons = new Button[4];
+        private readonly Button[] _buttons = new Button[4];
 
-        private MouseButtons DraggingButton;
+        private MouseButtons LastMouseButton;
         /// <summary>
         /// Kept so the rotate-back button can get its handler back in its Tag when the width grows
         /// past NormalWidth again.
         /// </summary>
         private EventHandler SqueezeButtonsClickEvent; // Handler of the button that is dropped when the thumbnail is narrow
 
-        private Object expandl = new Object();
+        private Object rotateLock = new Object();
 
         private int _pictureBottom;             // Screen position of the lower edge of the picture
         private short _toolStripBottom;         // Lower edge of the view's tool strip
@@ -74,7 +74,7 @@ namespace PritaVan
         private bool _belowToolStrip;
 
         private IContainer components = null;
-        private PictureBox expandPicture;
+        private PictureBox _picture;
         private Button _rotateButton;
         private Button _rotateBackButton;
         private Button _removeButton;
@@ -89,14 +89,14 @@ namespace PritaVan
         {
             InitializeComponent();
 
-            _expandButtons[0] = _rotateBackButton;
+            _buttons[0] = _rotateBackButton;
             SqueezeButtonsClickEvent = new EventHandler(OnRotateBackClick);
             _rotateBackButton.Tag = SqueezeButtonsClickEvent;
-            _expandButtons[1] = _rotateButton;
+            _buttons[1] = _rotateButton;
             _rotateButton.Tag = new EventHandler(OnRotateClick);
-            _expandButtons[2] = _viewButton;
+            _buttons[2] = _viewButton;
             _viewButton.Tag = new EventHandler(OnViewClick);
-            _expandButtons[3] = _removeButton;
+            _buttons[3] = _removeButton;
             _removeButton.Tag = new EventHandler(OnRemoveClick);
         }
 
@@ -122,13 +122,13 @@ namespace PritaVan
             var retVal = false;
             if (newWidthP > 0 && parent != null)
             {
-                ImageList noImages = parent.ThumbnailImageList;
+                ImageList buttonImages = parent.ThumbnailImageList;
                 _photo = photo;                 // Link to data and image
                 _view = parent;
-                _rotateBackButton.ImageList = noImages;
-                _rotateButton.ImageList = noImages;
-                _viewButton.ImageList = noImages;
-                _removeButton.ImageList = noImages;
+                _rotateBackButton.ImageList = buttonImages;
+                _rotateButton.ImageList = buttonImages;
+                _viewButton.ImageList = buttonImages;
+                _removeButton.ImageList = buttonImages;
                 Size = CalculateSize(newWidthP);
                 Visible = true;
                 retVal = true;
@@ -145,13 +145,13 @@ namespace PritaVan
         {
             if (_imageLoaded)
             {
-                expandPicture.Image = null;
+                _picture.Image = null;
                 if (_photo != null)
                 {
                     _photo.ReleaseImages(true);
                 }
 
-                foreach (var b in _expandButtons)
+                foreach (var b in _buttons)
                 {
                     b.Dispose();
                 }
@@ -173,7 +173,7 @@ namespace PritaVan
         /// </summary>
         internal static new int MinimumSize => MinimumThin;
 
-        internal Control Thumbnail => expandPicture;
+        internal Control Thumbnail => _picture;
 
         internal string ItemName => _photo.InfoText;
 
@@ -256,7 +256,7 @@ namespace PritaVan
         /// </summary>
         internal void Rotate(bool clockwise)
         {
-            lock (expandl)
+            lock (rotateLock)
             {
                 if (_imageLoaded)
                 {
@@ -264,16 +264,16 @@ namespace PritaVan
                     try
                     {
                         Cursor = Cursors.WaitCursor;
-                        expandPicture.Image = null;
+                        _picture.Image = null;
                         AlbumView.ToggleItemLink(this, clockwise);
                         ArrangePicture(Width);
-                        expandPicture.Image = _photo.WorkingImage;
-                        expandPicture.Refresh();
+                        _picture.Image = _photo.WorkingImage;
+                        _picture.Refresh();
                         Program.MainForm.PushUndo(new ToggleUndoStep(this, clockwise));
                         // Picture bottom is recomputed because the new aspect can move it. If it
                         // is hidden under the tool strip, the buttons are hidden and hover is
                         // dropped.
-                        _pictureBottom = PointToScreen(expandPicture.Location).Y + expandPicture.Height;
+                        _pictureBottom = PointToScreen(_picture.Location).Y + _picture.Height;
                         if (_pictureBottom > _toolStripBottom)
                         {
                             ArrangeButtons(Width);
@@ -295,7 +295,7 @@ namespace PritaVan
 
         private void SetButtonsVisible(bool visible)
         {
-            foreach (var b in _expandButtons)
+            foreach (var b in _buttons)
             {
                 if (b.Tag != null)
                 {
@@ -372,7 +372,7 @@ namespace PritaVan
             bool loaded = false;
             if (_photo != null && _photo.Loaded && _photo.WorkingImage != null)
             {
-                expandPicture.Image = _photo.WorkingImage;
+                _picture.Image = _photo.WorkingImage;
                 _imageLoaded = true;
                 Resize(newWidthP, true);
                 _selectionLabel.Visible = _photo.Selected;
@@ -391,7 +391,7 @@ namespace PritaVan
         private void ArrangeButtons(int newWidthP)
         {
             int left = 4;
-            int top = expandPicture.Location.Y + expandPicture.Size.Height + 4;
+            int top = _picture.Location.Y + _picture.Size.Height + 4;
             _removeButton.Location = new Point(newWidthP - ButtonSize - 4, top);
             if (newWidthP >= NormalWidth)
             {
@@ -440,13 +440,13 @@ namespace PritaVan
             // shows as a coloured frame.
             _selectionLabel.Size = new Size(size.Width + DoubleBorder, size.Height + DoubleBorder);
             _selectionLabel.Location = new Point(location.X - BorderWidth, location.Y - BorderWidth);
-            expandPicture.Size = size;
-            expandPicture.Location = location;
+            _picture.Size = size;
+            _picture.Location = location;
         }
 
         internal void HighlightButton(Button button)
         {
-            foreach (var b in _expandButtons)
+            foreach (var b in _buttons)
             {
                 b.FlatAppearance.BorderSize = 0;
             }
@@ -462,9 +462,9 @@ namespace PritaVan
         /// </summary>
         internal Rectangle GetDropBounds(DropPosition position, int margin)
         {
-            var newLoc = new Point(0, expandPicture.Location.Y);
+            var newLoc = new Point(0, _picture.Location.Y);
             var pt = PointToScreen(newLoc);
-            var newSize = new Size(3, expandPicture.Height);
+            var newSize = new Size(3, _picture.Height);
             int half = margin / 2;
 
             if (position != DropPosition.Before)
@@ -513,14 +513,14 @@ namespace PritaVan
         private bool IsOutside(Point pictureLocation)
         {
             Rectangle bounds = _view.GetContentBounds();
-            Point screen = expandPicture.PointToScreen(pictureLocation);
+            Point screen = _picture.PointToScreen(pictureLocation);
             Point inView = _view.PointToClient(screen);
             bool outside = !bounds.Contains(inView);
             if (!outside)
             {
                 Point local = PointToClient(screen);
                 outside = local.X < 0 || local.X >= Width || pictureLocation.Y < 0
-                          || !(pictureLocation.Y < expandPicture.Height + ButtonSize + 8);
+                          || !(pictureLocation.Y < _picture.Height + ButtonSize + 8);
             }
 
             return outside;
@@ -535,7 +535,7 @@ namespace PritaVan
         {
             if (_view.ThumbnailsEnabled)
             {
-                _pictureBottom = PointToScreen(expandPicture.Location).Y + expandPicture.Height;
+                _pictureBottom = PointToScreen(_picture.Location).Y + _picture.Height;
                 _toolStripBottom = _view.ToolStripBottom;
                 // A picture hidden under the tool strip gets no hover state, but captions are
                 // still turned off.
@@ -589,7 +589,7 @@ namespace PritaVan
         {
             // A left-button move inside the picture selects the item and starts a move
             // drag-and-drop. DoDragDrop blocks until the drop ends.
-            if (e.Button == MouseButtons.Left && expandPicture.ClientRectangle.Contains(e.Location))
+            if (e.Button == MouseButtons.Left && _picture.ClientRectangle.Contains(e.Location))
             {
                 string name = _view.GetItemName(Item);
                 _view.SelectItem(this);
@@ -615,7 +615,7 @@ namespace PritaVan
                 // from the next move on, while capture is held.
                 if (_pictureBottom > _toolStripBottom)
                 {
-                    if (!expandPicture.Capture)
+                    if (!_picture.Capture)
                     {
                         CaptureMouse();
                         return;
@@ -629,7 +629,7 @@ namespace PritaVan
         internal void ResetDragState()
         {
             MouseReallyIn = false;
-            expandPicture.Capture = false;
+            _picture.Capture = false;
             HighlightButton(null);
             SetButtonsVisible(false);
             Refresh();
@@ -637,8 +637,8 @@ namespace PritaVan
 
         private void HighlightButtonAt(Point pictureLocation)
         {
-            var point = new Point(expandPicture.Location.X + pictureLocation.X, expandPicture.Location.Y + pictureLocation.Y);
-            foreach (var b in _expandButtons)
+            var point = new Point(_picture.Location.X + pictureLocation.X, _picture.Location.Y + pictureLocation.Y);
+            foreach (var b in _buttons)
             {
                 if (b.Tag != null && b.Bounds.Contains(point))
                 {
@@ -652,7 +652,7 @@ namespace PritaVan
         {
             if (_view.ThumbnailsEnabled)
             {
-                expandPicture.Capture = true;
+                _picture.Capture = true;
                 UpdateButtons(true);
                 MouseReallyIn = true;
                 Refresh();
@@ -663,24 +663,24 @@ namespace PritaVan
         {
             MouseReallyIn = false;
             UpdateButtons(false);
-            expandPicture.Capture = false;
+            _picture.Capture = false;
             _view.CaptionsEnabled = true;
             Refresh();
         }
 
         private void OnPictureMouseDown(object sender, MouseEventArgs e)
         {
-            DraggingButton = e.Button;
+            LastMouseButton = e.Button;
         }
 
         private void OnPictureMouseClick(object sender, MouseEventArgs e)
         {
-            DraggingButton = e.Button;
+            LastMouseButton = e.Button;
         }
 
         private void OnPictureMouseDoubleClick(object sender, MouseEventArgs e)
         {
-            DraggingButton = e.Button;
+            LastMouseButton = e.Button;
             PrepareImages();
         }
 
@@ -694,13 +694,13 @@ namespace PritaVan
             Point cursor = Cursor.Position;
             if (MouseReallyIn && !ViewerShowing)
             {
-                if (expandPicture.ClientRectangle.Contains(expandPicture.PointToClient(cursor)))
+                if (_picture.ClientRectangle.Contains(_picture.PointToClient(cursor)))
                 {
                     ClickPicture();
                     return;
                 }
 
-                foreach (var b in _expandButtons)
+                foreach (var b in _buttons)
                 {
                     if (b.Tag != null && b.ClientRectangle.Contains(b.PointToClient(cursor)))
                     {
@@ -717,7 +717,7 @@ namespace PritaVan
             {
                 // A right click opens the viewer instead of selecting. After a drag has started, a
                 // left click does not reach the view.
-                if (DraggingButton == MouseButtons.Right)
+                if (LastMouseButton == MouseButtons.Right)
                 {
                     _view.CaptionsEnabled = false;
                     PrepareImages();
@@ -734,7 +734,7 @@ namespace PritaVan
             }
         }
 
-        internal delegate void MouseActionDelegate(MouseEventArgs e, ThumbnailPanel s);
+        internal delegate void MouseActionDelegate(MouseEventArgs e, ThumbnailPanel panel);
 
         private void OnPanelMouseDown(object sender, MouseEventArgs e)
         {
@@ -751,7 +751,7 @@ namespace PritaVan
         {
             // Converts panel coordinates to picture coordinates, which is what ProcessMouseMove
             // expects.
-            ProcessMouseMove(new Point(e.Location.X - expandPicture.Location.X, e.Location.Y - expandPicture.Location.Y));
+            ProcessMouseMove(new Point(e.Location.X - _picture.Location.X, e.Location.Y - _picture.Location.Y));
         }
 
         private void OnRotateClick(object sender, EventArgs e)
@@ -760,14 +760,14 @@ namespace PritaVan
             Rotate(true);
             // Capture is taken again after the rotation so the hover buttons stay active for
             // further clicks.
-            expandPicture.Capture = true;
+            _picture.Capture = true;
         }
 
         private void OnRotateBackClick(object sender, EventArgs e)
         {
             _view.UpdateToolTip(this, false);
             Rotate(false);
-            expandPicture.Capture = true;
+            _picture.Capture = true;
         }
 
         private void OnRemoveClick(object sender, EventArgs e)
@@ -812,11 +812,11 @@ namespace PritaVan
         {
             _rotateBackButton = new Button();
             _rotateButton = new Button();
-            expandPicture = new PictureBox();
+            _picture = new PictureBox();
             _removeButton = new Button();
             _selectionLabel = new Label();
             _viewButton = new Button();
-            ((ISupportInitialize)expandPicture).BeginInit();
+            ((ISupportInitialize)_picture).BeginInit();
             SuspendLayout();
             //
             // _rotateBackButton
@@ -855,22 +855,22 @@ namespace PritaVan
             _rotateButton.Visible = false;
             _rotateButton.Click += new EventHandler(OnRotateClick);
             //
-            // expandPicture
+            // _picture
             //
-            expandPicture.Anchor = AnchorStyles.None;
-            expandPicture.Location = new Point(3, 3);
-            expandPicture.Margin = new Padding(0);
-            expandPicture.Name = ResourceStrings.LookupString(13292);
-            expandPicture.Size = new Size(94, 94);
-            expandPicture.SizeMode = PictureBoxSizeMode.StretchImage;
-            expandPicture.TabIndex = 0;
-            expandPicture.TabStop = false;
-            expandPicture.MouseClick += new MouseEventHandler(OnPictureMouseClick);
-            expandPicture.MouseDoubleClick += new MouseEventHandler(OnPictureMouseDoubleClick);
-            expandPicture.MouseCaptureChanged += new EventHandler(OnPictureMouseCaptureChanged);
-            expandPicture.MouseDown += new MouseEventHandler(OnPictureMouseDown);
-            expandPicture.MouseEnter += new EventHandler(OnPictureMouseEnter);
-            expandPicture.MouseMove += new MouseEventHandler(OnPictureMouseMove);
+            _picture.Anchor = AnchorStyles.None;
+            _picture.Location = new Point(3, 3);
+            _picture.Margin = new Padding(0);
+            _picture.Name = ResourceStrings.LookupString(13292);
+            _picture.Size = new Size(94, 94);
+            _picture.SizeMode = PictureBoxSizeMode.StretchImage;
+            _picture.TabIndex = 0;
+            _picture.TabStop = false;
+            _picture.MouseClick += new MouseEventHandler(OnPictureMouseClick);
+            _picture.MouseDoubleClick += new MouseEventHandler(OnPictureMouseDoubleClick);
+            _picture.MouseCaptureChanged += new EventHandler(OnPictureMouseCaptureChanged);
+            _picture.MouseDown += new MouseEventHandler(OnPictureMouseDown);
+            _picture.MouseEnter += new EventHandler(OnPictureMouseEnter);
+            _picture.MouseMove += new MouseEventHandler(OnPictureMouseMove);
             //
             // _removeButton
             //
@@ -927,7 +927,7 @@ namespace PritaVan
             AutoScaleMode       = AutoScaleMode.Dpi;
             AutoSizeMode        = AutoSizeMode.GrowAndShrink;
             BackColor           = Color.Transparent;
-            Controls.Add(expandPicture);
+            Controls.Add(_picture);
             Controls.Add(_selectionLabel);
             Controls.Add(_rotateBackButton);
             Controls.Add(_rotateButton);
@@ -942,7 +942,7 @@ namespace PritaVan
             MouseEnter += new EventHandler(OnPanelMouseEnter);
             MouseLeave += new EventHandler(OnPanelMouseLeave);
             MouseMove += new MouseEventHandler(OnPanelMouseMove);
-            ((ISupportInitialize)expandPicture).EndInit();
+            ((ISupportInitialize)_picture).EndInit();
             ResumeLayout(false);
         }
     }
