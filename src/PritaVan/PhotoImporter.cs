@@ -245,7 +245,7 @@ internal static class PhotoImporter
 		form.ShowDialog(owner);
 	}
 
-	internal static StringCollection EnumerateWiaDevices(Form form, String? filter)
+	internal static StringCollection EnumerateWiaDevices(Form form, String? deviceId)
 	{
 		var cursor = form.Cursor;
 		StringCollection files = new();
@@ -268,7 +268,7 @@ internal static class PhotoImporter
 			{
 				// The loop runs over every device, so device holds only the last connection. Error
 				// handling sees whether that last one connected.
-				device = GalriLix.ScanService.ConnectAndSelectItems(form, AlbumStorage.GetFolderPath(FolderKind.Import), filter, Program.ThumbnailSize, ref files, dialog, deviceInfo);
+				device = GalriLix.ScanService.ConnectAndSelectItems(form, AlbumStorage.GetFolderPath(FolderKind.Import), deviceId, Program.ThumbnailSize, ref files, dialog, deviceInfo);
 			}
 		}
 		catch (Exception ex)
