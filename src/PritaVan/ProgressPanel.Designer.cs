@@ -33,8 +33,8 @@ namespace PritaVan
             this.m_ImageListProgressStates = new System.Windows.Forms.ImageList(this.components);
             this.m_LabelFormulateState = new System.Windows.Forms.Label();
             this.m_LabelCurrentProcess = new System.Windows.Forms.Label();
-            this.m_RadioComplete = new System.Windows.Forms.RadioButton();
-            this.m_TimerClose = new System.Windows.Forms.Timer(this.components);
+            this.m_RadioBlink = new System.Windows.Forms.RadioButton();
+            this.m_TimerBlink = new System.Windows.Forms.Timer(this.components);
             this.cancelButton = new System.Windows.Forms.Button();
             this.m_ProgressBarFormulateProgress = new GalriLix.DProgressBar();
             this.SuspendLayout();
@@ -78,20 +78,20 @@ namespace PritaVan
             this.m_LabelCurrentProcess.MouseEnter += new System.EventHandler(this.OnLabelMouseEnter);
             this.m_LabelCurrentProcess.MouseLeave += new System.EventHandler(this.OnLabelMouseLeave);
             // 
-            // m_RadioComplete
+            // m_RadioBlink
             // 
-            this.m_RadioComplete.AutoSize = true;
-            this.m_RadioComplete.Location = new System.Drawing.Point(13, 36);
-            this.m_RadioComplete.Name = ResourceStrings.LookupString(9374);
-            this.m_RadioComplete.Size = new System.Drawing.Size(14, 13);
-            this.m_RadioComplete.TabIndex = 1;
-            this.m_RadioComplete.UseVisualStyleBackColor = true;
-            this.m_RadioComplete.MouseEnter += new System.EventHandler(this.OnLabelMouseEnter);
-            this.m_RadioComplete.MouseLeave += new System.EventHandler(this.OnLabelMouseLeave);
+            this.m_RadioBlink.AutoSize = true;
+            this.m_RadioBlink.Location = new System.Drawing.Point(13, 36);
+            this.m_RadioBlink.Name = ResourceStrings.LookupString(9374);
+            this.m_RadioBlink.Size = new System.Drawing.Size(14, 13);
+            this.m_RadioBlink.TabIndex = 1;
+            this.m_RadioBlink.UseVisualStyleBackColor = true;
+            this.m_RadioBlink.MouseEnter += new System.EventHandler(this.OnLabelMouseEnter);
+            this.m_RadioBlink.MouseLeave += new System.EventHandler(this.OnLabelMouseLeave);
             // 
-            // m_TimerClose
+            // m_TimerBlink
             // 
-            this.m_TimerClose.Tick += new System.EventHandler(this.OnQuitPercent);
+            this.m_TimerBlink.Tick += new System.EventHandler(this.OnBlinkTimerTick);
             // 
             // cancelButton
             // 
@@ -138,7 +138,7 @@ namespace PritaVan
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.BackColor = System.Drawing.Color.White;
             this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.Controls.Add(this.m_RadioComplete);
+            this.Controls.Add(this.m_RadioBlink);
             this.Controls.Add(this.m_LabelCurrentProcess);
             this.Controls.Add(this.m_LabelFormulateState);
             this.Controls.Add(this.m_ProgressBarFormulateProgress);
@@ -164,7 +164,7 @@ namespace PritaVan
         internal System.Windows.Forms.Button cancelButton;
         private GalriLix.DProgressBar m_ProgressBarFormulateProgress;
         private System.Windows.Forms.Label m_LabelFormulateState;
-        private System.Windows.Forms.RadioButton m_RadioComplete;
-        private System.Windows.Forms.Timer m_TimerClose;
+        private System.Windows.Forms.RadioButton m_RadioBlink;
+        private System.Windows.Forms.Timer m_TimerBlink;
     }
 }

@@ -104,14 +104,14 @@ namespace PritaVan
 
                 // The blink timer is stopped while the bar repaints and restarted after, so a tick
                 // never lands mid-update.
-                m_TimerClose.Enabled = false;
+                m_TimerBlink.Enabled = false;
 
                 // At zero the blink restarts in its lit phase, so the next tick turns the
                 // indicator off after the short interval.
                 if (displaySegment == 0)
                 {
-                    m_TimerClose.Interval = m_IntervalShortMs;
-                    m_RadioComplete.Checked = true;
+                    m_TimerBlink.Interval = m_IntervalShortMs;
+                    m_RadioBlink.Checked = true;
                 }
 
                 m_ProgressBarFormulateProgress.Value = displaySegment;
@@ -131,7 +131,7 @@ namespace PritaVan
                 // fast a worker thread calling through Invoke can post progress.
                 System.Threading.Thread.Sleep(150);
 
-                m_TimerClose.Enabled = true;
+                m_TimerBlink.Enabled = true;
             }
         }
 
@@ -168,20 +168,20 @@ namespace PritaVan
         /// Toggles the indicator: lit for 300 ms, dark for 700 ms, using the interval itself as the
         /// phase flag.
         /// </summary>
-        void OnQuitPercent(object o, EventArgs e)
+        void OnBlinkTimerTick(object o, EventArgs e)
         {
-            m_TimerClose.Enabled = false;
-            if (m_TimerClose.Interval == m_IntervalShortMs)
+            m_TimerBlink.Enabled = false;
+            if (m_TimerBlink.Interval == m_IntervalShortMs)
             {
-                m_RadioComplete.Checked = false;
-                m_TimerClose.Interval = m_IntervalLongMs;
+                m_RadioBlink.Checked = false;
+                m_TimerBlink.Interval = m_IntervalLongMs;
             }
             else
             {
-                m_RadioComplete.Checked = true;
-                m_TimerClose.Interval = m_IntervalShortMs;
+                m_RadioBlink.Checked = true;
+                m_TimerBlink.Interval = m_IntervalShortMs;
             }
-            m_TimerClose.Enabled = true;
+            m_TimerBlink.Enabled = true;
         }
 
         private void OnLabelMouseEnter(object o, EventArgs a)
