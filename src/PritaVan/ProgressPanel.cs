@@ -20,7 +20,7 @@ namespace PritaVan
             m_TextAlbumTitle = text;
         }
 
-        private void OnPanelLoad(object o, EventArgs e)
+        private void OnPanelLoad(object sender, EventArgs e)
         {
             this.Anchor = AnchorStyles.None;
         }
@@ -87,8 +87,8 @@ namespace PritaVan
             // finish.
             if (this.InvokeRequired)
             {
-                PercentHandler d = new PercentHandler(SetProgress);
-                this.Invoke(d, new object[] { percentDone });
+                PercentHandler handler = new PercentHandler(SetProgress);
+                this.Invoke(handler, new object[] { percentDone });
             }
             else
             {
@@ -139,8 +139,8 @@ namespace PritaVan
         {
             if (this.InvokeRequired)
             {
-                StatusTextHandler d = new StatusTextHandler(SetDetail);
-                this.Invoke(d, new object[] { strCurrentProcess });
+                StatusTextHandler handler = new StatusTextHandler(SetDetail);
+                this.Invoke(handler, new object[] { strCurrentProcess });
             }
             else
             {
@@ -154,8 +154,8 @@ namespace PritaVan
         {
             if (this.InvokeRequired)
             {
-                StatusTextHandler d = new StatusTextHandler(SetStage);
-                this.Invoke(d, new object[] { text });
+                StatusTextHandler handler = new StatusTextHandler(SetStage);
+                this.Invoke(handler, new object[] { text });
             }
             else
             {
@@ -168,7 +168,7 @@ namespace PritaVan
         /// Toggles the indicator: lit for 300 ms, dark for 700 ms, using the interval itself as the
         /// phase flag.
         /// </summary>
-        void OnBlinkTimerTick(object o, EventArgs e)
+        void OnBlinkTimerTick(object sender, EventArgs e)
         {
             m_TimerBlink.Enabled = false;
             if (m_TimerBlink.Interval == m_IntervalShortMs)
@@ -184,7 +184,7 @@ namespace PritaVan
             m_TimerBlink.Enabled = true;
         }
 
-        private void OnLabelMouseEnter(object o, EventArgs a)
+        private void OnLabelMouseEnter(object sender, EventArgs e)
         {
             // Saves the cursor so leaving restores it; moving between child controls can overwrite
             // it with the wait cursor.
@@ -192,7 +192,7 @@ namespace PritaVan
             Cursor = Cursors.WaitCursor;
         }
 
-        private void OnLabelMouseLeave(object o, EventArgs a)
+        private void OnLabelMouseLeave(object sender, EventArgs e)
         {
             Cursor = m_CursorInsideParent;
         }
