@@ -59,7 +59,7 @@ namespace PritaVan
 
             // create a new worker for each file that has to be uploaded - developed performance issues when
             // loop through each file and send it in the same thread - I did not investigate deeper
-            if (acceptingWork && job.Failed)
+            if (acceptingWork && job.Active)
             {
                 worker.WorkerReportsProgress = true;
                 worker.DoWork += new DoWorkEventHandler(job.OnDoWork);

@@ -18,7 +18,7 @@ namespace PritaVan
 
         #region boolean properties
 
-        internal bool Failed
+        internal bool Active
         {
             get
             {
