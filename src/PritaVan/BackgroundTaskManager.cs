@@ -162,18 +162,18 @@ namespace PritaVan
         /// <param name="sleepTime"></param>
         internal static void WaitUntilIdle(int sleepTime)
         {
-            int i = 100; // wakeup every xx milliseconds;
+            int interval = 100; // wakeup every xx milliseconds;
             // Number of 100 ms wakeups, e.g. sleepTime 5 gives 5 * 1000 / 100 = 50 passes, about 5
             // seconds. A sleepTime of zero or less returns immediately.
-            int h = sleepTime * 1000 / i;
-            while (h > 0)
+            int passes = sleepTime * 1000 / interval;
+            while (passes > 0)
             {
                 // give up CPU if it is not time to do work
-                Thread.Sleep(i);
-                h--;
+                Thread.Sleep(interval);
+                passes--;
                 lock (syncRoot)
                     if (workers.Count == 0)  // are there any active workers
-                        h = -1;             // all workers finished their jobs - don't hang around
+                        passes = -1;        // all workers finished their jobs - don't hang around
             }
         }
 
