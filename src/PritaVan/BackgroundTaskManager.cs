@@ -98,24 +98,22 @@ namespace PritaVan
         {
             try
             {
-                BackgroundWorker[] Keys = null;
-                BackgroundWorker worker = null;
+                BackgroundWorker[] keys = null;
                 lock (syncRoot)
                 {
                     // grab the current list of workers
-                    Keys = new BackgroundWorker[workers.Count];
+                    keys = new BackgroundWorker[workers.Count];
                     // Iterate over a copy of the keys so the loop never walks the live dictionary
                     // while it changes.
-                    workers.Keys.CopyTo(Keys, 0);
+                    workers.Keys.CopyTo(keys, 0);
 
                     // With showCancel true, StartUploads refuses new batches until SetCallbacks is
                     // called again.
                     acceptingWork = !showCancel;
 
                     // workers can terminate themselves while we loop through them
-                    foreach (BackgroundWorker w in Keys)
+                    foreach (BackgroundWorker worker in keys)
                     {
-                        worker = w;
                         // CancelWorker reads the dictionary without taking the lock itself, so it
                         // must only be called while syncRoot is held, as it is here.
                         CancelWorker(session, worker);
