@@ -267,12 +267,12 @@ namespace PritaVan
                 return true;
 
             // If parameter cannot be cast to DUploadState return false.
-            DUploadState p = obj as DUploadState;
-            if (p == null)
+            DUploadState other = obj as DUploadState;
+            if (other == null)
                 return false;
 
             // Return true if the fields match:
-            return (item.FileName == p.item.FileName);
+            return (item.FileName == other.item.FileName);
         }
 
         public override int GetHashCode()
