@@ -72,18 +72,18 @@ namespace PritaVan.Tests
             using (var folder = new TempFolder())
             {
                 CacheManager.Configure(folder.Path, "app.log");
-                CacheManager.FolderLabel = "";
+                CacheManager.LevelName = "";
                 CacheManager.WriteLogEntry(LogLevel.Critical, "start");
                 CacheManager.WriteLogEntry(LogLevel.Warning, "warn");
                 CacheManager.WriteLogEntry(LogLevel.Advise, "detail");
                 Assert.Equal(2, Entries(CacheManager.CurrentFilePath));
 
-                CacheManager.FolderLabel = "Diagnostic";
+                CacheManager.LevelName = "Diagnostic";
                 CacheManager.WriteLogEntry(LogLevel.Advise, "detail");
                 Assert.Equal(3, Entries(CacheManager.CurrentFilePath));
-                Assert.Equal("Advise", CacheManager.FolderLabel);
+                Assert.Equal("Advise", CacheManager.LevelName);
 
-                CacheManager.SelectedFolder = LogLevel.None;
+                CacheManager.Level = LogLevel.None;
                 CacheManager.WriteLogEntry(LogLevel.Critical, "off");
                 Assert.Equal(3, Entries(CacheManager.CurrentFilePath));
             }
@@ -95,7 +95,7 @@ namespace PritaVan.Tests
             using (var folder = new TempFolder())
             {
                 CacheManager.Configure(folder.Path, "app.log");
-                CacheManager.SelectedFolder = LogLevel.Normal;
+                CacheManager.Level = LogLevel.Normal;
                 CacheManager.WriteLogEntry(LogLevel.Error, "one");
                 CacheManager.RotateFile();
                 Assert.False(File.Exists(CacheManager.CurrentFilePath));

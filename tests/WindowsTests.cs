@@ -66,7 +66,7 @@ namespace PritaVan.Tests
                 CacheManager.Configure(folder.Path, "app.log");
                 File.WriteAllLines(CacheManager.CurrentFilePath, new[] { "------- one", "------- two", "  two, more", "------- three" });
                 Timer answer = ImportTests.Answer(new List<string>());
-                CacheManager.OpenCacheFile(null);
+                CacheManager.OpenLogFile(null);
                 answer.Stop();
                 Assert.Equal(new[] { "------- three", "------- two", "  two, more", "------- one" }, File.ReadAllLines(folder.File("app.csv")));
             }

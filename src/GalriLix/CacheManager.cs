@@ -64,11 +64,11 @@ namespace GalriLix
 			backupFileName = fileName.Replace(extension, ResourceStrings.LookupString(4081) + extension);
 			folder = folderPath;
 		}
-		static internal LogLevel SelectedFolder
+		static internal LogLevel Level
 		{
 			set { currentLevel = value; }
 		}
-		static internal string FolderLabel
+		static internal string LevelName
 		{
 			get
 			{
@@ -155,7 +155,7 @@ namespace GalriLix
 			// new file.
 			File.Delete(CurrentFilePath);
 		}
-		static internal void OpenCacheFile(Control owner)
+		static internal void OpenLogFile(Control owner)
 		{
 			string error = "";
 			string path;

@@ -353,7 +353,7 @@ namespace PritaVan {
         /// Обрабатывает нажатие кнопки данных: открывает файл кэша.
         /// </summary>
         private void OnDataButtonClick(Object sender, EventArgs e) {
-            CacheManager.OpenCacheFile(this);
+            CacheManager.OpenLogFile(this);
             okButton.Focus();
         }
 

@@ -705,7 +705,7 @@ namespace PritaVan
 
         internal void ShowLogWindow()
         {
-            CacheManager.OpenCacheFile(this);
+            CacheManager.OpenLogFile(this);
         }
 
         internal void PasteFiles()

@@ -325,13 +325,13 @@ namespace PritaVan
                             // Logging is set up only after the settings load, so anything written
                             // to the log before this point has no configured target.
                             GalriLix.CacheManager.Configure(AlbumStorage.GetFolderPath(FolderKind.g), logFileName);
-                            GalriLix.CacheManager.FolderLabel = logLevelName;
+                            GalriLix.CacheManager.LevelName = logLevelName;
                             GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Critical, string.Format(startupLogFormat, Application.ProductVersion, Environment.OSVersion.VersionString));
                             // This runs after the startup entry is written, so that entry is part
                             // of any archived log.
                             GalriLix.CacheManager.ArchiveIfOversized();
                             GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(17199), GalriLix.PhotoService.PlatformBits));
-                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, ResourceStrings.LookupString(17226) + GalriLix.CacheManager.FolderLabel);
+                            GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, ResourceStrings.LookupString(17226) + GalriLix.CacheManager.LevelName);
                             // CheckInstallation throws ArgumentException when a required file is
                             // missing. The catch below logs it and the main form is never shown.
                             CheckInstallation();
@@ -372,7 +372,7 @@ namespace PritaVan
                         // exception, so the settings are always saved and the shutdown entry is
                         // always logged.
                         GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Critical, shutdownLogMessage);
-                        GalriLix.CacheManager.SelectedFolder = GalriLix.LogLevel.None;
+                        GalriLix.CacheManager.Level = GalriLix.LogLevel.None;
                         GalriLix.SettingsStore.Save();
                     }
                 }
