@@ -74,7 +74,7 @@ namespace GalriLix
         /// Waits at most the given time for a running download to finish.
         /// </summary>
         /// <returns></returns>
-        internal static bool WaitBeforeRetry(int waittime)
+        internal static bool WaitForDownload(int waittime)
         {
             int interval = 100;
             bool timedOut = false;

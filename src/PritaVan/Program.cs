@@ -1198,7 +1198,7 @@ namespace PritaVan
                 Monitor.Enter(lockObject = GalriLix.PhotoService.RequestLock, ref lockTaken);
                 if (GalriLix.UpdateManager.StartDownload())
                 {
-                    if (!GalriLix.UpdateManager.WaitBeforeRetry(10000))
+                    if (!GalriLix.UpdateManager.WaitForDownload(10000))
                     {
                         GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Normal, ResourceStrings.LookupString(17518));
                     }
