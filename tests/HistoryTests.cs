@@ -102,10 +102,10 @@ namespace PritaVan.Tests
 
                     // Add
                     Press(form, Keys.Control | Keys.Z);
-                    Assert.Equal(2, view.ItemCount2);
+                    Assert.Equal(2, view.PhotoCount);
                     Assert.Equal(2, view.ItemsContainer.Controls.Count);
                     Press(form, Keys.Control | Keys.Y);
-                    Assert.Equal(3, view.ItemCount2);
+                    Assert.Equal(3, view.PhotoCount);
                     Assert.Equal(3, view.ItemsContainer.Controls.Count);
 
                     // Select (all, Ctrl+A), by the tool strip buttons
@@ -144,13 +144,13 @@ namespace PritaVan.Tests
                     // Remove, by the tile's remove button
                     PhotoFile removed = tile.Item;
                     Click(tile, "_removeButton");
-                    Assert.Equal(2, view.ItemCount2);
+                    Assert.Equal(2, view.PhotoCount);
                     Press(form, Keys.Control | Keys.Z);
-                    Assert.Equal(3, view.ItemCount2);
+                    Assert.Equal(3, view.PhotoCount);
                     Assert.Contains(removed, view.ViewStateAccess.Items);
                     Assert.Equal(3, view.ItemsContainer.Controls.Count);
                     Press(form, Keys.Control | Keys.Y);
-                    Assert.Equal(2, view.ItemCount2);
+                    Assert.Equal(2, view.PhotoCount);
                     Assert.False(form.HasRedo);
                 });
             }
@@ -205,7 +205,7 @@ namespace PritaVan.Tests
                     Assert.True(form.PhotoView.TryLoad(ref list));
                     answer.Join();
                     Assert.Equal(2, list.Count);
-                    Assert.Equal(2, form.PhotoView.ItemCount2);
+                    Assert.Equal(2, form.PhotoView.PhotoCount);
                 });
             }
         }
@@ -309,7 +309,7 @@ namespace PritaVan.Tests
                     Thread answer = MessageBoxes.Answer(DialogResult.No, captions);
                     Press(form, Keys.Control | Keys.Z);
                     answer.Join();
-                    Assert.Equal(1, view.ItemCount2);
+                    Assert.Equal(1, view.PhotoCount);
                     Assert.True(form.HasUndo);
                     Assert.False(form.HasRedo);
 
@@ -317,7 +317,7 @@ namespace PritaVan.Tests
                     answer = MessageBoxes.Answer(DialogResult.Yes, captions);
                     Press(form, Keys.Control | Keys.Z);
                     answer.Join();
-                    Assert.Equal(0, view.ItemCount2);
+                    Assert.Equal(0, view.PhotoCount);
                     Assert.True(form.ContainsFocus);
                     Assert.False(form.HasUndo || form.HasRedo);
                     Assert.Equal(2, captions.Count);

@@ -61,7 +61,7 @@ namespace PritaVan.Tests
                 ProgramRun.Run(new[] { photos[0], photos[1] }, form =>
                 {
                     AlbumView view = form.PhotoView;
-                    Assert.Equal(2, view.ItemCount2);
+                    Assert.Equal(2, view.PhotoCount);
                     var messages = new List<string>();
 
                     // Ctrl+O: the open-files dialog, answered with two names in the last folder used.
@@ -78,7 +78,7 @@ namespace PritaVan.Tests
                     {
                         form.OpenPhotoFiles();
                     }
-                    Assert.Equal(4, view.ItemCount2);
+                    Assert.Equal(4, view.PhotoCount);
 
                     // The folder browser (Mono's picks folders under the desktop), one photo inside.
                     string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "pv-" + Guid.NewGuid().ToString("N"));
@@ -96,18 +96,18 @@ namespace PritaVan.Tests
                         form.BrowseFolder();
                     }
                     Directory.Delete(folder, true);
-                    Assert.Equal(5, view.ItemCount2);
+                    Assert.Equal(5, view.PhotoCount);
 
                     // Ctrl+V: the clipboard's file-drop list.
                     Clipboard.SetFileDropList(new StringCollection { photos[4] });
                     form.PasteFiles();
-                    Assert.Equal(6, view.ItemCount2);
+                    Assert.Equal(6, view.PhotoCount);
 
                     // Files dropped on the view; the .jpg is not a photo under the placeholder list.
                     var drop = new DataObject(DataFormats.FileDrop, new[] { photos[5], dir.File("refused.jpg") });
                     typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
                         .Invoke(view.ThumbnailHost, new object[] { new DragEventArgs(drop, 0, 10, 10, DragDropEffects.Copy, DragDropEffects.Copy) });
-                    Assert.Equal(7, view.ItemCount2);
+                    Assert.Equal(7, view.PhotoCount);
                     Assert.Equal(7, view.ItemsContainer.Controls.Count);
                     Assert.Empty(messages);
                 });

@@ -147,7 +147,7 @@ namespace PritaVan.Tests
                 ((EventHandler)remove.Tag)(remove, EventArgs.Empty);
                 Application.DoEvents();
                 Assert.Equal("p4 p5", Names(view));
-                Assert.Equal(2, view.ItemCount2);
+                Assert.Equal(2, view.PhotoCount);
                 Assert.True(form.ContainsFocus);
 
                 // The pointer rests on the first tile's picture, which then holds the mouse. The

@@ -21,8 +21,8 @@ namespace GalriLix
     /// </summary>
     internal interface IAlbumView
     {
-        int ItemCount2 { get; }
+        int PhotoCount { get; }
 
-        void SelectByName(string path);
+        void RemoveByPath(string path);
     }
 }

@@ -350,7 +350,7 @@ namespace GalriLix
 			if (actionBusy)
 				return;
 			string photoPath = photo.FilePath;
-			int remaining = portal.ItemCount2;
+			int remaining = portal.PhotoCount;
 			if (remaining > 1)
 				ChangePhoto (true);
 			// Removing the last photo hides the viewer at once and defers the close until the
@@ -360,7 +360,7 @@ namespace GalriLix
 				Hide ();
 				BeginInvoke (new MethodInvoker (CloseForm));
 			}
-			portal.SelectByName (photoPath);
+			portal.RemoveByPath (photoPath);
 		}
 
 

@@ -73,7 +73,7 @@ namespace PritaVan
 
         private void UpdateStatus()
         {
-            if(ItemCount2!=0)
+            if(PhotoCount!=0)
             {
                 Owner.SetFocusPhotos(true);
                 this.RefreshView();
@@ -147,7 +147,7 @@ namespace PritaVan
 
         private void UpdateSelectAllButton()
         {
-            if(this.ItemCount==this.ItemCount2)
+            if(this.ItemCount==this.PhotoCount)
             {
                 this.SelectAllButton.Text=DefaultCaption;
                 this.SelectAllButton.Image=Resources.Picture39;
@@ -219,7 +219,7 @@ namespace PritaVan
         private bool AddDroppedPaths(StringCollection paths,bool allDirectories)
         {
             // The view is already full, so the drop is refused before any file is read.
-            if(this.ItemCount2>=Program.ThumbnailSize)
+            if(this.PhotoCount>=Program.ThumbnailSize)
             {
                 Dialogs.ShowWarning(this,string.Format(ResourceStrings.LookupString(14814),Program.ThumbnailSize),ResourceStrings.LookupString(14825));
                 return false;

@@ -134,7 +134,7 @@ namespace PritaVan
 
         internal bool IsSlotCurrent()
         {
-            return ItemCount2 == ItemCount;
+            return PhotoCount == ItemCount;
         }
 
         /// <summary>
@@ -321,7 +321,7 @@ namespace PritaVan
             }
         }
 
-        public void SelectByName(string path)
+        public void RemoveByPath(string path)
         {
             foreach (Control control in itemPanel.Controls)
             {

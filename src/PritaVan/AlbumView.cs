@@ -314,7 +314,7 @@ namespace PritaVan
 
 		internal int CurrentOffset => AccumulatedOffset;
 
-		public int ItemCount2 => CurrentAlbum.Count;
+		public int PhotoCount => CurrentAlbum.Count;
 
 		internal int ItemCount => CurrentAlbum.UnselectedCount;
 

@@ -229,7 +229,7 @@ namespace PritaVan
                 int result = 0;
                 if (this.photoView != null)
                 {
-                    result = this.photoView.ItemCount2;
+                    result = this.photoView.PhotoCount;
                 }
                 return result;
             }
@@ -979,7 +979,7 @@ namespace PritaVan
             // Asks for confirmation only when the two item counts are equal. Declining cancels the
             // delete, and in every other case the delete goes ahead without asking.
             this.photoView.RefreshAll();
-            bool cancelled = this.photoView.ItemCount == this.photoView.ItemCount2 && !ScanService.AskYesNo(this);
+            bool cancelled = this.photoView.ItemCount == this.photoView.PhotoCount && !ScanService.AskYesNo(this);
             if (!cancelled)
             {
                 this.RemovePhotos(this.photoView.ExtractSelectedItems(), false);
@@ -1063,8 +1063,8 @@ namespace PritaVan
         private void SaveTitle()
         {
             string nodeText = "";
-            CacheManager.WriteLogEntry(LogLevel.Info, string.Format(ResourceStrings.LookupString(23588), this.photoView.ItemCount2));
-            if (PhotoImporter.TryBuildNodeText(this.photoView.TreeRoot, this.photoView.ItemCount2, ResourceStrings.LookupString(23665), ref nodeText))
+            CacheManager.WriteLogEntry(LogLevel.Info, string.Format(ResourceStrings.LookupString(23588), this.photoView.PhotoCount));
+            if (PhotoImporter.TryBuildNodeText(this.photoView.TreeRoot, this.photoView.PhotoCount, ResourceStrings.LookupString(23665), ref nodeText))
             {
                 SettingsStore.SetString(SettingKey.Title, nodeText);
                 SettingsStore.Save();
