@@ -82,14 +82,14 @@ namespace GalriLix
 		{
 			pollInterval = normalPollInterval;
 		}
-		internal static int PollInterval2
+		internal static int NormalPollInterval
 		{
 			get
 			{
 				return normalPollInterval;
 			}
 		}
-		internal static string StatusText2
+		internal static string StatusText
 		{
 			get
 			{

@@ -108,9 +108,9 @@ namespace PritaVan
 
         private void ReportCompletion()
         {
-            if(!string.IsNullOrEmpty(GalriLix.ProgressDialog.StatusText2))
+            if(!string.IsNullOrEmpty(GalriLix.ProgressDialog.StatusText))
             {
-                CacheManager.WriteLogEntry(LogLevel.Warning,ResourceStrings.LookupString(14772)+GalriLix.ProgressDialog.StatusText2);
+                CacheManager.WriteLogEntry(LogLevel.Warning,ResourceStrings.LookupString(14772)+GalriLix.ProgressDialog.StatusText);
                 if(this.AddedCount>0)
                 {
                     this.Owner.RefreshView();
@@ -296,7 +296,7 @@ namespace PritaVan
                 // The modal dialog blocks this thread while the worker runs ProcessPaths.
                 // EndInvoke then waits for the worker and rethrows its exception.
                 this.progressDialog.ShowDialog(this.Owner);
-                Thread.Sleep(GalriLix.ProgressDialog.PollInterval2);
+                Thread.Sleep(GalriLix.ProgressDialog.NormalPollInterval);
                 handler.EndInvoke(result);
                 return;
             }

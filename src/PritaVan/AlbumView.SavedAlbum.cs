@@ -104,9 +104,9 @@ namespace PritaVan
 
         private static void ReportStatus()
         {
-            if (!string.IsNullOrEmpty(GalriLix.ProgressDialog.StatusText2))
+            if (!string.IsNullOrEmpty(GalriLix.ProgressDialog.StatusText))
             {
-                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, ResourceStrings.LookupString(15006) + GalriLix.ProgressDialog.StatusText2);
+                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, ResourceStrings.LookupString(15006) + GalriLix.ProgressDialog.StatusText);
             }
         }
 
