@@ -119,7 +119,7 @@ namespace PritaVan {
             // logoPictureBox
             // 
             this.logoPictureBox.BackColor = Color.Transparent;
-            this.logoPictureBox.BackgroundImage = global::PritaVan.Properties.Resources.Picture04;
+            this.logoPictureBox.BackgroundImage = global::PritaVan.Properties.Resources.Logo;
             this.logoPictureBox.BackgroundImageLayout = ImageLayout.Center;
             this.logoPictureBox.Location = new Point(161, 12);
             this.logoPictureBox.Name = ResourceStrings.LookupString(14011);

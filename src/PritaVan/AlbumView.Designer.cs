@@ -234,7 +234,7 @@ namespace PritaVan
             this.PasteMenuItem,
             this.PasteSeparator,
             this.CameraImportMenuItem});
-      this.AddMenuButton.Image = PritaVan.Properties.Resources.Picture01;
+      this.AddMenuButton.Image = PritaVan.Properties.Resources.AddPhotos;
       this.AddMenuButton.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.AddMenuButton.Name = ResourceStrings.LookupString(16381);
       this.AddMenuButton.Size = new System.Drawing.Size(42, 22);
@@ -291,7 +291,7 @@ namespace PritaVan
       // 
       this.DeleteButton.AutoToolTip = false;
       this.DeleteButton.Enabled = false;
-      this.DeleteButton.Image = PritaVan.Properties.Resources.Picture05;
+      this.DeleteButton.Image = PritaVan.Properties.Resources.Delete;
       this.DeleteButton.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.DeleteButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
       this.DeleteButton.Name = ResourceStrings.LookupString(12328);
@@ -306,7 +306,7 @@ namespace PritaVan
       // 
       this.SelectAllButton.AutoToolTip = false;
       this.SelectAllButton.Enabled = false;
-      this.SelectAllButton.Image = PritaVan.Properties.Resources.Picture39;
+      this.SelectAllButton.Image = PritaVan.Properties.Resources.SelectNone;
       this.SelectAllButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
       this.SelectAllButton.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.SelectAllButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
@@ -322,7 +322,7 @@ namespace PritaVan
       // 
       this.UndoButton.AutoToolTip = false;
       this.UndoButton.Enabled = false;
-      this.UndoButton.Image = PritaVan.Properties.Resources.Picture38;
+      this.UndoButton.Image = PritaVan.Properties.Resources.Undo;
       this.UndoButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
       this.UndoButton.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.UndoButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);
@@ -338,7 +338,7 @@ namespace PritaVan
       // 
       this.RedoButton.AutoToolTip = false;
       this.RedoButton.Enabled = false;
-      this.RedoButton.Image = PritaVan.Properties.Resources.Picture21;
+      this.RedoButton.Image = PritaVan.Properties.Resources.Redo;
       this.RedoButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
       this.RedoButton.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.RedoButton.Margin = new System.Windows.Forms.Padding(2, 1, 0, 2);

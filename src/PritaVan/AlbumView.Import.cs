@@ -150,7 +150,7 @@ namespace PritaVan
             if(this.ItemCount==this.PhotoCount)
             {
                 this.SelectAllButton.Text=DefaultCaption;
-                this.SelectAllButton.Image=Resources.Picture39;
+                this.SelectAllButton.Image=Resources.SelectNone;
                 this.SelectAllButton.ToolTipText=
                     this.SelectAllButton.ToolTipText.Replace
                         (ResourceStrings.LookupString(14766),ResourceStrings.LookupString(14753));
@@ -158,7 +158,7 @@ namespace PritaVan
             }
 
             this.SelectAllButton.Text=DefaultButtonText;
-            this.SelectAllButton.Image=Resources.Picture35;
+            this.SelectAllButton.Image=Resources.SelectAll;
             this.SelectAllButton.ToolTipText=SelectAllButton.ToolTipText.Replace(ResourceStrings.LookupString(14753),ResourceStrings.LookupString(14766));
         }
 

@@ -180,7 +180,7 @@ namespace PritaVan
 			scrollBar.Width = SystemInformation.VerticalScrollBarWidth;
 			SelectAllButton.AutoSize = false;
 			SelectAllButton.Text = DefaultButtonText;
-			SelectAllButton.Image = Properties.Resources.Picture35;
+			SelectAllButton.Image = Properties.Resources.SelectAll;
 			toolStrip.PerformLayout();
 			ThumbnailSizeSetting = SizeSliderHost.MyButtons.Value;
 			thumbnailSize = ThumbnailPanel.CalculateSize(SizeSliderHost.MyButtons.Value);

@@ -1674,7 +1674,7 @@ namespace PritaVan
             this.viewPanel.Size = new Size(984, 588);
             this.viewPanel.TabIndex = 40;
             this.menuButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            this.menuButton.BackgroundImage = PritaVan.Properties.Resources.Picture04;
+            this.menuButton.BackgroundImage = PritaVan.Properties.Resources.Logo;
             this.menuButton.BackgroundImageLayout = ImageLayout.Center;
             this.menuButton.FlatAppearance.BorderColor = SystemColors.ActiveBorder;
             this.menuButton.FlatAppearance.BorderSize = 0;

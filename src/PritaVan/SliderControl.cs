@@ -103,7 +103,7 @@ namespace PritaVan
 			markerButton.TabIndex = 0; markerButton.Text = ResourceStrings.LookupString(13119);
 			markerButton.UseVisualStyleBackColor = false; markerButton.MouseDown += new MouseEventHandler(OnMarkerMouseDown);
 			AutoScaleDimensions = new SizeF(96F, 96F); AutoScaleMode = AutoScaleMode.Dpi; AutoSize = true; AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			BackColor = Color.Transparent; BackgroundImage = Resources.Picture36;
+			BackColor = Color.Transparent; BackgroundImage = Resources.SliderBackground;
 			BackgroundImageLayout = ImageLayout.Stretch; Controls.Add(markerButton);
 			Font = new Font(ResourceStrings.LookupString(7775), 6F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
 			Margin = new Padding(0);

@@ -319,9 +319,9 @@ namespace PritaVan
             if (_imageLoaded)
             {
                 Image[] images = new Image[3];
-                images[0] = Properties.Resources.Picture18;
-                images[1] = Properties.Resources.Picture14;
-                images[2] = Properties.Resources.Picture05;
+                images[0] = Properties.Resources.PreviousPhoto;
+                images[1] = Properties.Resources.NextPhoto;
+                images[2] = Properties.Resources.Delete;
                 var viewer = new PhotoViewerForm<PhotoFile, AlbumView>();
                 var handler = new PhotoViewerForm<PhotoFile, AlbumView>.PhotoRequestHandler(_view.TryGetItemView);
                 viewer.Initialize(_view, _photo, handler, Program.Icon, Screen.GetWorkingArea(_view), images, PhotoFile.MaxDimension);

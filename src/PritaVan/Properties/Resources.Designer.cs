@@ -50,7 +50,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture01 {
+        internal static System.Drawing.Bitmap AddPhotos {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(18287), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -80,7 +80,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture04 {
+        internal static System.Drawing.Bitmap Logo {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(30862), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -90,7 +90,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture05 {
+        internal static System.Drawing.Bitmap Delete {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(9461), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -190,7 +190,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture14 {
+        internal static System.Drawing.Bitmap NextPhoto {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(360), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -230,7 +230,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture18 {
+        internal static System.Drawing.Bitmap PreviousPhoto {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(322), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -260,7 +260,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture21 {
+        internal static System.Drawing.Bitmap Redo {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(30781), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -400,7 +400,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture35 {
+        internal static System.Drawing.Bitmap SelectAll {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(31168), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -410,7 +410,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture36 {
+        internal static System.Drawing.Bitmap SliderBackground {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(31230), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -430,7 +430,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture38 {
+        internal static System.Drawing.Bitmap Undo {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(31210), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -440,7 +440,7 @@ namespace PritaVan.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Picture39 {
+        internal static System.Drawing.Bitmap SelectNone {
             get {
                 object obj = Manager.GetObject(ResourceStrings.LookupString(31215), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
