@@ -165,7 +165,7 @@ namespace PritaVan
         break;
 
       case UploadSession.Failed:
-        info = String.Format(ResourceStrings.LookupString(15376), state.Percent, state.DoneCount, photoFile.FileName);
+        info = String.Format(ResourceStrings.LookupString(15376), state.WorkerId, state.DoneCount, photoFile.FileName);
         level = LogLevel.Error;
         photoFile.State = ItemState.Pending;
         photoFile.Comment = info;
@@ -203,7 +203,7 @@ namespace PritaVan
     {
       DUploadState state;
       PhotoFile photoFile;
-      int percent;
+      int workerId;
       bool reset;
 
       if(InvokeRequired == true)
@@ -215,14 +215,14 @@ namespace PritaVan
       if(e.Cancelled == false)
       {
         // Reading Result on a worker that failed throws, so state is taken only when Error is
-        // null. With no state, percent stays 0 and reset stays true.
+        // null. With no state, workerId stays 0 and reset stays true.
         state   = (e.Error == null) ? e.Result as DUploadState : null;
-        percent = 0;
+        workerId = 0;
         reset   = true;
 
         if(state != null)
         {
-          percent = state.Percent;
+          workerId = state.WorkerId;
           // The upload state is reset only after a GotImage or Repost session, or when the worker
           // returned no usable state.
           reset = (state.Session == UploadSession.ItemUploaded);
@@ -245,7 +245,7 @@ namespace PritaVan
         if(e.Error != null)
         {
           IsUploadCancelled = PollUploadDialog(true);
-          CacheManager.LogException(String.Format(ResourceStrings.LookupString(15467), percent), e.Error);
+          CacheManager.LogException(String.Format(ResourceStrings.LookupString(15467), workerId), e.Error);
         }
 
         ResetUploadState(reset);

@@ -197,7 +197,7 @@ namespace PritaVan
         PhotoFile item;
         int totalCount;
         int doneCount;
-        int percent;
+        int workerId;
 
         internal DUploadState() { }
 
@@ -213,10 +213,10 @@ namespace PritaVan
             set { item = value; }
         }
 
-        internal int Percent
+        internal int WorkerId
         {
-            get { return percent; }
-            set { percent = value; }
+            get { return workerId; }
+            set { workerId = value; }
         }
         internal int TotalCount
         {

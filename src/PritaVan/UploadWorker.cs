@@ -98,9 +98,9 @@ namespace PritaVan
         internal UploadWorker(int id, ReadOnlyCollection<PhotoFile> items,
             int maxSize, int quality)
         {
-            // The upload id is kept in state.Percent, and UploadAll reads it back from there to
+            // The worker id is kept in state.WorkerId, and UploadAll reads it back from there to
             // put it in the log messages.
-            state.Percent = id;
+            state.WorkerId = id;
             // The items are copied into an array so that later changes to the caller's collection
             // do not alter the photos in this run.
             photos = new PhotoFile[items.Count];
@@ -166,7 +166,7 @@ namespace PritaVan
                         // and reported once with progress 0, and cancelRequested stops further
                         // work.
                         string message = string.Format(ResourceStrings.LookupString(21477),
-                            state.Item.FileName, state.Percent);
+                            state.Item.FileName, state.WorkerId);
                         state.Session = UploadSession.Failed;
                         statusMessage = ResourceStrings.LookupString(21299) + message;
                         CacheManager.LogException(message, ex);
@@ -197,7 +197,7 @@ namespace PritaVan
         private void UploadAll(object sender)
         {
             string message = "";
-            int id = state.Percent;
+            int id = state.WorkerId;
             int index = state.DoneCount;
             string fileName = "";
 
