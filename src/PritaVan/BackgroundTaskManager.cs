@@ -43,10 +43,10 @@ namespace PritaVan
         /// Start a worker for the given files
         /// </summary>
         /// <param name="files"></param>
-        /// <param name="startIndex"></param>
-        /// <param name="endIndex"></param>
+        /// <param name="maxSize"></param>
+        /// <param name="quality"></param>
         /// <returns></returns>
-        internal static int StartUploads(ReadOnlyCollection<PhotoFile> files, int startIndex, int endIndex)
+        internal static int StartUploads(ReadOnlyCollection<PhotoFile> files, int maxSize, int quality)
         {
             int workerId = 0;
             BackgroundWorker worker = new BackgroundWorker();
@@ -55,7 +55,7 @@ namespace PritaVan
             // Ids start at 1, so positive return values never collide with the -1 and -2 status
             // codes.
             workerId = ++lastWorkerId;
-            job = new UploadWorker(workerId, files, startIndex, endIndex);
+            job = new UploadWorker(workerId, files, maxSize, quality);
 
             // create a new worker for each file that has to be uploaded - developed performance issues when
             // loop through each file and send it in the same thread - I did not investigate deeper
@@ -74,7 +74,7 @@ namespace PritaVan
                 // start the worker
                 worker.RunWorkerAsync();
 
-                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Info, String.Format(ResourceStrings.LookupString(21557), files.Count, startIndex, workerId));
+                GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Info, String.Format(ResourceStrings.LookupString(21557), files.Count, maxSize, workerId));
                 // If the worker is not busy right after RunWorkerAsync, it has already finished or
                 // never ran. That is reported as -2, distinct from -1 for "not started".
                 if (worker.IsBusy == false)
