@@ -298,7 +298,7 @@ namespace PritaVan
 
                 CacheManager.WriteLogEntry(LogLevel.Warning, string.Format(ResourceStrings.LookupString(9982), filePath, name));
             }
-            else if (AppRegistry.HasAccessToken() && Program.Catalog.RemoveItem(author, url))
+            else if (AppRegistry.HasAccessToken() && Program.Catalog.RemoveAlbum(author, url))
             {
                 // The local file and the row are removed only after the online removal succeeds.
                 File.Delete(filePath);

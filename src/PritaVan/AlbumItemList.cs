@@ -1291,7 +1291,7 @@ namespace PritaVan
             {
                // Settings are passed by ref, so the upload can fill in fields that are logged and
                // saved below.
-               if (Program.Catalog.UploadImage(GalriLix.AppRegistry.AccessToken, photoIds, ref settings))
+               if (Program.Catalog.CreateAlbum(GalriLix.AppRegistry.AccessToken, photoIds, ref settings))
                {
                   GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Debug, string.Format(ResourceStrings.LookupString(13018), settings.Caption, settings.VisibilityLabel, settings.LockSymbol, settings.Position, settings.Author));
                   GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Info, string.Format(ResourceStrings.LookupString(12837), settings.Caption, settings.Notes));

@@ -63,7 +63,7 @@ namespace PritaVan
         /// <summary>
         /// Creates the album from the uploaded photos and fills in what the service gives back.
         /// </summary>
-        internal bool UploadImage(string token, string[] photoIds, ref AlbumOptions settings)
+        internal bool CreateAlbum(string token, string[] photoIds, ref AlbumOptions settings)
         {
             List<string> ids = new List<string>();
             foreach (string photoId in photoIds)
@@ -98,7 +98,7 @@ namespace PritaVan
             return reply != null;
         }
 
-        internal bool RemoveItem(string author, string url)
+        internal bool RemoveAlbum(string author, string url)
         {
             return Call("remove", author, url, null) != null;
         }
