@@ -337,7 +337,7 @@ namespace PritaVan
                     {
                         // These settings are applied before the reset and the load checks, so they
                         // hold even when no upload starts.
-                        this.CurrentAlbum.ConfigureSettings(settingsForm.EnteredText, settingsForm.SelectedTagValue);
+                        this.CurrentAlbum.ConfigureSettings(settingsForm.EnteredText, settingsForm.Rating);
                         IsBusy = true;
                         GalriLix.CacheManager.WriteLogEntry(GalriLix.LogLevel.Information, string.Format(ResourceStrings.LookupString(15133), settingsForm.EnteredText));
                         if (settingsForm.HasChanges)
