@@ -284,7 +284,7 @@ namespace PritaVan
       /// <summary>
       /// gets how many photo files are in the uploaded state
       /// </summary>
-      internal int ErrorCount
+      internal int UploadedCount
       {
          get
          {
@@ -299,7 +299,7 @@ namespace PritaVan
                count = 0;
                foreach (PhotoFile item in items)
                {
-                  // This counts files in the Uploaded state, whatever the property name says.
+                  // This counts files in the Uploaded state.
                   if (item.State == ItemState.Completed)
                   {
                      count++;
@@ -372,7 +372,7 @@ namespace PritaVan
       /// <summary>
       /// gets how many photo files are selected
       /// </summary>
-      internal int UnselectedCount
+      internal int SelectedCount
       {
          get
          {
@@ -598,7 +598,7 @@ namespace PritaVan
       /// </summary>
       /// <param name="file">the file whose position is always included</param>
       /// <returns>the joined positions</returns>
-      internal string JoinNames(PhotoFile file)
+      internal string JoinPositions(PhotoFile file)
       {
          bool lockTaken = false;
          object temp = null;

@@ -33,7 +33,7 @@ namespace PritaVan
         }
         internal String GetItemName(PhotoFile item)
         {
-            return CurrentAlbum.JoinNames(item);
+            return CurrentAlbum.JoinPositions(item);
         }
         void OnPanelDragEnter(object sender, DragEventArgs e)
         {

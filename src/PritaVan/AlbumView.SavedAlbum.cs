@@ -382,7 +382,7 @@ namespace PritaVan
                         PritaVan.UploadWorkerPool.StopUploads(UploadSession.Shutdown, false);
                         this.CurrentAlbum.RefreshItems();
                         this.CreateProgressDialog(this.CurrentAlbum.Count, ResourceStrings.LookupString(15162), ResourceStrings.LookupString(15165), System.Drawing.Color.Blue);
-                        progressDialog.AddProgress(this.CurrentAlbum.ErrorCount);
+                        progressDialog.AddProgress(this.CurrentAlbum.UploadedCount);
                         Thread.Sleep(100);
                         this.IsInitialized = true;
                         IsBusy = true;

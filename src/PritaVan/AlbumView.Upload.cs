@@ -294,9 +294,9 @@ namespace PritaVan
       {
         if(IsInitialized == true)
         {
-          // Repeats until ProcessedCount reaches ErrorCount. If PollUploadDialog returns false,
+          // Repeats until ProcessedCount reaches UploadedCount. If PollUploadDialog returns false,
           // all uploads are stopped with Abort and the loop is left.
-          while(progressDialog.ProcessedCount < CurrentAlbum.ErrorCount)
+          while(progressDialog.ProcessedCount < CurrentAlbum.UploadedCount)
           {
             if(PollUploadDialog(false) == false)
             {

@@ -316,7 +316,7 @@ namespace PritaVan
 
 		public int PhotoCount => CurrentAlbum.Count;
 
-		internal int ItemCount => CurrentAlbum.UnselectedCount;
+		internal int ItemCount => CurrentAlbum.SelectedCount;
 
 		internal void AddOffset(int offset)
 		{
