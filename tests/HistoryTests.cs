@@ -125,7 +125,7 @@ namespace PritaVan.Tests
                     Assert.Equal(90, tile.Item.RotationAngle);
 
                     // Size: a click on the slider's track, then undo, a second click, undo
-                    var slider = Private<SelectionHost>(view, "SizeSliderHost").MyButtons;
+                    var slider = Private<SelectionHost>(view, "SizeSliderHost").Slider;
                     MethodInfo mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
                     int start = view.ThumbnailWidth;
                     mouseDown.Invoke(slider, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 100, 5, 0) });

@@ -139,7 +139,7 @@ namespace PritaVan.Tests
 
                     // The size slider on the view's tool strip: a press far right widens every tile.
                     int width = view.ThumbnailWidth;
-                    SliderControl slider = Field<SelectionHost>(view, "SizeSliderHost").MyButtons;
+                    SliderControl slider = Field<SelectionHost>(view, "SizeSliderHost").Slider;
                     typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
                         .Invoke(slider, new object[] { new MouseEventArgs(MouseButtons.Left, 1, slider.Width - 10, 5, 0) });
                     Assert.True(view.ThumbnailWidth > width);

@@ -19,8 +19,8 @@ namespace PritaVan
 
 			if (HasSelection)
 			{
-				EndUpdate(e.Index, e.IsSelected);
-				if (!e.IsSelected)
+				EndUpdate(e.Index, e.IsDragging);
+				if (!e.IsDragging)
 				{
 					Owner.PushUndo(new MoveUndoStep(this, ThumbnailSizeSetting, e.Index));
 					ThumbnailSizeSetting = e.Index;

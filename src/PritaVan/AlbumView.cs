@@ -182,14 +182,14 @@ namespace PritaVan
 			SelectAllButton.Text = DefaultButtonText;
 			SelectAllButton.Image = Properties.Resources.SelectAll;
 			toolStrip.PerformLayout();
-			ThumbnailSizeSetting = SizeSliderHost.MyButtons.Value;
-			thumbnailSize = ThumbnailPanel.CalculateSize(SizeSliderHost.MyButtons.Value);
+			ThumbnailSizeSetting = SizeSliderHost.Slider.Value;
+			thumbnailSize = ThumbnailPanel.CalculateSize(SizeSliderHost.Slider.Value);
 			// Keeps a copy of the add menu items, so RebuildDropDownItems can add them back after
 			// the drop-down has been emptied.
 			CachedDropDownItems = new ToolStripItem[AddMenuButton.DropDownItems.Count];
 			AddMenuButton.DropDownItems.CopyTo(CachedDropDownItems, 0);
 			MouseWheel += new MouseEventHandler(OnMouseWheel);
-			SizeSliderHost.ButtonClick += new EventHandler<SelectionEventArgs>(OnSizeSliderChanged);
+			SizeSliderHost.ValueChanged += new EventHandler<SelectionEventArgs>(OnSizeSliderChanged);
 			Dock = DockStyle.Fill;
 			CreateAlbum();
 			Padding margin = itemPanel.Margin;
@@ -284,7 +284,7 @@ namespace PritaVan
 			{
 				// Stores the setting first, then derives the displayed size from it.
 				// ThumbnailWidth then returns the derived width, not the raw value.
-				SizeSliderHost.MyButtons.Value = value;
+				SizeSliderHost.Slider.Value = value;
 				ThumbnailSizeSetting = value;
 				thumbnailSize = ThumbnailPanel.CalculateSize(value);
 			}

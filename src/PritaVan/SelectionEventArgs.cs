@@ -25,7 +25,7 @@ namespace PritaVan
         /// <summary>
         /// Returns the second constructor argument, which SelectionHost fills from IsDragging.
         /// </summary>
-        internal bool IsSelected
+        internal bool IsDragging
         {
             get { return isDragging; }
         }

@@ -13,7 +13,7 @@ namespace PritaVan
     internal class SelectionHost : ToolStripControlHost
     {
         private SliderControl slider;
-        internal event EventHandler<SelectionEventArgs> ButtonClick;
+        internal event EventHandler<SelectionEventArgs> ValueChanged;
         private IContainer components = null;
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace PritaVan
             slider.MakeBackgroundTransparent();
         }
 
-        internal SliderControl MyButtons
+        internal SliderControl Slider
         {
             get { return slider; }
         }
@@ -62,7 +62,7 @@ namespace PritaVan
             // Reads Value and IsDragging from the slider at click time, not from the mouse
             // arguments.
             int value = slider.Value;
-            if (ButtonClick != null) ButtonClick(sender, new SelectionEventArgs(value, slider.IsDragging));
+            if (ValueChanged != null) ValueChanged(sender, new SelectionEventArgs(value, slider.IsDragging));
         }
 
         protected override void OnPaint(PaintEventArgs e)
