@@ -44,7 +44,7 @@ namespace PritaVan.Tests
             var tile = (ThumbnailPanel)view.ItemsContainer.Controls[index];
             using (var picture = new Bitmap(tile.Item.FilePath))
             {
-                tile.Item.WorkingImage = SharedHelpers.ResizeImage(picture, SharedHelpers.ScaleSize(PhotoFile.OrientationTagId, SharedHelpers.AspectRatio(picture)));
+                tile.Item.WorkingImage = SharedHelpers.ResizeImage(picture, SharedHelpers.ScaleSize(PhotoFile.PreviewSizeLimit, SharedHelpers.AspectRatio(picture)));
             }
             Assert.True(tile.TryLoadImage(view.ThumbnailWidth));
             return tile;

@@ -110,7 +110,7 @@ namespace PritaVan.Tests
                     using (var original = new Bitmap(path))
                     {
                         Image resized = GalriLix.SharedHelpers.ResizeImage(original, new Size(600, 450));
-                        photo.ReadPropertyItems(resized);
+                        photo.WritePropertyItems(resized);
                         return resized;
                     }
                 };

@@ -431,7 +431,7 @@ namespace PritaVan
             get { return (int)(originalFileSize * 1e+06); }
         }
 
-        internal static int OrientationTagId
+        internal static int PreviewSizeLimit
         {
             get { return PreviewMaxSize; }
         }
@@ -703,7 +703,7 @@ namespace PritaVan
         }
 
 
-        internal void ReadPropertyItems(Image image)
+        internal void WritePropertyItems(Image image)
         {
             if (image.PropertyItems != null)
             {

@@ -12,7 +12,7 @@ namespace PritaVan
 	{
 		private const int EdgeMargin = 6;
 		private static int markerTop;
-		private int minimum = ThumbnailPanel.MinimumSize, maxLeft, travel, range, maximum = PhotoFile.OrientationTagId;
+		private int minimum = ThumbnailPanel.MinimumSize, maxLeft, travel, range, maximum = PhotoFile.PreviewSizeLimit;
 		private int halfMarkerWidth, markerLeft = 60;
 		private bool dragging, suppressEvent;
 		private IContainer components;

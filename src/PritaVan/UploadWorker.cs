@@ -423,7 +423,7 @@ namespace PritaVan
                         if (resized != null)
                         {
                             string error = "";
-                            photo.ReadPropertyItems(resized);
+                            photo.WritePropertyItems(resized);
                             stream = DImage.ToJpegStream(resized, quality, ref error);
                             // The resized and source images are released right after encoding so
                             // that memory is freed before the next photo is loaded.
