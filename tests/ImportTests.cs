@@ -164,7 +164,7 @@ namespace PritaVan.Tests
         {
             using (var dir = new TempFolder())
             {
-                Photos(dir.File("many"), "m", Program.ThumbnailSize + 5);
+                Photos(dir.File("many"), "m", Program.MaxPhotoCount + 5);
                 string[] more = Photos(dir.Path, "x", 1);
                 ProgramRun.Run(new string[0], form =>
                 {
@@ -172,13 +172,13 @@ namespace PritaVan.Tests
                     using (Answer(messages))
                     {
                         Assert.True(form.ImportPaths(new StringCollection { dir.File("many") }));
-                        Assert.Equal(Program.ThumbnailSize, form.ViewPhotoCount);
+                        Assert.Equal(Program.MaxPhotoCount, form.ViewPhotoCount);
                         Assert.Single(messages);
-                        Assert.Contains(Program.ThumbnailSize.ToString(), messages[0]);
+                        Assert.Contains(Program.MaxPhotoCount.ToString(), messages[0]);
 
                         // A full view refuses any further photo, with a warning.
                         form.ReceiveArguments(more);
-                        Assert.Equal(Program.ThumbnailSize, form.ViewPhotoCount);
+                        Assert.Equal(Program.MaxPhotoCount, form.ViewPhotoCount);
                         Assert.Equal(2, messages.Count);
                     }
                     Assert.True(Field<Button>(form, "okButton").Enabled);

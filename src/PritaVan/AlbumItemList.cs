@@ -558,9 +558,9 @@ namespace PritaVan
             if (pendingItems.Count > 0)
             {
                // drop the pending files over the limit
-               if (total > Program.ThumbnailSize)
+               if (total > Program.MaxPhotoCount)
                {
-                  length = total - Program.ThumbnailSize;
+                  length = total - Program.MaxPhotoCount;
                   start = pendingItems.Count - length;
                   pendingItems.RemoveRange(start, length);
                   trimmed = true;
@@ -896,7 +896,7 @@ namespace PritaVan
                item = files[index];
 
                // stop at the limit
-               if (items.Count >= Program.ThumbnailSize)
+               if (items.Count >= Program.MaxPhotoCount)
                {
                   break;
                }

@@ -83,7 +83,7 @@ namespace PritaVan
                 this.RefreshAll2();
             }
 
-            // IsLimitReached is set when a drop went past Program.ThumbnailSize and was cut short.
+            // IsLimitReached is set when a drop went past Program.MaxPhotoCount and was cut short.
             // The notice is skipped when there was no progress dialog or the user cancelled it.
             if(this.IsLimitReached)
             {
@@ -219,9 +219,9 @@ namespace PritaVan
         private bool AddDroppedPaths(StringCollection paths,bool allDirectories)
         {
             // The view is already full, so the drop is refused before any file is read.
-            if(this.PhotoCount>=Program.ThumbnailSize)
+            if(this.PhotoCount>=Program.MaxPhotoCount)
             {
-                Dialogs.ShowWarning(this,string.Format(ResourceStrings.LookupString(14814),Program.ThumbnailSize),ResourceStrings.LookupString(14825));
+                Dialogs.ShowWarning(this,string.Format(ResourceStrings.LookupString(14814),Program.MaxPhotoCount),ResourceStrings.LookupString(14825));
                 return false;
             }
 
@@ -234,7 +234,7 @@ namespace PritaVan
                     // Folders are expanded until the collected files reach the limit. The last
                     // folder may push the total past the limit, and TryAddItem enforces the cap
                     // item by item.
-                    if(files.Count<Program.ThumbnailSize)
+                    if(files.Count<Program.MaxPhotoCount)
                         continue;
                     this.IsLimitReached=true;
                     break;
@@ -254,14 +254,14 @@ namespace PritaVan
 
         private StringCollection LimitPaths(StringCollection paths)
         {
-            // Keeps the first Program.ThumbnailSize paths in drop order, before sorting. A drop of
+            // Keeps the first Program.MaxPhotoCount paths in drop order, before sorting. A drop of
             // exactly the limit also sets IsLimitReached.
-            if(paths.Count>=Program.ThumbnailSize)
+            if(paths.Count>=Program.MaxPhotoCount)
             {
                 var limited=new StringCollection();
                 int index=0;
 
-                while(index<Program.ThumbnailSize)
+                while(index<Program.MaxPhotoCount)
                 {
                     limited.Add(paths[index]);
                     index++;
@@ -358,7 +358,7 @@ namespace PritaVan
                 return false;
 
             // Checked before any counter changes, so a rejected item leaves every count untouched.
-            if(!this.CommitPendingItems(isLast)||this.AccumulatedOffset>=Program.ThumbnailSize)
+            if(!this.CommitPendingItems(isLast)||this.AccumulatedOffset>=Program.MaxPhotoCount)
                 return false;
 
             this.AddedCount++;

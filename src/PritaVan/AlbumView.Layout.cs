@@ -332,7 +332,7 @@ namespace PritaVan
 			StringCollection files=PhotoImporter.PickCameraFiles(Owner);
 			if (files.Count>0)
 			  {
-				IsLimitReached=files.Count>=Program.ThumbnailSize;
+				IsLimitReached=files.Count>=Program.MaxPhotoCount;
 				Owner.ImportPaths(files);
 			  }
 		}

@@ -1041,9 +1041,9 @@ namespace PritaVan
 
         internal void UpdateOkButton()
         {
-            // OK is enabled only when the count is between 1 and Program.ThumbnailSize, inclusive,
+            // OK is enabled only when the count is between 1 and Program.MaxPhotoCount, inclusive,
             // and no load is running.
-            bool enabled = this.photoCount > 0 && this.photoCount <= Program.ThumbnailSize && !this.isLoading;
+            bool enabled = this.photoCount > 0 && this.photoCount <= Program.MaxPhotoCount && !this.isLoading;
             this.okButton.Enabled = enabled;
         }
 
@@ -1055,7 +1055,7 @@ namespace PritaVan
             }
             else
             {
-                string text = string.Format(ResourceStrings.LookupString(23571), Program.ThumbnailSize);
+                string text = string.Format(ResourceStrings.LookupString(23571), Program.MaxPhotoCount);
                 Dialogs.ShowWarning(this, text, ResourceStrings.LookupString(23613));
             }
         }

@@ -179,7 +179,7 @@ internal static class PhotoImporter
 	}
 
 	/// <summary>
-	/// Returns false only when the collection already holds Program.ThumbnailSize entries, which
+	/// Returns false only when the collection already holds Program.MaxPhotoCount entries, which
 	/// stops the caller's scan of the current folder. Invalid images and duplicates return true so
 	/// the scan goes on.
 	/// </summary>
@@ -203,7 +203,7 @@ internal static class PhotoImporter
 		{
 			if (!files.Contains(path))
 			{
-				if (files.Count < Program.ThumbnailSize)
+				if (files.Count < Program.MaxPhotoCount)
 				{
 					files.Add(path);
 				}
@@ -268,7 +268,7 @@ internal static class PhotoImporter
 			{
 				// The loop runs over every device, so device holds only the last connection. Error
 				// handling sees whether that last one connected.
-				device = GalriLix.ScanService.ConnectAndSelectItems(form, AlbumStorage.GetFolderPath(FolderKind.Import), deviceId, Program.ThumbnailSize, ref files, dialog, deviceInfo);
+				device = GalriLix.ScanService.ConnectAndSelectItems(form, AlbumStorage.GetFolderPath(FolderKind.Import), deviceId, Program.MaxPhotoCount, ref files, dialog, deviceInfo);
 			}
 		}
 		catch (Exception ex)
@@ -324,7 +324,7 @@ internal static class PhotoImporter
 
 	internal static void ShowImportMessage(Form form, String? source)
 	{
-		var text = string.Format(@"Maximum files have been reached. You can import a maximum of {0} files at a time.", Program.ThumbnailSize);
+		var text = string.Format(@"Maximum files have been reached. You can import a maximum of {0} files at a time.", Program.MaxPhotoCount);
 		GalriLix.Dialogs.ShowWarning(form, text, string.Format(@"The {0} configured maximum number of images to import in one go has been reached. You can change this value in the 'Implementation' tab of Preferences.", source));
 	}
 
@@ -350,8 +350,8 @@ internal static class PhotoImporter
 		}
 
 		var items = dialog.ShowSelectItems(device, WiaImageIntent.ColorIntent, WiaImageBias.MaximizeQuality, false, true, false);
-		// The transfer is capped at Program.ThumbnailSize, the same limit CollectFolderFiles uses.
-		GalriLix.ScanService.TransferItemsWithProgress(form, AlbumStorage.GetFolderPath(FolderKind.Import), items, ref files, Program.ThumbnailSize);
+		// The transfer is capped at Program.MaxPhotoCount, the same limit CollectFolderFiles uses.
+		GalriLix.ScanService.TransferItemsWithProgress(form, AlbumStorage.GetFolderPath(FolderKind.Import), items, ref files, Program.MaxPhotoCount);
 	}
 
 	private static void LogDeviceProperties(WIA.Properties properties, String? title)

@@ -156,9 +156,9 @@ namespace PritaVan
         private static readonly string updatePath = ResourceStrings.LookupString(18404);
 
         /// <summary>
-        /// Thumbnail size.
+        /// Most photos an album or an import takes.
         /// </summary>
-        private static readonly int thumbnailSize = 50;
+        private static readonly int maxPhotoCount = 50;
 
         /// <summary>
         /// Item limit.
@@ -592,13 +592,13 @@ namespace PritaVan
         }
 
         /// <summary>
-        /// Gets thumbnail size.
+        /// Gets the most photos an album or an import takes.
         /// </summary>
-        internal static int ThumbnailSize
+        internal static int MaxPhotoCount
         {
             get
             {
-                return thumbnailSize;
+                return maxPhotoCount;
             }
         }
 
