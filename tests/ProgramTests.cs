@@ -16,7 +16,7 @@ namespace PritaVan.Tests
     internal static class ProgramRun
     {
         internal static string SettingsPath =>
-            AlbumStorage.GetFolderPath(FolderKind.b) + ResourceStrings.LookupString(18378);
+            AlbumStorage.GetFolderPath(FolderKind.Settings) + ResourceStrings.LookupString(18378);
 
         /// <summary>
         /// Deletes the settings file, as a first start finds none. The program's default settings
@@ -64,7 +64,7 @@ namespace PritaVan.Tests
         [Fact]
         public void ProgramStartsToItsMainWindowAndSavesOnClose()
         {
-            string log = Path.Combine(AlbumStorage.GetFolderPath(FolderKind.g), ResourceStrings.LookupString(20704) + AlbumStorage.GetFileName(FileKind.b));
+            string log = Path.Combine(AlbumStorage.GetFolderPath(FolderKind.g), ResourceStrings.LookupString(20704) + AlbumStorage.GetFileName(FileKind.Log));
             File.Delete(log);
             AlbumView view = null;
             ProgramRun.Run(new string[0], form =>

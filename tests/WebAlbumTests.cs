@@ -28,9 +28,9 @@ namespace PritaVan.Tests
         {
             var settings = new AlbumOptions { Caption = "Holiday = sea", Position = 100, Key = "a17", Author = "me" };
             Assert.Equal("", CacheStore.SaveEntry(settings));
-            var files = System.IO.Directory.GetFiles(AlbumStorage.GetFolderPath(FolderKind.e));
+            var files = System.IO.Directory.GetFiles(AlbumStorage.GetFolderPath(FolderKind.AlbumIndex));
             var entry = new Dictionary<EntryField, string>();
-            Assert.True(CacheStore.TryLoadIndex(Array.Find(files, f => f.EndsWith(AlbumStorage.GetFileName(FileKind.c))), ref entry));
+            Assert.True(CacheStore.TryLoadIndex(Array.Find(files, f => f.EndsWith(AlbumStorage.GetFileName(FileKind.AlbumIndex))), ref entry));
             Assert.Equal("Holiday = sea", entry[EntryField.Name]);
             Assert.Equal("100", entry[EntryField.Count]);
             Assert.Equal("a17", entry[EntryField.Url]);

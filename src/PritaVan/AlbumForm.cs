@@ -29,7 +29,7 @@ namespace PritaVan
         {
             // The file list is read before InitializeComponent, but rows are added only after the
             // grid exists.
-            string[] files = Directory.GetFiles(AlbumStorage.GetFolderPath(FolderKind.e), ResourceStrings.LookupString(9439) + AlbumStorage.GetFileName(FileKind.c));
+            string[] files = Directory.GetFiles(AlbumStorage.GetFolderPath(FolderKind.AlbumIndex), ResourceStrings.LookupString(9439) + AlbumStorage.GetFileName(FileKind.AlbumIndex));
 
             InitializeComponent();
 

@@ -41,7 +41,7 @@ internal static class AlbumStorage
 		}
 		// The tick count makes each session name distinct between calls, and the cache folder is
 		// created first so the name points into an existing folder.
-		return global::System.String.Format(ResourceStrings.LookupString(22966), cacheFolder, global::System.DateTime.Now.Ticks.ToString(), AlbumStorage.GetFileName(FileKind.d));
+		return global::System.String.Format(ResourceStrings.LookupString(22966), cacheFolder, global::System.DateTime.Now.Ticks.ToString(), AlbumStorage.GetFileName(FileKind.HandOver));
 	}
 
 	/// <summary>
@@ -69,7 +69,7 @@ internal static class AlbumStorage
 
 	internal static string BuildFilePath(string fileName)
 	{
-		return AlbumStorage.GetFolderPath(FolderKind.i) + global::System.IO.Path.DirectorySeparatorChar + fileName;
+		return AlbumStorage.GetFolderPath(FolderKind.Download) + global::System.IO.Path.DirectorySeparatorChar + fileName;
 	}
 
 	internal static string GetFileName(FileKind kind)
@@ -144,13 +144,13 @@ internal static class AlbumStorage
 		// Clearing first keeps the Add calls below from throwing on duplicate keys if this runs
 		// again.
 		AlbumStorage.folderPaths.Clear();
-		AlbumStorage.folderPaths.Add(FolderKind.b, root);
-		AlbumStorage.folderPaths.Add(FolderKind.i, root);
+		AlbumStorage.folderPaths.Add(FolderKind.Settings, root);
+		AlbumStorage.folderPaths.Add(FolderKind.Download, root);
 		AlbumStorage.folderPaths.Add(FolderKind.f, root);
 		AlbumStorage.folderPaths.Add(FolderKind.Import, root + AlbumStorage.importFolderName);
 		AlbumStorage.folderPaths.Add(FolderKind.Cache, root + AlbumStorage.cacheFolderName);
 		AlbumStorage.folderPaths.Add(FolderKind.d, root + AlbumStorage.subFolderD);
-		AlbumStorage.folderPaths.Add(FolderKind.e, root + AlbumStorage.albumIndexFolderName);
+		AlbumStorage.folderPaths.Add(FolderKind.AlbumIndex, root + AlbumStorage.albumIndexFolderName);
 		AlbumStorage.folderPaths.Add(FolderKind.g, root);
 		Dictionary<FolderKind, string>.ValueCollection.Enumerator enumerator = AlbumStorage.folderPaths.Values.GetEnumerator();
 		try
@@ -181,10 +181,10 @@ internal static class AlbumStorage
 		AlbumStorage.subFolderD = ResourceStrings.LookupString(22996);
 		AlbumStorage.albumIndexFolderName = ResourceStrings.LookupString(23033);
 		Dictionary<FileKind, string> names = new Dictionary<FileKind, string>();
-		names.Add(FileKind.b, ResourceStrings.LookupString(22988));
-		names.Add(FileKind.c, ResourceStrings.LookupString(165));
-		// Kinds c and d map to the same file name.
-		names.Add(FileKind.d, ResourceStrings.LookupString(165));
+		names.Add(FileKind.Log, ResourceStrings.LookupString(22988));
+		names.Add(FileKind.AlbumIndex, ResourceStrings.LookupString(165));
+		// AlbumIndex and HandOver map to the same file name.
+		names.Add(FileKind.HandOver, ResourceStrings.LookupString(165));
 		AlbumStorage.fileNames = names;
 		AlbumStorage.folderPaths = new Dictionary<FolderKind, string>();
 	}

@@ -8,7 +8,7 @@ using GalriLix;
 namespace PritaVan
 {
     /// <summary>
-    /// Index files of published albums: one file per album in the FolderKind.e folder, one
+    /// Index files of published albums: one file per album in the FolderKind.AlbumIndex folder, one
     /// "Field=value" line per EntryField. AlbumForm lists and reads them.
     /// </summary>
     internal static class CacheStore
@@ -97,7 +97,7 @@ namespace PritaVan
                 return "";
             }
 
-            return Path.Combine(AlbumStorage.GetFolderPath(FolderKind.e), EncodeName(location) + AlbumStorage.GetFileName(FileKind.c));
+            return Path.Combine(AlbumStorage.GetFolderPath(FolderKind.AlbumIndex), EncodeName(location) + AlbumStorage.GetFileName(FileKind.AlbumIndex));
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace PritaVan
             if (string.IsNullOrEmpty(location))
             {
                 // No location to name the file by: the time makes the name unique.
-                path = Path.Combine(AlbumStorage.GetFolderPath(FolderKind.e), DateTime.Now.Ticks.ToString() + AlbumStorage.GetFileName(FileKind.c));
+                path = Path.Combine(AlbumStorage.GetFolderPath(FolderKind.AlbumIndex), DateTime.Now.Ticks.ToString() + AlbumStorage.GetFileName(FileKind.AlbumIndex));
             }
             else
             {

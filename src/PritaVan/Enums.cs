@@ -66,20 +66,20 @@ namespace PritaVan
 
     internal enum FileKind
     {
-        b,
-        c,
-        d
+        Log,
+        AlbumIndex,
+        HandOver
     }
 
     internal enum FolderKind
     {
-        b,
+        Settings,
         Cache,
         d,
-        e,
+        AlbumIndex,
         f,
         g,
-        i,
+        Download,
         Import
     }
 }

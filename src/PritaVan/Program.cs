@@ -93,7 +93,7 @@ namespace PritaVan
         /// <summary>
         /// Log file name.
         /// </summary>
-        private static readonly string logFileName = appName + AlbumStorage.GetFileName(FileKind.b);
+        private static readonly string logFileName = appName + AlbumStorage.GetFileName(FileKind.Log);
 
         /// <summary>
         /// Settings file name.
@@ -318,7 +318,7 @@ namespace PritaVan
                             // Settings must be loaded before anything else reads them; every step
                             // below reads the store. Keys missing from the file take their values
                             // from defaultSettings.
-                            GalriLix.SettingsStore.Load(AlbumStorage.GetFolderPath(FolderKind.b) + settingsFileName, defaultSettings, fixedSettings);
+                            GalriLix.SettingsStore.Load(AlbumStorage.GetFolderPath(FolderKind.Settings) + settingsFileName, defaultSettings, fixedSettings);
                             // This is read again because the read before Load happened on an empty
                             // store.
                             logLevelName = GalriLix.SettingsStore.GetString(GalriLix.SettingKey.OutputFolder);
@@ -1385,7 +1385,7 @@ namespace PritaVan
         /// </summary>
         internal static void StartWatcher()
         {
-            watcher = new System.IO.FileSystemWatcher(AlbumStorage.GetFolderPath(FolderKind.Cache), AlbumStorage.GetPrefixedFileName(FileKind.d));
+            watcher = new System.IO.FileSystemWatcher(AlbumStorage.GetFolderPath(FolderKind.Cache), AlbumStorage.GetPrefixedFileName(FileKind.HandOver));
             watcher.Created += new FileSystemEventHandler(OnWatcherCreated);
             watcher.EnableRaisingEvents = true;
         }
