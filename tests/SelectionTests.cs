@@ -180,7 +180,7 @@ namespace PritaVan.Tests
                 MethodInfo post = forms.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(IntPtr), message, typeof(IntPtr), typeof(IntPtr) }, null);
                 tiles[0].BeginInvoke(new MethodInvoker(() =>
                 {
-                    tiles[0].ShowDragBorder = true;
+                    tiles[0].IsDragging = true;
                     post.Invoke(null, new object[] { tiles[0].Handle, Enum.ToObject(message, 0x100), (IntPtr)Keys.Escape, IntPtr.Zero });
                 }));
                 Raise(tiles[0].Thumbnail, "OnMouseMove", Left(new Point(10, 10)));

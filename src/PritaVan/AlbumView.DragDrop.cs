@@ -61,7 +61,7 @@ namespace PritaVan
             {
                 // A tile with a drag border is part of the dragged set, so hovering it clears the
                 // drop marker.
-                if (!target.ShowDragBorder)
+                if (!target.IsDragging)
                 {
                     String data = (String)e.Data.GetData(DataFormats.StringFormat);
                     if (data != null && this.IsNotInIndexList(target, data))
@@ -153,7 +153,7 @@ namespace PritaVan
                     continue;
 
                 ThumbnailPanel panel = (ThumbnailPanel)itemPanel.Controls[index];
-                panel.ShowDragBorder = false;
+                panel.IsDragging = false;
             }
         }
         /// <summary>

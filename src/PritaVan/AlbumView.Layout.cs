@@ -151,8 +151,8 @@ namespace PritaVan
 			  {
 				if (show)
 				  { 
-				    HoverToolTip.SetToolTip(control,control.ItemName);
-					HoverToolTip.Show(control.ItemName,control,ToolTipLocation);	
+				    HoverToolTip.SetToolTip(control,control.InfoText);
+					HoverToolTip.Show(control.InfoText,control,ToolTipLocation);	
 				  }
 				else
 					HoverToolTip.Hide(control);
@@ -170,7 +170,7 @@ namespace PritaVan
 						SelectedItem.Focus();
 						// Blocks the UI thread for 200 ms between focusing and preparing images.
 						Thread.Sleep(200);
-						SelectedItem.PrepareImages();
+						SelectedItem.ShowViewer();
 					}
 		}
 

@@ -45,7 +45,7 @@ namespace PritaVan
                 foreach (Control control in this.itemPanel.Controls)
                 {
                     ThumbnailPanel panel = control as ThumbnailPanel;
-                    if (panel != null && panel.Metadata == folder)
+                    if (panel != null && panel.Album == folder)
                     {
                         ScrollToControl(panel, centered);
                     }
@@ -58,7 +58,7 @@ namespace PritaVan
             foreach (Control control in this.itemPanel.Controls)
             {
                 ThumbnailPanel panel = control as ThumbnailPanel;
-                if (panel != null && panel.Metadata == folder)
+                if (panel != null && panel.Album == folder)
                 {
                     Point location = control.Location;
                     // A panel counts as visible when its vertical span overlaps the window from
@@ -93,7 +93,7 @@ namespace PritaVan
                 foreach (Control control in itemPanel.Controls)
                 {
                     ThumbnailPanel panel = control as ThumbnailPanel;
-                    if (panel != null && panel.Metadata == CurrentAlbum) { SetItemSelected(panel, selected); }
+                    if (panel != null && panel.Album == CurrentAlbum) { SetItemSelected(panel, selected); }
                 }
             }
             RefreshLayout2();

@@ -70,7 +70,7 @@ namespace PritaVan
         private short _toolStripBottom;         // Lower edge of the view's tool strip
         private bool _imageLoaded;
         private bool MouseReallyIn;             // Set on entering, cleared on leaving
-        private bool _dragBorder;
+        private bool _dragging;
         private bool _belowToolStrip;
 
         private IContainer components = null;
@@ -166,7 +166,7 @@ namespace PritaVan
             }
         }
 
-        internal AlbumItemList Metadata => _photo.Album;
+        internal AlbumItemList Album => _photo.Album;
 
         /// <summary>
         /// Hides Control.MinimumSize with the smallest usable width in pixels, not a Size.
@@ -175,12 +175,12 @@ namespace PritaVan
 
         internal Control Thumbnail => _picture;
 
-        internal string ItemName => _photo.InfoText;
+        internal string InfoText => _photo.InfoText;
 
-        internal bool ShowDragBorder
+        internal bool IsDragging
         {
-            get { return _dragBorder; }
-            set { _dragBorder = value; }
+            get { return _dragging; }
+            set { _dragging = value; }
         }
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace PritaVan
         /// Opens the large viewer modally. ViewerShowing stops the capture loss caused by the
         /// dialog from being taken as a click.
         /// </summary>
-        internal void PrepareImages()
+        internal void ShowViewer()
         {
             if (_imageLoaded)
             {
@@ -579,7 +579,7 @@ namespace PritaVan
         {
             base.OnPaint(e);
             // While a drag is in progress, no hover border is drawn.
-            if (MouseReallyIn && !_dragBorder)
+            if (MouseReallyIn && !_dragging)
             {
                 ControlPaint.DrawBorder(e.Graphics, ClientRectangle, Color.Blue, ButtonBorderStyle.Solid);
             }
@@ -594,7 +594,7 @@ namespace PritaVan
                 string name = _view.GetItemName(Item);
                 _view.SelectItem(this);
                 DoDragDrop(name, DragDropEffects.Move);
-                _dragBorder = false;
+                _dragging = false;
                 return;
             }
 
@@ -681,7 +681,7 @@ namespace PritaVan
         private void OnPictureMouseDoubleClick(object sender, MouseEventArgs e)
         {
             LastMouseButton = e.Button;
-            PrepareImages();
+            ShowViewer();
         }
 
         /// <summary>
@@ -720,14 +720,14 @@ namespace PritaVan
                 if (LastMouseButton == MouseButtons.Right)
                 {
                     _view.CaptionsEnabled = false;
-                    PrepareImages();
+                    ShowViewer();
                     _view.CaptionsEnabled = true;
                     _selectionLabel.Visible = _photo.Selected;
                     return;
                 }
 
                 UpdateButtons(false);
-                if (!_dragBorder)
+                if (!_dragging)
                 {
                     _view.HandleItemClick(this);
                 }
@@ -781,7 +781,7 @@ namespace PritaVan
 
         private void OnViewClick(object sender, EventArgs e)
         {
-            PrepareImages();
+            ShowViewer();
         }
 
         private void ThumbnailGiveFeedback(object sender, GiveFeedbackEventArgs e)
@@ -795,7 +795,7 @@ namespace PritaVan
             Cursor.Current = new Cursor(DragCursorIcon.Handle);
             // Marks that a drag is in progress. This suppresses the hover border and click
             // handling.
-            _dragBorder = true;
+            _dragging = true;
         }
 
         protected override void Dispose(bool disposing)
