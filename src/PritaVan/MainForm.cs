@@ -465,7 +465,7 @@ namespace PritaVan
             bool imported = false;
             if (!string.IsNullOrEmpty(deviceId) && !string.IsNullOrEmpty(target))
             {
-                StringCollection paths = PhotoImporter.EnumerateWiaDevices(this, deviceId);
+                StringCollection paths = PhotoImporter.PickCameraFilesById(this, deviceId);
                 if (paths != null)
                 {
                     if (paths.Count > 0)

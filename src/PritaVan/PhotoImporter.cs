@@ -245,7 +245,7 @@ internal static class PhotoImporter
 		form.ShowDialog(owner);
 	}
 
-	internal static StringCollection EnumerateWiaDevices(Form form, String? deviceId)
+	internal static StringCollection PickCameraFilesById(Form form, String? deviceId)
 	{
 		var cursor = form.Cursor;
 		StringCollection files = new();
