@@ -59,7 +59,7 @@ namespace PritaVan
             ThumbnailPanel target = this.FindControlAt(new Point(e.X, e.Y));
             if (target != null)
             {
-                // A tile with a drag border is part of the dragged set, so hovering it clears the
+                // A tile marked IsDragging is part of the dragged set, so hovering it clears the
                 // drop marker.
                 if (!target.IsDragging)
                 {
@@ -96,9 +96,9 @@ namespace PritaVan
                 if (!String.IsNullOrEmpty(data))
                 {
                     String[] indices = data.Split(',');
-                    // Drag borders are cleared before the reorder, while the indices still match
+                    // IsDragging is cleared before the reorder, while the indices still match
                     // the controls in itemPanel.
-                    this.ClearDragBorders(indices);
+                    this.ClearDragging(indices);
                     if (HoverItem != null)
                     {
                         Int32 insertIndex = HoverItem.Item.Position;
@@ -140,7 +140,7 @@ namespace PritaVan
 
             return !found;
         }
-        void ClearDragBorders(String[] indices)
+        void ClearDragging(String[] indices)
         {
             String entry;
             Int32 j;

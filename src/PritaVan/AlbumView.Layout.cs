@@ -168,7 +168,7 @@ namespace PritaVan
 					if (SelectedItem.IsDisposed==false)
 					  {
 						SelectedItem.Focus();
-						// Blocks the UI thread for 200 ms between focusing and preparing images.
+						// Blocks the UI thread for 200 ms between focusing and showing the viewer.
 						Thread.Sleep(200);
 						SelectedItem.ShowViewer();
 					}
