@@ -110,11 +110,11 @@ namespace PritaVan.Tests
 
                     // Select (all, Ctrl+A), by the tool strip buttons
                     Press(form, Keys.Control | Keys.A);
-                    Assert.Equal(3, view.ItemCount);
+                    Assert.Equal(3, view.SelectedCount);
                     undoButton.PerformClick();
-                    Assert.Equal(0, view.ItemCount);
+                    Assert.Equal(0, view.SelectedCount);
                     redoButton.PerformClick();
-                    Assert.Equal(3, view.ItemCount);
+                    Assert.Equal(3, view.SelectedCount);
 
                     // Rotate
                     ThumbnailPanel tile = TileWithThumbnail(view, 0);
@@ -147,7 +147,7 @@ namespace PritaVan.Tests
                     Assert.Equal(2, view.PhotoCount);
                     Press(form, Keys.Control | Keys.Z);
                     Assert.Equal(3, view.PhotoCount);
-                    Assert.Contains(removed, view.ViewStateAccess.Items);
+                    Assert.Contains(removed, view.Album.Items);
                     Assert.Equal(3, view.ItemsContainer.Controls.Count);
                     Press(form, Keys.Control | Keys.Y);
                     Assert.Equal(2, view.PhotoCount);

@@ -781,7 +781,7 @@ namespace PritaVan
 
                // item is the last file of files, so the view is pointed at the file merged last. An
                // empty array leaves item null here.
-               view.ViewState = view.FindItem(item);
+               view.SelectedPanel = view.FindItem(item);
             }
          }
          finally

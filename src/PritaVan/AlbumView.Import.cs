@@ -125,7 +125,7 @@ namespace PritaVan
                 this.CloseProgressDialog();
         }
 
-        internal ThumbnailPanel ViewState
+        internal ThumbnailPanel SelectedPanel
         {
             get
             {
@@ -147,7 +147,7 @@ namespace PritaVan
 
         private void UpdateSelectAllButton()
         {
-            if(this.ItemCount==this.PhotoCount)
+            if(this.SelectedCount==this.PhotoCount)
             {
                 this.SelectAllButton.Text=DefaultCaption;
                 this.SelectAllButton.Image=Resources.SelectNone;

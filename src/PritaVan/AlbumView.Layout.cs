@@ -163,7 +163,7 @@ namespace PritaVan
 
 		internal void FocusActiveView()
 		{
-			if (ItemCount==1)
+			if (SelectedCount==1)
 			   if (SelectedItem!=null)
 					if (SelectedItem.IsDisposed==false)
 					  {

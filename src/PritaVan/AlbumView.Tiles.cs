@@ -134,7 +134,7 @@ namespace PritaVan
 
         internal bool IsSlotCurrent()
         {
-            return PhotoCount == ItemCount;
+            return PhotoCount == SelectedCount;
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace PritaVan
             ThumbnailPanel found = null;
             // With a single item, the selected panel is returned directly unless it has already
             // been disposed.
-            if (ItemCount == 1)
+            if (SelectedCount == 1)
             {
                 if (SelectedItem != null)
                 {

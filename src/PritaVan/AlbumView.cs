@@ -230,7 +230,7 @@ namespace PritaVan
 			}
 		}
 
-		internal AlbumItemList ViewStateAccess
+		internal AlbumItemList Album
 		{
 			get
 			{
@@ -316,7 +316,7 @@ namespace PritaVan
 
 		public int PhotoCount => CurrentAlbum.Count;
 
-		internal int ItemCount => CurrentAlbum.SelectedCount;
+		internal int SelectedCount => CurrentAlbum.SelectedCount;
 
 		internal void AddOffset(int offset)
 		{
@@ -333,7 +333,7 @@ namespace PritaVan
 				return;
 			}
 			bool hasSelection = HasSelection;
-			DeleteButton.Enabled = ItemCount > 0;
+			DeleteButton.Enabled = SelectedCount > 0;
 			SelectAllButton.Enabled = hasSelection;
 			SizeSliderHost.Enabled = hasSelection;
 			// Captions are hidden whenever the album has items.
@@ -467,9 +467,9 @@ namespace PritaVan
 
 		internal void ToggleSelection(bool forward)
 		{
-			// Only moves when exactly one item counts toward ItemCount and the selected panel
+			// Only moves when exactly one item counts toward SelectedCount and the selected panel
 			// still exists.
-			if (!NavigationShown || ItemCount != 1 || SelectedItem == null || SelectedItem.IsDisposed || !TryGetNeighbourIndex(SelectedItem, forward, out var index))
+			if (!NavigationShown || SelectedCount != 1 || SelectedItem == null || SelectedItem.IsDisposed || !TryGetNeighbourIndex(SelectedItem, forward, out var index))
 			{
 				return;
 			}

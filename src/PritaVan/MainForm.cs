@@ -150,7 +150,7 @@ namespace PritaVan
         {
             get
             {
-                return this.photoView.ViewStateAccess;
+                return this.photoView.Album;
             }
         }
 
@@ -617,7 +617,7 @@ namespace PritaVan
 
         internal void RefreshView()
         {
-            bool nothingLoaded = !this.isLoading && this.photoView.ViewStateAccess == null;
+            bool nothingLoaded = !this.isLoading && this.photoView.Album == null;
             if (!nothingLoaded)
             {
                 this.SetFocusPhotos(true);
@@ -979,7 +979,7 @@ namespace PritaVan
             // Asks for confirmation only when the two item counts are equal. Declining cancels the
             // delete, and in every other case the delete goes ahead without asking.
             this.photoView.RefreshAll();
-            bool cancelled = this.photoView.ItemCount == this.photoView.PhotoCount && !ScanService.AskYesNo(this);
+            bool cancelled = this.photoView.SelectedCount == this.photoView.PhotoCount && !ScanService.AskYesNo(this);
             if (!cancelled)
             {
                 this.RemovePhotos(this.photoView.ExtractSelectedItems(), false);
