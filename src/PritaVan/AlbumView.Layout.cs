@@ -132,7 +132,7 @@ namespace PritaVan
 
 		//--------
 
-		internal void ResetControls()
+		internal void HideTileButtons()
 		{
 			HoverToolTip.RemoveAll();
 			foreach (Control control in itemPanel.Controls)

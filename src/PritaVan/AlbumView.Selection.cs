@@ -81,7 +81,7 @@ namespace PritaVan
                 ThumbnailPanel panel = control as ThumbnailPanel;
                 if (panel != null) { SetItemSelected(panel, selected); }
             }
-            RefreshLayout2();
+            UpdateButtons();
         }
         internal void SetAlbumItemsSelected(bool selected)
         {
@@ -96,12 +96,12 @@ namespace PritaVan
                     if (panel != null && panel.Album == CurrentAlbum) { SetItemSelected(panel, selected); }
                 }
             }
-            RefreshLayout2();
+            UpdateButtons();
         }
         internal void SelectItem(ThumbnailPanel panel)
         {
             SetItemSelected(panel, true);
-            RefreshLayout2();
+            UpdateButtons();
         }
 
         internal void HandleItemClick(ThumbnailPanel panel)
@@ -142,7 +142,7 @@ namespace PritaVan
                     PushSelectUndo();
                 }
             }
-            RefreshLayout2();
+            UpdateButtons();
         }
 
         internal void SetItemSelected(ThumbnailPanel panel, bool selected)
@@ -197,7 +197,7 @@ namespace PritaVan
             SyncControls();
             RefreshLayout();
             Owner.UpdateStatus();
-            RefreshLayout2();
+            UpdateButtons();
         }
 
         internal bool PollProgressDialog(bool finish)

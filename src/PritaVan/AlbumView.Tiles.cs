@@ -35,7 +35,7 @@ namespace PritaVan
 						}
 					}
 					PushSelectUndo();            //Undo
-					RefreshLayout2();
+					UpdateButtons();
 				}
 			}
         }
@@ -308,7 +308,7 @@ namespace PritaVan
             return found;
         }
 
-        internal void RefreshAll()
+        internal void ResetDragStates()
         {
             Thread.Sleep(10);
             foreach (Control control in itemPanel.Controls)

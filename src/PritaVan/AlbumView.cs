@@ -323,13 +323,13 @@ namespace PritaVan
 			AccumulatedOffset += offset;
 		}
 
-		internal void RefreshLayout2()
+		internal void UpdateButtons()
 		{
 			// Calls from other threads are queued onto the UI thread without waiting for them to
 			// finish.
 			if (InvokeRequired)
 			{
-				BeginInvoke(new MethodInvoker(RefreshLayout2));
+				BeginInvoke(new MethodInvoker(UpdateButtons));
 				return;
 			}
 			bool hasSelection = HasSelection;
@@ -343,7 +343,7 @@ namespace PritaVan
 			UpdateSelectAllButton();
 		}
 
-		internal void SetEmptyStateVisible(bool hasPhotos)
+		internal void SetEmptyStateHidden(bool hasPhotos)
 		{
 			overlayPanel.Visible = !hasPhotos;
 		}
@@ -355,12 +355,12 @@ namespace PritaVan
 			Refresh();
 		}
 
-		internal void ReloadItems()
+		internal void SelectAll()
 		{
 			SetAlbumItemsSelected(true);
 		}
 
-		internal void SetSlideshowEnabled(bool enabled)
+		internal void SetPasteEnabled(bool enabled)
 		{
 			// Enabled states are left unchanged while the view is hidden.
 			if (Visible)
@@ -380,7 +380,7 @@ namespace PritaVan
 			toolStrip.Refresh();
 			RefreshAll2();
 			RebuildDropDownItems();
-			RefreshLayout2();
+			UpdateButtons();
 		}
 
 		internal void RefreshAll2()
@@ -404,10 +404,10 @@ namespace PritaVan
 			// Refresh is queued, so it runs after the current message finishes.
 			BeginInvoke(new MethodInvoker(Refresh));
 			Owner.UpdateStatus();
-			RefreshLayout2();
+			UpdateButtons();
 		}
 
-		internal void ResetInfoPanelPosition()
+		internal void ScrollToTop()
 		{
 			if (scrollBar.Visible && NavigationShown)
 			{

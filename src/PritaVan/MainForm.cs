@@ -367,7 +367,7 @@ namespace PritaVan
 
         internal void UpdatePasteState()
         {
-            this.photoView.SetSlideshowEnabled(Clipboard.ContainsFileDropList());
+            this.photoView.SetPasteEnabled(Clipboard.ContainsFileDropList());
         }
 
         internal void OpenPaths(string[] paths)
@@ -495,7 +495,7 @@ namespace PritaVan
                 }
                 finally
                 {
-                    this.photoView.ResetInfoPanelPosition();
+                    this.photoView.ScrollToTop();
                     this.isDialogOpen = false;
                 }
             }
@@ -629,7 +629,7 @@ namespace PritaVan
         {
             // Dictionary.Add throws on a duplicate key, so every key combination may appear only
             // once in each table.
-            this.viewKeyHandlers.Add(Keys.A | Keys.Control, new MethodInvoker(this.photoView.ReloadItems));
+            this.viewKeyHandlers.Add(Keys.A | Keys.Control, new MethodInvoker(this.photoView.SelectAll));
             this.viewKeyHandlers.Add(Keys.Left, new MethodInvoker(this.ShowPrevious));
             this.viewKeyHandlers.Add(Keys.Right, new MethodInvoker(this.ShowNext));
             this.viewKeyHandlers.Add(Keys.Left | Keys.Control, new MethodInvoker(this.ShowPrevious));
@@ -767,7 +767,7 @@ namespace PritaVan
             {
                 this.redoStack.Clear();
             }
-            this.photoView.RefreshLayout2();
+            this.photoView.UpdateButtons();
         }
 
         internal int NextStamp()
@@ -793,7 +793,7 @@ namespace PritaVan
                 this.undoStack.Push(step);
                 // Any new action makes the redo history invalid, so that stack is emptied.
                 this.redoStack.Clear();
-                this.photoView.RefreshLayout2();
+                this.photoView.UpdateButtons();
             }
         }
 
@@ -805,7 +805,7 @@ namespace PritaVan
                 // only the history entry is discarded.
                 this.undoStack.Pop();
                 this.redoStack.Clear();
-                this.photoView.RefreshLayout2();
+                this.photoView.UpdateButtons();
             }
         }
 
@@ -827,7 +827,7 @@ namespace PritaVan
                 // RedoStep, and the flag tells it which direction to reverse.
                 this.ConfirmEmptyAlbum();
                 this.isUndoing = false;
-                this.photoView.RefreshLayout2();
+                this.photoView.UpdateButtons();
                 this.photoView.Focus();
                 result = step.IsReversible;
             }
@@ -850,7 +850,7 @@ namespace PritaVan
                 while (this.redoStack.Count > 0 && step.Position > 0 && step.Position == this.redoStack.Peek().Position);
                 this.ConfirmEmptyAlbum();
                 this.isRedoing = false;
-                this.photoView.RefreshLayout2();
+                this.photoView.UpdateButtons();
                 result = step.IsReversible;
             }
             return result;
@@ -978,7 +978,7 @@ namespace PritaVan
         {
             // Asks for confirmation only when the two item counts are equal. Declining cancels the
             // delete, and in every other case the delete goes ahead without asking.
-            this.photoView.RefreshAll();
+            this.photoView.ResetDragStates();
             bool cancelled = this.photoView.SelectedCount == this.photoView.PhotoCount && !ScanService.AskYesNo(this);
             if (!cancelled)
             {
@@ -1024,7 +1024,7 @@ namespace PritaVan
 
         internal void SetFocusPhotos(bool focus)
         {
-            this.photoView.SetEmptyStateVisible(focus);
+            this.photoView.SetEmptyStateHidden(focus);
             if (focus)
             {
                 this.photoView.Focus();
@@ -1095,7 +1095,7 @@ namespace PritaVan
                     SettingsStore.Save();
                     paths.AddRange(this.openFileDialog.FileNames);
                     this.ImportPaths(paths);
-                    this.photoView.ResetInfoPanelPosition();
+                    this.photoView.ScrollToTop();
                 }
             }
             this.isDialogOpen = false;
@@ -1112,7 +1112,7 @@ namespace PritaVan
                 SettingsStore.Save();
                 paths.Add(this.folderBrowserDialog.SelectedPath);
                 this.ImportPaths(paths);
-                this.photoView.ResetInfoPanelPosition();
+                this.photoView.ScrollToTop();
             }
             this.isDialogOpen = false;
         }
@@ -1121,7 +1121,7 @@ namespace PritaVan
         {
             if (this.photoView != null)
             {
-                this.photoView.ResetControls();
+                this.photoView.HideTileButtons();
             }
         }
 
