@@ -225,7 +225,7 @@ namespace PritaVan.Tests
             Assert.False(In(ItemState.New).CanTransition(ItemState.Sending));
             Assert.False(In(ItemState.Sending).CanTransition(ItemState.Completed));
             Assert.False(In(ItemState.Pending).CanTransition(ItemState.Queued));
-            // Every state but Idle itself may go to Idle, as a rotation asks (AlbumView.ToggleItemLink).
+            // Every state but Idle itself may go to Idle, as a rotation asks (AlbumView.RotateItem).
             foreach (ItemState state in Enum.GetValues(typeof(ItemState)))
             {
                 Assert.Equal(state != ItemState.Idle, In(state).CanTransition(ItemState.Idle));

@@ -108,10 +108,10 @@ namespace PritaVan
 
 		private void OnUndoClick(object sender, EventArgs e)
 		{
-			TryMoveFirst();
+			TryUndo();
 		}
 
-		internal void TryMoveFirst()
+		internal void TryUndo()
 		{
 			if (Owner.UndoStep())
 				RefreshView();
@@ -119,10 +119,10 @@ namespace PritaVan
 
 		private void OnRedoClick(object sender, EventArgs e)
 		{
-			TryMoveLast();
+			TryRedo();
 		}
 
-		internal void TryMoveLast()
+		internal void TryRedo()
 		{
 			if (Owner.RedoStep())
 				RefreshView();

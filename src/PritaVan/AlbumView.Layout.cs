@@ -116,7 +116,7 @@ namespace PritaVan
 
 		//---------------------
 		
-		internal void TryGetItemView(PhotoFile item, bool forward, out PhotoFile result)
+		internal void TryGetNeighbourItem(PhotoFile item, bool forward, out PhotoFile result)
 		{
 			ThumbnailPanel	control=FindItem(item);
 			result=null;
@@ -176,7 +176,7 @@ namespace PritaVan
 
 		//------
 
-		internal static void ToggleItemLink(ThumbnailPanel control, bool clockwise)
+		internal static void RotateItem(ThumbnailPanel control, bool clockwise)
 		{
 			PhotoFile 		item = control.Item;
 			AlbumView 		view = control.Parent as AlbumView;

@@ -154,7 +154,7 @@ namespace PritaVan
             }
         }
 
-        internal void AddItems(PhotoFile[] items)
+        internal void ToggleSelected(PhotoFile[] items)
         {
             PhotoFile item; int i;
             // A null or empty array does nothing, and the selection and scroll position stay

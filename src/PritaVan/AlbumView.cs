@@ -465,7 +465,7 @@ namespace PritaVan
 			scrollBar.Value = y;
 		}
 
-		internal void ToggleSelection(bool forward)
+		internal void MoveSelection(bool forward)
 		{
 			// Only moves when exactly one item counts toward SelectedCount and the selected panel
 			// still exists.
@@ -495,7 +495,7 @@ namespace PritaVan
 			index = itemPanel.Controls.IndexOf(panel);
 			if (IsValidIndex(index))
 			{
-				// Records the current item before moving. ToggleSelection clears the list
+				// Records the current item before moving. MoveSelection clears the list
 				// afterwards, so this entry does not survive.
 				selectedItems.Add(panel.Item);
 				int step = forward ? 1 : -1;

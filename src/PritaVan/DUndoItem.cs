@@ -148,9 +148,9 @@ namespace PritaVan {
 
         // undo/redo selection of images
         private void ReapplySelection() {
-            // The same stored photos are added for both undo and redo, so the selection is not
-            // toggled between two states.
-            if (HasItems && view != null) { view.AddItems(items); }
+            // The same stored photos are toggled for both undo and redo, so each call reverses
+            // the one before.
+            if (HasItems && view != null) { view.ToggleSelected(items); }
         }
     }
 

@@ -634,8 +634,8 @@ namespace PritaVan
             this.viewKeyHandlers.Add(Keys.Right, new MethodInvoker(this.ShowNext));
             this.viewKeyHandlers.Add(Keys.Left | Keys.Control, new MethodInvoker(this.ShowPrevious));
             this.viewKeyHandlers.Add(Keys.Space, new MethodInvoker(this.ShowNext));
-            this.viewKeyHandlers.Add(Keys.Y | Keys.Control, new MethodInvoker(this.photoView.TryMoveLast));
-            this.viewKeyHandlers.Add(Keys.Z | Keys.Control, new MethodInvoker(this.photoView.TryMoveFirst));
+            this.viewKeyHandlers.Add(Keys.Y | Keys.Control, new MethodInvoker(this.photoView.TryRedo));
+            this.viewKeyHandlers.Add(Keys.Z | Keys.Control, new MethodInvoker(this.photoView.TryUndo));
             this.viewKeyHandlers.Add(Keys.X | Keys.Control, new MethodInvoker(this.DeleteSelected));
             this.viewKeyHandlers.Add(Keys.V | Keys.Control, new MethodInvoker(this.PasteFiles));
             this.viewKeyHandlers.Add(Keys.Right | Keys.Control, new MethodInvoker(this.ShowNext));
@@ -1073,12 +1073,12 @@ namespace PritaVan
 
         private void ShowNext()
         {
-            this.photoView.ToggleSelection(true);
+            this.photoView.MoveSelection(true);
         }
 
         private void ShowPrevious()
         {
-            this.photoView.ToggleSelection(false);
+            this.photoView.MoveSelection(false);
         }
 
         internal void OpenPhotoFiles()

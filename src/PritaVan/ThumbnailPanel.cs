@@ -265,7 +265,7 @@ namespace PritaVan
                     {
                         Cursor = Cursors.WaitCursor;
                         _picture.Image = null;
-                        AlbumView.ToggleItemLink(this, clockwise);
+                        AlbumView.RotateItem(this, clockwise);
                         ArrangePicture(Width);
                         _picture.Image = _photo.WorkingImage;
                         _picture.Refresh();
@@ -323,7 +323,7 @@ namespace PritaVan
                 images[1] = Properties.Resources.NextPhoto;
                 images[2] = Properties.Resources.Delete;
                 var viewer = new PhotoViewerForm<PhotoFile, AlbumView>();
-                var handler = new PhotoViewerForm<PhotoFile, AlbumView>.PhotoRequestHandler(_view.TryGetItemView);
+                var handler = new PhotoViewerForm<PhotoFile, AlbumView>.PhotoRequestHandler(_view.TryGetNeighbourItem);
                 viewer.Initialize(_view, _photo, handler, Program.Icon, Screen.GetWorkingArea(_view), images, PhotoFile.MaxDimension);
                 _view.UpdateToolTip(this, false);
                 ViewerShowing = true;
