@@ -64,7 +64,7 @@ namespace PritaVan
             }
         }
 
-        internal void OpenItems(List<PhotoFile> items)
+        internal void StartUploads(List<PhotoFile> items)
         {
             if(items.Count>0)
                 UploadWorkerPool.StartUploads(new System.Collections.ObjectModel.ReadOnlyCollection<PhotoFile>

@@ -323,7 +323,7 @@ namespace PritaVan
 
         #region Report User Properties
 
-        internal bool ShowAndLoad()
+        internal bool ShowSettingsAndUpload()
         {
             bool result = false;
             try

@@ -542,7 +542,7 @@ namespace PritaVan
                     CacheManager.WriteLogEntry(LogLevel.Verbose, string.Format(ResourceStrings.LookupString(23346), count, elapsed.TotalSeconds.ToString(ResourceStrings.LookupString(6096)), (elapsed.TotalSeconds / count).ToString(ResourceStrings.LookupString(6096))));
                     if (count > 0)
                     {
-                        this.photoView.OpenItems(photos);
+                        this.photoView.StartUploads(photos);
                     }
                     else
                     {
@@ -593,7 +593,7 @@ namespace PritaVan
                     if (count > 0)
                     {
                         SharedHelpers.LogElapsed(start, string.Format(ResourceStrings.LookupString(23700), count), count);
-                        this.photoView.OpenItems(photos);
+                        this.photoView.StartUploads(photos);
                     }
                 }
                 catch (InsufficientMemoryException ex)
@@ -1127,7 +1127,7 @@ namespace PritaVan
 
         private void ShowAndLoadView()
         {
-            bool flag = this.photoView.ShowAndLoad();
+            bool flag = this.photoView.ShowSettingsAndUpload();
             if (flag)
             {
                 this.UpdateMemoryLimit();
