@@ -19,7 +19,7 @@ namespace PritaVan
 
 			if (HasSelection)
 			{
-				EndUpdate(e.Index, e.IsDragging);
+				ResizeTiles(e.Index, e.IsDragging);
 				if (!e.IsDragging)
 				{
 					Owner.PushUndo(new MoveUndoStep(this, ThumbnailSizeSetting, e.Index));

@@ -139,9 +139,9 @@ namespace PritaVan
 
         /// <summary>
         /// Waits while IsResizing is set, raising AbortResize on each pass so that a running
-        /// BeginUpdate leaves its resize loop early.
+        /// BeginResize leaves its resize loop early.
         /// </summary>
-        internal void EndUpdate(int size, bool keepVisible)
+        internal void ResizeTiles(int size, bool keepVisible)
         {
             while (IsResizing)
             {
@@ -151,9 +151,9 @@ namespace PritaVan
 
             if (!IsResizing)
             {
-                // BeginUpdate resets AbortResize to false and leaves layout suspended, so the
+                // BeginResize resets AbortResize to false and leaves layout suspended, so the
                 // branch below always runs and each panel is shown again after being hidden.
-                BeginUpdate(size, keepVisible);
+                BeginResize(size, keepVisible);
 
                 if (!AbortResize)
                 {
@@ -166,7 +166,7 @@ namespace PritaVan
                     }
                     LayoutItems();
                 }
-                // Balances the SuspendLayout in BeginUpdate; ResumeLayout(false) defers the layout
+                // Balances the SuspendLayout in BeginResize; ResumeLayout(false) defers the layout
                 // to the explicit PerformLayout call on the next line.
                 itemPanel.ResumeLayout(false);
                 itemPanel.PerformLayout();
@@ -178,7 +178,7 @@ namespace PritaVan
             }
         }
 
-        void BeginUpdate(int size, bool keepVisible)
+        void BeginResize(int size, bool keepVisible)
         {
             IsResizing = true;
 

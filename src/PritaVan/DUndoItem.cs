@@ -203,11 +203,11 @@ namespace PritaVan {
         }
 
         internal override void Undo() {
-            // The width field is set before EndUpdate so both agree on the restored size.
-            if (HasItems) { view.ThumbnailWidth = oldWidth; view.EndUpdate(oldWidth, false); }
+            // The width field is set before ResizeTiles so both agree on the restored size.
+            if (HasItems) { view.ThumbnailWidth = oldWidth; view.ResizeTiles(oldWidth, false); }
         }
         internal override void Redo() {
-            if (HasItems) { view.ThumbnailWidth = newWidth; view.EndUpdate(newWidth, false); }
+            if (HasItems) { view.ThumbnailWidth = newWidth; view.ResizeTiles(newWidth, false); }
         }
     }
 }
