@@ -111,6 +111,8 @@ namespace PritaVan.Tests
                     CacheManager.WriteLogEntry(LogLevel.Error, "more");
                 }
                 Assert.True(new FileInfo(CacheManager.CurrentFilePath).Length < 100000);
+                // The folder goes with this test, so later tests must not write into it.
+                CacheManager.Level = LogLevel.None;
             }
         }
 
